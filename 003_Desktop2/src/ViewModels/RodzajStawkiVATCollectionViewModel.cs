@@ -1,0 +1,28 @@
+using Desktop2.Common.ViewModel;
+using DevExpress.Mvvm.POCO;
+using Desktop2.FakturaDBContextDataModel;
+using FakturaData;
+
+namespace Desktop2.ViewModels
+{
+    /// <summary>
+    /// POCOViewModel dla kolekcji RodzajStawkiVAT (stawki VAT).
+    /// </summary>
+    public class RodzajStawkiVATCollectionViewModel : CollectionViewModel<RodzajStawkiVAT, int, IFakturaDBContextUnitOfWork>
+    {
+        /// <summary>
+        /// A null factory falls back to the default from UnitOfWorkSource. Creating the instance
+        /// through ViewModelSource gives it the POCO behaviour.
+        /// </summary>
+        public static RodzajStawkiVATCollectionViewModel Create(Common.DataModel.IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
+        {
+            return ViewModelSource.Create(() => new RodzajStawkiVATCollectionViewModel(unitOfWorkFactory));
+        }
+
+        protected RodzajStawkiVATCollectionViewModel(Common.DataModel.IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
+            : base(unitOfWorkFactory ?? UnitOfWorkSource.GetUnitOfWorkFactory(),
+                  x => x.RodzajeStawekVAT)
+        {
+        }
+    }
+}

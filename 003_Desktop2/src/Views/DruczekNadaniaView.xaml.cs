@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Desktop2.Views;
+
+public partial class DruczekNadaniaView : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML, which declares a grid with no columns or data source.
+    /// </summary>
+    public DruczekNadaniaView() => InitializeComponent();
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Desktop2.Views
+{
+    public partial class KopiaSerwisowaView : UserControl
+    {
+
+
+        /// <summary>
+        /// Markup-only view; the constructor just loads the XAML, nothing more.
+        /// </summary>
+        public KopiaSerwisowaView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Desktop2.ViewModels;
+
+
+using DevExpress.Mvvm.UI;
+using DevExpress.Xpf.Docking;
+using DevExpress.Xpf.Docking.VisualElements;
+using DevExpress.Xpf.Grid;
+using DevExpress.Xpf.LayoutControl;
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpf.Editors;
+using DevExpress.Xpf.Core;
+using DevExpress.Utils.Serializing.Helpers;
+using FakturaData;
+using DevExpress.Xpf.NavBar;
+using DevExpress.XtraPrinting.Native;
+
+namespace Desktop2.Views
+{
+    /// <summary>
+    /// Interaction logic for KsiazkaNadawcza.xaml
+    /// </summary>
+    public partial class KsiazkaNadawczaView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML. This view has no handlers of its own.
+        /// </summary>
+        public KsiazkaNadawczaView()
+        {
+            InitializeComponent();
+        }
+    }
+}

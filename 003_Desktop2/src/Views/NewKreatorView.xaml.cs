@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Desktop2.Views
+{
+    public partial class NewKreatorView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; this view has no code-behind logic.
+        /// </summary>
+        public NewKreatorView() => InitializeComponent();
+    }
+}

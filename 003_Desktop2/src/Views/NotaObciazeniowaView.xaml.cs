@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Desktop2.Views
+{
+    public partial class NotaObciazeniowaView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML, which declares the SendMail dialog service.
+        /// </summary>
+        public NotaObciazeniowaView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Desktop2.Views
+{
+    public partial class NotaOdsetkowaPozycjaView : UserControl
+    {
+        /// <summary>
+        /// Holds no logic beyond loading the XAML, which is an empty grid.
+        /// </summary>
+        public NotaOdsetkowaPozycjaView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpf.Core;
+using Desktop2.ViewModels;
+using FakturaData;
+using FakturaData.DataAccess;
+using Microsoft.EntityFrameworkCore;
+
+namespace Desktop2.Views
+{
+    public partial class PrzeniesienieTowaruView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML, which holds an empty Grid.
+        /// </summary>
+        public PrzeniesienieTowaruView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Desktop2.Views;
+
+/// <summary>
+/// Interaction logic for RozliczDokumentView.xaml
+/// </summary>
+public partial class RozliczDokumentView : UserControl
+{
+    public RozliczDokumentView()
+    {
+        // Loads the XAML only; the markup is an empty Grid.
+        InitializeComponent();
+    }
+}

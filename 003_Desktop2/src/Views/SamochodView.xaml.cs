@@ -1,0 +1,26 @@
+using DevExpress.Charts.Native;
+using DevExpress.Xpf.Editors.Filtering;
+using DevExpress.XtraPrinting.Native;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace Desktop2.Views
+{
+    /// <summary>
+    /// Logika interakcji dla klasy SamochodView.xaml
+    /// </summary>
+    public partial class SamochodView : UserControl
+    {
+
+        /// <summary>
+        /// The layout is an empty grid, so the constructor only loads the XAML.
+        /// </summary>
+        public SamochodView()
+        {
+            InitializeComponent();
+
+        }
+
+    }
+}

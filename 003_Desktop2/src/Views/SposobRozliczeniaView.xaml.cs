@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Desktop2.Views;
+
+public partial class SposobRozliczeniaView : UserControl {
+    /// <summary>
+    /// Only loads the XAML. Layout and bindings are defined there.
+    /// </summary>
+    public SposobRozliczeniaView() {
+        InitializeComponent();
+    }
+}

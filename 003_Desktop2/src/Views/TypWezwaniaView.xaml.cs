@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Desktop2.Views
+{
+    public partial class TypWezwaniaView : UserControl
+    {
+        /// <summary>
+        /// Only loads the content defined in XAML; there is no logic here.
+        /// </summary>
+        public TypWezwaniaView()
+        {
+            InitializeComponent();
+        }
+    }
+}

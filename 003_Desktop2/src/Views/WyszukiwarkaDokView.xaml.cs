@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Desktop2.Views;
+
+/// <summary>
+/// Interaction logic for WyszukiwarkaDokView.xaml
+/// </summary>
+public partial class WyszukiwarkaDokView : UserControl
+{
+    public WyszukiwarkaDokView()
+    {
+        // Loads the XAML only; the markup is an empty Grid.
+        InitializeComponent();
+    }
+
+ 
+}

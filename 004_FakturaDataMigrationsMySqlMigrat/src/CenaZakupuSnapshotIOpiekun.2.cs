@@ -1,0 +1,10 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace FakturaData.Migrations.MySql.Migrations
+{
+    public partial class CenaZakupuSnapshotIOpiekun : Migration
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace FakturaData
+{
+    public class AllegroUzytkownik
+    {
+        public int AllegroUzytkownikID { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace FakturaData
+{
+    public class DodatkowyTekst
+    {
+        public int DodatkowyTekstID { get; set; }
+        public string Text { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace FakturaData
+{
+    /// <summary>
+    /// Wyliczenia modułu kilometrówki (importowane przez using static).
+    /// </summary>
+    public static class Enums
+    {
+    }
+}

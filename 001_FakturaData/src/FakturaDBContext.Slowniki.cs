@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+
+namespace FakturaData
+{
+    /// <summary>
+    /// Uzupełnianie słowników przy starcie programu. Każda metoda dodaje tylko brakujące wpisy,
+    /// więc kolejne uruchomienie niczego nie dubluje.
+    /// </summary>
+    public partial class FakturaDBContext
+    {
+        public static void EnsureSposobyRozliczenia(FakturaDBContext ctx)
+        {
+            if (!ctx.SposobyRozliczenia.Any(x => x.Name == "Metoda kasowa"))
+                ctx.SposobyRozliczenia.Add(new SposobRozliczenia { Name = "Metoda kasowa" });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
+        /// Rodzaj podatnika dla każdej wartości RodzajPodatnikaEnum, z nazwą wyświetlaną.
+        /// </summary>
+        public static void EnsureRodzajPodatnikaNazwy(FakturaDBContext ctx)
+        {
+            foreach (RodzajPodatnikaEnum r in Enum.GetValues(typeof(RodzajPodatnikaEnum)))
+            {
+                string nazwa = r == RodzajPodatnikaEnum.OsobaFizyczna ? "Osoba fizyczna" : "Podmiot niebędący osobą fizyczną";
+                var wpis = ctx.RodzajePodatnika.FirstOrDefault(x => x.RodzajPodatnikaEnum == r);
+                if (wpis == null)
+                    ctx.RodzajePodatnika.Add(new RodzajPodatnika { RodzajPodatnikaEnum = r, Name = nazwa });
+                else if (string.IsNullOrWhiteSpace(wpis.Name))
+                    wpis.Name = nazwa;
+            }
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
+        /// Słowniki faktury zawierają wszystkie nazwy z SlownikiDomyslne (jednostki, waluty, stawki
+        /// VAT, terminy zapłaty).
+        /// </summary>
+        public static void EnsureSlownikiNazwyParytet(FakturaDBContext ctx)
+        {
+            foreach (var jm in SlownikiDomyslne.JednostkiMiary)
+                if (!ctx.JednostkiMiary.Any(x => x.Name == jm))
+                    ctx.JednostkiMiary.Add(new JednostkaMiary { Name = jm, Domyslna = jm == "szt." });
+
+            foreach (var (symbol, kultura) in SlownikiDomyslne.Waluty)
+                if (!ctx.Waluty.Any(x => x.Name == symbol))
+                    ctx.Waluty.Add(new Waluta { Name = symbol, CultureInfo = kultura });
+
+            var rodzaj = ctx.RodzajeStawekVAT.FirstOrDefault();
+            if (rodzaj == null)
+            {
+                rodzaj = new RodzajStawkiVAT { Name = "Stawki krajowe" };
+                ctx.RodzajeStawekVAT.Add(rodzaj);
+            }
+            int kolejnosc = 0;
+            foreach (var (nazwa, wartosc, _) in SlownikiDomyslne.StawkiVAT)
+            {
+                kolejnosc++;
+                if (!ctx.StawkiVAT.Any(x => x.Name == nazwa))
+                    ctx.StawkiVAT.Add(new StawkaVAT { Name = nazwa, Wartosc = wartosc, Kolejnosc = kolejnosc, Domyslna = kolejnosc == 1, RodzajStawki = rodzaj });
+            }
+
+            foreach (var (nazwa, dni) in SlownikiDomyslne.TerminyZaplaty)
+                if (!ctx.TerminyZaplaty.Any(x => x.Name == nazwa))
+                    ctx.TerminyZaplaty.Add(new TerminZaplaty { Name = nazwa, IloscDni = dni });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
+        /// Szablon e-mail dla każdego typu bez szablonu.
+        /// </summary>
+        public static void EnsureSzablonyEmailDomyslne(FakturaDBContext ctx)
+        {
+            foreach (SzablonEmailTyp typ in Enum.GetValues(typeof(SzablonEmailTyp)))
+                if (!ctx.SzablonyEmail.Any(x => x.Typ == typ))
+                    ctx.SzablonyEmail.Add(new SzablonEmail { Typ = typ, Temat = typ.ToString(), Tresc = string.Empty });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
+        /// Typ dokumentu dla każdej wartości TypyDokumentowEnum, w kategorii wynikającej z typu.
+        /// </summary>
+        public static void EnsureDocumentTypes(FakturaDBContext ctx)
+        {
+            foreach (KategorieDokumentowEnum k in Enum.GetValues(typeof(KategorieDokumentowEnum)))
+                if (!ctx.KategorieDokumentow.Any(x => x.KategorieDokumentowEnum == k))
+                    ctx.KategorieDokumentow.Add(new KategoriaDokumentow { KategorieDokumentowEnum = k, Name = k.ToString() });
+            ctx.SaveChanges();
+
+            foreach (TypyDokumentowEnum typ in Enum.GetValues(typeof(TypyDokumentowEnum)))
+            {
+                if (ctx.TypyDokumentow.Any(x => x.TypyDokumentowEnum == typ))
+                    continue;
+                var kategoria = KategoriaTypu(typ);
+                ctx.TypyDokumentow.Add(new TypDokumentu
+                {
+                    TypyDokumentowEnum = typ,
+                    Name = DokumentTypy.NazwaTypu(typ),
+                    KategoriaDokumentowID = ctx.KategorieDokumentow.First(x => x.KategorieDokumentowEnum == kategoria).KategoriaDokumentowID
+                });
+            }
+            ctx.SaveChanges();
+        }
+
+        private static KategorieDokumentowEnum KategoriaTypu(TypyDokumentowEnum typ)
+        {
+            switch (DokumentTypy.KlasyfikujGrupe(typ))
+            {
+                case GrupaDokumentow.Magazynowe: return KategorieDokumentowEnum.DokumentyMagazynowe;
+                case GrupaDokumentow.Kasowe: return KategorieDokumentowEnum.DokumentyKasowe;
+                case GrupaDokumentow.OfertyZamowienia: return KategorieDokumentowEnum.DokumentyZamowienia;
+                case GrupaDokumentow.Zakupy: return KategorieDokumentowEnum.DokumentyZakupowe;
+                default: return KategorieDokumentowEnum.DokumentySprzedazowe;
+            }
+        }
+
+        /// <summary>
+        /// Formy płatności z SlownikiDomyslne; domyślna to przelew.
+        /// </summary>
+        public static void EnsurePaymentTypes(FakturaDBContext ctx)
+        {
+            foreach (var nazwa in SlownikiDomyslne.FormyPlatnosci)
+                if (!ctx.FormyPlatnosci.Any(x => x.Name == nazwa))
+                    ctx.FormyPlatnosci.Add(new FormaPlatnosci { Name = nazwa, Domyslna = nazwa == "Przelew" });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
+        /// Systemowy profil administratora z dostępem do wszystkich modułów i grup dokumentów,
+        /// tworzony gdy nie ma żadnego profilu.
+        /// </summary>
+        public static void EnsureProfileUprawnien(FakturaDBContext ctx)
+        {
+            if (ctx.Profile.Any())
+                return;
+            var profil = new Profil { Name = "Administrator", CzyAdministrator = true, CzySystemowy = true, Moduly = new System.Collections.Generic.List<ProfilModul>() };
+            foreach (ModulAplikacji m in Enum.GetValues(typeof(ModulAplikacji)))
+                profil.Moduly.Add(new ProfilModul { Modul = m, Dozwolony = true });
+            ctx.Profile.Add(profil);
+            foreach (GrupaDokumentow g in Enum.GetValues(typeof(GrupaDokumentow)))
+                ctx.ProfilGrupyDokumentow.Add(new ProfilGrupaDokumentu { Profil = profil, Grupa = g, Wystawianie = true, Edycja = true, Usuwanie = true });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
+        /// Źródło danych sklepu dla każdej wartości ZrodloDanychEnum.
+        /// </summary>
+        public static void EnsureZrodlaDanychWspierane(FakturaDBContext ctx)
+        {
+            foreach (ZrodloDanychEnum z in Enum.GetValues(typeof(ZrodloDanychEnum)))
+                if (!ctx.ZrodlaDanych.Any(x => x.ZrodloDanychEnum == z))
+                    ctx.ZrodlaDanych.Add(new ZrodloDanych { ZrodloDanychEnum = z, Name = z.ToString() });
+            ctx.SaveChanges();
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+
+namespace FakturaData
+{
+    /// <summary>
+    /// Start bazy: schemat z migracji, tryb WAL dla pliku Sqlite i słowniki podstawowe.
+    /// </summary>
+    public static class FakturaDbBootstrap
+    {
+        public static void EnsureDatabase(FakturaDBContext ctx)
+        {
+            if (ctx.Database.IsSqlite())
+            {
+                // Sqlite tworzy plik, ale nie folder.
+                string plik = new SqliteConnectionStringBuilder(ctx.Database.GetConnectionString()).DataSource;
+                string folder = Path.GetDirectoryName(Path.GetFullPath(plik));
+                if (!string.IsNullOrEmpty(folder))
+                    Directory.CreateDirectory(folder);
+            }
+
+            ctx.Database.Migrate();
+
+            if (ctx.Database.IsSqlite())
+                ctx.Database.ExecuteSqlRaw("PRAGMA journal_mode=WAL;");
+
+            Seed(ctx);
+        }
+
+        /// <summary>
+        /// Słowniki, bez których nie da się wystawić dokumentu; tylko gdy są puste.
+        /// </summary>
+        private static void Seed(FakturaDBContext ctx)
+        {
+            if (!ctx.WersjeJezykowe.Any())
+            {
+                ctx.WersjeJezykowe.Add(new WersjaJezykowa { Name = "wersja polska" });
+                ctx.WersjeJezykowe.Add(new WersjaJezykowa { Name = "wersja angielska" });
+            }
+            // Poziomy cen A, B, C towaru; nowy kontrahent dostaje poziom 1.
+            if (!ctx.PoziomyCenowe.Any())
+                foreach (var poziom in new[] { "Cena A", "Cena B", "Cena C" })
+                    ctx.PoziomyCenowe.Add(new PoziomCenowy { Name = poziom });
+            if (!ctx.Magazyny.Any())
+                ctx.Magazyny.Add(new Magazyn { Name = "Magazyn główny" });
+            ctx.SaveChanges();
+            FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
+        }
+
+        /// <summary>
+        /// Wyłącza sprawdzanie kluczy obcych na połączeniu kontekstu (np. przed wgraniem kopii
+        /// tabel w dowolnej kolejności).
+        /// </summary>
+        public static void WylaczEgzekwowanieFK(FakturaDBContext ctx, DatabaseProvider provider)
+        {
+            switch (provider)
+            {
+                case DatabaseProvider.SqlServer:
+                    ctx.Database.ExecuteSqlRaw("EXEC sp_MSforeachtable 'ALTER TABLE ? NOCHECK CONSTRAINT ALL'");
+                    break;
+                case DatabaseProvider.MySql:
+                    ctx.Database.ExecuteSqlRaw("SET FOREIGN_KEY_CHECKS=0");
+                    break;
+                default:
+                    ctx.Database.ExecuteSqlRaw("PRAGMA foreign_keys=OFF");
+                    break;
+            }
+        }
+    }
+}

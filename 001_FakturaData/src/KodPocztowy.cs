@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace FakturaData
+{
+    public class KodPocztowy
+    {
+        public int KodPocztowyID { get; set; }
+        public string Kod { get; set; }
+    }
+}

@@ -15,7 +15,7 @@ namespace Backend.Tests.FakturaDataTests
             int id;
             using (var ctx = baza.Kontekst())
             {
-                ctx.Database.EnsureCreated();
+                FakturaDbBootstrap.EnsureDatabase(ctx);
                 FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
                 FakturaDBContext.EnsureDocumentTypes(ctx);
                 var typ = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);

@@ -14,7 +14,7 @@ namespace Backend.Tests.FakturaDataTests
         public RozrachunkiServiceTests()
         {
             _ctx = _baza.Kontekst();
-            _ctx.Database.EnsureCreated();
+            FakturaDbBootstrap.EnsureDatabase(_ctx);
             FakturaDBContext.EnsureDocumentTypes(_ctx);
             var dok = new Dokument
             {

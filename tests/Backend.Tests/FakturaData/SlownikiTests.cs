@@ -32,7 +32,7 @@ namespace Backend.Tests.FakturaDataTests
         {
             using var baza = new BazaTestowa();
             using var ctx = baza.Kontekst();
-            ctx.Database.EnsureCreated();
+            FakturaDbBootstrap.EnsureDatabase(ctx);
 
             UruchomSeedery(ctx);
             var poPierwszym = Liczniki(ctx);

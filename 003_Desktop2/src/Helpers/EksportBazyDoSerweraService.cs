@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Data;
 using Desktop2.Helpers;
 using Desktop2.ViewModels;

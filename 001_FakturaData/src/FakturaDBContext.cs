@@ -162,6 +162,20 @@ namespace FakturaData
         /// </summary>
         public override int SaveChanges(bool acceptAllChangesOnSuccess)
         {
+            // Encje z IDataErrorInfo zgłaszające błąd nie są zapisywane.
+            var bledy = new System.Collections.Generic.List<string>();
+            foreach (var wpis in ChangeTracker.Entries().Where(e => (e.State == EntityState.Added || e.State == EntityState.Modified) && e.Entity is System.ComponentModel.IDataErrorInfo))
+            {
+                var encja = (System.ComponentModel.IDataErrorInfo)wpis.Entity;
+                if (encja.Error == null)
+                    continue;
+                bledy.AddRange(wpis.Properties.Select(p => encja[p.Metadata.Name]).Where(b => b != null));
+                if (bledy.Count == 0)
+                    bledy.Add(encja.Error);
+            }
+            if (bledy.Count > 0)
+                throw new FakturaValidationException(bledy);
+
             foreach (var wpis in ChangeTracker.Entries<Dokument>().Where(e => e.State == EntityState.Added))
             {
                 if (wpis.Entity.UzytkownikID == null)

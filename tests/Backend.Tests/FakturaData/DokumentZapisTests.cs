@@ -57,5 +57,17 @@ namespace Backend.Tests.FakturaDataTests
                 Assert.Equal(ZrodloPlatnosci.Gotowka, plat.Zrodlo);
             }
         }
+
+        [Fact]
+        public void Encja_z_bledem_walidacji_nie_jest_zapisywana()
+        {
+            using var baza = new BazaTestowa();
+            using var ctx = baza.Kontekst();
+            FakturaDbBootstrap.EnsureDatabase(ctx);
+            ctx.Podatnicy.Add(new Podatnik { Name = " " });
+            var ex = Assert.Throws<FakturaValidationException>(() => ctx.SaveChanges());
+            Assert.Contains("Proszę podać nazwę firmy podatnika.", ex.Bledy);
+            Assert.Equal(0, ctx.Podatnicy.Count());
+        }
     }
 }

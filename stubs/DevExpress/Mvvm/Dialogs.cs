@@ -65,6 +65,9 @@ namespace DevExpress.Mvvm {
     public interface ICurrentDialogService {
         void Close();
     }
+    /// <summary>A splash screen shown while the view model works.</summary>
+    public interface ISplashScreenService { }
+
     /// <summary>The window that shows the view model.</summary>
     public interface ICurrentWindowService {
         void Close();

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+
 namespace Desktop2.Common.DataModel;
 
 /// <summary>

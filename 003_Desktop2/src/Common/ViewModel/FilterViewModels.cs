@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
 using Desktop2.Common.DataModel;
-using Desktop2.Common.ViewModel.Filter;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 

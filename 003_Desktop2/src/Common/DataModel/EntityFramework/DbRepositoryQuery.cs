@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Microsoft.EntityFrameworkCore;
 
 namespace Desktop2.Common.DataModel.EntityFramework;

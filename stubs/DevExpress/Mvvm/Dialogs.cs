@@ -18,6 +18,9 @@ namespace DevExpress.Mvvm {
         public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText) {
             return service.Show(messageBoxText, string.Empty, MessageButton.OK, MessageIcon.None, MessageResult.None);
         }
+        public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText, string caption, MessageButton button) {
+            return service.Show(messageBoxText, caption, button, MessageIcon.None, MessageResult.None);
+        }
         public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText, string caption, MessageButton button, MessageIcon icon) {
             return service.Show(messageBoxText, caption, button, icon, MessageResult.None);
         }

@@ -8,13 +8,14 @@ using System.Runtime.CompilerServices;
 namespace DevExpress.Mvvm {
     public interface IMessenger {
         void Register<TMessage>(object recipient, object token, bool receiveInheritedMessages, Action<TMessage> action);
-        void Send<TMessage>(TMessage message, object token);
+        void Send<TMessage>(TMessage message, Type messageTargetType, object token);
         void Unregister(object recipient);
     }
 
     /// <summary>
     /// Delivers a message to the actions registered for its type (or a base type, when the
-    /// registration asks for inherited messages) and for the same token (null with null). A
+    /// registration asks for inherited messages) and for the same token (null with null), of
+    /// recipients of messageTargetType (any recipient when it is null). A
     /// recipient is held weakly: once it is collected, its actions are gone too.
     /// </summary>
     public class Messenger : IMessenger {
@@ -48,14 +49,14 @@ namespace DevExpress.Mvvm {
             }
         }
 
-        public void Send<TMessage>(TMessage message, object token) {
+        public void Send<TMessage>(TMessage message, Type messageTargetType, object token) {
             Type typ = message?.GetType() ?? typeof(TMessage);
             var doWykonania = new List<Action<object>>();
             lock(blokada) {
                 odbiorcy.RemoveAll(x => !x.IsAlive);
                 foreach(WeakReference odbiorca in odbiorcy) {
                     object cel = odbiorca.Target;
-                    if(cel == null || !rejestracje.TryGetValue(cel, out List<Rejestracja> lista))
+                    if(cel == null || (messageTargetType != null && !messageTargetType.IsInstanceOfType(cel)) || !rejestracje.TryGetValue(cel, out List<Rejestracja> lista))
                         continue;
                     doWykonania.AddRange(lista
                         .Where(x => Equals(x.Token, token) && (x.TypKomunikatu == typ || (x.Dziedziczone && x.TypKomunikatu.IsAssignableFrom(typ))))
@@ -83,7 +84,10 @@ namespace DevExpress.Mvvm {
             messenger.Register(recipient, token, false, action);
         }
         public static void Send<TMessage>(this IMessenger messenger, TMessage message) {
-            messenger.Send(message, null);
+            messenger.Send(message, null, null);
+        }
+        public static void Send<TMessage>(this IMessenger messenger, TMessage message, object token) {
+            messenger.Send(message, null, token);
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using DevExpress.Data.Filtering;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;

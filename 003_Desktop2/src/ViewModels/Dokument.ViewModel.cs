@@ -23,7 +23,6 @@ using DevExpress.Xpf.Printing;
 using Desktop2.Helpers;
 using Desktop2.NewDokumentKasowy;
 using Desktop2.Reports;
-using DevExpress.Data.Filtering;
 using Desktop2.DataExt;
 using System.Windows.Controls.Primitives;
 using Desktop2.VatUe;

@@ -4,7 +4,6 @@ using Desktop2.Common.Messages;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Fiscal;
 using Desktop2.Printers;
-using DevExpress.Data.Filtering;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm;
 using DevExpress.XtraScheduler.Localization;

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Versioning;
 using System.Windows;
 using System.Windows.Input;
-using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Grid;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using DevExpress.Data.Helpers;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
@@ -14,7 +13,6 @@ using DevExpress.XtraRichEdit.Model;
 using System.Windows;
 using DevExpress.Xpf.Mvvm;
 using DevExpress.Xpf.Printing;
-using DevExpress.Xpf.Editors.Internal;
 using System.Data;
 using Microsoft.Win32;
 using System.IO;
@@ -42,13 +40,10 @@ using Desktop2.Views.Lists;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.ExpressionEditor;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.TreeList;
 using DevExpress.Xpf.LayoutControl;
 using Calculations = Desktop2.ViewModels.Calculations;
 using Desktop2.Properties;
-using DevExpress.Xpf.WindowsUI;
 
 namespace Desktop2.ViewModels
 {

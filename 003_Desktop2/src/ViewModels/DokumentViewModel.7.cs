@@ -1,7 +1,5 @@
-using DevExpress.Data.Utils;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Xpf.Core.FilteringUI;
 using Desktop2.Common.ViewModel;
 using Desktop2.DAL.Faktura;
 using Desktop2.Data;

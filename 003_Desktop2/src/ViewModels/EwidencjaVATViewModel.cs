@@ -7,8 +7,6 @@ namespace Desktop2.ViewModels {
     using System.ComponentModel.DataAnnotations;
     using System.Collections.Generic;
     using DevExpress.Data;
-    using DevExpress.Data.Async;
-    using DevExpress.Data.Filtering;
     using DevExpress.Mvvm.POCO;
     using System.Linq.Expressions;
     using FakturaData;

@@ -14,7 +14,6 @@ using Desktop2.Helpers.Sms;
 using Desktop2.Properties;
 using Desktop2.Views;
 using FakturaData;
-using DevExpress.Data.Filtering;
 using DevExpress.Mvvm.Native;
 using FakturaModel.Model;
 using Desktop2.FakturaDBContextDataModel;

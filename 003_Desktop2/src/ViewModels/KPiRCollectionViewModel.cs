@@ -1,7 +1,6 @@
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Common.DataModel;
 using DevExpress.Data;
-using DevExpress.Data.Filtering;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;

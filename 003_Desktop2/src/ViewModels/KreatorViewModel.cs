@@ -5,7 +5,6 @@ using DevExpress.Mvvm;
 using Desktop2.Common.ViewModel;
 using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
-using DevExpress.Xpf.Core.ServerMode;
 
 namespace Desktop2.ViewModels
 {

@@ -3,7 +3,6 @@ using Desktop2.Common.Threading;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.FakturaDBContextDataModel.Providers;
-using DevExpress.Data.Linq;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using FakturaData;

@@ -10,7 +10,6 @@ using Desktop2.Views;
 using FakturaData;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Xpf.Ribbon.Customization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

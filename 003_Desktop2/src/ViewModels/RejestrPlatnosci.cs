@@ -10,7 +10,6 @@ using FakturaData;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf;
 using DevExpress.XtraReports.UI;
-using DevExpress.Xpf.DataPager;
 using DevExpress.Xpf.Grid;
 using Desktop2.Common.ViewModel;
 using System.Windows;

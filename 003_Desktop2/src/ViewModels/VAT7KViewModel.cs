@@ -4,10 +4,8 @@ using DevExpress.Xpf.Printing;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Reports;
 using DevExpress.Mvvm.ObjectFilters;
-using DevExpress.Xpf.WindowsUI;
 using DevExpress.Mvvm.DataAnnotations;
 using FakturaData;
-using DevExpress.Xpf.Dialogs;
 using DevExpress.Mvvm.UI;
 
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.ConditionalAppearance;
-using DevExpress.Xpf.Ribbon.Gallery;
 using FakturaData;
 using FakturaData.DataLayer;
 

@@ -9,7 +9,6 @@ using DevExpress.Xpf.Bars;
 using System.Linq.Expressions;
 using System.Windows.Media.Effects;
 using System.Security.Policy;
-using DevExpress.Xpf.Grid.ConditionalFormattingDialog;
 using Desktop2.Validation;
 using static System.Reflection.Metadata.BlobBuilder;
 using Microsoft.Win32;

@@ -1,4 +1,3 @@
-using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using FakturaData;

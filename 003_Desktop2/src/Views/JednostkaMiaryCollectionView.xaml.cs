@@ -6,7 +6,6 @@ using System.Windows.Controls;
 
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.HitInfo;
 
 using Microsoft.Win32;
 

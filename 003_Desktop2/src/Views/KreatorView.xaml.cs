@@ -5,7 +5,6 @@ using System.Linq;
 
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Docking;
-using DevExpress.Xpf.Docking.VisualElements;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.LayoutControl;
 using System.Windows;

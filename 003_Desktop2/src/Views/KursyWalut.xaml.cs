@@ -1,4 +1,3 @@
-using DevExpress.Xpf.Core.Native;
 using Desktop2.ViewModels;
 
 
@@ -10,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
-using DevExpress.Data.Extensions;
 using DevExpress.Data;
 using System.Windows.Media.Media3D;
 namespace Desktop2.Views

@@ -4,7 +4,6 @@ using DevExpress.XtraPrinting;
 using Microsoft.Win32;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.Commands;
 using DevExpress.Xpf.DocumentViewer;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;

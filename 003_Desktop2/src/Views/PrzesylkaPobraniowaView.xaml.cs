@@ -3,7 +3,6 @@ using Desktop2.ViewModels;
 
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Docking;
-using DevExpress.Xpf.Docking.VisualElements;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.LayoutControl;
 using System.Windows;

@@ -8,14 +8,6 @@ namespace DevExpress.Xpf.Accordion
 {
     public class AccordionSelectedItemChangedEventArgs : RoutedEventArgs
     {
-        public AccordionSelectedItemChangedEventArgs(object oldItem, object newItem)
-        {
-            OldItem = oldItem;
-            NewItem = newItem;
-        }
-
-        public object OldItem { get; }
-        public object NewItem { get; }
     }
 
     public delegate void AccordionSelectedItemChangedEventHandler(object sender, AccordionSelectedItemChangedEventArgs e);
@@ -25,7 +17,7 @@ namespace DevExpress.Xpf.Accordion
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.Register("SelectedItem", typeof(object), typeof(AccordionControl),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
-                    (d, e) => ((AccordionControl)d).SelectedItemChanged?.Invoke(d, new AccordionSelectedItemChangedEventArgs(e.OldValue, e.NewValue))));
+                    (d, e) => ((AccordionControl)d).SelectedItemChanged?.Invoke(d, new AccordionSelectedItemChangedEventArgs())));
 
         public object SelectedItem
         {

@@ -107,7 +107,7 @@ namespace DevExpress.Xpf.Core
             okno = null;
             State = null;
             ProgressValue = 0;
-            o?.Close();
+            o?.Dispatcher.Invoke(o.Close);
         }
     }
 
@@ -125,14 +125,14 @@ namespace DevExpress.Xpf.Core
         public string Category { get; set; }
         public bool ShowInThemeSelector { get; set; } = true;
 
-        /// <summary>Motywy zarejestrowane przez RegisterTheme i przez ustawienie nazwy motywu aplikacji.</summary>
+        /// <summary>Motywy zarejestrowane przez ustawienie nazwy motywu aplikacji.</summary>
         public static IReadOnlyList<Theme> Themes => themes;
 
         public static string DefaultThemeName => string.Empty;
 
         public static bool CachePaletteThemes { get; set; }
 
-        public static void RegisterTheme(Theme theme)
+        internal static void RegisterTheme(Theme theme)
         {
             if (theme != null && FindTheme(theme.Name) == null)
                 themes.Add(theme);
@@ -143,7 +143,7 @@ namespace DevExpress.Xpf.Core
         {
         }
 
-        public static Theme FindTheme(string name)
+        private static Theme FindTheme(string name)
         {
             foreach (var t in themes)
                 if (string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase))

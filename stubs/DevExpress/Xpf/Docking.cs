@@ -179,14 +179,15 @@ namespace DevExpress.Xpf.Docking
             var panele = Panele().Where(p => !string.IsNullOrEmpty(p.Name)).ToDictionary(p => p.Name);
             foreach (var el in XDocument.Load(path).Root.Elements("Panel"))
             {
-                if (!panele.TryGetValue((string)el.Attribute("Name"), out var panel))
+                if (!panele.TryGetValue((string)el.Attribute("Name") ?? string.Empty, out var panel))
                     continue;
-                panel.ItemWidth = (GridLength)new GridLengthConverter().ConvertFromInvariantString((string)el.Attribute("ItemWidth"));
-                if ((bool)el.Attribute("Closed"))
+                if (el.Attribute("ItemWidth") != null)
+                    panel.ItemWidth = (GridLength)new GridLengthConverter().ConvertFromInvariantString((string)el.Attribute("ItemWidth"));
+                if ((bool?)el.Attribute("Closed") == true)
                     DockController.Close(panel);
                 else
                     DockController.Restore(panel);
-                if ((bool)el.Attribute("IsAutoHidden"))
+                if ((bool?)el.Attribute("IsAutoHidden") == true)
                     DockController.Hide(panel);
                 else
                     DockController.Dock(panel);

@@ -9,6 +9,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 namespace DevExpress.Xpf.Editors
@@ -17,13 +18,11 @@ namespace DevExpress.Xpf.Editors
 
     public class EditValueChangedEventArgs : RoutedEventArgs
     {
-        public EditValueChangedEventArgs(object oldValue, object newValue)
+        public EditValueChangedEventArgs(object newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public object OldValue { get; }
         public object NewValue { get; }
     }
 
@@ -111,7 +110,7 @@ namespace DevExpress.Xpf.Editors
     public class BaseEdit : TextBox
     {
         public static readonly DependencyProperty EditValueProperty =
-            EditValueSupport.Register(typeof(BaseEdit), (d, e) => ((BaseEdit)d).OnEditValueChanged(e.OldValue, e.NewValue));
+            EditValueSupport.Register(typeof(BaseEdit), (d, e) => ((BaseEdit)d).OnEditValueChanged(e.NewValue));
 
         private bool synchronizacja;
 
@@ -136,14 +135,13 @@ namespace DevExpress.Xpf.Editors
         public string Mask { get; set; }
         public MaskType MaskType { get; set; }
         public bool MaskUseAsDisplayFormat { get; set; }
-        public string DisplayFormatString { get; set; }
 
         public event EditValueChangedEventHandler EditValueChanged;
 
         /// <summary>Tekst wpisany przez użytkownika jako wartość edytora.</summary>
         protected virtual object TextToEditValue(string text) => text;
 
-        protected virtual void OnEditValueChanged(object oldValue, object newValue)
+        protected virtual void OnEditValueChanged(object newValue)
         {
             if (!synchronizacja)
             {
@@ -151,7 +149,7 @@ namespace DevExpress.Xpf.Editors
                 try { Text = Convert.ToString(newValue, CultureInfo.CurrentCulture); }
                 finally { synchronizacja = false; }
             }
-            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(oldValue, newValue));
+            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(newValue));
         }
     }
 
@@ -223,7 +221,7 @@ namespace DevExpress.Xpf.Editors
     public class LookUpEditBase : ComboBox
     {
         public static readonly DependencyProperty EditValueProperty =
-            EditValueSupport.Register(typeof(LookUpEditBase), (d, e) => ((LookUpEditBase)d).OnEditValueChanged(e.OldValue, e.NewValue));
+            EditValueSupport.Register(typeof(LookUpEditBase), (d, e) => ((LookUpEditBase)d).OnEditValueChanged(e.NewValue));
 
         private bool synchronizacja;
 
@@ -272,7 +270,7 @@ namespace DevExpress.Xpf.Editors
         public event ProcessNewValueEventHandler ProcessNewValue;
         public event CustomDisplayTextEventHandler CustomDisplayText;
 
-        private void OnEditValueChanged(object oldValue, object newValue)
+        private void OnEditValueChanged(object newValue)
         {
             if (!synchronizacja)
             {
@@ -286,7 +284,20 @@ namespace DevExpress.Xpf.Editors
                 }
                 finally { synchronizacja = false; }
             }
-            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(oldValue, newValue));
+            // Tekst pola edytowalnego może podać program (CustomDisplayText).
+            var tekst = new CustomDisplayTextEventArgs(newValue, Text);
+            CustomDisplayText?.Invoke(this, tekst);
+            if (tekst.Handled && IsEditable)
+                Text = tekst.DisplayText;
+            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(newValue));
+        }
+
+        /// <summary>Tekst wpisany w pole, którego nie ma na liście, zgłaszany jest jako nowa wartość.</summary>
+        protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnLostKeyboardFocus(e);
+            if (IsEditable && SelectedItem == null && !string.IsNullOrWhiteSpace(Text))
+                ProcessNewValue?.Invoke(this, new ProcessNewValueEventArgs(Text));
         }
     }
 

@@ -341,18 +341,16 @@ namespace DevExpress.Xpf.Grid
 
     public class CellValueChangedEventArgs : RowEventArgs
     {
-        public CellValueChangedEventArgs(int rowHandle, object row, GridColumn column, object value, object oldValue)
+        public CellValueChangedEventArgs(int rowHandle, object row, GridColumn column, object value)
             : base(rowHandle, row)
         {
             Column = column;
             Value = value;
-            OldValue = oldValue;
             Cell = new GridCell(rowHandle, column, value);
         }
 
         public GridColumn Column { get; }
         public object Value { get; }
-        public object OldValue { get; }
         public GridCell Cell { get; }
     }
 
@@ -439,7 +437,7 @@ namespace DevExpress.Xpf.Grid
 
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register("ItemsSource", typeof(object), typeof(DataControlBase),
-                new PropertyMetadata(null, (d, e) => ((DataControlBase)d).RefreshData()));
+                new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnItemsSourceChanged()));
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.Register("SelectedItem", typeof(object), typeof(DataControlBase),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
@@ -447,6 +445,7 @@ namespace DevExpress.Xpf.Grid
 
         private IList wiersze = Array.Empty<object>();
         private bool zmianaZaznaczenia;
+        private INotifyCollectionChanged obserwowane;
 
         public DataControlBase()
         {
@@ -479,6 +478,19 @@ namespace DevExpress.Xpf.Grid
 
         public int VisibleRowCount => wiersze.Count;
 
+        /// <summary>Nowe źródło: wiersze czytane od nowa, także po każdej zmianie kolekcji źródła.</summary>
+        protected virtual void OnItemsSourceChanged()
+        {
+            if (obserwowane != null)
+                obserwowane.CollectionChanged -= ZrodloZmienione;
+            obserwowane = ItemsSource as INotifyCollectionChanged;
+            if (obserwowane != null)
+                obserwowane.CollectionChanged += ZrodloZmienione;
+            RefreshData();
+        }
+
+        private void ZrodloZmienione(object sender, NotifyCollectionChangedEventArgs e) => RefreshData();
+
         /// <summary>Ponownie czyta wiersze z ItemsSource.</summary>
         public void RefreshData()
         {
@@ -492,7 +504,7 @@ namespace DevExpress.Xpf.Grid
             };
         }
 
-        public bool IsValidRowHandle(int rowHandle) => rowHandle >= 0 && rowHandle < wiersze.Count;
+        internal bool IsValidRowHandle(int rowHandle) => rowHandle >= 0 && rowHandle < wiersze.Count;
 
         public object GetRow(int rowHandle) => IsValidRowHandle(rowHandle) ? wiersze[rowHandle] : null;
 
@@ -500,7 +512,7 @@ namespace DevExpress.Xpf.Grid
 
         public int GetRowHandleByVisibleIndex(int visibleIndex) => IsValidRowHandle(visibleIndex) ? visibleIndex : InvalidRowHandle;
 
-        public int GetListIndexByRowHandle(int rowHandle) => IsValidRowHandle(rowHandle) ? rowHandle : -1;
+        internal int GetListIndexByRowHandle(int rowHandle) => IsValidRowHandle(rowHandle) ? rowHandle : -1;
 
         public object GetRowByListIndex(int listIndex) => GetRow(listIndex);
 
@@ -584,6 +596,20 @@ namespace DevExpress.Xpf.Grid
         }
 
         public event GridColumnDataEventHandler CustomUnboundColumnData;
+
+        /// <summary>Przy AutoGenerateColumns=AddNew dodaje kolumnę dla każdej właściwości wierszy, której jeszcze nie ma.</summary>
+        protected override void OnItemsSourceChanged()
+        {
+            base.OnItemsSourceChanged();
+            if (AutoGenerateColumns != AutoGenerateColumnsMode.AddNew)
+                return;
+            var typ = TypWiersza();
+            if (typ == null)
+                return;
+            foreach (var wl in typ.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                if (wl.GetIndexParameters().Length == 0 && Columns[wl.Name] == null)
+                    Columns.Add(new GridColumn { FieldName = wl.Name });
+        }
         public event CustomGroupDisplayTextEventHandler CustomGroupDisplayText;
 
         /// <summary>Liczba kolumn grupujących (GroupIndex ≥ 0).</summary>
@@ -684,7 +710,7 @@ namespace DevExpress.Xpf.Grid
                 foreach (var wl in el.Elements("Property"))
                 {
                     var dp = WlasciwosciUkladu.FirstOrDefault(p => p.Name == (string)wl.Attribute("Name"));
-                    if (dp == null || !DXSerializer.CzyWolno(kolumna, dp))
+                    if (dp == null || wl.Attribute("Value") == null || !DXSerializer.CzyWolno(kolumna, dp))
                         continue;
                     var konwerter = TypeDescriptor.GetConverter(dp.PropertyType);
                     kolumna.SetValue(dp, konwerter.ConvertFromInvariantString((string)wl.Attribute("Value")));
@@ -783,9 +809,9 @@ namespace DevExpress.Xpf.Grid
     // ---------------------------------------------------------------- widoki
 
     /// <summary>Widok siatki: ustawienia wyglądu (przechowywane) oraz eksport wierszy do pliku.</summary>
-    public class DataViewBase : Control
+    public partial class DataViewBase : Control
     {
-        public GridControl DataControl { get; internal set; }
+        internal GridControl DataControl { get; set; }
         public GridControl Grid => DataControl;
 
         public bool AllowEditing { get; set; } = true;

@@ -19,6 +19,9 @@ namespace DevExpress.Xpf.LayoutControl
         public object Header { get; set; }
         public DataTemplate HeaderTemplate { get; set; }
         public LayoutGroupView View { get; set; }
+
+        /// <summary>Wybrana zakładka grupy z widokiem Tabs (zaślepka pokazuje wszystkie elementy).</summary>
+        public int SelectedTabIndex { get; set; }
     }
 
     public class LayoutControl : LayoutGroup

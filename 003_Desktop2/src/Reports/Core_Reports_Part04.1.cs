@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Xml;
 using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
-using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.Parameters;

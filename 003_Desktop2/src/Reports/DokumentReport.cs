@@ -1,8 +1,6 @@
 using Desktop2.Helpers;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.Drawing;
-using DevExpress.Office.Utils;
-using DevExpress.Pdf;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Drawing;
 using DevExpress.XtraReports.Parameters;

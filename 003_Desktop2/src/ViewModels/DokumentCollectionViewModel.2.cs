@@ -7,7 +7,6 @@ using Desktop2.Printers;
 using DevExpress.Data.Filtering;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm;
-using DevExpress.XtraScheduler.Localization;
 using FakturaData;
 using Microsoft.Web.WebView2.Core;
 using System;

@@ -2,7 +2,6 @@
 using System;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Xpf.RichEdit;
 using FakturaData;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using DevExpress.Data;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Utils.Commands;
 using Desktop2;
 using Desktop2.Common;
 using Desktop2.Common.Utils;

@@ -5,7 +5,6 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Printing;
-using DevExpress.Xpf.Reporting;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 

@@ -15,7 +15,6 @@ using DevExpress.Data;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Printing;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
-using DevExpress.Xpf.RichEdit;
 using FakturaData;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;

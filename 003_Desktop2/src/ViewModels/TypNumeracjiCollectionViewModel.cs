@@ -3,7 +3,6 @@ using Desktop2.Common.Repository;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Spreadsheet;
 using FakturaData;
 using System.IO;
 using System.Timers;

@@ -4,7 +4,6 @@ using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Spreadsheet;
 using FakturaData;
 using System.IO;
 using System.Timers;

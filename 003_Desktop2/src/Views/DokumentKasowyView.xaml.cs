@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using DevExpress.Data;
 using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraPrinting.Native;
 using FakturaData;
 
 namespace Desktop2.Views

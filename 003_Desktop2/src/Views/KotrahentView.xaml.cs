@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 
 using DevExpress.Mvvm.UI;
-using DevExpress.Utils.Serializing.Helpers;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.VisualElements;
 using DevExpress.Xpf.Grid;

@@ -10,10 +10,8 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Core;
-using DevExpress.Utils.Serializing.Helpers;
 using FakturaData;
 using DevExpress.Xpf.NavBar;
-using DevExpress.XtraPrinting.Native;
 
 namespace Desktop2.Views
 {

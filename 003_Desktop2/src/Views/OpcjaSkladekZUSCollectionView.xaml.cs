@@ -1,5 +1,4 @@
 using System.Windows;
-using DevExpress.Printing.Native.PrintUI;
 using DevExpress.XtraPrinting;
 using Microsoft.Win32;
 using DevExpress.Xpf.Bars;
@@ -9,9 +8,6 @@ using DevExpress.Xpf.DocumentViewer;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Reports.UserDesigner.Extensions;
-using DevExpress.Xpf.Reports.UserDesigner.Services;
-using DevExpress.XtraSpreadsheet.Commands;
-using DevExpress.XtraPrinting.Native.Navigation;
 using System.Windows.Controls;
 using FVAT2025PRO.Helpers;
 

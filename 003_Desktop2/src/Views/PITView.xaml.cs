@@ -1,4 +1,3 @@
-using DevExpress.Utils.CommonDialogs.Internal;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Mvvm;

@@ -1,12 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using DevExpress.Charts.Native;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
-using DevExpress.XtraPrinting.Native;
 
 namespace Desktop2.Views
 {

@@ -1,6 +1,4 @@
-using DevExpress.Charts.Native;
 using DevExpress.Xpf.Editors.Filtering;
-using DevExpress.XtraPrinting.Native;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

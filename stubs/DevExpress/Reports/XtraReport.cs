@@ -39,6 +39,10 @@ namespace DevExpress.XtraReports.UI
         public ReportPrintOptions ReportPrintOptions { get; } = new ReportPrintOptions();
 
         internal override IEnumerable<XRControl> Children => Bands;
+
+        /// <summary>Raport nadrzędny: raportu podrzędnego (XRSubreport) albo raportu szczegółowego.</summary>
+        public XtraReport MasterReport
+            => this is XtraReport r && r.Podraport != null ? r.Podraport.RootReport : Parent?.RootReport;
     }
 
     public class DetailReportBand : XtraReportBase
@@ -60,6 +64,8 @@ namespace DevExpress.XtraReports.UI
         private float? pageWidth;
         private float? pageHeight;
         private PrintingSystemBase printingSystem;
+
+        internal XRSubreport Podraport { get; set; }
 
         public XtraReport()
         {

@@ -227,6 +227,8 @@ namespace DevExpress.XtraReports.UI
 
         public float RightF => LeftF + WidthF;
         public float BottomF => TopF + HeightF;
+        public int Right => (int)Math.Round(RightF);
+        public int Bottom => (int)Math.Round(BottomF);
 
         public PointF LocationF
         {
@@ -356,6 +358,7 @@ namespace DevExpress.XtraReports.UI
         public XRSummary Summary { get; set; } = new XRSummary();
         public DXStringTrimming TextTrimming { get; set; }
         public string TextFormatString { get; set; }
+        public string NavigateUrl { get; set; }
         public bool AutoWidth { get; set; }
         public float Angle { get; set; }
     }
@@ -401,7 +404,19 @@ namespace DevExpress.XtraReports.UI
 
     public class XRSubreport : XRControl
     {
-        public XtraReport ReportSource { get; set; }
+        private XtraReport reportSource;
+
+        /// <summary>Raport drukowany w miejscu kontrolki; jego MasterReport to raport tej kontrolki.</summary>
+        public XtraReport ReportSource
+        {
+            get => reportSource;
+            set
+            {
+                if (reportSource != null) reportSource.Podraport = null;
+                reportSource = value;
+                if (value != null) value.Podraport = this;
+            }
+        }
     }
 
     public class XRTableCell : XRLabel
@@ -409,6 +424,7 @@ namespace DevExpress.XtraReports.UI
         private float? width;
 
         public double Weight { get; set; } = 1d;
+        public int RowSpan { get; set; } = 1;
 
         public XRTableRow Row => Parent as XRTableRow;
 
@@ -640,8 +656,16 @@ namespace DevExpress.XtraReports.UI
         public bool RepeatEveryPage { get; set; }
     }
 
+    public enum GroupUnion
+    {
+        None,
+        WholePage,
+        WithFirstDetail
+    }
+
     public class GroupHeaderBand : GroupBand
     {
+        public GroupUnion GroupUnion { get; set; }
         public GroupFieldCollection GroupFields { get; } = new GroupFieldCollection();
     }
 

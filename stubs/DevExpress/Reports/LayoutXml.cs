@@ -103,6 +103,7 @@ namespace DevExpress.XtraReports.UI
                     raport.Bands.Add(pasmo);
                 }
                 pasmo.Controls.Clear();
+                if (pasmo is XtraReportBase podraport) podraport.Bands.Clear();
                 Ustaw(pasmo, eb);
                 foreach (var ec in eb.Elements("Control")) Dodaj(pasmo, WczytajKontrolke(ec));
             }
@@ -126,7 +127,8 @@ namespace DevExpress.XtraReports.UI
 
         private static void Dodaj(XRControl rodzic, XRControl dziecko)
         {
-            if (rodzic is XRTable t && dziecko is XRTableRow r) t.Rows.Add(r);
+            if (rodzic is XtraReportBase rb && dziecko is Band b) rb.Bands.Add(b);
+            else if (rodzic is XRTable t && dziecko is XRTableRow r) t.Rows.Add(r);
             else if (rodzic is XRTableRow w && dziecko is XRTableCell k) w.Cells.Add(k);
             else rodzic.Controls.Add(dziecko);
         }

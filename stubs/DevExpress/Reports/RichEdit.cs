@@ -115,3 +115,22 @@ namespace DevExpress.XtraRichEdit
         }
     }
 }
+
+namespace DevExpress.Xpf.RichEdit
+{
+    /// <summary>Edytor tekstu sformatowanego: wczytuje plik (RTF albo zwykły tekst) i trzyma jego tekst.</summary>
+    public class RichEditControl : System.Windows.Controls.Control
+    {
+        public string FileName { get; private set; }
+        public string Text { get; set; }
+
+        public void LoadDocument(string fileName)
+        {
+            string tresc = System.IO.File.ReadAllText(fileName);
+            FileName = fileName;
+            Text = tresc.TrimStart().StartsWith(@"{\rtf", StringComparison.Ordinal)
+                ? new DevExpress.XtraRichEdit.RichEditDocumentServer { RtfText = tresc }.Text
+                : tresc;
+        }
+    }
+}

@@ -151,23 +151,26 @@ namespace DevExpress.Drawing.Printing
         Landscape
     }
 
-    /// <summary>Wymiary papieru w setnych częściach cala (portret).</summary>
+    /// <summary>Wymiary papieru (portret) w setnych częściach cala.</summary>
     internal static class DXPaperSizes
     {
-        public static System.Drawing.Size GetSize(DXPaperKind kind)
+        internal static System.Drawing.SizeF GetSize(DXPaperKind kind)
         {
             switch (kind)
             {
-                case DXPaperKind.Letter: return new System.Drawing.Size(850, 1100);
-                case DXPaperKind.Legal: return new System.Drawing.Size(850, 1400);
-                case DXPaperKind.A3: return new System.Drawing.Size(1169, 1654);
-                case DXPaperKind.A5: return new System.Drawing.Size(583, 827);
-                case DXPaperKind.DLEnvelope: return new System.Drawing.Size(433, 866);
-                case DXPaperKind.C5Envelope: return new System.Drawing.Size(638, 902);
-                case DXPaperKind.C6Envelope: return new System.Drawing.Size(449, 638);
-                case DXPaperKind.B5Envelope: return new System.Drawing.Size(693, 984);
-                default: return new System.Drawing.Size(827, 1169);
+                case DXPaperKind.Letter: return new System.Drawing.SizeF(850, 1100);
+                case DXPaperKind.Legal: return new System.Drawing.SizeF(850, 1400);
+                case DXPaperKind.A3: return Mm(297, 420);
+                case DXPaperKind.A5: return Mm(148, 210);
+                case DXPaperKind.DLEnvelope: return Mm(110, 220);
+                case DXPaperKind.C5Envelope: return Mm(162, 229);
+                case DXPaperKind.C6Envelope: return Mm(114, 162);
+                case DXPaperKind.B5Envelope: return Mm(176, 250);
+                default: return Mm(210, 297);
             }
         }
+
+        private static System.Drawing.SizeF Mm(float szerokosc, float wysokosc)
+            => new System.Drawing.SizeF(szerokosc * 100f / 25.4f, wysokosc * 100f / 25.4f);
     }
 }

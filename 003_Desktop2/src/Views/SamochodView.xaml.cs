@@ -1,5 +1,3 @@
-using DevExpress.Charts.Native;
-using DevExpress.XtraPrinting.Native;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

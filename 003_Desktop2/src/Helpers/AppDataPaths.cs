@@ -29,9 +29,14 @@ namespace Desktop2.Helpers
         /// takes effect only at the next start.
         /// </summary>
         private static string LocalAppData =>
-            TrybPortable
+            KatalogBazowy ?? (TrybPortable
                 ? Path.Combine(AppContext.BaseDirectory, "Dane")
-                : Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                : Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+
+        /// <summary>
+        /// Katalog bazowy danych wskazany z zewnątrz (np. folder tymczasowy testu); null = jak wyżej.
+        /// </summary>
+        internal static string? KatalogBazowy { get; set; }
 
         /// <summary>
         /// Every path is built again on each read from the same base, so the portable switch

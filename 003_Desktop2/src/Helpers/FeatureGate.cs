@@ -4,7 +4,6 @@ using System.Text.Json;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Desktop2.Views.Core;
 
 namespace Desktop2.Helpers
 {

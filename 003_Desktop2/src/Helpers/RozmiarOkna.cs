@@ -48,7 +48,7 @@ public static class RozmiarOkna
     public static void PowiekszOsobneOkno(FrameworkElement widok, double szerokosc, double wysokosc)
     {
         Window? okno = Window.GetWindow(widok);
-        if (okno == null || Desktop2.OknaHelper.CzyOknoGlowne(okno)) return;
+        if (okno == null || OknaHelper.CzyOknoGlowne(okno)) return;
         okno.Width = szerokosc;
         okno.Height = wysokosc;
         var obszar = SystemParameters.WorkArea;
@@ -62,13 +62,13 @@ public static class RozmiarOkna
     public static void DopasujMaleOkno(FrameworkElement widok, double? wysokosc = null, double? szerokosc = null)
     {
         Window? okno = Window.GetWindow(widok);
-        if (okno == null || Desktop2.OknaHelper.CzyOknoGlowne(okno)) return;
+        if (okno == null || OknaHelper.CzyOknoGlowne(okno)) return;
         double wys = wysokosc ?? MalyEdytorWysokosc;
         double szer = szerokosc ?? MalyEdytorSzerokosc;
         PersystencjaOkien.SetPodpieto(okno, true);
         okno.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() =>
         {
-            if (Desktop2.OknaHelper.CzyOknoGlowne(okno)) return;
+            if (OknaHelper.CzyOknoGlowne(okno)) return;
             okno.WindowState = WindowState.Normal;
             okno.Width = szer;
             okno.Height = wys;

@@ -2423,6 +2423,18 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://belvetro.pl/")]
+        public string SerwerLicencjiUrl {
+            get {
+                return ((string)(this["SerwerLicencjiUrl"]));
+            }
+            set {
+                this["SerwerLicencjiUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool SkipNewDokumentPicker {
             get {

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using Desktop2;
+using Desktop2.Helpers;
+using FakturaData;
+using LicenseServer;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+namespace Backend.Tests.Start
+{
+    /// <summary>
+    /// Start programu bez interfejsu, w kolejności App.OnStartup, na tymczasowym folderze danych.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class StartProgramuTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "fd-start-" + Guid.NewGuid().ToString("N"));
+        private readonly string _poprzedniaBaza = ConnectionStringProvider.DbPath;
+        private readonly string _poprzedniSerwer = Desktop2.Properties.Settings.Default.SerwerLicencjiUrl;
+        private readonly string _poprzedniDostawca = Desktop2.Properties.Settings.Default.BazaProvider;
+
+        public StartProgramuTests()
+        {
+            AppDataPaths.KatalogBazowy = _folder;
+            ConnectionStringProvider.DbPath = Path.Combine(AppDataPaths.Root, ConnectionStringProvider.NazwaPliku);
+        }
+
+        public void Dispose()
+        {
+            AppDataPaths.KatalogBazowy = null;
+            ConnectionStringProvider.DbPath = _poprzedniaBaza;
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = _poprzedniSerwer;
+            Desktop2.Properties.Settings.Default.BazaProvider = _poprzedniDostawca;
+            SqliteConnection.ClearAllPools();
+            if (Directory.Exists(_folder))
+                Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void Start_lokalna_baza_utworzona_licencja_odrzucona_przez_serwer()
+        {
+            using var serwer = new SerwerLicencji();
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = serwer.Adres;
+            Desktop2.Properties.Settings.Default.BazaProvider = "";
+
+            UstawieniaZrodlaDanych.Init();
+            Assert.True(DataSourceConfig.IsLocal);
+
+            using (var ctx = new FakturaDBContext())
+            {
+                FakturaDbBootstrap.EnsureDatabase(ctx);
+                FakturaDBContext.EnsureSposobyRozliczenia(ctx);
+                FakturaDBContext.EnsureRodzajPodatnikaNazwy(ctx);
+                FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
+                FakturaDBContext.EnsureSzablonyEmailDomyslne(ctx);
+                FakturaDBInitializer.UzupelnijKraje(ctx);
+                FakturaDBContext.EnsureDocumentTypes(ctx);
+                FakturaDBContext.EnsurePaymentTypes(ctx);
+                FakturaDBContext.EnsureProfileUprawnien(ctx);
+                FakturaDBContext.EnsureZrodlaDanychWspierane(ctx);
+            }
+            Assert.True(File.Exists(Path.Combine(_folder, "DalneMex", "FVAT2027", "FakturaData.db")));
+            using (var ctx = new FakturaDBContext())
+            {
+                Assert.True(ctx.TypyDokumentow.Any());
+                Assert.True(ctx.FormyPlatnosci.Any());
+                Assert.True(ctx.Profile.Any(p => p.CzyAdministrator));
+            }
+
+            // Pierwsze uruchomienie: bez NIP program pokazuje rejestrację.
+            LicenseInfo lic = LicenseService.Instance.CheckLicense();
+            Assert.False(lic.IsActive);
+            Assert.True(string.IsNullOrEmpty(lic.NIP));
+
+            // Rejestracja: serwer odmawia licencji, program działa jako demo.
+            LicenseInfo zarejestrowana = LicenseService.Instance.RegisterOnline("5260250274", "biuro@firma.pl");
+            Assert.NotNull(zarejestrowana);
+            Assert.False(zarejestrowana.IsActive);
+            Assert.True(zarejestrowana.IsDemo);
+            Assert.Equal(SerwerLicencji.DniDemo, zarejestrowana.DniDoKoncaDemo);
+            Assert.Equal(DateTime.Today, serwer.DataRejestracji("5260250274"));
+
+            // Następny start: NIP zapamiętany, licencja sprawdzona na serwerze — nadal nieaktywna.
+            lic = LicenseService.Instance.CheckLicense();
+            Assert.Equal("5260250274", lic.NIP);
+            Assert.False(lic.IsActive);
+        }
+
+        [Fact]
+        public void Po_okresie_probnym_serwer_daje_licencje_wygasla()
+        {
+            using var serwer = new SerwerLicencji(new System.Collections.Generic.Dictionary<string, DateTime> { ["5260250274"] = DateTime.Today.AddDays(-40) });
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = serwer.Adres;
+
+            LicenseInfo lic = LicenseService.Instance.RegisterOnline("5260250274", "biuro@firma.pl");
+
+            Assert.True(lic.IsExpired);
+            Assert.False(lic.IsActive);
+            Assert.Equal(0, lic.DniDoKoncaDemo);
+        }
+
+        [Fact]
+        public void Zapisana_kopia_ze_statusem_Active_nie_daje_licencji_bez_serwera()
+        {
+            Directory.CreateDirectory(AppDataPaths.LicenseFolder);
+            File.WriteAllText(Path.Combine(AppDataPaths.LicenseFolder, "licencja.dat"),
+                "{\"status\":\"Active\",\"nip\":\"5260250274\",\"numerLicencji\":\"X\"}");
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = "http://127.0.0.1:9/";
+
+            Assert.False(LicenseService.Instance.GetCachedLicenseForStartup().IsActive);
+            LicenseInfo lic = LicenseService.Instance.CheckLicense();
+
+            Assert.False(lic.IsActive);
+            Assert.Equal("5260250274", lic.NIP);
+        }
+
+        [Fact]
+        public void Rejestracja_bez_serwera_zwraca_null_z_opisem_bledu()
+        {
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = "http://127.0.0.1:9/";
+
+            LicenseInfo lic = LicenseService.Instance.RegisterOnline("5260250274", "biuro@firma.pl");
+
+            Assert.Null(lic);
+            Assert.False(string.IsNullOrWhiteSpace(LicenseService.Instance.LastOnlineError));
+            Assert.False(LicenseService.Instance.CurrentLicense.IsActive);
+        }
+    }
+}

@@ -527,7 +527,7 @@ namespace Desktop2
                     ctx.Logi.Add(new FakturaData.Log()
                     {
                         Name = "Zakonczenie pracy programu",
-                        TypZdarzeniaEnum = TypZdarzeniaEnum.INFO,
+                        TypZdarzeniaEnum = TypZdarzeniaEnum.ZakonczenieProgramu,
                         DataOperacji = System.DateTime.Now
                     });
                     ctx.SaveChanges();

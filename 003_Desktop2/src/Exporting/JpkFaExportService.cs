@@ -129,12 +129,11 @@ namespace Desktop2.Exporting {
                 var wartoscBrutto = dok.WartoscBrutto;
 
                 string rodzaj  = GetRodzajFaktury(typ);
-                bool isKorekta = typ == TypyDokumentowEnum.FM_Korekta;
-                bool isZaliczka = typ == TypyDokumentowEnum.FM_FakturaZaliczkowa;
-                bool czyP22 = typ == TypyDokumentowEnum.FM_FakturaRR;
-                bool czyPlatnikVat = typ == TypyDokumentowEnum.FM_FakturaZwykla
-                                  || typ == TypyDokumentowEnum.FM_FakturaVat;
-                bool czyP20 = typ == TypyDokumentowEnum.FVAT;
+                bool isKorekta = typ == TypyDokumentowEnum.FKorekta;
+                bool isZaliczka = typ == TypyDokumentowEnum.Fzaliczkowa;
+                bool czyP22 = typ == TypyDokumentowEnum.FRR;
+                bool czyPlatnikVat = typ == TypyDokumentowEnum.FVSprzedaz;
+                bool czyP20 = typ == TypyDokumentowEnum.FVSprzedaz;
                 bool czyMetodaKasowa = dok.OznMP || ContainsWycena(dok.Uwagi, "metoda kasowa");
                 bool czyVatMarza = dok.OznSamofakturowanie || ContainsWycena(dok.Uwagi, "samofakturowanie");
                 // The prefix "odwrotne obci" is matched so that any ending of the phrase counts.
@@ -575,8 +574,8 @@ namespace Desktop2.Exporting {
         static string GetRodzajFaktury(TypyDokumentowEnum typ) {
             switch (typ) {
             // Every other type is exported as "VAT".
-            case TypyDokumentowEnum.FM_Korekta:                         return "KOREKTA";
-            case TypyDokumentowEnum.FM_FakturaZaliczkowa:               return "ZAL";
+            case TypyDokumentowEnum.FKorekta:                         return "KOREKTA";
+            case TypyDokumentowEnum.Fzaliczkowa:               return "ZAL";
             default:                                                    return "VAT";
             }
         }

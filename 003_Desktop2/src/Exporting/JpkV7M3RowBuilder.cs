@@ -59,7 +59,7 @@ internal static class JpkV7M3RowBuilder
         var sposob = dok.SposobRozliczenia?.Name ?? string.Empty;
         // TypDokumentu
         if (dok.OznFP) model.TypDokumentu = "FP";
-        else if (typ == TypyDokumentowEnum.FakturaWewnetrzna || sposob.StartsWith("WEW")) model.TypDokumentu = "WEW";
+        else if (typ == TypyDokumentowEnum.Fwewnetrzna || sposob.StartsWith("WEW")) model.TypDokumentu = "WEW";
         else if (sposob.StartsWith("RO")) model.TypDokumentu = "RO";
 
         // GTU flags
@@ -137,28 +137,27 @@ internal static class JpkV7M3RowBuilder
 
         // Branches are exclusive and the first match wins. Receipt and simplified bill types are
         // checked before reverse charge and foreign buyer.
-        if (typ == TypyDokumentowEnum.ParagonZGodnoscia)
+        if (typ == TypyDokumentowEnum.Paragon)
         {
             model.DodajKwote("K_23", netto);
             model.DodajKwote("K_24", vat);
             // For a foreign buyer, the receipt VAT goes to K_35 as well as K_24.
             if (isNabywcaZagraniczny) model.DodajKwote("K_35", vat);
         }
-        else if (typ == TypyDokumentowEnum.ParagonBezGodnosci)
+        else if (typ == TypyDokumentowEnum.Paragon)
         {
             model.DodajKwote("K_21", netto);
         }
-        else if (typ == TypyDokumentowEnum.RachunekUproszczonyFaZaliczkowa
-              || typ == TypyDokumentowEnum.RachunekUproszczony)
+        else if (typ == TypyDokumentowEnum.Rachunek)
         {
             model.DodajKwote("K_22", netto);
-            if (typ == TypyDokumentowEnum.RachunekUproszczony)
+            if (typ == TypyDokumentowEnum.Rachunek)
             {
                 model.DodajKwote("K_31", netto);
                 model.DodajKwote("K_32", vat);
             }
         }
-        else if (typ == TypyDokumentowEnum.KorektaRachunkuUproszczonego)
+        else if (typ == TypyDokumentowEnum.FKorekta)
         {
             model.DodajKwote("K_27", netto);
             model.DodajKwote("K_28", vat);
@@ -187,7 +186,7 @@ internal static class JpkV7M3RowBuilder
             model.DodajKwote("K_20", g.Vat23);
 
             // Korekta 68/69: corrections for rates 5/8/23 on correcting invoices
-            if (typ == TypyDokumentowEnum.FakturaKorygujaca)
+            if (typ == TypyDokumentowEnum.FKorekta)
             {
                 // Only positions linked to an original count. Each difference is rounded before
                 // summing, for example 0.125 becomes 0.13. These totals are plain properties, so
@@ -207,7 +206,7 @@ internal static class JpkV7M3RowBuilder
 
         // Added regardless of which money branch ran. The margin total is gross: 100 net plus 23
         // VAT gives 123.
-        if (typ == TypyDokumentowEnum.FakturaMarza || dok.OznMarza || dok.OznMR_UZ || isBiuro || isUsedGoods)
+        if (typ == TypyDokumentowEnum.Fmarza || dok.OznMarza || dok.OznMR_UZ || isBiuro || isUsedGoods)
             model.DodajKwote("SprzedazVAT_Marza", netto + vat);
 
         return model;
@@ -247,9 +246,9 @@ internal static class JpkV7M3RowBuilder
         var typ = dok.TypDokumentu?.TypyDokumentowEnum;
 
         // Zakup: Typ dokumentu
-        if (typ == TypyDokumentowEnum.FakturaWewnetrzna || sposob.StartsWith("WEW"))
+        if (typ == TypyDokumentowEnum.Fwewnetrzna || sposob.StartsWith("WEW"))
             model.DokumentZakupu = "WEW";
-        else if (typ == TypyDokumentowEnum.RachunekVAT_RR || sposob.StartsWith("VAT_RR"))
+        else if (typ == TypyDokumentowEnum.FRR || sposob.StartsWith("VAT_RR"))
             model.DokumentZakupu = "VAT_RR";
         else if (sposob.StartsWith("MK"))
             model.DokumentZakupu = "MK";
@@ -270,7 +269,7 @@ internal static class JpkV7M3RowBuilder
         }
 
         // Uses the VAT after any 50% halving.
-        if (typ == TypyDokumentowEnum.FakturaMarza || dok.OznMarza || sposob.Contains("marży"))
+        if (typ == TypyDokumentowEnum.Fmarza || dok.OznMarza || sposob.Contains("marży"))
             model.DodajKwote("ZakupVAT_Marza", netto + vat);
 
         return model;

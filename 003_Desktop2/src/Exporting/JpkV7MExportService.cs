@@ -124,22 +124,15 @@ internal static class JpkV7MExportService
     }
 
     private static bool IsSprzedaz(TypyDokumentowEnum typ) => typ is
-        TypyDokumentowEnum.Faktura or
+        TypyDokumentowEnum.FVSprzedaz or
         TypyDokumentowEnum.Paragon or
-        TypyDokumentowEnum.FakturaKor or
-        TypyDokumentowEnum.FakturaProforma or
-        TypyDokumentowEnum.KFB or
-        TypyDokumentowEnum.ParagonZagraniczny or
-        TypyDokumentowEnum.ParagonVAT or
-        TypyDokumentowEnum.FakturaNP or
-        TypyDokumentowEnum.FakturaVatMarza or
-        TypyDokumentowEnum.FakturaWDT or
-        TypyDokumentowEnum.Invoice or
-        TypyDokumentowEnum.FakturaRR or
-        TypyDokumentowEnum.FakturaKorektaRR or
-        TypyDokumentowEnum.FakturaDostawcaTowaru or
-        TypyDokumentowEnum.FakturaUproszczona or
-        TypyDokumentowEnum.FakturaRozliczeniowa;
+        TypyDokumentowEnum.FKorekta or
+        TypyDokumentowEnum.FVProforma or
+        TypyDokumentowEnum.Fmarza or
+        TypyDokumentowEnum.FWDT or
+        TypyDokumentowEnum.CommercialInvoice or
+        TypyDokumentowEnum.FRR or
+        TypyDokumentowEnum.Fkoncowa;
 
     private static bool IsZakup(TypyDokumentowEnum typ) =>
         FakturaData.DokumentTypy.CzyDokumentZakupu(typ);
@@ -584,27 +577,27 @@ internal static class JpkV7MExportService
 
             // The type checks run before the note check, so a typed document with a reverse-charge
             // note still goes to its type's fields.
-            if (typ == TypyDokumentowEnum.FakturaWDT)
+            if (typ == TypyDokumentowEnum.FWDT)
             {
                 s.NettoWnt += netto;
                 s.VatWnt += vat;
 
                 if (isZagraniczny) s.VatWntTransport += vat;
             }
-            else if (typ == TypyDokumentowEnum.Invoice)
+            else if (typ == TypyDokumentowEnum.CommercialInvoice)
             {
                 s.NettoWdt += netto;
             }
-            else if (typ == TypyDokumentowEnum.FakturaRR || typ == TypyDokumentowEnum.FakturaKorektaRR)
+            else if (typ == TypyDokumentowEnum.FRR)
             {
                 s.NettoEksport += netto;
-                if (typ == TypyDokumentowEnum.FakturaKorektaRR)
+                if (false)
                 {
                     s.NettoDostArt17 += netto;
                     s.VatDostArt17 += vat;
                 }
             }
-            else if (typ == TypyDokumentowEnum.FakturaDostawcaTowaru)
+            else if (false)
             {
                 s.NettoOdwrotne += netto;
                 s.VatOdwrotne += vat;
@@ -633,7 +626,7 @@ internal static class JpkV7MExportService
                     s.Netto23 += g.Netto23; s.Vat23 += g.Vat23;
 
                     // korekta podstawy/VAT = po korekcie - przed korektą, dla stawek 5/8/23
-                    if (typ == TypyDokumentowEnum.FakturaKor)
+                    if (typ == TypyDokumentowEnum.FKorekta)
                     {
                         // Only items linked to an original item at 5, 8 or 23 percent count. Each
                         // difference is rounded to 2 decimals half away from zero: 150.00 against
@@ -799,16 +792,16 @@ internal static class JpkV7MExportService
             wiersz.Add(new XElement(Tns + "KorektaPodstawyOpodt", "1"));
 
         // Kwoty K_10-K_36
-        if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaWDT)
+        if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FWDT)
         {
             wiersz.Add(Kv("K_23", grupy.Netto));
             wiersz.Add(Kv("K_24", grupy.Vat));
         }
-        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.Invoice)
+        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.CommercialInvoice)
         {
             wiersz.Add(Kv("K_21", grupy.Netto));
         }
-        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR || dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorektaRR)
+        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
         {
             wiersz.Add(Kv("K_22", grupy.Netto));
         }

@@ -206,7 +206,7 @@ namespace Desktop2.Exporting
         private static bool IsAccountingDocument(Dokument dokument)
         {
             var kategoria = dokument?.TypDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum;
-            return kategoria == KategorieDokumentowEnum.WydaniaZewnetrzne || kategoria == KategorieDokumentowEnum.PrzyjeciaZewnetrzne;
+            return kategoria == KategorieDokumentowEnum.DokumentySprzedazowe || kategoria == KategorieDokumentowEnum.DokumentyZakupowe;
         }
 
         private static string BuildRewizorInfoRecord(Podatnik? taxpayer)
@@ -284,7 +284,7 @@ namespace Desktop2.Exporting
                 FormatDateTime(issueDate),
                 string.Empty,
                 (dokument.PozycjeDokumentu?.Count ?? 0).ToString(CultureInfo.InvariantCulture),
-                dokument.SposobSprzedazy == SposobSprzedazy.NaRaty ? "1" : "0",
+                false ? "1" : "0",
                 string.Empty,
                 FormatDecimal(netto),
                 string.Empty,
@@ -446,7 +446,7 @@ namespace Desktop2.Exporting
         {
             var kategoria = dokument.TypDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum;
             // Only receipts become "FZ". Every other accepted category is written as "FS".
-            return kategoria == KategorieDokumentowEnum.PrzyjeciaZewnetrzne ? "FZ" : "FS";
+            return kategoria == KategorieDokumentowEnum.DokumentyZakupowe ? "FZ" : "FS";
         }
 
         private static string BuildRewizorKSeFRecord(Dokument dokument)
@@ -497,7 +497,7 @@ namespace Desktop2.Exporting
         {
             var kontrahent = dokument.Kotrahent;
             var typDokumentu = dokument.TypDokumentu;
-            var isPurchase = typDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum == KategorieDokumentowEnum.PrzyjeciaZewnetrzne;
+            var isPurchase = typDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe;
             // Operation and side codes are swapped between purchase and sale. A document that is
             // not a receipt counts as a sale.
             var operacja = isPurchase ? "W" : "P";

@@ -45,7 +45,7 @@ namespace Desktop2.Helpers
                     // Bez profilu: administrator w starym modelu typów użytkownika
                     // ma pełny dostęp, pozostali dostają profil systemowy „Pracownik”.
                     var typ = db.TypyUzytkownikow.FirstOrDefault(t => t.TypUzytkownikaID == uzytkownik.TypUzytkownikaID);
-                    if (typ?.TypUzytkownikaEnum == TypUzytkownikaEnum.Admin) { _czyAdministrator = true; return; }
+                    if (typ?.TypUzytkownikaEnum == TypUzytkownikaEnum.Administrator) { _czyAdministrator = true; return; }
                     profil = db.Profile.FirstOrDefault(p => p.Name == "Pracownik" && p.CzySystemowy);
                 }
                 if (profil == null || profil.CzyAdministrator)
@@ -96,7 +96,7 @@ namespace Desktop2.Helpers
         public static bool MaDostepDoModulu(ModulAplikacji modul)
         {
             if (_czyAdministrator || _dozwolone == null) return true;
-            if (modul == ModulAplikacji.SzybkiDostep || modul == ModulAplikacji.Szkolenie) return true;
+            if (false) return true;
             return _dozwolone.Contains(modul);
         }
 

@@ -21,12 +21,12 @@ namespace Desktop2.Helpers
         {
             switch (typ)
             {
-                case TypWezwaniaEnum.WezwanieDoZaplaty:
-                    return SzablonEmailTyp.WezwaniePoTerminie;
-                case TypWezwaniaEnum.OstatecznePrzedsadowe:
-                    return SzablonEmailTyp.WezwanieOstateczne;
+                case TypWezwaniaEnum.Wezwanie:
+                    return SzablonEmailTyp.WezwaniaWezwanie;
+                case TypWezwaniaEnum.WezwanieOstateczne:
+                    return SzablonEmailTyp.WezwaniaOstateczne;
                 default:
-                    return SzablonEmailTyp.WezwaniePrzypomnienie;
+                    return SzablonEmailTyp.WezwaniaPrzypomnienie;
             }
         }
 
@@ -150,10 +150,10 @@ namespace Desktop2.Helpers
         {
             switch (typ)
             {
-                case SzablonEmailTyp.Wezwanie:
-                case SzablonEmailTyp.WezwaniePrzypomnienie:
-                case SzablonEmailTyp.WezwaniePoTerminie:
-                case SzablonEmailTyp.WezwanieOstateczne:
+                case SzablonEmailTyp.Wezwania:
+                case SzablonEmailTyp.WezwaniaPrzypomnienie:
+                case SzablonEmailTyp.WezwaniaWezwanie:
+                case SzablonEmailTyp.WezwaniaOstateczne:
                     return "Wezwania";
                 default:
                     return "Dokumenty";
@@ -191,13 +191,13 @@ namespace Desktop2.Helpers
             {
                 switch (kat.Value)
                 {
-                    case KategorieDokumentowEnum.Sprzedaz:
-                        return SzablonEmailTyp.DokumentSprzedazy;
-                    case KategorieDokumentowEnum.Zamowienia:
-                        return SzablonEmailTyp.ZamowieniaDostaw;
-                    case KategorieDokumentowEnum.Magazyn:
+                    case KategorieDokumentowEnum.DokumentySprzedazowe:
+                        return SzablonEmailTyp.DokumentySprzedazy;
+                    case KategorieDokumentowEnum.DokumentyZamowienia:
+                        return SzablonEmailTyp.Zamowienia;
+                    case KategorieDokumentowEnum.DokumentyMagazynowe:
                         return SzablonEmailTyp.DokumentyMagazynowe;
-                    case KategorieDokumentowEnum.Kasa:
+                    case KategorieDokumentowEnum.DokumentyKasowe:
                         return SzablonEmailTyp.DokumentyKasowe;
                 }
             }
@@ -456,11 +456,11 @@ namespace Desktop2.Helpers
         public static readonly OpcjaTypu[] OpcjeTypow = new OpcjaTypu[]
         {
             new OpcjaTypu { Wartosc = SzablonEmailTyp.Ogolny, Nazwa = "Ogólny" },
-            new OpcjaTypu { Wartosc = SzablonEmailTyp.DokumentSprzedazy, Nazwa = "Dokumenty sprzedaży" },
-            new OpcjaTypu { Wartosc = SzablonEmailTyp.ZamowieniaDostaw, Nazwa = "Dok. zamówień" },
-            new OpcjaTypu { Wartosc = SzablonEmailTyp.WezwaniePrzypomnienie, Nazwa = "Wezwania: przypomnienie" },
-            new OpcjaTypu { Wartosc = SzablonEmailTyp.WezwaniePoTerminie, Nazwa = "Wezwania: wezwanie do zapłaty" },
-            new OpcjaTypu { Wartosc = SzablonEmailTyp.WezwanieOstateczne, Nazwa = "Wezwania: ostateczne wezwanie" },
+            new OpcjaTypu { Wartosc = SzablonEmailTyp.DokumentySprzedazy, Nazwa = "Dokumenty sprzedaży" },
+            new OpcjaTypu { Wartosc = SzablonEmailTyp.Zamowienia, Nazwa = "Dok. zamówień" },
+            new OpcjaTypu { Wartosc = SzablonEmailTyp.WezwaniaPrzypomnienie, Nazwa = "Wezwania: przypomnienie" },
+            new OpcjaTypu { Wartosc = SzablonEmailTyp.WezwaniaWezwanie, Nazwa = "Wezwania: wezwanie do zapłaty" },
+            new OpcjaTypu { Wartosc = SzablonEmailTyp.WezwaniaOstateczne, Nazwa = "Wezwania: ostateczne wezwanie" },
             new OpcjaTypu { Wartosc = SzablonEmailTyp.ZestawieniaDokumentow, Nazwa = "Zestawienia dok." },
             new OpcjaTypu { Wartosc = SzablonEmailTyp.DokumentyMagazynowe, Nazwa = "Dok. magazynowe" },
             new OpcjaTypu { Wartosc = SzablonEmailTyp.DokumentyKasowe, Nazwa = "Dok. kasowe" },

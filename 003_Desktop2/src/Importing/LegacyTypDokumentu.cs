@@ -25,41 +25,41 @@ namespace Desktop2.Importing
             u = Regex.Replace(u, @"\s+", " "); // scala wielokrotne odstepy
 
             // The first matching rule wins, so the order of these checks decides the result.
-            if (u == "wz" || u.Contains("wydanie zewnetrzne")) return TypyDokumentowEnum.WydanieZewnetrzne;
-            if (u == "pz" || u.Contains("przyjecie zewnetrzne")) return TypyDokumentowEnum.PrzyjecieZewnetrzne;
+            if (u == "wz" || u.Contains("wydanie zewnetrzne")) return TypyDokumentowEnum.WZ;
+            if (u == "pz" || u.Contains("przyjecie zewnetrzne")) return TypyDokumentowEnum.PZ;
             // "commercial" is checked before "proforma", so a commercial pro forma becomes
             // CommercialInvoicePro and not ProFormaInvoice.
-            if (u.Contains("commercial")) return u.Contains("proforma") || u.Contains("pro-forma") ? TypyDokumentowEnum.CommercialInvoicePro : TypyDokumentowEnum.CommercialInvoice;
-            if (u.Contains("proforma") || u.Contains("pro-forma")) return TypyDokumentowEnum.ProFormaInvoice;
+            if (u.Contains("commercial")) return u.Contains("proforma") || u.Contains("pro-forma") ? TypyDokumentowEnum.CommercialInvoiceProforma : TypyDokumentowEnum.CommercialInvoice;
+            if (u.Contains("proforma") || u.Contains("pro-forma")) return TypyDokumentowEnum.FVProforma;
             // "korekt" is checked before "zaliczk" and "konc", so a correction of an advance
             // invoice becomes KorektaSprzedazy.
-            if (u.Contains("korekt")) return TypyDokumentowEnum.KorektaSprzedazy;
-            if (u.Contains("zaliczk")) return TypyDokumentowEnum.FakturaZaliczkowa;
-            if (u.Contains("konc")) return TypyDokumentowEnum.FakturaKoncowa;
+            if (u.Contains("korekt")) return TypyDokumentowEnum.FKorekta;
+            if (u.Contains("zaliczk")) return TypyDokumentowEnum.Fzaliczkowa;
+            if (u.Contains("konc")) return TypyDokumentowEnum.Fkoncowa;
             // Word boundaries mean "rr" matches only as a separate word.
-            if (RrRegex.IsMatch(u)) return TypyDokumentowEnum.FakturaRR;
-            if (u.Contains("faktura mp") || u.Contains("metoda kasowa")) return TypyDokumentowEnum.FakturaKasowa;
-            if (u.Contains("marz")) return TypyDokumentowEnum.FakturaVATMarza;
+            if (RrRegex.IsMatch(u)) return TypyDokumentowEnum.FRR;
+            if (u.Contains("faktura mp") || u.Contains("metoda kasowa")) return TypyDokumentowEnum.FVMP;
+            if (u.Contains("marz")) return TypyDokumentowEnum.Fmarza;
             // This must come before the general "wewnetrzn" check below, which would otherwise
             // catch it.
             if (u.Contains("dowod wewnetrzn")) return TypyDokumentowEnum.DowodWewnetrzny;
-            if (u.Contains("zlecenie")) return TypyDokumentowEnum.ZlecenieNaDostawe;
-            if (u.Contains("wewnetrzn")) return TypyDokumentowEnum.DokumentWewnetrzny;
-            if (u.Contains("eksport")) return TypyDokumentowEnum.FakturaEksportowa;
-            if (u.Contains("wdt")) return TypyDokumentowEnum.FakturaWDT;
-            if (u.Contains("wnt")) return TypyDokumentowEnum.FakturaWNT;
-            if (u.Contains("zbiorcz")) return TypyDokumentowEnum.FakturaZbiorcza;
+            if (u.Contains("zlecenie")) return TypyDokumentowEnum.ZamowienieDlaDostawcy;
+            if (u.Contains("wewnetrzn")) return TypyDokumentowEnum.DowodWewnetrzny;
+            if (u.Contains("eksport")) return TypyDokumentowEnum.Feksportowa;
+            if (u.Contains("wdt")) return TypyDokumentowEnum.FWDT;
+            if (u.Contains("wnt")) return TypyDokumentowEnum.FWNT;
+            if (u.Contains("zbiorcz")) return TypyDokumentowEnum.Fzbiorcza;
             if (u.Contains("zlom")) return TypyDokumentowEnum.FakturaZlom;
-            if (u.Contains("refakt")) return TypyDokumentowEnum.FakturaRefaktura;
+            if (u.Contains("refakt")) return TypyDokumentowEnum.Refaktura;
             // Paragon is checked before rachunek. Both are checked before the general "zakup" and
             // "faktura" rules, so "rachunek zakupu" does not become FakturaZakup.
-            if (u.Contains("paragon")) return u.Contains("zakup") ? TypyDokumentowEnum.ParagonZakup : TypyDokumentowEnum.Paragon;
-            if (u.Contains("rachunek")) return u.Contains("zakup") ? TypyDokumentowEnum.RachunekZakup : TypyDokumentowEnum.RachunekSprzedazy;
-            if (u.Contains("zamow")) return u.Contains("dostawc") ? TypyDokumentowEnum.ZamowienieDostawcy : TypyDokumentowEnum.ZamowienieOdbiorcy;
-            if (u.Contains("oferta")) return TypyDokumentowEnum.OfertaHandlowa;
-            if (u.Contains("zakup")) return TypyDokumentowEnum.FakturaZakup;
+            if (u.Contains("paragon")) return u.Contains("zakup") ? TypyDokumentowEnum.ParagonZakupu : TypyDokumentowEnum.Paragon;
+            if (u.Contains("rachunek")) return u.Contains("zakup") ? TypyDokumentowEnum.RachunekZakupu : TypyDokumentowEnum.Rachunek;
+            if (u.Contains("zamow")) return u.Contains("dostawc") ? TypyDokumentowEnum.ZamowienieDlaDostawcy : TypyDokumentowEnum.ZamowienieOdKlienta;
+            if (u.Contains("oferta")) return TypyDokumentowEnum.Oferta;
+            if (u.Contains("zakup")) return TypyDokumentowEnum.FVZakup;
             // "faktura" is the last fallback. Text matching no rule gives null.
-            if (u.Contains("faktura")) return TypyDokumentowEnum.FakturaVAT;
+            if (u.Contains("faktura")) return TypyDokumentowEnum.FVSprzedaz;
             return null;
         }
 
@@ -69,33 +69,33 @@ namespace Desktop2.Importing
             // Only indices 1 to 27 map. 0 and any other value give null.
             switch (indeks)
             {
-                case 1: return TypyDokumentowEnum.FakturaVAT;
-                case 2: return TypyDokumentowEnum.FakturaKasowa;
-                case 3: return TypyDokumentowEnum.ProFormaInvoice;
-                case 4: return TypyDokumentowEnum.KorektaSprzedazy;
-                case 5: return TypyDokumentowEnum.FakturaZaliczkowa;
-                case 6: return TypyDokumentowEnum.FakturaKoncowa;
-                case 7: return TypyDokumentowEnum.FakturaRR;
-                case 8: return TypyDokumentowEnum.FakturaEksportowa;
-                case 9: return TypyDokumentowEnum.RachunekSprzedazy;
+                case 1: return TypyDokumentowEnum.FVSprzedaz;
+                case 2: return TypyDokumentowEnum.FVMP;
+                case 3: return TypyDokumentowEnum.FVProforma;
+                case 4: return TypyDokumentowEnum.FKorekta;
+                case 5: return TypyDokumentowEnum.Fzaliczkowa;
+                case 6: return TypyDokumentowEnum.Fkoncowa;
+                case 7: return TypyDokumentowEnum.FRR;
+                case 8: return TypyDokumentowEnum.Feksportowa;
+                case 9: return TypyDokumentowEnum.Rachunek;
                 case 10: return TypyDokumentowEnum.Paragon;
                 case 11: return TypyDokumentowEnum.CommercialInvoice;
-                case 12: return TypyDokumentowEnum.CommercialInvoicePro;
-                case 13: return TypyDokumentowEnum.FakturaZakup;
-                case 14: return TypyDokumentowEnum.FakturaVATMarza;
-                case 15: return TypyDokumentowEnum.DokumentWewnetrzny;
-                case 16: return TypyDokumentowEnum.ZamowienieOdbiorcy;
-                case 17: return TypyDokumentowEnum.ZamowienieDostawcy;
-                case 18: return TypyDokumentowEnum.ZlecenieNaDostawe;
-                case 19: return TypyDokumentowEnum.OfertaHandlowa;
-                case 20: return TypyDokumentowEnum.FakturaWDT;
-                case 21: return TypyDokumentowEnum.FakturaWNT;
-                case 22: return TypyDokumentowEnum.FakturaZbiorcza;
-                case 23: return TypyDokumentowEnum.RachunekZakup;
-                case 24: return TypyDokumentowEnum.ParagonZakup;
+                case 12: return TypyDokumentowEnum.CommercialInvoiceProforma;
+                case 13: return TypyDokumentowEnum.FVZakup;
+                case 14: return TypyDokumentowEnum.Fmarza;
+                case 15: return TypyDokumentowEnum.DowodWewnetrzny;
+                case 16: return TypyDokumentowEnum.ZamowienieOdKlienta;
+                case 17: return TypyDokumentowEnum.ZamowienieDlaDostawcy;
+                case 18: return TypyDokumentowEnum.ZamowienieDlaDostawcy;
+                case 19: return TypyDokumentowEnum.Oferta;
+                case 20: return TypyDokumentowEnum.FWDT;
+                case 21: return TypyDokumentowEnum.FWNT;
+                case 22: return TypyDokumentowEnum.Fzbiorcza;
+                case 23: return TypyDokumentowEnum.RachunekZakupu;
+                case 24: return TypyDokumentowEnum.ParagonZakupu;
                 case 25: return TypyDokumentowEnum.DowodWewnetrzny;
                 case 26: return TypyDokumentowEnum.FakturaZlom;
-                case 27: return TypyDokumentowEnum.FakturaRefaktura;
+                case 27: return TypyDokumentowEnum.Refaktura;
                 default: return null;
             }
         }

@@ -62,33 +62,32 @@ internal static class Vb6FlatFileExporter
     // Przedrostek nazwy pliku wg typu dokumentu; domyślnie "faktura_".
     private static string PodajPrzedrostekFkt(TypyDokumentowEnum? typ) => typ switch
     {
-        TypyDokumentowEnum.FakturaVat => "faktura_",
-        TypyDokumentowEnum.FakturaMarza => "fakturamp_",
-        TypyDokumentowEnum.FakturaProforma => "fakturaproforma_",
-        TypyDokumentowEnum.KFaktura => "fakturakorekta_",
-        TypyDokumentowEnum.FakturaZaliczkowa => "fakturazaliczkowa_",
-        TypyDokumentowEnum.FakturaKoncowa => "fakturakoncowa_",
-        TypyDokumentowEnum.FakturaRR => "fakturarr_",
-        TypyDokumentowEnum.FakturaEksportowa => "fakturaeksportowa_",
+        TypyDokumentowEnum.FVSprzedaz => "faktura_",
+        TypyDokumentowEnum.FVProforma => "fakturaproforma_",
+        TypyDokumentowEnum.FKorekta => "fakturakorekta_",
+        TypyDokumentowEnum.Fzaliczkowa => "fakturazaliczkowa_",
+        TypyDokumentowEnum.Fkoncowa => "fakturakoncowa_",
+        TypyDokumentowEnum.FRR => "fakturarr_",
+        TypyDokumentowEnum.Feksportowa => "fakturaeksportowa_",
         TypyDokumentowEnum.Rachunek => "rachunek_",
         TypyDokumentowEnum.Paragon => "paragon_",
-        TypyDokumentowEnum.CommercialUnlimitedInvoice => "commercial_",
-        TypyDokumentowEnum.CommercialUnlimitedInvoiceProforma => "commercialproforma_",
-        TypyDokumentowEnum.FakturaZakupu => "fakturazakupu_",
-        TypyDokumentowEnum.FakturaVat_Marza => "fakturamarza_",
-        TypyDokumentowEnum.FakturaWewnetrzna => "fakturawewn_",
+        TypyDokumentowEnum.CommercialInvoice => "commercial_",
+        TypyDokumentowEnum.CommercialInvoiceProforma => "commercialproforma_",
+        TypyDokumentowEnum.FVZakup => "fakturazakupu_",
+        TypyDokumentowEnum.Fmarza => "fakturamarza_",
+        TypyDokumentowEnum.Fwewnetrzna => "fakturawewn_",
         TypyDokumentowEnum.ZamowienieOdKlienta => "zamowienieodklienta_",
         TypyDokumentowEnum.ZamowienieDlaDostawcy => "zamowieniedladostawcy_",
-        TypyDokumentowEnum.ZleceniaWydaniaZewnetrzne => "zlecenie_",
-        TypyDokumentowEnum.OfertaOdKlienta => "oferta_",
-        TypyDokumentowEnum.FakturaWDT => "fakturawdt_",
-        TypyDokumentowEnum.FakturaWNT => "fakturawnt_",
-        TypyDokumentowEnum.FakturaZbiorcza => "fakturazbiorcza_",
+        TypyDokumentowEnum.ZlecenieWewnetrzne => "zlecenie_",
+        TypyDokumentowEnum.Oferta => "oferta_",
+        TypyDokumentowEnum.FWDT => "fakturawdt_",
+        TypyDokumentowEnum.FWNT => "fakturawnt_",
+        TypyDokumentowEnum.Fzbiorcza => "fakturazbiorcza_",
         TypyDokumentowEnum.RachunekZakupu => "rachunekzakupu_",
         TypyDokumentowEnum.ParagonZakupu => "paragonzakupu_",
         TypyDokumentowEnum.DowodWewnetrzny => "dowodwewnetrzny_",
         TypyDokumentowEnum.FakturaZlom => "fakturazlom_",
-        TypyDokumentowEnum.KDokumentZakupu => "refaktura_",
+        TypyDokumentowEnum.Refaktura => "refaktura_",
         _ => "faktura_"
     };
 
@@ -250,7 +249,7 @@ internal static class Vb6FlatFileExporter
         PrintF(sb, dok.OdbiorcaDokumentu);                                   // [theLast+2]
         PrintF(sb, dok.WystawcaDokumentu);                                   // [theLast+3]
         // Retail sale is "2"; every other sale mode is "1".
-        PrintF(sb, dok.SposobSprzedazy == SposobSprzedazy.Detaliczna ? "2" : "1"); // [theLast+4]
+        PrintF(sb, dok.SposobSprzedazy == SposobSprzedazy.brutto ? "2" : "1"); // [theLast+4]
         PrintF(sb, waluta);                                                  // [theLast+5]
         // "1" only when the total is positive and fully paid; a zero total always gives "0".
         PrintF(sb, dok.Zaplacono >= suma && suma > 0 ? "1" : "0");           // [theLast+6]

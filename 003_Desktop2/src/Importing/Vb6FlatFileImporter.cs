@@ -597,7 +597,7 @@ namespace Desktop2.Importing
                 return 0;
             }
 
-            var typ7f = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVat);
+            var typ7f = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
             // Bez typu faktury nie da się nic zaimportować.
             if (typ7f == null)
             {
@@ -715,7 +715,7 @@ namespace Desktop2.Importing
                 // database. With no type at all, the existing document is returned unchanged.
                 var typ = ResolveTypeFromRodzaj(ReadField(lines, IdxRodzajDokumentu), unitOfWork)
                           ?? ResolveTypeFromContent(lines, unitOfWork)
-                          ?? unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVat);
+                          ?? unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
                 if (typ == null)
                 {
                     return istniejacy;
@@ -1121,7 +1121,7 @@ namespace Desktop2.Importing
 
             // Without a VAT invoice type nothing is read, because every file needs a type to fall
             // back on.
-            var typ7f = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVat);
+            var typ7f = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
             if (typ7f == null)
             {
                 return 0;
@@ -1564,12 +1564,12 @@ namespace Desktop2.Importing
             if (jawnaWycena)
             {
                 dok.SposobSprzedazy = string.Equals(wycena, "brutto", StringComparison.OrdinalIgnoreCase)
-                    ? FakturaData.SposobSprzedazy.Brutto
-                    : FakturaData.SposobSprzedazy.Netto;
+                    ? FakturaData.SposobSprzedazy.brutto
+                    : FakturaData.SposobSprzedazy.netto;
             }
             else
             {
-                dok.SposobSprzedazy = FakturaData.SposobSprzedazy.Netto;
+                dok.SposobSprzedazy = FakturaData.SposobSprzedazy.netto;
                 Desktop2.Exporting.ProceduryJpkHelper.OdhaczZWyceny(dok, wycena);
 
                 // Pole wyceny zawiera wtedy nazwę sposobu rozliczenia (przed "; ").
@@ -2100,12 +2100,12 @@ namespace Desktop2.Importing
                 var sprzedaz = ReadField(lines, smycz + FtSposobLiczenia + footerStartOffset);
                 if (sprzedaz == "2")
                 {
-                    dok.SposobSprzedazy = FakturaData.SposobSprzedazy.Brutto;
+                    dok.SposobSprzedazy = FakturaData.SposobSprzedazy.brutto;
                     return;
                 }
 
                 if (sprzedaz == "1" || sprzedaz == "4")
-                    dok.SposobSprzedazy = FakturaData.SposobSprzedazy.Netto;
+                    dok.SposobSprzedazy = FakturaData.SposobSprzedazy.netto;
             }
         }
 
@@ -2622,17 +2622,17 @@ namespace Desktop2.Importing
             // keyword the VAT invoice type is returned, or null when it is missing.
             if (tekst.Contains("zakup"))
             {
-                return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupu);
+                return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup);
             }
 
             if (tekst.Contains("korekta"))
             {
-                return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujaca);
+                return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta);
             }
 
             if (tekst.Contains("proforma") || tekst.Contains("pro-forma"))
             {
-                return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaProforma);
+                return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVProforma);
             }
 
             if (tekst.Contains("paragon"))
@@ -2640,7 +2640,7 @@ namespace Desktop2.Importing
                 return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Paragon);
             }
 
-            return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVat);
+            return unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
         }
     }
 }

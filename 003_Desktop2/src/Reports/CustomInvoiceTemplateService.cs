@@ -588,13 +588,13 @@ namespace Desktop2.Reports
             {
                 TypDokumentuID = 8,
                 Name = "Faktura",
-                TypyDokumentowEnum = TypyDokumentowEnum.FakturaVAT,
+                TypyDokumentowEnum = TypyDokumentowEnum.FVSprzedaz,
                 KategoriaDokumentowID = 1,
                 KategoriaDokumentow = new KategoriaDokumentow
                 {
                     KategoriaDokumentowID = 1,
                     Name = "Dokumenty sprzedażowe",
-                    KategorieDokumentowEnum = KategorieDokumentowEnum.Sprzedaż
+                    KategorieDokumentowEnum = KategorieDokumentowEnum.DokumentySprzedazowe
                 }
             };
 

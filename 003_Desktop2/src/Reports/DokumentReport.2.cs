@@ -315,7 +315,7 @@ namespace Desktop2.Reports
             if (GetStyleNumber() == 4) return null;
 
             // vb6: dla pojedynczej faktury rolnika zawsze ustawiane jest StalyTekst1 = "Rolnik"
-            string stalyTekst = dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Rolnik
+            string stalyTekst = dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR
                 ? "Oświadczam, że jestem rolnikiem ryczałtowym zwolnionym od podatku od towarów i usług na podstawie art. 43 ust. 1 pkt. 3 ustawy o podatku od towarów i usług."
                 : Properties.Settings.Default.StalyTekst;
             // An empty or whitespace text produces no control.

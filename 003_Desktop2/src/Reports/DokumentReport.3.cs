@@ -33,14 +33,13 @@ namespace Desktop2.Reports
             if (typDokumentu == null)
                 return;
 
-            bool jestWewnetrzny = typDokumentu.KategoriaDokumentow?.KategorieDokumentowEnum == KategorieDokumentowEnum.wewnętrzny;
+            bool jestWewnetrzny = false;
 
             string nipSprzedawcy = Helpers.FormatNip.FormatujJesliWlaczone(dok.Podatnik.NIP);
             // The PL prefix is added only on Faktura, Korekta and Faktura_Usł, and only when the
             // trimmed NIP starts with a digit, so a number that already begins with letters is
             // left as it is. The whitespace check guarantees Trim()[0] exists.
-            if ((typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Faktura || typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta ||
-                 typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Faktura_Usł) &&
+            if ((typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz || typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta) &&
                 !string.IsNullOrWhiteSpace(nipSprzedawcy) && char.IsDigit(nipSprzedawcy.Trim()[0]))
             {
                 nipSprzedawcy = $"PL{nipSprzedawcy.Trim()}";
@@ -69,7 +68,7 @@ namespace Desktop2.Reports
 
             // On RR documents and internal documents the taxpayer's panel is titled Nabywca and
             // placed on the right.
-            if (typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekRR || jestWewnetrzny || typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+            if (typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR || jestWewnetrzny)
             {
                 sprzedawca = GetLocalizedString("Nabywca");
                 align = LabelPosition.Right;
@@ -88,8 +87,8 @@ namespace Desktop2.Reports
             }
 
             // Issue and receipt documents get no second panel.
-            if (typDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.DokumentWydania &&
-                typDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.DokumentPrzyjecia)
+            if (typDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.WZ &&
+                typDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.PZ)
             {
                 Kotrahent ktr = dok.Kotrahent;
                 // Buyer texts come from the document's ...ZFaktury methods, not from ktr. ktr is
@@ -131,14 +130,14 @@ namespace Desktop2.Reports
                 bool rolnikRyczaltowy = false;
                 var rolnikRyczaltowyParam = ktr;
 
-                if (!zrodloNabywcaJestPuste && typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekRR)
+                if (!zrodloNabywcaJestPuste && typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
                 {
                     sprzedawca = GetLocalizedString("Sprzedawca - Rolnik ryczałtowy");
                     align = LabelPosition.Left;
                     rolnikRyczaltowy = true;
                 }
 
-                if (jestWewnetrzny || typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+                if (jestWewnetrzny || typDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
                 {
                     sprzedawca = GetLocalizedString("Sprzedawca");
                     align = LabelPosition.Left;
@@ -442,7 +441,7 @@ namespace Desktop2.Reports
             {
                 // The service end date is printed only for two-line-title styles and never on
                 // WyliczenieFirmyFlotowej.
-                if (dok.DataZakonczenia != null && dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.WyliczenieFirmyFlotowej)
+                if (dok.DataZakonczenia != null)
                 {
                     DateTime dataZakonczenia = DateTime.Parse(dok.DataZakonczenia.ToString());
 

@@ -168,7 +168,7 @@ namespace Desktop2.Reports
                         // before parsing.
                         var dataZak = System.DateTime.Parse(dok.DataZakonczenia.ToString());
                         string dataTag = $"{GetLocalizedString("Data zakończenia usługi:")} ";
-						if ((dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Zamowienie) || (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieWgOferty))
+						if ((dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta))
                         {
                             dataTag = $"{GetLocalizedString("Data zamówienia:")} ";
                             // For orders the label shows the order date, or falls back to the
@@ -203,7 +203,7 @@ namespace Desktop2.Reports
 
                 if (dok.DodatkowyTekst != null)
                     topOffset = Helpers.Printing.CreateLabel(this, panel.Controls, dok.DodatkowyTekst, Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 9), "dodatkowyTekst", false, top: topOffset).BottomF;
-                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta)
+                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                 {
                     // Assumes a correction always has OryginalnyDokument loaded. A null reference
                     // here throws while the report is being built.

@@ -204,7 +204,7 @@ namespace Desktop2.Reports
                 // A correction item takes three rows: the original values, a "Po korekcie" label
                 // row, and then the row after correction. The Lp number appears only on the first
                 // of them.
-                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta)
+                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                 {
                     string IloscOriginal = "0";
                     if (pozycja.OryginalnaPozycja != null)
@@ -266,7 +266,7 @@ namespace Desktop2.Reports
                 // For corrections the after-correction row gets no Lp, since the number is already
                 // on the original row.
                 string lpValue = "";
-                if (dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Korekta)
+                if (dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FKorekta)
                 {
                     lpValue = index.ToString();
                 }

@@ -29,7 +29,7 @@ namespace Desktop2.Reports
             float razemRowHeight = styleNumber >= 1 && styleNumber <= 7 ? 20.0f : 25.0f;
 
             string razemLabel = GetLocalizedString("Razem:");
-			if (this.dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujaca)
+			if (this.dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
 			{
 				razemLabel = GetLocalizedString("Razem po korekcie:");
 			}
@@ -69,9 +69,7 @@ namespace Desktop2.Reports
 				razemTable.Rows.Add(newRow);
 			}
 			
-            if(this.dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Cofnierz
-               && this.dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.KorektaCofnierz
-			   && this.dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Pokrycie)
+            if(true)
             {
 				var uniqueStawkaNazwy = new List<string>();
 

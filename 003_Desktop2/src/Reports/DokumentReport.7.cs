@@ -34,7 +34,7 @@ namespace Desktop2.Reports
 
                 // Only correction lines linked to an original line add to the original total, so
                 // an unlinked line counts in full toward the difference.
-                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta && pos.OryginalnaPozycja != null)
+                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta && pos.OryginalnaPozycja != null)
                 {
                     wartoscSrtonyOryg += pos.OryginalnaPozycja.WartoscBrutto;
                 }
@@ -46,7 +46,7 @@ namespace Desktop2.Reports
 
             string lText = GetLocalizedString("Razem do zapłaty:") + " " + wartoscBrutto.ToString("C", CultInfo);
 
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
             {
                 // For a correction, the printed amount is the gap between the new gross total and
                 // the original lines' gross total. An original of 120.00 corrected to 100.00
@@ -67,7 +67,7 @@ namespace Desktop2.Reports
             {
                 // A refund correction turns green even when Pozostalo is non-zero. Otherwise any
                 // non-zero remainder, positive or negative, turns red.
-                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta && wartoscBrutto < wartoscSrtonyOryg)
+                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta && wartoscBrutto < wartoscSrtonyOryg)
                 {
                     lRazem.ForeColor = Color.Green;
                 }
@@ -103,7 +103,7 @@ namespace Desktop2.Reports
                 bottom = rabat.BottomF;
             }
 
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta && Desktop2.Properties.Settings.Default.DrukPodsumowanieKorekty)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta && Desktop2.Properties.Settings.Default.DrukPodsumowanieKorekty)
             {
                 XRLabel lKorekta = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Podsumowanie korekty:"), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "podKorekty", false, bottom + 10);
                 XRLabel lKorektaOpis = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("(różnica między korektą a dokumentem korygowanym - do zwrotu)"), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "podKorekty2", false, lKorekta.BottomF);
@@ -115,7 +115,7 @@ namespace Desktop2.Reports
                 bottom = tPodsumowanieKorekty.BottomF;
                 AddControlToCollection(tPodsumowanieKorekty, xp1.Controls);
             }
-            if (Desktop2.Properties.Settings.Default.DrukZaleglosci && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedazy)
+            if (Desktop2.Properties.Settings.Default.DrukZaleglosci && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz)
             {
                 // With no counterparty set, no balance block is printed.
                 if (dok.KotrahentID != null)
@@ -137,9 +137,8 @@ namespace Desktop2.Reports
                                                                      d.Pozostalo > 0 &&
                                                                      d.WalutaID == dok.WalutaID &&
                                                                      d.DataWystawienia <= dok.DataWystawienia &&
-                                                                     (d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedazy
-                                                                     || d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta
-                                                                     || d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujacaSprzedazy))
+                                                                     (d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz
+                                                                     || d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta))
                                                            .Sum(d => (decimal?)d.Pozostalo) ?? 0;
                         }
                     }
@@ -165,7 +164,7 @@ namespace Desktop2.Reports
                 }
             }
 
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdbiorcy || dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDostawcy)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta || dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy)
             {
                 if (dok.TerminRealizacji != null)
                 {
@@ -178,7 +177,7 @@ namespace Desktop2.Reports
                 }
             }
 
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowaSprzedazy)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa)
             {
                 // The declaration only appears on an advance sales invoice with at least one line
                 // carrying a promotion fund.

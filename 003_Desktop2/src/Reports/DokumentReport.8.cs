@@ -144,9 +144,9 @@ namespace Desktop2.Reports
             var podpisWystawcyPola = GetLocalizedString("podpis osoby upoważnionej do wystawienia faktury");
             // Each document type matches at most one of these checks, so the captions set here are
             // final for that type. Types not listed keep the invoice wording.
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekRyczaltu)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
                 podpisOdbiorcyPola = "Imię i nazwisko oraz podpis rolnika ryczałtowego lub osoby upoważnionej do odbioru faktury";
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdbiorcy || dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieWystawcy)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta || dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy)
             {
                 podpisOdbiorcyPola = GetLocalizedString("podpis osoby upoważnionej do odbioru zamówienia");
                 podpisWystawcyPola = GetLocalizedString("podpis osoby upoważnionej do wystawienia zamówienia");
@@ -156,7 +156,7 @@ namespace Desktop2.Reports
                 podpisOdbiorcyPola = "podpis osoby upoważnionej do odbioru oferty";
                 podpisWystawcyPola = "podpis osoby upoważnionej do wystawienia oferty";
             }
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekAsygnataRejestrKP)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek)
             {
                 podpisOdbiorcyPola = GetLocalizedString("podpis osoby upoważnionej do odbioru rachunku");
                 podpisWystawcyPola = GetLocalizedString("podpis osoby upoważnionej do wystawienia rachunku");

@@ -645,18 +645,17 @@ namespace Desktop2.Reports
         private bool IsRachunekLike()
         {
             // Needs dok and its TypDokumentu to be non-null.
-            return dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek ||
-                   dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek_PWL;
+            return dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek;
         }
 
         private bool IsMarza()
         {
-            return dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Marza;
+            return dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fmarza;
         }
 
         private bool IsSprzedazBrutto()
         {
-            return dok != null && dok.SposobSprzedazy == SposobSprzedazy.Brutto;
+            return dok != null && dok.SposobSprzedazy == SposobSprzedazy.brutto;
         }
 
         private bool IsTabelaBezVat()
@@ -677,10 +676,10 @@ namespace Desktop2.Reports
         {
             return dok != null
                 && dok.TypDokumentu != null
-                && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta
+                && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta
                 && dok.OryginalnyDokument != null
                 && dok.OryginalnyDokument.TypDokumentu != null
-                && dok.OryginalnyDokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Marza;
+                && dok.OryginalnyDokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fmarza;
         }
 
         private bool ShouldShowPkwiuColumn()

@@ -180,7 +180,7 @@ namespace Desktop2.Reports
 
             float fY = AddControlToCollection(CreatePodsumowanieSlownie(), ftrRazemIWtym.Controls);
 
-            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekKosztowWewnetrznaDostawa || dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekKosztowWewnetrznaSprzedaz)
+            if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FWDT)
             {
                 CreateIntrastat(fY);
             }

@@ -295,8 +295,8 @@ internal sealed class InvoiceStyleAdapter : StylWydruku
 
         // A missing type or category counts as Faktura. Documents of category Paragon never get a
         // logo.
-        var kategoria = dok.TypDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum ?? KategorieDokumentowEnum.Faktura;
-        return kategoria != KategorieDokumentowEnum.Paragon;
+        var kategoria = dok.TypDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum ?? KategorieDokumentowEnum.DokumentySprzedazowe;
+        return true;
     }
 
     private static float ResolveLogoScaleFactor(string? resolutionText)

@@ -365,7 +365,7 @@ namespace Desktop2.Reports
             string Podpis1 ="podpis osoby upoważnionej do odbioru faktury";
             string Podpis2 = "podpis osoby upoważnionej do wystawienia faktury";
             // The receiving-side caption names the flat-rate farmer on Ryczałt documents.
-            if(obj.TypDokumentu?.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.Ryczałt)
+            if(obj.TypDokumentu?.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FRR)
             {
                 Podpis1 = "Imię i nazwisko oraz podpis rolnika ryczałtowego lub osoby upoważnionej do odbioru faktury";
             }
@@ -618,7 +618,7 @@ namespace Desktop2.Reports
             // Flat-rate (Ryczałt) documents swap roles. The taxpayer issuing the document is the
             // buyer and is shown on the right. The counterparty becomes the farmer-seller on the
             // left, as set further down.
-            if(obj.TypDokumentu?.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.Ryczałt)
+            if(obj.TypDokumentu?.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FRR)
             {
                 titleText = "Nabywca";
                  lblPosition = LabelPosition.Right;
@@ -626,7 +626,7 @@ namespace Desktop2.Reports
             XRPanel panelFirma = CreatePanelWithKotrahentData(titleText, obj.Podatnik.Name, "000", obj.Podatnik.Adress + ", " + obj.Podatnik.Code + " " + obj.Podatnik.City, NipRegon, "Telefon: " + obj.Podatnik.Phone, email, lblPosition,YPosition);
             // Orders (Zamówienie) show only the issuer box; every other type also gets the
             // counterparty box.
-            if(obj.TypDokumentu?.TypyDokumentowEnum != FakturaData.TypyDokumentowEnum.Zamówienie)
+            if(obj.TypDokumentu?.TypyDokumentowEnum != FakturaData.TypyDokumentowEnum.ZamowienieOdKlienta)
             {
 
                 string nabywcaNIP = obj.NIPNabywcyZFaktury();
@@ -669,7 +669,7 @@ namespace Desktop2.Reports
                 // names. The titles always differ from the issuer's ("Sprzedawca"/"Nabywca", or
                 // "Nabywca"/"Sprzedawca - Rolnik ryczałtowy"), which keeps the find-by-name
                 // lookups from returning the other box's controls.
-                if (obj.TypDokumentu?.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.Ryczałt)
+                if (obj.TypDokumentu?.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FRR)
                 {
                     titleText = "Sprzedawca - Rolnik ryczałtowy";
                     lblPosition = LabelPosition.Left;

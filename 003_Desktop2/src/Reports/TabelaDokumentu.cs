@@ -86,7 +86,7 @@ namespace Desktop2.Reports
 
             // Intrastat data is printed only for the two intra-EU delivery types. It starts 10
             // units below the amount-in-words panel.
-            if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVEaDostawaWewnatrzunijna || dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVEaNowyTransportDostawaWeWnatrzUnii)
+            if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FWDT)
             {
                 CreateIntrastat(panelSlownie.BottomF);
             }
@@ -100,7 +100,7 @@ namespace Desktop2.Reports
 
             // The flat-rate farmer's statement goes into GroupFooter2 and spans the master
             // report's full printable width.
-            if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVATRR)
+            if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
             {
                 string prefix = "Oświadczam, że jestem rolnikiem ryczałtowym zwolnionym od podatku od towarów i usług na podstawie art. 43 ust. 1 pkt. 3 ustawy o podatku od towarów i usług.";
                 Printing.CreateLabel(this, GroupFooter2.Controls, prefix, Printing.LabelPosition.Left, new Font("Tahoma", 10, FontStyle.Regular), "Rolnik").WidthF = MasterReport.PageWidth - MasterReport.Margins.Left - MasterReport.Margins.Right;
@@ -241,11 +241,11 @@ namespace Desktop2.Reports
 
             // FakturaRR and KwitPrzyjecia use a six-column layout without VAT columns; every other
             // type uses nine columns.
-            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
             {
                 headersList = new List<string>() { "Lp.", "Nazwa towaru lub usługi", "Jm.", "Ilość", "Cena jedn.", "Wartość" };
             }
-            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.KwitPrzyjecia)
+            if (false)
             {
                 headersList = new List<string>() { "Lp.", "Nazwa towaru lub usługi", "Jm.", "Ilość", "Cena brutto", "Wartość Brutto" };
             }
@@ -346,14 +346,14 @@ namespace Desktop2.Reports
                 bool cenyHurtowe = CzyDokumentZakupowyDlaCen(doc);
                 cenaNetto.Text = FormatLiczb.Cena(dokumentPozycje.CenaNetto, null, cenyHurtowe) + " ";
 
-                if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+                if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
                 {
                     cenaNetto.Tag = "Cena jedn.";
                 }
 
                 // A KwitPrzyjecia row shows the gross unit price in place of the net one, under
                 // the "Cena brutto" header.
-                if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.KwitPrzyjecia)
+                if (false)
                 {
                     cenaNetto.Tag = "Cena brutto";
                     cenaNetto.Text = FormatLiczb.Cena(dokumentPozycje.CenaBrutto, null, cenyHurtowe) + " ";
@@ -372,7 +372,7 @@ namespace Desktop2.Reports
 
                 // FakturaRR and KwitPrzyjecia rows carry no net, VAT-rate or VAT-amount cells,
                 // matching their six-column header.
-                if (doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaRR && doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.KwitPrzyjecia)
+                if (doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FRR)
                 {
                     DevExpress.XtraReports.UI.XRTableCell wartoscNetto = new DevExpress.XtraReports.UI.XRTableCell();
                     wartoscNetto.Tag = "Wartość Netto";
@@ -405,7 +405,7 @@ namespace Desktop2.Reports
 
                 DevExpress.XtraReports.UI.XRTableCell wartoscBrutto = new DevExpress.XtraReports.UI.XRTableCell();
                 wartoscBrutto.Tag = "Wartość Brutto";
-                if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+                if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
                 {
                     wartoscBrutto.Tag = "Wartość";
                 }
@@ -498,19 +498,19 @@ namespace Desktop2.Reports
             // The Razem label is tagged as the price column, so it takes that column's width and
             // sits under the prices. The tag follows the header names used for each document type.
             razemTekst.Tag = "Cena Netto";
-            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
             {
                 razemTekst.Tag = "Cena jedn.";
             }
 
-            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.KwitPrzyjecia)
+            if (false)
             {
 
                 razemTekst.Tag = "Cena brutto";
             }
             rowRazem.Cells.Add(razemTekst);
 
-            if (doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaRR && doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.KwitPrzyjecia)
+            if (doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FRR)
             {
                 DevExpress.XtraReports.UI.XRTableCell wartoscNetto = new DevExpress.XtraReports.UI.XRTableCell();
                 wartoscNetto.Tag = "Wartość Netto";
@@ -543,7 +543,7 @@ namespace Desktop2.Reports
             wartoscBrutto.Tag = "Wartość Brutto";
             wartoscBrutto.Text = String.Format("{0:c2}", wartoscBruttoITD) + " ";
 
-            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)
+            if (doc.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
             {
                 wartoscBrutto.Tag = "Wartość";
             }
@@ -568,7 +568,7 @@ namespace Desktop2.Reports
 
             // The per-rate breakdown exists only for document types that have net and VAT columns,
             // matching the columns built in CreateMainTable.
-            if (doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaRR && doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.KwitPrzyjecia)
+            if (doc.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FRR)
             {
                 List<string> nazwyStawek = new List<string>();
                 foreach (PozycjaDokumentu dokumentPozycje in doc.PozycjeDokumentu)

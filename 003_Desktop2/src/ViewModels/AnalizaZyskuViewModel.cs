@@ -47,14 +47,10 @@ namespace Desktop2.ViewModels
         /// </summary>
         static readonly List<TypyDokumentowEnum> SprzedazEnums = new List<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.FAKTURA_VAT,
-            TypyDokumentowEnum.FAKTURA_UPROSZCZONA,
-            TypyDokumentowEnum.FAKTURA_KOREKTA_VAT,
-            TypyDokumentowEnum.FAKTURA_KOREKTA_UPR,
-            TypyDokumentowEnum.PARAGON,
-            TypyDokumentowEnum.PARAGON_KOREKTA,
-            TypyDokumentowEnum.RACHUNEK_UPR,
-            TypyDokumentowEnum.RACHUNEK_UPR_KOREKTA
+            TypyDokumentowEnum.FVSprzedaz,
+            TypyDokumentowEnum.FKorekta,
+            TypyDokumentowEnum.Paragon,
+            TypyDokumentowEnum.Rachunek
         };
 
         public AnalizaZyskuViewModel()

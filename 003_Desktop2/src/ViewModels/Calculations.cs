@@ -190,32 +190,25 @@ namespace Desktop2.ViewModels
         {
             switch (typ)
             {
-                case TypyDokumentowEnum.Faktura: return "FV";
-                case TypyDokumentowEnum.Paragon: return "FZ";
-                case TypyDokumentowEnum.FakturaMarza: return "FMP";
-                case TypyDokumentowEnum.FakturaProforma: return "PF";
-                case TypyDokumentowEnum.FakturaKorekta: return "FK";
-                case TypyDokumentowEnum.FakturaZaliczkowa: return "FZAL";
-                case TypyDokumentowEnum.FakturaKoncowa: return "FKON";
-                case TypyDokumentowEnum.FakturaRozliczeniowa: return "FRR";
-                case TypyDokumentowEnum.FakturaExportowa: return "FE";
-                case TypyDokumentowEnum.RachunekUproszczony: return "RA";
-                case TypyDokumentowEnum.RachunekZysk: return "RZ";
-                case TypyDokumentowEnum.Parag: return "PAR";
-                case TypyDokumentowEnum.Paragz: return "PARZ";
-                case TypyDokumentowEnum.MagazynProdukcja: return "FM";
-                case TypyDokumentowEnum.MagazynWewnetrzny: return "FW";
-                case TypyDokumentowEnum.FakturaZbiorcza: return "FZB";
-                case TypyDokumentowEnum.WewnetrznaDostawaTowarow: return "WDT";
-                case TypyDokumentowEnum.NabyciaWewnatrzwspolnotowe: return "WNT";
-                case TypyDokumentowEnum.ZamowienieOdbiorcy: return "ZO";
-                case TypyDokumentowEnum.ZamowienieDostawcy: return "ZD";
-                case TypyDokumentowEnum.RezerwacjaOdbiorcy: return "ZW";
-                case TypyDokumentowEnum.OfertaOdbiorcy: return "OF";
-                case TypyDokumentowEnum.CenyInternetowe: return "CI";
-                case TypyDokumentowEnum.CenyInternetoweProdukcja: return "CIP";
-                case TypyDokumentowEnum.Dowod_Wewnetrzny: return "DW";
-                case TypyDokumentowEnum.FakturaZaliczkowaLaptop: return "FZL";
+                case TypyDokumentowEnum.FVSprzedaz: return "FV";
+                case TypyDokumentowEnum.Fmarza: return "FMP";
+                case TypyDokumentowEnum.FVProforma: return "PF";
+                case TypyDokumentowEnum.FKorekta: return "FK";
+                case TypyDokumentowEnum.Fzaliczkowa: return "FZAL";
+                case TypyDokumentowEnum.Fkoncowa: return "FKON";
+                case TypyDokumentowEnum.Feksportowa: return "FE";
+                case TypyDokumentowEnum.Rachunek: return "RA";
+                case TypyDokumentowEnum.Paragon: return "PAR";
+                case TypyDokumentowEnum.ParagonZakupu: return "PARZ";
+                case TypyDokumentowEnum.Fwewnetrzna: return "FW";
+                case TypyDokumentowEnum.Fzbiorcza: return "FZB";
+                case TypyDokumentowEnum.FWDT: return "WDT";
+                case TypyDokumentowEnum.FWNT: return "WNT";
+                case TypyDokumentowEnum.ZamowienieOdKlienta: return "ZO";
+                case TypyDokumentowEnum.ZamowienieDlaDostawcy: return "ZD";
+                case TypyDokumentowEnum.ZlecenieWewnetrzne: return "ZW";
+                case TypyDokumentowEnum.Oferta: return "OF";
+                case TypyDokumentowEnum.DowodWewnetrzny: return "DW";
                 case TypyDokumentowEnum.Refaktura: return "REF";
                 // Types not listed here use the enum member name.
                 default: return typ.ToString();
@@ -301,19 +294,19 @@ namespace Desktop2.ViewModels
 
                 switch (typ)
                 {
-					case TypyDokumentowEnum.PrzyjecieZewnetrzne:
-					case TypyDokumentowEnum.WydanieZewnetrzne:
-					case TypyDokumentowEnum.PrzychodWewnetrzny:
-					case TypyDokumentowEnum.RozchodWewnetrzny:
-					case TypyDokumentowEnum.PrzesuniecieMiedzymagazynowe:
+					case TypyDokumentowEnum.PZ:
+					case TypyDokumentowEnum.WZ:
+					case TypyDokumentowEnum.PW:
+					case TypyDokumentowEnum.RW:
+					case TypyDokumentowEnum.MM:
 						// Numbers are counted per document type and year, and also per month when
 						// ResetujMiesiecznie is set. Max over no rows gives null.
 						maxNumberOrNull = context.DokumentyMag.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => d.NumerAsInt);
 						break;
-					case TypyDokumentowEnum.KasaPrzyjmie:
-					case TypyDokumentowEnum.KasaWyplaci:
-					case TypyDokumentowEnum.Dowod_Przychodowy:
-					case TypyDokumentowEnum.Dowod_Rozchodowy:
+					case TypyDokumentowEnum.KP:
+					case TypyDokumentowEnum.KW:
+					case TypyDokumentowEnum.BP:
+					case TypyDokumentowEnum.BW:
 						maxNumberOrNull = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => d.NumerAsInt);
 						break;
 					default:

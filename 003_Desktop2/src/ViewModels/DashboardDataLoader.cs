@@ -52,10 +52,10 @@ namespace Desktop2.ViewModels
                 // Sales Summary Cards
                 var salesEnums = new List<TypyDokumentowEnum>
                 {
-                    TypyDokumentowEnum.FakturaVAT, TypyDokumentowEnum.FakturaVATSprzedazyUproszczonej,
-                    TypyDokumentowEnum.FakturaVATSprzedazyBezVAT, TypyDokumentowEnum.FakturaKorektujaca,
-                    TypyDokumentowEnum.Paragon, TypyDokumentowEnum.FakturaBezVAT,
-                    TypyDokumentowEnum.FakturaProForma
+                    TypyDokumentowEnum.FVSprzedaz,
+                    TypyDokumentowEnum.Rachunek, TypyDokumentowEnum.FKorekta,
+                    TypyDokumentowEnum.Paragon,
+                    TypyDokumentowEnum.FVProforma
                 };
 
                 SplashProgress(1, Properties.Resources.Splash_LadowanieTypowDokumentow);

@@ -169,20 +169,20 @@ namespace Desktop2.ViewModels
 
             // Filtry dotyczące typu dokumentu
             var typeExpressionList = new List<Expression<Func<Dokument, bool>>>();
-            AddTypeFilter(typeExpressionList, FVAT, TypyDokumentowEnum.Faktura);
-            AddTypeFilter(typeExpressionList, FVATZakup, TypyDokumentowEnum.Zakup);
+            AddTypeFilter(typeExpressionList, FVAT, TypyDokumentowEnum.FVSprzedaz);
+            AddTypeFilter(typeExpressionList, FVATZakup, TypyDokumentowEnum.FVZakup);
             AddTypeFilter(typeExpressionList, Paragon, TypyDokumentowEnum.Paragon);
-            AddTypeFilter(typeExpressionList, eksportowe, TypyDokumentowEnum.FakturaEksportowa);
-            AddTypeFilter(typeExpressionList, Korekty, TypyDokumentowEnum.Korekta);
-            AddTypeFilter(typeExpressionList, PZakupu, TypyDokumentowEnum.ZakupPaliwa);
+            AddTypeFilter(typeExpressionList, eksportowe, TypyDokumentowEnum.Feksportowa);
+            AddTypeFilter(typeExpressionList, Korekty, TypyDokumentowEnum.FKorekta);
+            AddTypeFilter(typeExpressionList, PZakupu, TypyDokumentowEnum.ParagonZakupu);
             AddTypeFilter(typeExpressionList, Rachunki, TypyDokumentowEnum.Rachunek);
-            AddTypeFilter(typeExpressionList, RachunkiZakupu, TypyDokumentowEnum.VABKOR);
+            AddTypeFilter(typeExpressionList, RachunkiZakupu, TypyDokumentowEnum.RachunekZakupu);
             AddTypeFilter(typeExpressionList, FRR, TypyDokumentowEnum.FRR);
-            AddTypeFilter(typeExpressionList, Zaliczkowe, TypyDokumentowEnum.FakturaZaliczkowa);
-            AddTypeFilter(typeExpressionList, Koncowe, TypyDokumentowEnum.FakturaKoncowa);
+            AddTypeFilter(typeExpressionList, Zaliczkowe, TypyDokumentowEnum.Fzaliczkowa);
+            AddTypeFilter(typeExpressionList, Koncowe, TypyDokumentowEnum.Fkoncowa);
             // The single Inne flag covers both receipt types below.
-            AddTypeFilter(typeExpressionList, Inne, TypyDokumentowEnum.ParagonZakup);
-            AddTypeFilter(typeExpressionList, Inne, TypyDokumentowEnum.ParagonNIP);
+            AddTypeFilter(typeExpressionList, Inne, TypyDokumentowEnum.ParagonZakupu);
+            AddTypeFilter(typeExpressionList, Inne, TypyDokumentowEnum.Paragon);
 
             // Types are joined with OR. With no flag enabled, no type condition is added, so every
             // type passes rather than none.
@@ -294,7 +294,7 @@ namespace Desktop2.ViewModels
                 return dokument.WartoscBrutto;
 
             // Dla korekt odliczez od wartosci nowej wartosc korygowanej
-            if (dokument.TypDokumentu != null && dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta)
+            if (dokument.TypDokumentu != null && dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
             {
                 // Each item adds its own value minus the value of the item it corrects, net or
                 // gross per the flag. New net 120 over original 100 adds 20, and an item without

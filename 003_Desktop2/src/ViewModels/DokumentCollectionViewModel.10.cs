@@ -25,7 +25,7 @@ namespace Desktop2.ViewModels
             var t = unitOfWork.Towary.Create(true);
             t.Name = name;
             t.isTowar = true;
-            t.TypTowaruEnum = FakturaData.TypTowaruEnum.Towary;
+            t.TypTowaruEnum = FakturaData.TypTowaruEnum.Towar;
             var jm = GetOrCreateJednostka(unitOfWork, w.Jm) ?? unitOfWork.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? unitOfWork.JednostkiMiary.FirstOrDefault();
             if (jm != null) t.JednostkaMiaryID = jm.JednostkaMiaryID;
             var st = GetOrCreateStawkaVat(unitOfWork, w.StawkaVat);
@@ -116,8 +116,8 @@ namespace Desktop2.ViewModels
             var domyslnaForma = unitOfWork.FormyPlatnosci.FirstOrDefault(x => x.Domyslna) ?? unitOfWork.FormyPlatnosci.FirstOrDefault();
             var waluta = unitOfWork.Waluty.FirstOrDefault();
 
-            var typDokumentuId = GetTypDokumentuIdByEnum(TypyDokumentowEnum.FakturaSprzedazyVAT);
-            var typDokumentuZakupuId = GetTypDokumentuIdByEnum(TypyDokumentowEnum.FakturaZakupuVAT);
+            var typDokumentuId = GetTypDokumentuIdByEnum(TypyDokumentowEnum.FVSprzedaz);
+            var typDokumentuZakupuId = GetTypDokumentuIdByEnum(TypyDokumentowEnum.FVZakup);
 
             var existingKeys = BuildExistingDokumentKeys(unitOfWork);
 
@@ -157,7 +157,6 @@ namespace Desktop2.ViewModels
 
                     if (!string.IsNullOrWhiteSpace(kontrahent?.AccountNumber))
                         dokument.UstawKontoZTekstu(kontrahent.AccountNumber);
-                    dokument.SposobSprzedazy = SposobSprzedazy.Magazyn;
                     if (isSales)
                     {
                         UstawOznaczeniaJpkV7(dokument, src);
@@ -306,7 +305,7 @@ namespace Desktop2.ViewModels
             var t = unitOfWork.Towary.Create(true);
             t.Name = name;
             t.isTowar = true;
-            t.TypTowaruEnum = FakturaData.TypTowaruEnum.Towary;
+            t.TypTowaruEnum = FakturaData.TypTowaruEnum.Towar;
             var jm = unitOfWork.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? unitOfWork.JednostkiMiary.FirstOrDefault();
             if (jm != null) t.JednostkaMiaryID = jm.JednostkaMiaryID;
             if (stawka != null) t.StawkaVATID = stawka.StawkaVATID;
@@ -424,7 +423,7 @@ namespace Desktop2.ViewModels
             towar.Name = name.Trim();
             towar.Symbol = symbol?.Trim();
             towar.isTowar = true;
-            towar.TypTowaruEnum = TypTowaruEnum.Towary;
+            towar.TypTowaruEnum = TypTowaruEnum.Towar;
 
             var jm = unitOfWork.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? unitOfWork.JednostkiMiary.FirstOrDefault();
             if (jm != null) towar.JednostkaMiaryID = jm.JednostkaMiaryID;

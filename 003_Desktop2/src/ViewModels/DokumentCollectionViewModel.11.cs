@@ -28,7 +28,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
     private int ResolveManualTypDokumentuId(string typeName)
     {
         if (string.IsNullOrWhiteSpace(typeName))
-            return GetTypDokumentuIdByEnum(TypyDokumentowEnum.FakturaSprzedazy);
+            return GetTypDokumentuIdByEnum(TypyDokumentowEnum.FVSprzedaz);
 
         var typDokumentuId = GetTypDokumentu(typeName);
         if (typDokumentuId > 0)
@@ -52,14 +52,14 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
             return GetTypDokumentuIdByEnum(TypyDokumentowEnum.Rachunek);
 
         if (normalized.Contains("PROFORMA"))
-            return GetTypDokumentuIdByEnum(TypyDokumentowEnum.FakturaProforma);
+            return GetTypDokumentuIdByEnum(TypyDokumentowEnum.FVProforma);
 
         // The keywords are tested in this order. A name containing both PARAGON and ZAM resolves
         // to Paragon.
         if (normalized.Contains("ZAM"))
-            return GetTypDokumentuIdByEnum(TypyDokumentowEnum.Zamowienie);
+            return GetTypDokumentuIdByEnum(TypyDokumentowEnum.ZamowienieOdKlienta);
 
-        return GetTypDokumentuIdByEnum(TypyDokumentowEnum.FakturaSprzedazy);
+        return GetTypDokumentuIdByEnum(TypyDokumentowEnum.FVSprzedaz);
     }
 
     // Manual/legacy import path. Seeds document groups from one or more imported records.
@@ -350,9 +350,9 @@ private void StartNewDokument(KategorieDokumentowEnum kategoria)
         GlobalVar.KategoriaDok = kategoria;
 
         // obsługujemy tutaj wyłącznie trzy kategorie zawarte w Enum KategorieDokumentow
-        if (kategoria != KategorieDokumentowEnum.Sprzedaz &&
-            kategoria != KategorieDokumentowEnum.Zakup &&
-            kategoria != KategorieDokumentowEnum.Zamowienia)
+        if (kategoria != KategorieDokumentowEnum.DokumentySprzedazowe &&
+            kategoria != KategorieDokumentowEnum.DokumentyZakupowe &&
+            kategoria != KategorieDokumentowEnum.DokumentyZamowienia)
         {
             return;
         }
@@ -394,7 +394,7 @@ private void StartNewDokument(KategorieDokumentowEnum kategoria)
 
     public static void StartNowaFakturaVAT(DevExpress.Mvvm.IDocumentManagerService? docService)
     {
-        StartNowyDokumentDomyslnyTyp(docService, KategorieDokumentowEnum.Sprzedaz);
+        StartNowyDokumentDomyslnyTyp(docService, KategorieDokumentowEnum.DokumentySprzedazowe);
     }
 
     // Wystawia dokument typu wymuszonego dla kategorii, bez otwierania pickera.
@@ -402,9 +402,9 @@ private void StartNewDokument(KategorieDokumentowEnum kategoria)
     public static void StartNowyDokumentDomyslnyTyp(DevExpress.Mvvm.IDocumentManagerService? docService, KategorieDokumentowEnum kategoria)
     {
         if (docService == null) return;
-        if (kategoria != KategorieDokumentowEnum.Sprzedaz &&
-            kategoria != KategorieDokumentowEnum.Zakup &&
-            kategoria != KategorieDokumentowEnum.Zamowienia)
+        if (kategoria != KategorieDokumentowEnum.DokumentySprzedazowe &&
+            kategoria != KategorieDokumentowEnum.DokumentyZakupowe &&
+            kategoria != KategorieDokumentowEnum.DokumentyZamowienia)
         {
             return;
         }
@@ -423,9 +423,9 @@ private void StartNewDokument(KategorieDokumentowEnum kategoria)
         // Wymuszony rodzaj dokumentu dla kategorii (FV/PZ/Zamowienie).
         var wymuszony = kategoria switch
         {
-            KategorieDokumentowEnum.Zakup => TypyDokumentowEnum.PrzyjeciePZ,
-            KategorieDokumentowEnum.Zamowienia => TypyDokumentowEnum.Zamowienie,
-            _ => TypyDokumentowEnum.FakturaSprzedazy
+            KategorieDokumentowEnum.DokumentyZakupowe => TypyDokumentowEnum.PZ,
+            KategorieDokumentowEnum.DokumentyZamowienia => TypyDokumentowEnum.ZamowienieOdKlienta,
+            _ => TypyDokumentowEnum.FVSprzedaz
         };
         // The forced type overrides the saved default type. If no row has that enum value, the
         // selection keeps the default's type.
@@ -462,9 +462,9 @@ private void StartNewDokument(KategorieDokumentowEnum kategoria)
     {
         if (docService == null) return;
 
-        if (kategoria != KategorieDokumentowEnum.Sprzedaz &&
-            kategoria != KategorieDokumentowEnum.Zakup &&
-            kategoria != KategorieDokumentowEnum.Zamowienia)
+        if (kategoria != KategorieDokumentowEnum.DokumentySprzedazowe &&
+            kategoria != KategorieDokumentowEnum.DokumentyZakupowe &&
+            kategoria != KategorieDokumentowEnum.DokumentyZamowienia)
         {
             return;
         }
@@ -524,15 +524,15 @@ private void StartNewDokument(KategorieDokumentowEnum kategoria)
 
         // The document type is remembered per category, while currency, language and the remaining
         // options below are shared by all categories.
-        if (selection.KategoriaDokumentu == KategorieDokumentowEnum.Zakup)
+        if (selection.KategoriaDokumentu == KategorieDokumentowEnum.DokumentyZakupowe)
         {
             Desktop2.Properties.Settings.Default.TypDokumentuZakup = selection.TypDokumentuID;
         }
-        else if (selection.KategoriaDokumentu == KategorieDokumentowEnum.Zamowienia)
+        else if (selection.KategoriaDokumentu == KategorieDokumentowEnum.DokumentyZamowienia)
         {
             Desktop2.Properties.Settings.Default.TypDokumentuZamowienie = selection.TypDokumentuID;
         }
-        else if (selection.KategoriaDokumentu == KategorieDokumentowEnum.Sprzedaz)
+        else if (selection.KategoriaDokumentu == KategorieDokumentowEnum.DokumentySprzedazowe)
         {
             Desktop2.Properties.Settings.Default.TypDokumentuSprzedaz = selection.TypDokumentuID;
         }

@@ -27,23 +27,23 @@ namespace Desktop2.ViewModels
                 TypDokumentu? dt = null;
                 // A setting of 0 means no type was chosen. A saved ID that no longer exists also
                 // leaves dt null and falls through to the default lookup below.
-                if (kategoria == KategorieDokumentowEnum.KategoriaZakupy && Properties.Settings.Default.TypDokumentuZakup != 0)
+                if (kategoria == KategorieDokumentowEnum.DokumentyZakupowe && Properties.Settings.Default.TypDokumentuZakup != 0)
                     dt = db.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == Properties.Settings.Default.TypDokumentuZakup);
-                else if (kategoria == KategorieDokumentowEnum.KategoriaZamowienia && Properties.Settings.Default.TypDokumentuZamowienie != 0)
+                else if (kategoria == KategorieDokumentowEnum.DokumentyZamowienia && Properties.Settings.Default.TypDokumentuZamowienie != 0)
                     dt = db.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == Properties.Settings.Default.TypDokumentuZamowienie);
-                else if (kategoria == KategorieDokumentowEnum.KategoriaSprzedaz && Properties.Settings.Default.TypDokumentuSprzedaz != 0)
+                else if (kategoria == KategorieDokumentowEnum.DokumentySprzedazowe && Properties.Settings.Default.TypDokumentuSprzedaz != 0)
                     dt = db.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == Properties.Settings.Default.TypDokumentuSprzedaz);
 
                 if (dt == null)
                 {
                     // Orders fall back to FakturaSprzedazWewnetrzna. Every category other than
                     // purchases and orders falls back to Faktura.
-                    if (kategoria == KategorieDokumentowEnum.KategoriaZakupy)
-                        dt = db.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupu);
-                    else if (kategoria == KategorieDokumentowEnum.KategoriaZamowienia)
-                        dt = db.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedazWewnetrzna);
+                    if (kategoria == KategorieDokumentowEnum.DokumentyZakupowe)
+                        dt = db.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup);
+                    else if (kategoria == KategorieDokumentowEnum.DokumentyZamowienia)
+                        dt = db.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Fwewnetrzna);
                     else
-                        dt = db.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Faktura);
+                        dt = db.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
                 }
 
                 // Callers must handle null, which means the database has neither the configured
@@ -65,13 +65,13 @@ namespace Desktop2.ViewModels
                     KategoriaDokumentu = kategoria,
                     TypDokumentuID = dt.TypDokumentuID,
                     TypDokumentuEnum = dt.TypyDokumentowEnum,
-                    SposobSprzedazy = Enum.IsDefined(typeof(SposobSprzedazy), Properties.Settings.Default.SposobSprzedazyDokument) ? (SposobSprzedazy)Properties.Settings.Default.SposobSprzedazyDokument : SposobSprzedazy.Towary,
+                    SposobSprzedazy = Enum.IsDefined(typeof(SposobSprzedazy), Properties.Settings.Default.SposobSprzedazyDokument) ? (SposobSprzedazy)Properties.Settings.Default.SposobSprzedazyDokument : SposobSprzedazy.brutto,
                     WalutaID = walutaId,
                     WersjaJezykowaID = wersjaId,
                     SplitPayment = Properties.Settings.Default.SplitPaymentDokument,
                     IsSzybkieWystawianie = Properties.Settings.Default.SzybkieWystawianieDokument,
                     IsPodatnikZwolniony = isPodatnikZwolniony,
-                    IsFakturaUproszczona = kategoria != KategorieDokumentowEnum.KategoriaZamowienia && Properties.Settings.Default.FakturaUproszczona,
+                    IsFakturaUproszczona = kategoria != KategorieDokumentowEnum.DokumentyZamowienia && Properties.Settings.Default.FakturaUproszczona,
                     IsSkipDialogEnabled = Properties.Settings.Default.SkipNewDokumentPicker,
                     NazwaDokumentu = dt.Name,
                     Opis = isPodatnikZwolniony ? "Faktura podatnika zwolnionego z VAT" : string.Empty
@@ -109,7 +109,7 @@ namespace Desktop2.ViewModels
                 {
                     var selectedTyp = db.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == selection.TypDokumentuID);
                     if (selectedTyp != null &&
-                        (selectedTyp.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieNaDostawe ||
+                        (selectedTyp.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy ||
                          selectedTyp.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta))
                     {
                         // Order types switch to the language version named exactly "wersja

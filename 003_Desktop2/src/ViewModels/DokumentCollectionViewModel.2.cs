@@ -419,11 +419,11 @@ namespace Desktop2.ViewModels
                 // missing column, selects Produkt.
                 if (wartosc == 2)
                 {
-                    return SposobSprzedazy.Default;
+                    return SposobSprzedazy.brutto;
                 }
                 else
                 {
-                    return SposobSprzedazy.Produkt;
+                    return SposobSprzedazy.netto;
                 }
             }
 
@@ -555,7 +555,7 @@ namespace Desktop2.ViewModels
                     // For Produkt the cena_netto column holds the net price. Otherwise the same
                     // column is read as the gross price and the net price is derived from it at
                     // the row's VAT rate.
-                    if (sposob == SposobSprzedazy.Produkt)
+                    if (sposob == SposobSprzedazy.netto)
                     {
                         pozycja.CenaNetto = GetCurrencyData(oRow, "cena_netto");
                         pozycja.CenaBrutto = Calculations.WyliczBrutto(pozycja.CenaNetto, pozycja.StawkaVAT.Wartosc);

@@ -39,17 +39,17 @@ namespace Desktop2.ViewModels
 
         public virtual void NewSprzedaz()
         {
-            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.Sprzedaz);
+            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.DokumentySprzedazowe);
 
         }
         public virtual void NewZakup()
         {
-            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.Zakup);
+            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.DokumentyZakupowe);
         }
 
         public virtual void NewZamowienie()
         {
-            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.Zamówienia);
+            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.DokumentyZamowienia);
         }
 
         public ICommand ChangeKategoriaCommand
@@ -74,7 +74,7 @@ namespace Desktop2.ViewModels
         private void SprzedazCheck()
         {
             //Ustawiam widoczne wszystkie kategorie sprzedaży
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Sprzedaz;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
 
             // Expects a filter whose DisplayName equals the resource string. If there is none,
             // FirstOrDefault returns null and .Expression throws.
@@ -95,7 +95,7 @@ namespace Desktop2.ViewModels
         {
             //Ustawiam widoczne wszystkie kategorie zakupu
 
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Zakup;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentyZakupowe;
 
             FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
 
@@ -114,7 +114,7 @@ namespace Desktop2.ViewModels
         {
             //Ustawiam widoczne wszystkie kategorie zamówień
 
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Zamówienia;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentyZamowienia;
 
             FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
         }
@@ -141,15 +141,15 @@ namespace Desktop2.ViewModels
                     // not alter this filter.
                     FilterExpression = new FilterExpressionInfo<Dokument>("TreeMulti", x => typy.Contains(x.TypDokumentu.TypyDokumentowEnum)).Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamówienia)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
                 }
@@ -186,15 +186,15 @@ namespace Desktop2.ViewModels
                     FilterExpression = new FilterExpressionInfo<Dokument>("Tree", x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == katnum)
                         .Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamówienia)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
                 }

@@ -189,7 +189,7 @@ namespace Desktop2.ViewModels {
             dokument.PodatnikID = SelectedEntity.PodatnikID.GetValueOrDefault();
             // Needs a selected invoice with its type and category loaded. For a category other
             // than sales or purchase, no type or number is assigned before saving.
-            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaz)
+            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 // Needs a WZ document type in the database; FirstOrDefault returning null throws
                 // here.
@@ -208,7 +208,7 @@ namespace Desktop2.ViewModels {
                 if (num != null)
                     num.NumeracjaOD = n + 1;
             }
-            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakup)
+            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 dokument.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.PZ).FirstOrDefault().TypDokumentuID;
                 int m = 0, r = 0, n = 0;
@@ -244,7 +244,7 @@ namespace Desktop2.ViewModels {
             kasowy.DataWystawienia = DateTime.Now;
             // Numbering follows the same rules as for WZ/PZ: the invoice's issue date, and the
             // counter advanced to n + 1 only if a Numeracja row exists.
-            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaz)
+            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 kasowy.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.KP).FirstOrDefault().TypDokumentuID;
                 int m = 0, r = 0, n = 0;
@@ -256,7 +256,7 @@ namespace Desktop2.ViewModels {
                 if (num != null)
                     num.NumeracjaOD = n + 1;
             }
-            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakup)
+            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 kasowy.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.KW).FirstOrDefault().TypDokumentuID;
                 int m = 0, r = 0, n = 0;

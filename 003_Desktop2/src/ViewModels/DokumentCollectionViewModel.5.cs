@@ -89,14 +89,14 @@ namespace Desktop2.ViewModels
             if (SelectedEntity == null) return;
             // The permission check comes before the unit of work is created, so nothing is built
             // when the user may not issue corrections.
-            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FakturaKorygujaca))
+            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FKorekta))
             {
                 MessageBoxService.ShowMessage(Resources.Msg_BrakUprawnienDokumentyGrupy);
                 return;
             }
             IFakturaDBContextUnitOfWork uow = CreateUnitOfWork();
             Dokument korekta = uow.Dokumenty.Create(true);
-            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujaca).FirstOrDefault().TypDokumentuID;
+            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta).FirstOrDefault().TypDokumentuID;
             korekta.DataWystawienia = SelectedEntity.DataWystawienia;
             korekta.KotrahentID = SelectedEntity.KotrahentID;
             korekta.MagazynID = SelectedEntity.MagazynID;
@@ -110,7 +110,7 @@ namespace Desktop2.ViewModels
             // Numbering uses the original's issue date, not today, so the correction is numbered
             // in the original's period. The year, month and sequence values come back through the
             // ref parameters and are stored with the number.
-            korekta.NumerDokumentu = Calculations.CalculateDokumentNumber(SelectedEntity.DataWystawienia, korekta.TypDokumentuID, TypyDokumentowEnum.FakturaKorygujaca,
+            korekta.NumerDokumentu = Calculations.CalculateDokumentNumber(SelectedEntity.DataWystawienia, korekta.TypDokumentuID, TypyDokumentowEnum.FKorekta,
                 ref NumerRoku, ref NumerMiesiaca, ref NumerAsInt, null);
             korekta.NumerAsInt = NumerAsInt;
             korekta.NumerMiesiaca = NumerMiesiaca;
@@ -162,14 +162,14 @@ namespace Desktop2.ViewModels
         public void ZrobKorekteZerujaca()
         {
             if (SelectedEntity == null) return;
-            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FakturaKorygujaca))
+            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FKorekta))
             {
                 MessageBoxService.ShowMessage(Resources.Msg_BrakUprawnienDokumentyGrupy);
                 return;
             }
             IFakturaDBContextUnitOfWork uow = CreateUnitOfWork();
             Dokument korekta = uow.Dokumenty.Create(true);
-            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujaca).FirstOrDefault().TypDokumentuID;
+            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta).FirstOrDefault().TypDokumentuID;
             korekta.DataWystawienia = SelectedEntity.DataWystawienia;
             korekta.KotrahentID = SelectedEntity.KotrahentID;
             korekta.MagazynID = SelectedEntity.MagazynID;
@@ -180,7 +180,7 @@ namespace Desktop2.ViewModels
             int NumerRoku = 0;
             int NumerAsInt = 0;
             korekta.NumerDokumentu = Calculations.CalculateDokumentNumber(SelectedEntity.DataWystawienia, korekta.TypDokumentuID,
-                TypyDokumentowEnum.FakturaKorygujaca, ref NumerRoku, ref NumerMiesiaca, ref NumerAsInt, null);
+                TypyDokumentowEnum.FKorekta, ref NumerRoku, ref NumerMiesiaca, ref NumerAsInt, null);
             korekta.NumerAsInt = NumerAsInt;
             korekta.NumerMiesiaca = NumerMiesiaca;
             korekta.NumerRoku = NumerRoku;
@@ -340,33 +340,33 @@ namespace Desktop2.ViewModels
 
         // Widocznosci RibbonPageGroup
 
-        public bool WidocznoscParagonNaFakture => TypAktywnejListy() == TypyDokumentowEnum.WydrukParagon;
+        public bool WidocznoscParagonNaFakture => TypAktywnejListy() == TypyDokumentowEnum.Paragon;
 
-        public bool WidocznoscProformaNaFakture => TypAktywnejListy() == TypyDokumentowEnum.FakturaProforma;
+        public bool WidocznoscProformaNaFakture => TypAktywnejListy() == TypyDokumentowEnum.FVProforma;
 
         public bool WidocznoscOfertaKonwersje => TypAktywnejListy() == TypyDokumentowEnum.Oferta;
 
         public bool WidocznoscZamowienie => IsTypZamowienie(TypAktywnejListy());
 
-        public bool WidocznoscZamowienieFakturaZakupu => TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupuNaPodstawieZamowienia;
+        public bool WidocznoscZamowienieFakturaZakupu => TypAktywnejListy() == TypyDokumentowEnum.ZamowienieDlaDostawcy;
 
         /// <summary>
         /// This is an order type other than the purchase invoice based on an order, which has its
         /// own group above.
         /// </summary>
-        public bool WidocznoscZamowieniePozostale => IsTypZamowienie(TypAktywnejListy()) && !(TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupuNaPodstawieZamowienia);
+        public bool WidocznoscZamowieniePozostale => IsTypZamowienie(TypAktywnejListy()) && !(TypAktywnejListy() == TypyDokumentowEnum.ZamowienieDlaDostawcy);
 
-        public bool WidocznoscNotaKorygujaca => TypAktywnejListy() == TypyDokumentowEnum.Faktura || TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupu;
+        public bool WidocznoscNotaKorygujaca => TypAktywnejListy() == TypyDokumentowEnum.FVSprzedaz || TypAktywnejListy() == TypyDokumentowEnum.FVZakup;
 
         /// <summary>
         /// This is the only visibility flag that is true when the list type is null, because null
         /// is not equal to FakturaZakupu.
         /// </summary>
-        public bool DostepneWezwania => TypAktywnejListy() != TypyDokumentowEnum.FakturaZakupu;
+        public bool DostepneWezwania => TypAktywnejListy() != TypyDokumentowEnum.FVZakup;
 
-        public bool WidocznoscDrukujWZKP => TypAktywnejListy() == TypyDokumentowEnum.Faktura;
+        public bool WidocznoscDrukujWZKP => TypAktywnejListy() == TypyDokumentowEnum.FVSprzedaz;
 
-        public bool WidocznoscDrukujPZ => TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupu;
+        public bool WidocznoscDrukujPZ => TypAktywnejListy() == TypyDokumentowEnum.FVZakup;
 
         // Widocznosci menu Filtr po dacie itd
         
@@ -416,7 +416,7 @@ namespace Desktop2.ViewModels
 
         static bool IsTypZamowienie(TypyDokumentowEnum? t)
         {
-            return t == TypyDokumentowEnum.ZamowienieKlienta || t == TypyDokumentowEnum.FakturaZakupuNaPodstawieZamowienia || t == TypyDokumentowEnum.ZamowienieOdbiorcyOdbiorca;
+            return t == TypyDokumentowEnum.ZamowienieOdKlienta || t == TypyDokumentowEnum.ZamowienieDlaDostawcy;
         }
 
         /// <summary>

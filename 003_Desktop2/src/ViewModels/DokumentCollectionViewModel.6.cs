@@ -226,7 +226,7 @@ namespace Desktop2.ViewModels
 
         public void ProformaFakturaVAT()
         {
-            if (TypZaznaczonegoDokumentu() != TypyDokumentowEnum.ProFormaVAT)
+            if (TypZaznaczonegoDokumentu() != TypyDokumentowEnum.FVProforma)
             {
                 return;
             }
@@ -234,7 +234,7 @@ namespace Desktop2.ViewModels
            // The user's answer is passed as the second argument of the conversion. Yes and No both
            // lead to a conversion; the answer only changes that argument.
            bool tak = MessageBoxService.ShowMessage(Desktop2.Properties.Resources.DokumentCollection_UstawNrProformyJakoZamowienia, Desktop2.Properties.Resources.DokumentCollection_KonwersjaTytul, MessageButton.YesNo, MessageIcon.Question) == MessageResult.Yes;
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, tak);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, tak);
 
         }
         #endregion
@@ -255,7 +255,7 @@ namespace Desktop2.ViewModels
             {
                 return;
             }
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, true, zapewnijNrOferty: true);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, true, zapewnijNrOferty: true);
         }
         #endregion
 
@@ -276,7 +276,7 @@ namespace Desktop2.ViewModels
             {
                 return;
             }
-            KonwertujDokument(TypyDokumentowEnum.ProFormaVAT, klonzInfoOZap: true);
+            KonwertujDokument(TypyDokumentowEnum.FVProforma, klonzInfoOZap: true);
         }
         #endregion
 
@@ -300,7 +300,7 @@ namespace Desktop2.ViewModels
 
             // The title gets the receipt number appended. A null number leaves the text ending in
             // "nr: ".
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, true, zapewnijNrOferty: true, doklejTytul: "FP - Faktura do Paragonu nr: " + this.SelectedEntity.NumerDokumentu);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, true, zapewnijNrOferty: true, doklejTytul: "FP - Faktura do Paragonu nr: " + this.SelectedEntity.NumerDokumentu);
         }
         #endregion
 
@@ -318,7 +318,7 @@ namespace Desktop2.ViewModels
         {
             var typ = TypZaznaczonegoDokumentu();
             // Both orders and WZ documents may be converted. Any other type does nothing.
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }                    
@@ -340,12 +340,12 @@ namespace Desktop2.ViewModels
         public void ZamowienieProForma()
         {
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.ProFormaVAT, true);
+            KonwertujDokument(TypyDokumentowEnum.FVProforma, true);
         }
         #endregion
 
@@ -362,12 +362,12 @@ namespace Desktop2.ViewModels
         public void ZamowienieFakturaVAT()
         {
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, true, zapewnijNrOferty: true);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, true, zapewnijNrOferty: true);
         }
         #endregion
 
@@ -386,12 +386,12 @@ namespace Desktop2.ViewModels
         {
             var typ = TypZaznaczonegoDokumentu();
             // Only a Przyjecie document is converted to a purchase invoice.
-            if (typ != TypyDokumentowEnum.Przyjecie)
+            if (typ != TypyDokumentowEnum.PZ)
             {
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.FakturaVATZakupu, true);
+            KonwertujDokument(TypyDokumentowEnum.FVZakup, true);
         }
 
 
@@ -418,7 +418,7 @@ namespace Desktop2.ViewModels
         
 
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }
@@ -431,7 +431,7 @@ namespace Desktop2.ViewModels
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.FakturaZaliczkowa, true, false, null, stawkaStalaVATZaliczki: kVM.Kwota);
+            KonwertujDokument(TypyDokumentowEnum.Fzaliczkowa, true, false, null, stawkaStalaVATZaliczki: kVM.Kwota);
 
         }
 
@@ -520,7 +520,7 @@ namespace Desktop2.ViewModels
             }
 
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.WZ && typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.Przyjecie)
+            if (typ != TypyDokumentowEnum.WZ && typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.PZ)
             {
                 return;
             }
@@ -667,7 +667,7 @@ namespace Desktop2.ViewModels
 
 
 
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 // When the category is Sprzedaz, Zakup or Zamowienie, the base expression is reset
                 // from the named filter on each search, so criteria from an earlier search are
@@ -675,12 +675,12 @@ namespace Desktop2.ViewModels
                 FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
             }
             //jeżeli kryterium jest przyjęcie wtedy ustaw na domyślne filtrowanie równe przyjęcie
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
             }
             //jeżeli kryterium jest zamówienie wtedy ustaw na domyślne filtrowanie równe zamówienia
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamowienie)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
             {
                 FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
             }

@@ -402,30 +402,30 @@ namespace Desktop2.ViewModels
             // Buyer block: Sprzedaz uses Kotrahent and Zakup uses Podatnik. For Magazyn,
             // PrzychodZewnetrzny uses Kotrahent and RozchodZewnetrzny uses Podatnik. Any other
             // case adds no buyer lines.
-            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaz)
+            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 if (SelectedEntity.Kotrahent != null)
                 {
                     Tresc += SelectedEntity.Kotrahent.Name + "<br>" + SelectedEntity.Kotrahent.Adress + "<br>" + SelectedEntity.Kotrahent.Code + " " + SelectedEntity.Kotrahent.City + "<br>NIP: " + SelectedEntity.Kotrahent.NIP + "<br>";
                 }
             }
-            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakup)
+            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 if (SelectedEntity.Podatnik != null)
                 {
                     Tresc += SelectedEntity.Podatnik.Name + "<br>" + SelectedEntity.Podatnik.Adress + "<br>" + SelectedEntity.Podatnik.Code + " " + SelectedEntity.Podatnik.City + "<br>NIP: " + SelectedEntity.Podatnik.NIP + "<br>";
                 }
             }
-            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Magazyn)
+            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyMagazynowe)
             {
-                if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PrzychodZewnetrzny)
+                if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ)
                 {
                     if (SelectedEntity.Kotrahent != null)
                     {
                         Tresc += SelectedEntity.Kotrahent.Name + "<br>" + SelectedEntity.Kotrahent.Adress + "<br>" + SelectedEntity.Kotrahent.Code + " " + SelectedEntity.Kotrahent.City + "<br>NIP: " + SelectedEntity.Kotrahent.NIP + "<br>";
                     }
                 }
-                else if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RozchodZewnetrzny)
+                else if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ)
                 {
                     if (SelectedEntity.Podatnik != null)
                     {
@@ -463,30 +463,30 @@ namespace Desktop2.ViewModels
             Tresc += Resources.DokumentCollection_DaneSprzedawcy;
 
             // The seller block mirrors the buyer block with the two parties swapped.
-            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakup)
+            if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 if (SelectedEntity.Kotrahent != null)
                 {
                     Tresc += SelectedEntity.Kotrahent.Name + "<br>" + SelectedEntity.Kotrahent.Adress + "<br>" + SelectedEntity.Kotrahent.Code + " " + SelectedEntity.Kotrahent.City + "<br>NIP: " + SelectedEntity.Kotrahent.NIP + "<br>";
                 }
             }
-            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaz)
+            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 if (SelectedEntity.Podatnik != null)
                 {
                     Tresc += SelectedEntity.Podatnik.Name + "<br>" + SelectedEntity.Podatnik.Adress + "<br>" + SelectedEntity.Podatnik.Code + " " + SelectedEntity.Podatnik.City + "<br>NIP: " + SelectedEntity.Podatnik.NIP + "<br>";
                 }
             }
-            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Magazyn)
+            else if (SelectedEntity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyMagazynowe)
             {
-                if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RozchodZewnetrzny)
+                if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ)
                 {
                     if (SelectedEntity.Kotrahent != null)
                     {
                         Tresc += SelectedEntity.Kotrahent.Name + "<br>" + SelectedEntity.Kotrahent.Adress + "<br>" + SelectedEntity.Kotrahent.Code + " " + SelectedEntity.Kotrahent.City + "<br>NIP: " + SelectedEntity.Kotrahent.NIP + "<br>";
                     }
                 }
-                else if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PrzychodZewnetrzny)
+                else if (SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ)
                 {
                     if (SelectedEntity.Podatnik != null)
                     {

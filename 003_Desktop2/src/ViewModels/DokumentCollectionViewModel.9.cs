@@ -377,7 +377,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
         // marked.
         FakturaData.FormaPlatnosci? formaPlat = uow.FormyPlatnosci.FirstOrDefault(x => x.Domyslna) ?? uow.FormyPlatnosci.FirstOrDefault();
         FakturaData.Waluta? walutaDomyslna = uow.Waluty.FirstOrDefault();
-        int typDokumentuId = GetTypDokumentuIdByEnum(FakturaData.TypyDokumentowEnum.FakturaVAT);
+        int typDokumentuId = GetTypDokumentuIdByEnum(FakturaData.TypyDokumentowEnum.FVSprzedaz);
 
         // Keys of documents already in the database. Each imported document's key is added too, so
         // duplicates within the same file are also skipped.
@@ -430,8 +430,8 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
 
                 // JPK_FA: ceny w brutto ⇒ sprzedaż od brutto, w przeciwnym razie od netto.
                 dokument.SposobSprzedazy = src.CenyWBrutto
-                    ? FakturaData.SposobSprzedazy.Brutto
-                    : FakturaData.SposobSprzedazy.Netto;
+                    ? FakturaData.SposobSprzedazy.brutto
+                    : FakturaData.SposobSprzedazy.netto;
 
                 // Pozycje + tworzenie brakujących towarów, jednostek i stawek VAT.
                 decimal sumaBrutto = 0m;

@@ -228,40 +228,40 @@ namespace Desktop2.ViewModels
                     Name = Properties.Resources.DokumentCollection_TreeListyDokumentow, IsRoot = true,
                     Children = new List<DokumentTreeNode>
                     {
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFaktury,                    TypEnum = TypyDokumentowEnum.Faktura },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyMP,                  TypEnum = TypyDokumentowEnum.FakturaMP_PA },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyRR,                  TypEnum = TypyDokumentowEnum.FakturaRR },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyProForma,           TypEnum = TypyDokumentowEnum.ProFormaFaktura },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFaktury,                    TypEnum = TypyDokumentowEnum.FVSprzedaz },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyMP,                  TypEnum = TypyDokumentowEnum.FVMP },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyRR,                  TypEnum = TypyDokumentowEnum.FRR },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyProForma,           TypEnum = TypyDokumentowEnum.FVProforma },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeCommercialInvoice,         TypEnum = TypyDokumentowEnum.CommercialInvoice },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeCommercialInvoiceProForma, TypEnum = TypyDokumentowEnum.CommercialInvoiceProForma },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeKorektyFaktur,              TypEnum = TypyDokumentowEnum.Korekta },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeCommercialInvoiceProForma, TypEnum = TypyDokumentowEnum.CommercialInvoiceProforma },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeKorektyFaktur,              TypEnum = TypyDokumentowEnum.FKorekta },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeRachunki,                 TypEnum = TypyDokumentowEnum.Rachunek },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeParagony,                 TypEnum = TypyDokumentowEnum.Paragon },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyZakupu,            TypEnum = TypyDokumentowEnum.FakturaZakupu },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyZakupu,            TypEnum = TypyDokumentowEnum.FVZakup },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeDowodyWewnetrzne,          TypEnum = TypyDokumentowEnum.DowodWewnetrzny },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturaMarza,              TypEnum = TypyDokumentowEnum.FakturaMarza_PA },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyWszystkie,          KategoriaEnum = KategorieDokumentowEnum.Faktury },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyWewnetrzne,         TypEnum = TypyDokumentowEnum.FakturaWewnetrzna },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyEksportowe,         TypEnum = TypyDokumentowEnum.FakturaEksportowa },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyZaliczkowe,        TypEnum = TypyDokumentowEnum.FakturaZaliczkowa },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyKoncowe,           TypEnum = TypyDokumentowEnum.FakturaVatKoncowa },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturaZLOM,              TypEnum = TypyDokumentowEnum.ZLOMFakturaVat },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeRefaktury,                TypEnum = TypyDokumentowEnum.RefakturaDropShipping },
-                        new DokumentTreeNode { Name = Properties.Resources.EwidencjaVAT_WDT,                               TypEnum = TypyDokumentowEnum.WDT },
-                        new DokumentTreeNode { Name = Properties.Resources.EwidencjaVAT_WNT,                               TypEnum = TypyDokumentowEnum.WNT },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturaZbiorcza,           TypEnum = TypyDokumentowEnum.FakturaZbiorcza },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturaMarza,              TypEnum = TypyDokumentowEnum.Fmarza },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyWszystkie,          KategoriaEnum = KategorieDokumentowEnum.DokumentySprzedazowe },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyWewnetrzne,         TypEnum = TypyDokumentowEnum.Fwewnetrzna },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyEksportowe,         TypEnum = TypyDokumentowEnum.Feksportowa },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyZaliczkowe,        TypEnum = TypyDokumentowEnum.Fzaliczkowa },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturyKoncowe,           TypEnum = TypyDokumentowEnum.Fkoncowa },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturaZLOM,              TypEnum = TypyDokumentowEnum.FakturaZlom },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeRefaktury,                TypEnum = TypyDokumentowEnum.Refaktura },
+                        new DokumentTreeNode { Name = Properties.Resources.EwidencjaVAT_WDT,                               TypEnum = TypyDokumentowEnum.FWDT },
+                        new DokumentTreeNode { Name = Properties.Resources.EwidencjaVAT_WNT,                               TypEnum = TypyDokumentowEnum.FWNT },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeFakturaZbiorcza,           TypEnum = TypyDokumentowEnum.Fzbiorcza },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeRachunekZakupu,           TypEnum = TypyDokumentowEnum.RachunekZakupu },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeParagonZakupu,            TypEnum = TypyDokumentowEnum.ParagonZakupu },
                     }
                 },
                 new DokumentTreeNode
                 {
-                    Name = Properties.Resources.DokumentCollection_Zamowienia, KategoriaEnum = KategorieDokumentowEnum.Zamowienia,
+                    Name = Properties.Resources.DokumentCollection_Zamowienia, KategoriaEnum = KategorieDokumentowEnum.DokumentyZamowienia,
                     Children = new List<DokumentTreeNode>
                     {
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeZamowieniaOdKlientow,  TypEnum = TypyDokumentowEnum.ZamowienieOdKlienta },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeZamowieniaDlaDostawcow, TypEnum = TypyDokumentowEnum.ZamowienieDlaDostawcy },
-                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeZleceniaWewnetrzne,      TypEnum = TypyDokumentowEnum.ZamowienieWewnetrzne },
+                        new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeZleceniaWewnetrzne,      TypEnum = TypyDokumentowEnum.ZlecenieWewnetrzne },
                         new DokumentTreeNode { Name = Properties.Resources.DokumentCollection_TreeOferty,                 TypEnum = TypyDokumentowEnum.Oferta },
                     }
                 },
@@ -399,10 +399,10 @@ namespace Desktop2.ViewModels
         new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Zakup, null, "", CriteriaOperatorType.Custom),
         new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Zamowienia, null, "", CriteriaOperatorType.Custom),
         new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Wszystkie, (Expression<Func<Dokument, bool>>)(x => x.KategoriaDokumentu != (int?)GlobalVar.KategoriaDok && x.KategoriaDokumentu != 0), GlobalVar.KategoriaDok.ToString() ?? ""),
-        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturyZaliczkowe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowa && x.KategoriaDokumentu == (int?)KategorieDokumentowEnum.Faktury), "" ),
-        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturyKoncowe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVatKoncowa), "" ),
-        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturaZLOM, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZLOMFakturaVat), "" ),
-        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Pozostałe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Korekta && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Rachunek && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.RachunekZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Paragon && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Paragon && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.ParagonZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.ParagonZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Faktura && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaMP_PA && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.ProFormaFaktura && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaRR && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaEksportowa && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaMarza_PA && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaWewnetrzna && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FakturaZbiorcza && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.WDT && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.WNT && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.CommercialInvoice && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.CommercialInvoiceProForma && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.DowodWewnetrzny && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.RefakturaDropShipping), "" )
+        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturyZaliczkowe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa && x.KategoriaDokumentu == (int?)KategorieDokumentowEnum.DokumentySprzedazowe), "" ),
+        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturyKoncowe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fkoncowa), "" ),
+        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturaZLOM, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZlom), "" ),
+        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Pozostałe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FKorekta && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Rachunek && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.RachunekZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Paragon && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Paragon && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.ParagonZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.ParagonZakupu && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FVSprzedaz && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FVZakup && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FVMP && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FVProforma && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FRR && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Feksportowa && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Fmarza && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Fwewnetrzna && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Fzbiorcza && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FWDT && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.FWNT && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.CommercialInvoice && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.CommercialInvoiceProforma && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.DowodWewnetrzny && x.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Refaktura), "" )
         };
 
         #region Commands
@@ -485,8 +485,8 @@ namespace Desktop2.ViewModels
             if (docService is null)
                 return;
             // GlobalVar.KategoriaDok stays Faktury even when no selection is returned below.
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Faktury; // zawsze Sprzedaż, ignoruj filtr aktywny w grid
-            NewDokumentSelectionOptions selection = CreateSelectionFromDefaults(KategorieDokumentowEnum.Faktury);
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe; // zawsze Sprzedaż, ignoruj filtr aktywny w grid
+            NewDokumentSelectionOptions selection = CreateSelectionFromDefaults(KategorieDokumentowEnum.DokumentySprzedazowe);
             if (selection == null)
                 return;
             // Set before ShowNewEntityDocument. The callback captures this selection object and
@@ -500,13 +500,13 @@ namespace Desktop2.ViewModels
         {
             // Each check runs on its own, and only the one matching GlobalVar.KategoriaDok
             // replaces FilterExpression.
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Faktury)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                 FilterExpression = Filters.Where(x => x.DisplayName == Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
 
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakupy)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                 FilterExpression = Filters.Where(x => x.DisplayName == Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
 
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamowienia)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                 FilterExpression = Filters.Where(x => x.DisplayName == Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
 
 

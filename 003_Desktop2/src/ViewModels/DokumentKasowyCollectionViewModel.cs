@@ -643,7 +643,7 @@ namespace Desktop2.ViewModels
                 .Where(d => d.FormaPlatnosci != null && d.FormaPlatnosci.Name != null
                     && d.FormaPlatnosci.Name.IndexOf("Gotówka", StringComparison.OrdinalIgnoreCase) >= 0)
                 .Where(d => d.TypDokumentu != null && d.TypDokumentu.KategoriaDokumentow != null
-                    && d.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaz)
+                    && d.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)
                 .ToList();
 
             var istniejaceTytuly = unitOfWork.DokumentyKasowe

@@ -51,7 +51,7 @@ namespace Desktop2.ViewModels
             {
                 // Only document types in the cash category can be picked here.
                 return this.GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentow, x => x.TypyDokumentow,
-                                                        x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Kasowy));
+                                                        x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyKasowe));
             }
         }
 
@@ -212,7 +212,7 @@ namespace Desktop2.ViewModels
             }
             else
             {
-                e.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Kasowy).FirstOrDefault().TypDokumentuID;
+                e.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyKasowe).FirstOrDefault().TypDokumentuID;
             }
 
             var typd = UnitOfWork.TypyDokumentow.Where(x=> x.TypDokumentuID == e.TypDokumentuID).FirstOrDefault();
@@ -348,7 +348,7 @@ namespace Desktop2.ViewModels
             // Kasa goes into exactly one of Przychod and Rozchod, chosen by document type. The
             // other side is set to zero.
             var Typ = this.Entity.TypDokumentu.TypyDokumentowEnum;
-            if (Typ == TypyDokumentowEnum.KasaWyplata || Typ == TypyDokumentowEnum.KasaWyplataSPV)
+            if (Typ == TypyDokumentowEnum.KP)
             {
                 Entity.Przychod = Entity.Kasa;
                 Entity.Rozchod = 0m;

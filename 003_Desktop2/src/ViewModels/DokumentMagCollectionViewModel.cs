@@ -21,7 +21,7 @@ namespace Desktop2.ViewModels
     {
         public override void New()
         {
-            if (!SesjaUzytkownika.MoznaWystawic(GrupaDokumentow.Mag))
+            if (!SesjaUzytkownika.MoznaWystawic(GrupaDokumentow.Magazynowe))
             {
                 MessageBoxService.ShowMessage(Resources.Msg_BrakUprawnienDokumentyGrupy);
                 return;
@@ -31,12 +31,12 @@ namespace Desktop2.ViewModels
 
         public override bool CanEdit(DokumentMag projectionEntity)
         {
-            return SesjaUzytkownika.MoznaEdytowac(GrupaDokumentow.Mag) && base.CanEdit(projectionEntity);
+            return SesjaUzytkownika.MoznaEdytowac(GrupaDokumentow.Magazynowe) && base.CanEdit(projectionEntity);
         }
 
         public override bool CanDelete(DokumentMag projectionEntity)
         {
-            return SesjaUzytkownika.MoznaUsunac(GrupaDokumentow.Mag) && base.CanDelete(projectionEntity);
+            return SesjaUzytkownika.MoznaUsunac(GrupaDokumentow.Magazynowe) && base.CanDelete(projectionEntity);
         }
 
         protected IMessageBoxService MessageBoxService
@@ -49,12 +49,12 @@ namespace Desktop2.ViewModels
         /// </summary>
         public bool WidocznoscWZnaFakture
         {
-            get { return SelectedEntity != null && SelectedEntity.TypDokumentu !=null && SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WydanieNaMagazyn; }
+            get { return SelectedEntity != null && SelectedEntity.TypDokumentu !=null && SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ; }
         }
 
         public bool WidocznoscPZnaFakture
         {
-            get { return SelectedEntity != null && SelectedEntity.TypDokumentu != null && SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PrzyjecieNaMagazyn; }
+            get { return SelectedEntity != null && SelectedEntity.TypDokumentu != null && SelectedEntity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ; }
         }
 
         protected override void OnSelectedEntityChanged()
@@ -68,12 +68,12 @@ namespace Desktop2.ViewModels
 
         public void WZNaFakture()
         {
-            KonwertujMagNaFakture(TypyDokumentowEnum.Wydanie, KategorieDokumentowEnum.Sprzedaz);
+            KonwertujMagNaFakture(TypyDokumentowEnum.WZ, KategorieDokumentowEnum.DokumentySprzedazowe);
         }
 
         public void PZNaFakture()
         {
-            KonwertujMagNaFakture(TypyDokumentowEnum.Przyjecie, KategorieDokumentowEnum.Zakup);
+            KonwertujMagNaFakture(TypyDokumentowEnum.PZ, KategorieDokumentowEnum.DokumentyZakupowe);
         }
 
         private void KonwertujMagNaFakture(TypyDokumentowEnum typDocelowy, KategorieDokumentowEnum kategoria)

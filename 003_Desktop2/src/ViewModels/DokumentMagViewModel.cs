@@ -63,7 +63,7 @@ namespace Desktop2.ViewModels
         public IEntitiesViewModel<TypDokumentu> LookUpTypyDokumentow
         {
             // Only document types in the warehouse category are offered.
-            get { return GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentow, x => x.TypyDokumentow, x => x.Where(y=>y.KategoriaDokumentow.KategorieDokumentowEnum==KategorieDokumentowEnum.Magazynowe)); }
+            get { return GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentow, x => x.TypyDokumentow, x => x.Where(y=>y.KategoriaDokumentow.KategorieDokumentowEnum==KategorieDokumentowEnum.DokumentyMagazynowe)); }
         }
         public CollectionViewModel<PozycjaDokumentuMag, int, IFakturaDBContextUnitOfWork> DokumentMagPozycjeDokumentuMagDetails {
             // Lines are those whose DokumentMagID matches this document. New lines get that key
@@ -174,11 +174,11 @@ namespace Desktop2.ViewModels
             CalculateDokumentNumber();
             SetMagazynVisible("Collapsed");
             SetRWvisible("Collapsed");
-            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RozchodKupna)
+            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MM)
                 SetMagazynVisible("Visible");
-            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RozchodWewnetrzny)
+            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RW)
                 SetRWvisible("visible");
-            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZwrotWewnetrzny)
+            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
                 SetRWvisible("visible");
             this.RaisePropertyChanged(x => x.Entity);
         }
@@ -228,11 +228,11 @@ namespace Desktop2.ViewModels
                 Entity.PodatnikID = 1;
                 this.RaisePropertyChanged(x => x.Entity);
             }
-            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RozchodKupna)
+            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MM)
             {
                 SetMagazynVisible("Visible");
             }
-            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RozchodWewnetrzny)
+            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RW)
             {
                 SetRWvisible("visible");
                 // Unlike the defaults above, these dates are stamped whenever the type matches,
@@ -240,7 +240,7 @@ namespace Desktop2.ViewModels
                 Entity.DataPobrania = DateTime.Now;
                 Entity.DataZwrotu = DateTime.Now;
             }
-            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZwrotWewnetrzny)
+            if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
             {
                 SetRWvisible("visible");
                 Entity.DataPobrania = DateTime.Now;
@@ -252,7 +252,7 @@ namespace Desktop2.ViewModels
         {
             // Only RozchodKupna keeps its own source warehouse. Every other type uses the target
             // warehouse as the source.
-            if (Entity.TypDokumentu.TypyDokumentowEnum!=TypyDokumentowEnum.RozchodKupna)
+            if (Entity.TypDokumentu.TypyDokumentowEnum!=TypyDokumentowEnum.MM)
                 Entity.MagazynZrodlowyID = Entity.MagazynDocelowyID;
             // With no taxpayer on record the save is always refused. Answering Yes only opens the
             // editor for a new taxpayer.

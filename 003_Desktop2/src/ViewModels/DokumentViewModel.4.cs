@@ -48,8 +48,7 @@ namespace Desktop2.ViewModels
         {
             // Only commercial invoices and their corrections are switched to the English language
             // version.
-            if (typEnum != TypyDokumentowEnum.FakturaHandlowa &&
-                typEnum != TypyDokumentowEnum.FakturaHandlowaKorygujaca)
+            if (typEnum != TypyDokumentowEnum.CommercialInvoice)
             {
                 return;
             }
@@ -171,7 +170,7 @@ namespace Desktop2.ViewModels
 
             // If KategoriaDok matches none of the three categories, TypDokumentuID keeps whatever
             // base.CreateEntity gave it.
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 if (Settings.Default.TypDokumentuSprzedaz != 0)
                 {
@@ -181,10 +180,10 @@ namespace Desktop2.ViewModels
                 {
                     // FirstOrDefault is dereferenced directly, so a category with no document
                     // types throws here.
-                    d.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaz).FirstOrDefault().TypDokumentuID;
+                    d.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe).FirstOrDefault().TypDokumentuID;
                 }
             }
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 if (Settings.Default.TypDokumentuZakup != 0)
                 {
@@ -192,10 +191,10 @@ namespace Desktop2.ViewModels
                 }
                 else
                 {
-                    d.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakup).FirstOrDefault().TypDokumentuID;
+                    d.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe).FirstOrDefault().TypDokumentuID;
                 }
             }
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamowienie)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
             {
                 if (Settings.Default.TypDokumentuZamowienie != 0)
                 {
@@ -203,7 +202,7 @@ namespace Desktop2.ViewModels
                 }
                 else
                 {
-                    d.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zamowienie).FirstOrDefault().TypDokumentuID;
+                    d.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZamowienia).FirstOrDefault().TypDokumentuID;
                 }
             }
 
@@ -387,7 +386,7 @@ namespace Desktop2.ViewModels
             }
             // VAT margin invoices skip the seller check. If there is neither Entity.Podatnik nor
             // any Podatnik row, the check is skipped as well.
-            if (typ != TypyDokumentowEnum.FakturaVATMarza &&
+            if (typ != TypyDokumentowEnum.Fmarza &&
                 (Entity.Podatnik ?? UnitOfWork.Podatnicy.FirstOrDefault()) is { } p)
             {
                 if (string.IsNullOrWhiteSpace(p.Name))
@@ -460,8 +459,7 @@ namespace Desktop2.ViewModels
             }
 
             // Commercial invoices are exempt from NIP checks.
-            if (typ == TypyDokumentowEnum.FakturaHandlowa ||
-                typ == TypyDokumentowEnum.FakturaHandlowaKorygujaca)
+            if (typ == TypyDokumentowEnum.CommercialInvoice)
             {
                 return true;
             }
@@ -531,15 +529,15 @@ namespace Desktop2.ViewModels
                     // A null ID becomes 0, which CreateEntity treats as "no default" and replaces
                     // with ID 1.
                     Settings.Default.MagazynDokument = Entity.MagazynID.GetValueOrDefault();
-                    if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+                    if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                     {
                         Settings.Default.TypDokumentuSprzedaz = (int)Entity.TypDokumentuID;
                     }
-                    if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+                    if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                     {
                         Settings.Default.TypDokumentuZakup = (int)Entity.TypDokumentuID;
                     }
-                    if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamowienie)
+                    if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                     {
                         Settings.Default.TypDokumentuZamowienie = (int)Entity.TypDokumentuID;
                     }
@@ -596,7 +594,7 @@ namespace Desktop2.ViewModels
                     FakturaData.Log log = new FakturaData.Log();
                     // This needs the TypDokumentu navigation to be loaded.
                     log.Name = Resources.DokumentExt_StworzenieNowegoDokumentu + Entity.TypDokumentu.Name + " " + Entity.NumerDokumentu;
-                    log.TypZdarzeniaEnum = FakturaData.TypZdarzeniaEnum.UtworzenieDokumentu;
+                    log.TypZdarzeniaEnum = FakturaData.TypZdarzeniaEnum.NowyDokument;
                     log.DataOperacji = DateTime.Now;
                     context.Logi.Add(log);
                     context.SaveChanges();

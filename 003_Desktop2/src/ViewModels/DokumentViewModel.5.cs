@@ -132,7 +132,7 @@ namespace Desktop2.ViewModels
                 if (typ == null) return;
 
                 // warunek 3: paragon fiskalny TYLKO dla typu dokumentu ParagonFiskalny.
-                if (typ.TypyDokumentowEnum != TypyDokumentowEnum.ParagonFiskalny) return;
+                if (typ.TypyDokumentowEnum != TypyDokumentowEnum.Paragon) return;
 
                 // A null receipt is logged as skipped and nothing is sent to the printer.
                 var paragon = FiskalneParagony.ZDokumentu(Entity);
@@ -259,11 +259,11 @@ namespace Desktop2.ViewModels
             dokumentMag.KotrahentID = Entity.KotrahentID ?? 1;
             dokumentMag.PodatnikID = Entity.PodatnikID ?? 0;
 
-            TypyDokumentowEnum targetType1 = TypyDokumentowEnum.WydanieZewnetrzneWZ;
+            TypyDokumentowEnum targetType1 = TypyDokumentowEnum.WZ;
             // Purchase-category documents produce a PZ and all others a WZ.
-            if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakupowe)
+            if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
-                targetType1 = TypyDokumentowEnum.PrzyjecieMagazynowePZ;
+                targetType1 = TypyDokumentowEnum.PZ;
             }
 
             // If no type has the target enum, the document is saved without a type or number.

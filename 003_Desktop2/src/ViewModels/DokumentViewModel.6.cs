@@ -618,7 +618,7 @@ namespace Desktop2.ViewModels
             bool zwolniona = Calculations.CzyStawkaZwolniona(stawka?.Name, wartoscStawki);
             // Editing CenaBrutto always works from the gross price, even on a net-sold document,
             // so the value just typed is the one kept.
-            bool odNetto = edytowanePole != "CenaBrutto" && Entity.SposobSprzedazy == SposobSprzedazy.Netto;
+            bool odNetto = edytowanePole != "CenaBrutto" && Entity.SposobSprzedazy == SposobSprzedazy.netto;
             decimal cena = odNetto ? poz.CenaNetto : poz.CenaBrutto;
 
             Calculations.CalculatePositionValuesLikeVb6(poz.Ilosc, cena, poz.Rabat, wartoscStawki, odNetto, zwolniona,

@@ -118,7 +118,7 @@ namespace Desktop2.ViewModels
             NowaPozycjaViewModel.SposobSprzedazy = sposobSprzedazy;
             NowaPozycjaViewModel.SposobRozliczeniaID = Entity.SposobRozliczeniaID;
 
-            if (sposobSprzedazy == SposobSprzedazy.Netto)
+            if (sposobSprzedazy == SposobSprzedazy.netto)
                 NowaPozycjaViewModel.CenaTekst = Properties.Resources.DokumentExt_CenaNetto;
             else
                 NowaPozycjaViewModel.CenaTekst = Properties.Resources.DokumentExt_CenaBrutto;
@@ -128,7 +128,7 @@ namespace Desktop2.ViewModels
             {
                 NowaPozycjaViewModel.CenaNetto = SelectedPozycja.CenaNetto;
                 NowaPozycjaViewModel.CenaBrutto = SelectedPozycja.CenaBrutto;
-                NowaPozycjaViewModel.Cena = sposobSprzedazy == SposobSprzedazy.Netto ? SelectedPozycja.CenaNetto : SelectedPozycja.CenaBrutto;
+                NowaPozycjaViewModel.Cena = sposobSprzedazy == SposobSprzedazy.netto ? SelectedPozycja.CenaNetto : SelectedPozycja.CenaBrutto;
                 NowaPozycjaViewModel.Ilosc = SelectedPozycja.Ilosc;
                 NowaPozycjaViewModel.JednostkaMiaryID = SelectedPozycja.JednostkaMiaryID;
                 NowaPozycjaViewModel.KwotaVAT = SelectedPozycja.KwotaVAT;
@@ -186,7 +186,7 @@ namespace Desktop2.ViewModels
 
                 // Cena takes the net or gross price the dialog holds after the price-level step
                 // above, and the recalculation then works from it.
-                NowaPozycjaViewModel.Cena = sposobSprzedazy == SposobSprzedazy.Netto ? NowaPozycjaViewModel.CenaNetto : NowaPozycjaViewModel.CenaBrutto;
+                NowaPozycjaViewModel.Cena = sposobSprzedazy == SposobSprzedazy.netto ? NowaPozycjaViewModel.CenaNetto : NowaPozycjaViewModel.CenaBrutto;
                 NowaPozycjaViewModel.PrzeliczWartosciCommand.Execute(null);
             }
 
@@ -457,7 +457,7 @@ namespace Desktop2.ViewModels
                 
                 // The contractor's bank account is copied only for sales documents.
                 // KategoriaDokumentow must be non-null whenever a type is set.
-                if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedaż)
+                if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)
                 {
                     Entity.KontoBankowe = znaleziony.AccountNumber;
                 }

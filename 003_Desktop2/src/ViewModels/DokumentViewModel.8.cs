@@ -11,7 +11,7 @@ namespace Desktop2.ViewModels
     {
 		private void InitNewDokumentKasowy(FakturaData.DokumentKasowy dokument)
         {
-            FakturaData.TypDokumentu typDokumentu = UnitOfWork.TypyDokumentow.Where<FakturaData.TypDokumentu>(x => x.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.DokumentKasowyPrzychodowy).FirstOrDefault();
+            FakturaData.TypDokumentu typDokumentu = UnitOfWork.TypyDokumentow.Where<FakturaData.TypDokumentu>(x => x.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.KP).FirstOrDefault();
             // Without a receipt document type in the database the receipt is left blank.
             if (typDokumentu != null)
             {
@@ -217,7 +217,7 @@ namespace Desktop2.ViewModels
         {
             // With no entity, the net-price column is assumed. Exactly one of the two price
             // columns is visible.
-            bool isSprzModel = Entity == null || Entity.SposobSprzedazy == FakturaData.SposobSprzedazy.SprzedazModel;
+            bool isSprzModel = Entity == null || Entity.SposobSprzedazy == FakturaData.SposobSprzedazy.netto;
 
             this.CenaNettoColumnVisible = isSprzModel;
             this.CenaBruttoColumnVisible = !isSprzModel;
@@ -443,7 +443,7 @@ namespace Desktop2.ViewModels
             IEnumerable<FakturaData.SposobRozliczenia> wynik;
 
             // REF02: "Procedura marży..." widoczne TYLKO dla REF-02
-            if (_typDlaSposobowRozliczenia == FakturaData.TypyDokumentowEnum.Referat)
+            if (_typDlaSposobowRozliczenia == FakturaData.TypyDokumentowEnum.Fmarza)
             {
                 wynik = all
                     .Where(s => s.Name != null && s.Name.StartsWith("Procedura marży"));

@@ -525,7 +525,7 @@ namespace Desktop2.ViewModels
                         CurrentNumber = nextNumer;
                     }
 
-                    if (typ.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVAT)
+                    if (typ.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz)
                     {
                         // Preselected by exact name, and only once the lookup is loaded. Otherwise
                         // the settlement method is left as it is.
@@ -535,17 +535,17 @@ namespace Desktop2.ViewModels
                     }
                 }
 
-                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowa)
+                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa)
                     SetZaplaconoTekst(ZaliczkaZaplaconoTekst);
                 else
                     SetZaplaconoTekst(DefaultZaplaconoTekst);
 
-                DataZakonczeniaLabel = typ.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowa
+                DataZakonczeniaLabel = typ.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa
                     ? "Data otrzymania zaliczki:"
                     : Properties.Resources.LblDataDostawyWykUslugi;
                 this.RaisePropertyChanged(x => x.DataZakonczeniaLabel);
 
-                var czyRR = typ.TypyDokumentowEnum == TypyDokumentowEnum.RolniczyZaliczka;
+                var czyRR = typ.TypyDokumentowEnum == TypyDokumentowEnum.FRR;
                 // These two bind to strings, while the shipping and offer panels below bind to
                 // Visibility values.
                 RRPolaVisible = czyRR ? "Visible" : "Collapsed";
@@ -561,28 +561,28 @@ namespace Desktop2.ViewModels
                 // Set before the hook and before the notification for SposobyRozliczeniaDlaTypu,
                 // so both see the new type.
                 _typDlaSposobowRozliczenia = typ.TypyDokumentowEnum;
-                SposobRozliczeniaLabel = typ.TypyDokumentowEnum == TypyDokumentowEnum.WydrukPZ
+                SposobRozliczeniaLabel = typ.TypyDokumentowEnum == TypyDokumentowEnum.Fmarza
                     ? "Procedura:"
                     : Properties.Resources.LblSposobRozliczenia;
                 this.RaisePropertyChanged(x => x.SposobRozliczeniaLabel);
                 HookSposobyRozliczeniaLoaded();
                 this.RaisePropertyChanged(x => x.SposobyRozliczeniaDlaTypu);
 
-                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.WDT ||
-                    typ.TypyDokumentowEnum == TypyDokumentowEnum.WNT)
+                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.FWDT ||
+                    typ.TypyDokumentowEnum == TypyDokumentowEnum.FWNT)
                     SetIntrastatVisible("Visible");
                 else
                     SetIntrastatVisible("Collapsed");
 
-                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.KorektaFaktury)
+                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                     SetDokumentKorygowanyvisible("Visible");
                 else
                     SetDokumentKorygowanyvisible("Collapsed");
 
                 // Order types swap the whole-month and completion-date fields for order-date and
                 // delivery-deadline fields. Every other type gets the reverse.
-                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieHurtownie ||
-                    typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdbiorca)
+                if (typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy ||
+                    typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta)
                 {
                     SetCalyMiesiacVisible("Collapsed");
                     SetDataZakonczeniaVisible("Collapsed");
@@ -597,8 +597,8 @@ namespace Desktop2.ViewModels
                     SetTerminRealizacjivisible("Collapsed");
                 }
 
-                var czyMagazynowy = typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieHurtownie ||
-                                    typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdbiorca;
+                var czyMagazynowy = typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy ||
+                                    typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta;
                 DaneWysylkiVisibility = czyMagazynowy ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 OfertaVisibility = typ.TypyDokumentowEnum == TypyDokumentowEnum.Oferta
                     ? System.Windows.Visibility.Visible

@@ -131,9 +131,9 @@ namespace Desktop2.ViewModels
         public IEntitiesViewModel<TypDokumentu> LookUpTypyDokumentowSprzedaz => GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentowSprzedaz, x => x.TypyDokumentow,
             x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategoriaDok));
         public IEntitiesViewModel<TypDokumentu> LookUpTypyDokumentowZakup => GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentowZakup, x =>
-            x.TypyDokumentow, x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakup));
+            x.TypyDokumentow, x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe));
         public IEntitiesViewModel<TypDokumentu> LookUpTypyDokumentowZamowienia => GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentowZamowienia, x =>
-            x.TypyDokumentow, x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zamowienie));
+            x.TypyDokumentow, x => x.Where(y => y.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZamowienia));
         public IEntitiesViewModel<TypDokumentu> LookUpTypyDokumentowWszystkie => GetLookUpEntitiesViewModel(x => x.LookUpTypyDokumentowWszystkie, x => x.TypyDokumentow);
 
         public IEntitiesViewModel<Waluta> LookUpWaluty => GetLookUpEntitiesViewModel(x => x.LookUpWaluty, x => x.Waluty);

@@ -463,7 +463,7 @@ namespace Desktop2.ViewModels
             dok.MagazynID = Towar.AktywnyMagazynID ?? unitOfWork.Magazyny.FirstOrDefault().MagazynID;
             dok.WalutaID = unitOfWork.Waluty.Where(x => x.Name == "PLN").FirstOrDefault().WalutaID;
             dok.WersjaJezykowaID = unitOfWork.WersjeJezykowe.FirstOrDefault().WersjaJezykowaID;
-            dok.SposobSprzedazy = SposobLiczenia == 0 ? SposobSprzedazy.Netto : SposobSprzedazy.Brutto;
+            dok.SposobSprzedazy = SposobLiczenia == 0 ? SposobSprzedazy.netto : SposobSprzedazy.brutto;
             dok.PodatnikID = 1;
 
             // Numer z domyślnej numeracji dla typu dokumentu i daty dokumentu.

@@ -183,40 +183,40 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly IEnumerable<FilterExpressionInfo<Dokument>> filters = new[]
         {
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaVat, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaVAT),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaMp, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaMarza),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Proforma, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Proforma),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Korekta, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaKorygujacaVAT),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Zaliczkowa, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaZaliczkowa),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Koncowa, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaKoncowa),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaRR, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaRR),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Eksportowa, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaEksportowa),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.Rachunek, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ParagonBFF),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaVat, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FVSprzedaz),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaMp, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Fmarza),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Proforma, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FVProforma),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Korekta, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FKorekta),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Zaliczkowa, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Fzaliczkowa),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Koncowa, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Fkoncowa),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaRR, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FRR),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Eksportowa, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Feksportowa),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.Rachunek, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Rachunek),
             
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.Paragon, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ParagonFiskalny),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Marza, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaWewnetrzna),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Wewnetrzna, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaZbiorcza_Sprzedaz),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterFakturaZbiorcza, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FakturaZbiorcza_Zakup),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_WDT, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.WDT),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_WNT, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.WNT),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.Paragon, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Paragon),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Marza, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Fwewnetrzna),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_Wewnetrzna, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Fzbiorcza),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterFakturaZbiorcza, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Fzbiorcza),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_WDT, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FWDT),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_WNT, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FWNT),
             
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterKP, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.KwitPrzychodowy),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterKW, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.KwitRozchodowy),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterWZ, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.WydanieZewnetrzne),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterPZ, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.PrzyjecieZewnetrzne),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterMM, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Przesunicie),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterKP, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.KP),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterKW, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.KW),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterWZ, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.WZ),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterPZ, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.PZ),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterMM, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.MM),
 
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaZakupu, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Zakup),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_RachunekZakupu, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.RachunekKosztowyBFF),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_ParagonZakupu, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ParagonZakupBFF),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FakturaZakupu, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.FVZakup),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_RachunekZakupu, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.RachunekZakupu),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_ParagonZakupu, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ParagonZakupu),
 
             new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterZamowienieOdKlienta, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ZamowienieOdKlienta),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterZamowienieDlaDostawcy, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ZamowienieDoDostawcy),
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterZlecenieWewnetrzne, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ZlecenieProdukcji),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterZamowienieDlaDostawcy, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ZamowienieDlaDostawcy),
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterZlecenieWewnetrzne, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.ZlecenieWewnetrzne),
             new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterOferta, x => (int)x.TypDokumentu.TypyDokumentowEnum == (int)FakturaData.TypyDokumentowEnum.Oferta),
             
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterDokumentySprzedazowe, x => (int)x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == (int)KategorieDokumentowEnum.Sprzedaż), //0
-            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterDokumentyZakupowe, x => (int)x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == (int)KategorieDokumentowEnum.Zakup), //1
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterDokumentySprzedazowe, x => (int)x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == (int)KategorieDokumentowEnum.DokumentySprzedazowe), //0
+            new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterDokumentyZakupowe, x => (int)x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == (int)KategorieDokumentowEnum.DokumentyZakupowe), //1
             
             new FilterExpressionInfo<Dokument>(Desktop2.Properties.Resources.EwidencjaVAT_FilterWszystkie, x => true)
         };
@@ -527,26 +527,26 @@ namespace Desktop2.ViewModels
         {
             var selectedTypes = new List<FakturaData.TypyDokumentowEnum>();
 
-            AddSelectedType(selectedTypes, SprzedazFakturaVat, FakturaData.TypyDokumentowEnum.FakturaVAT);
-            AddSelectedType(selectedTypes, SprzedazFakturaMp, FakturaData.TypyDokumentowEnum.FakturaMarza);
-            AddSelectedType(selectedTypes, SprzedazProforma, FakturaData.TypyDokumentowEnum.Proforma);
-            AddSelectedType(selectedTypes, SprzedazKorekta, FakturaData.TypyDokumentowEnum.FakturaKorygujacaVAT);
-            AddSelectedType(selectedTypes, SprzedazZaliczkowa, FakturaData.TypyDokumentowEnum.FakturaZaliczkowa);
-            AddSelectedType(selectedTypes, SprzedazKoncowa, FakturaData.TypyDokumentowEnum.FakturaKoncowa);
-            AddSelectedType(selectedTypes, SprzedazEksportowa, FakturaData.TypyDokumentowEnum.FakturaEksportowa);
-            AddSelectedType(selectedTypes, SprzedazRachunek, FakturaData.TypyDokumentowEnum.ParagonBFF);
-            AddSelectedType(selectedTypes, SprzedazParagon, FakturaData.TypyDokumentowEnum.ParagonFiskalny);
-            AddSelectedType(selectedTypes, SprzedazCommercialInvoice, FakturaData.TypyDokumentowEnum.FakturaCommercialInvoice);
-            AddSelectedType(selectedTypes, SprzedazCommercialInvoiceProforma, FakturaData.TypyDokumentowEnum.ProformaCommercialInvoice);
-            AddSelectedType(selectedTypes, SprzedazMarza, FakturaData.TypyDokumentowEnum.FakturaWewnetrzna);
-            AddSelectedType(selectedTypes, SprzedazWewnetrzna, FakturaData.TypyDokumentowEnum.FakturaZbiorcza_Sprzedaz);
-            AddSelectedType(selectedTypes, SprzedazWdt, FakturaData.TypyDokumentowEnum.WDT);
-            AddSelectedType(selectedTypes, SprzedazWnt, FakturaData.TypyDokumentowEnum.WNT);
+            AddSelectedType(selectedTypes, SprzedazFakturaVat, FakturaData.TypyDokumentowEnum.FVSprzedaz);
+            AddSelectedType(selectedTypes, SprzedazFakturaMp, FakturaData.TypyDokumentowEnum.Fmarza);
+            AddSelectedType(selectedTypes, SprzedazProforma, FakturaData.TypyDokumentowEnum.FVProforma);
+            AddSelectedType(selectedTypes, SprzedazKorekta, FakturaData.TypyDokumentowEnum.FKorekta);
+            AddSelectedType(selectedTypes, SprzedazZaliczkowa, FakturaData.TypyDokumentowEnum.Fzaliczkowa);
+            AddSelectedType(selectedTypes, SprzedazKoncowa, FakturaData.TypyDokumentowEnum.Fkoncowa);
+            AddSelectedType(selectedTypes, SprzedazEksportowa, FakturaData.TypyDokumentowEnum.Feksportowa);
+            AddSelectedType(selectedTypes, SprzedazRachunek, FakturaData.TypyDokumentowEnum.Rachunek);
+            AddSelectedType(selectedTypes, SprzedazParagon, FakturaData.TypyDokumentowEnum.Paragon);
+            AddSelectedType(selectedTypes, SprzedazCommercialInvoice, FakturaData.TypyDokumentowEnum.CommercialInvoice);
+            AddSelectedType(selectedTypes, SprzedazCommercialInvoiceProforma, FakturaData.TypyDokumentowEnum.CommercialInvoiceProforma);
+            AddSelectedType(selectedTypes, SprzedazMarza, FakturaData.TypyDokumentowEnum.Fwewnetrzna);
+            AddSelectedType(selectedTypes, SprzedazWewnetrzna, FakturaData.TypyDokumentowEnum.Fzbiorcza);
+            AddSelectedType(selectedTypes, SprzedazWdt, FakturaData.TypyDokumentowEnum.FWDT);
+            AddSelectedType(selectedTypes, SprzedazWnt, FakturaData.TypyDokumentowEnum.FWNT);
 
-            AddSelectedType(selectedTypes, ZakupFaktura, FakturaData.TypyDokumentowEnum.Zakup);
+            AddSelectedType(selectedTypes, ZakupFaktura, FakturaData.TypyDokumentowEnum.FVZakup);
             AddSelectedType(selectedTypes, ZakupDowodWewnetrzny, FakturaData.TypyDokumentowEnum.DowodWewnetrzny);
-            AddSelectedType(selectedTypes, ZakupRachunek, FakturaData.TypyDokumentowEnum.RachunekKosztowyBFF);
-            AddSelectedType(selectedTypes, ZakupParagon, FakturaData.TypyDokumentowEnum.ParagonZakupBFF);
+            AddSelectedType(selectedTypes, ZakupRachunek, FakturaData.TypyDokumentowEnum.RachunekZakupu);
+            AddSelectedType(selectedTypes, ZakupParagon, FakturaData.TypyDokumentowEnum.ParagonZakupu);
 
             bool includeRr = ZakupRr;
 
@@ -651,8 +651,8 @@ namespace Desktop2.ViewModels
         {
             netto = 0m; vat = 0m; brutto = 0m;
             if (dok == null || dok.PozycjeDokumentu == null) return;
-            bool korekta = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FakturaKorygujacaVAT;
-            bool zaliczka = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FakturaZaliczkowa;
+            bool korekta = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FKorekta;
+            bool zaliczka = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.Fzaliczkowa;
             foreach (var p in dok.PozycjeDokumentu)
             {
                 // A correction line without OryginalnaPozycja is counted in full, like a new line.
@@ -701,8 +701,8 @@ namespace Desktop2.ViewModels
             // Adds to wynik instead of replacing it, so one dictionary can collect totals across
             // many documents. Each value holds netto, VAT and brutto at indexes 0, 1 and 2.
             if (dok == null || dok.PozycjeDokumentu == null || wynik == null) return;
-            bool korekta = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FakturaKorygujacaVAT;
-            bool zaliczka = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FakturaZaliczkowa;
+            bool korekta = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FKorekta;
+            bool zaliczka = dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.Fzaliczkowa;
             decimal bruttoSum = 0m;
             foreach (var p in dok.PozycjeDokumentu)
                 bruttoSum += korekta && p.OryginalnaPozycja != null ? p.WartoscBrutto - p.OryginalnaPozycja.WartoscBrutto : p.WartoscBrutto;

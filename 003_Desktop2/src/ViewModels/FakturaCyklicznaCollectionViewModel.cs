@@ -182,7 +182,7 @@ public class FakturaCyklicznaCollectionViewModel : CollectionViewModel<FakturaCy
 
         switch (SelectedEntity.Interwal.TypInterwalu)
         {
-            case TypInterwalu.Dzien:
+            case TypInterwalu.dzien:
                 // The first date is lastdate + (IloscDni - 1) days, for example Jan 1 with
                 // IloscDni 7 gives Jan 7, then Jan 14.
                 for (var date = lastdate.AddDays(SelectedEntity.Interwal.IloscDni - 1); date <= stopdate; date = date.AddDays(SelectedEntity.Interwal.IloscDni))
@@ -190,7 +190,7 @@ public class FakturaCyklicznaCollectionViewModel : CollectionViewModel<FakturaCy
                     WystawDokument(date);
                 }
                 break;
-            case TypInterwalu.Miesiac:
+            case TypInterwalu.miesiac:
                 // AddMonths clamps to the month's last day and each step starts from the clamped
                 // date, for example Jan 31 gives Feb 28, then Mar 28.
                 for (var date = lastdate.AddMonths(SelectedEntity.Interwal.IloscDni); date <= stopdate; date = date.AddMonths(SelectedEntity.Interwal.IloscDni))
@@ -198,13 +198,13 @@ public class FakturaCyklicznaCollectionViewModel : CollectionViewModel<FakturaCy
                     WystawDokument(date);
                 }
                 break;
-            case TypInterwalu.Rok:
+            case TypInterwalu.rok:
                 for (var date = lastdate.AddYears(SelectedEntity.Interwal.IloscDni); date <= stopdate; date = date.AddYears(SelectedEntity.Interwal.IloscDni))
                 {
                     WystawDokument(date);
                 }
                 break;
-            case TypInterwalu.Tydzien:
+            case TypInterwalu.tydzien:
                 for (var date = lastdate.AddDays(SelectedEntity.Interwal.IloscDni * 7); date <= stopdate; date = date.AddDays(SelectedEntity.Interwal.IloscDni * 7))
                 {
                     WystawDokument(date);

@@ -209,7 +209,7 @@ namespace Desktop2.ViewModels
 
             // wedlug interwalu 
            
-            if (Entity.Interwal.TypInterwalu == TypInterwalu.Dzień)
+            if (Entity.Interwal.TypInterwalu == TypInterwalu.dzien)
             {
                 for (DateTime c = ostatnio.AddDays(Entity.Interwal.IloscDni - 1); c <= koniec; c = c.AddDays(Entity.Interwal.IloscDni))
                 {
@@ -217,7 +217,7 @@ namespace Desktop2.ViewModels
                 }
             }
 
-            if (Entity.Interwal.TypInterwalu == TypInterwalu.Miesiąc)
+            if (Entity.Interwal.TypInterwalu == TypInterwalu.miesiac)
             {
                 // AddMonths clamps to the month's last day, and each step starts from the previous
                 // result. So 31 Jan gives 29 Feb in a leap year, then 29 Mar, not 31 Mar.
@@ -227,7 +227,7 @@ namespace Desktop2.ViewModels
                 }
             }
 
-            if (Entity.Interwal.TypInterwalu == TypInterwalu.Rok)
+            if (Entity.Interwal.TypInterwalu == TypInterwalu.rok)
             {
                 // IloscDni counts days, weeks, months or years depending on TypInterwalu. It must
                 // be positive for c to advance.
@@ -237,7 +237,7 @@ namespace Desktop2.ViewModels
                 }
             }
 
-            if (Entity.Interwal.TypInterwalu == TypInterwalu.Tydzień)
+            if (Entity.Interwal.TypInterwalu == TypInterwalu.tydzien)
             {
                 for (DateTime c = ostatnio.AddDays(Entity.Interwal.IloscDni* 7); c <= koniec; c = c.AddDays(Entity.Interwal.IloscDni*7))
                 {

@@ -621,23 +621,23 @@ namespace Desktop2.ViewModels
 		/// dokument z domyslnym typem danej kategorii.</summary>
 		public virtual void NewSprzedaz()
 		{
-			DokumentCollectionViewModel.StartNowyDokumentDomyslnyTyp(NewDocService(), KategorieDokumentowEnum.Sprzedaz);
+			DokumentCollectionViewModel.StartNowyDokumentDomyslnyTyp(NewDocService(), KategorieDokumentowEnum.DokumentySprzedazowe);
 		}
 
 		public virtual void NewZakup()
 		{
-			DokumentCollectionViewModel.StartNowyDokumentDomyslnyTyp(NewDocService(), KategorieDokumentowEnum.Zakup);
+			DokumentCollectionViewModel.StartNowyDokumentDomyslnyTyp(NewDocService(), KategorieDokumentowEnum.DokumentyZakupowe);
 		}
 
 		public virtual void NewZamowienie()
 		{
-			DokumentCollectionViewModel.StartNowyDokumentDomyslnyTyp(NewDocService(), KategorieDokumentowEnum.Zamowienie);
+			DokumentCollectionViewModel.StartNowyDokumentDomyslnyTyp(NewDocService(), KategorieDokumentowEnum.DokumentyZamowienia);
 		}
 
 		/// <summary>Wariant z wyborem typu dokumentu przed utworzeniem.</summary>
-		public virtual void NewSprzedazZPickerem() { DokumentCollectionViewModel.StartNewDokumentZPickerem(NewDocService(), KategorieDokumentowEnum.Sprzedaz); }
-		public virtual void NewZakupZPickerem() { DokumentCollectionViewModel.StartNewDokumentZPickerem(NewDocService(), KategorieDokumentowEnum.Zakup); }
-		public virtual void NewZamowienieZPickerem() { DokumentCollectionViewModel.StartNewDokumentZPickerem(NewDocService(), KategorieDokumentowEnum.Zamowienie); }
+		public virtual void NewSprzedazZPickerem() { DokumentCollectionViewModel.StartNewDokumentZPickerem(NewDocService(), KategorieDokumentowEnum.DokumentySprzedazowe); }
+		public virtual void NewZakupZPickerem() { DokumentCollectionViewModel.StartNewDokumentZPickerem(NewDocService(), KategorieDokumentowEnum.DokumentyZakupowe); }
+		public virtual void NewZamowienieZPickerem() { DokumentCollectionViewModel.StartNewDokumentZPickerem(NewDocService(), KategorieDokumentowEnum.DokumentyZamowienia); }
 
 		/// <summary>Nowa Faktura VAT bez pytań.</summary>
 		public virtual void NowaFaktura() { DokumentCollectionViewModel.StartNowaFakturaVAT(NewDocService()); }

@@ -313,18 +313,18 @@ namespace Desktop2.ViewModels
         private static int ResolveCyklicznyTypDokumentuId(IFakturaDBContextUnitOfWork unitOfWork, string rodzaj)
         {
             string r = (rodzaj ?? string.Empty).Trim().ToUpperInvariant();
-            TypyDokumentowEnum typ = TypyDokumentowEnum.SprzedazParagon;
+            TypyDokumentowEnum typ = TypyDokumentowEnum.Paragon;
             if (r.Contains("PROFORMA"))
             {
-                typ = TypyDokumentowEnum.FakturaPro;
+                typ = TypyDokumentowEnum.FVProforma;
             }
             else if (r.Contains("ZALICZK"))
             {
-                typ = TypyDokumentowEnum.FakturaZal;
+                typ = TypyDokumentowEnum.Fzaliczkowa;
             }
             else if (r.Contains("KOŃCOWA") || r.Contains("KONCOWA"))
             {
-                typ = TypyDokumentowEnum.FakturaKon;
+                typ = TypyDokumentowEnum.Fkoncowa;
             }
             TypDokumentu found = unitOfWork.TypyDokumentow.Where(x => (int)x.TypyDokumentowEnum == (int)typ).FirstOrDefault();
             if (found == null)
@@ -390,7 +390,6 @@ namespace Desktop2.ViewModels
                 // the first form.
                 wzorzec.FormaPlatnosci = unitOfWork.FormyPlatnosci.Where(x => x.Name == SafeString(row, "Platnosc")).FirstOrDefault() ?? formaDomyslna;
                 wzorzec.Interwal = ResolveInterwal(unitOfWork, SafeString(row, "CoIleWystaw")) ?? interwalDomyslny;
-                wzorzec.SposobSprzedazy = SposobSprzedazy.W;
                 wzorzec.DataWystawieniaOD = ParseDateOrDefault(row, "DataOd", DateTime.Today);
                 DateTime dataDo = ParseDateOrDefault(row, "DataDo", DateTime.MinValue);
                 // A missing end date comes back as MinValue, which means no end date.
@@ -511,10 +510,9 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly List<TypyDokumentowEnum> TypyZakupoweAnaliz = new List<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.ZakupFaktura,
-            TypyDokumentowEnum.ZakupKorekta,
-            TypyDokumentowEnum.ZakupWNT,
-            TypyDokumentowEnum.ZakupImport
+            TypyDokumentowEnum.FVZakup,
+            TypyDokumentowEnum.FKorekta,
+            TypyDokumentowEnum.FWNT,
         };
 
         /// <summary>
@@ -522,13 +520,13 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly List<TypyDokumentowEnum> TypySprzedazoweAnaliz = new List<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.SprzedazParagon,
-            TypyDokumentowEnum.SprzedazKorekta,
-            TypyDokumentowEnum.SprzedazWDT,
-            TypyDokumentowEnum.SprzedazEksport,
-            TypyDokumentowEnum.SprzedazMarza,
-            TypyDokumentowEnum.SprzedazFaktura,
-            TypyDokumentowEnum.SprzedazRachunek
+            TypyDokumentowEnum.Paragon,
+            TypyDokumentowEnum.FKorekta,
+            TypyDokumentowEnum.FWDT,
+            TypyDokumentowEnum.Feksportowa,
+            TypyDokumentowEnum.Fmarza,
+            TypyDokumentowEnum.FVSprzedaz,
+            TypyDokumentowEnum.Rachunek
         };
     }
 }

@@ -428,7 +428,7 @@ namespace Desktop2.ViewModels {
         /// Requires a selected partner and a meeting type of Telefon in the database.
         /// </summary>
         private void InitTel(KotrahentKontakt kontakt) {
-            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypySpotkaniaEnum.Telefon).FirstOrDefault().TypSpotkaniaID;
+            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypSpotkaniaEnum.Telefoniczny).FirstOrDefault().TypSpotkaniaID;
             kontakt.KotrahentID = this.SelectedEntity.KotrahentID;
             kontakt.DataKontaktu = DateTime.Now;
         }
@@ -439,7 +439,7 @@ namespace Desktop2.ViewModels {
             documentManagerService.ShowNewEntityDocument(vm, this.InitMail, "");
         }
         private void InitMail(KotrahentKontakt kontakt) {
-            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypySpotkaniaEnum.Email).FirstOrDefault().TypSpotkaniaID;
+            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypSpotkaniaEnum.Mailowy).FirstOrDefault().TypSpotkaniaID;
             kontakt.KotrahentID = this.SelectedEntity.KotrahentID;
             kontakt.DataKontaktu = DateTime.Now;
         }
@@ -449,7 +449,7 @@ namespace Desktop2.ViewModels {
             documentManagerService.ShowNewEntityDocument(vm, this.InitList, "");
         }
         private void InitList(KotrahentKontakt kontakt) {
-            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypySpotkaniaEnum.List).FirstOrDefault().TypSpotkaniaID;
+            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypSpotkaniaEnum.List).FirstOrDefault().TypSpotkaniaID;
             kontakt.KotrahentID = this.SelectedEntity.KotrahentID;
             kontakt.DataKontaktu = DateTime.Now;
         }
@@ -673,8 +673,8 @@ namespace Desktop2.ViewModels {
         /// </summary>
         public void WystawFakture() {
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedaży).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedaży).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).FirstOrDefault();
                 }
             }
             WystawDokument();
@@ -690,8 +690,8 @@ namespace Desktop2.ViewModels {
 
         public void WystawFaktureProForma() {
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaProFormaSprzedaży).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaProFormaSprzedaży).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVProforma).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVProforma).FirstOrDefault();
                 }
             }
             WystawDokument();
@@ -707,8 +707,8 @@ namespace Desktop2.ViewModels {
 
         public void WystawRachunek() {
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.RachunekSprzedaży).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.RachunekSprzedaży).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek).FirstOrDefault();
                 }
             }
             WystawDokument();
@@ -742,10 +742,10 @@ namespace Desktop2.ViewModels {
         public void WystawZamowienie() {
             // Only the order path sets GlobalVar.KategoriaDok. The other Wystaw methods leave
             // whatever value it already has.
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.PrzeznaczoneDlaKontrahenta;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentyZamowienia;
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamówienieOdKlienta).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamówienieOdKlienta).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta).FirstOrDefault();
                 }
             }
             WystawDokument();

@@ -393,7 +393,7 @@ namespace Desktop2.ViewModels
                 {
                     //LogID auto!
                     Name = "dodanie nowego kotrahenta",
-                    TypZdarzeniaEnum = TypZdarzeniaEnum.Dodanie_obiektu,
+                    TypZdarzeniaEnum = TypZdarzeniaEnum.DodanieKotrahenta,
                     DataOperacji = DateTime.Now
                 };
                 db.Logi.Add(log);

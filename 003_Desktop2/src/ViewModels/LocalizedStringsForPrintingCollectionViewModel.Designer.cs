@@ -24,9 +24,9 @@ namespace Desktop2.ViewModels
         {
         }
         private static readonly IEnumerable<FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>> filtersRodzaje = new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>[] {
-            new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>("Opisy", (x => x.TypTlumaczenia == LocStringType.FooterDescriptions)), 
-            new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>("Nazwy Dokumentow", (x => x.TypTlumaczenia == LocStringType.DocumentnNames)), 
-            new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>("Nagłowki tabeli", (x => x.TypTlumaczenia == LocStringType.TableHeaders)),        
+            new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>("Opisy", (x => x.TypTlumaczenia == TypTlumaczenia.Opis)), 
+            new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>("Nazwy Dokumentow", (x => x.TypTlumaczenia == TypTlumaczenia.Dokumenty)), 
+            new FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>("Nagłowki tabeli", (x => x.TypTlumaczenia == TypTlumaczenia.Naglowek)),        
         };
 
         public IEnumerable<FilterExpressionInfoLoc<FakturaData.LocalizedStringsForPrinting>> RodzajeTekstow

@@ -136,8 +136,8 @@ namespace Desktop2.ViewModels
 
             SposobySprzedazy = new ObservableCollection<SposobSprzedazyOption>
             {
-                new SposobSprzedazyOption { Value = FakturaData.SposobSprzedazy.SprzedazWgCenNetto, DisplayName = Resources.NewDokumentPicker_SprzedazWgCenNetto },
-                new SposobSprzedazyOption { Value = FakturaData.SposobSprzedazy.SprzedazWgCenBruttoJakZKasyFiskalnej, DisplayName = Resources.NewDokumentPicker_SprzedazWgCenBruttoJakZKasyFiskalnej }
+                new SposobSprzedazyOption { Value = FakturaData.SposobSprzedazy.netto, DisplayName = Resources.NewDokumentPicker_SprzedazWgCenNetto },
+                new SposobSprzedazyOption { Value = FakturaData.SposobSprzedazy.brutto, DisplayName = Resources.NewDokumentPicker_SprzedazWgCenBruttoJakZKasyFiskalnej }
             };
             DokumentTypes = new ObservableCollection<NewDokumentTypeItem>(LoadTypes(kategoriaDokumentu));
             _waluty = LoadWaluty();
@@ -150,7 +150,7 @@ namespace Desktop2.ViewModels
             IsPodatnikZwolniony = ResolvePodatnikZwolniony();
             IsFakturaUproszczona = Properties.Settings.Default.FakturaUproszczona;
             IsSkipDialogEnabled = Properties.Settings.Default.SkipNewDokumentPicker;
-            FakturaUproszczonaVisibility = kategoriaDokumentu == FakturaData.KategorieDokumentowEnum.Zamowienie
+            FakturaUproszczonaVisibility = kategoriaDokumentu == FakturaData.KategorieDokumentowEnum.DokumentyZamowienia
                 ? Visibility.Collapsed
                 : Visibility.Visible;
 
@@ -254,17 +254,17 @@ namespace Desktop2.ViewModels
                 // Only Zakup and Zamowienie get their own lists. Every other category gets the
                 // sales types. The order of Add calls is the display order, and it decides the
                 // fallback in ResolveDefaultTyp.
-                if (kategoria == FakturaData.KategorieDokumentowEnum.Zakup)
+                if (kategoria == FakturaData.KategorieDokumentowEnum.DokumentyZakupowe)
                 {
-                    Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaZakupu, Resources.NewDokumentPicker_FakturaZakupu, "images/lista_dokumentow.png");
+                    Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FVZakup, Resources.NewDokumentPicker_FakturaZakupu, "images/lista_dokumentow.png");
                     Add(result, dbTypes, FakturaData.TypyDokumentowEnum.DowodWewnetrzny, Resources.NewDokumentPicker_DowodWewnetrzny, "images/lista_dokumentow.png");
                     Add(result, dbTypes, FakturaData.TypyDokumentowEnum.RachunekZakupu, Resources.NewDokumentPicker_RachunekZakupu, "images/lista_dokumentow.png");
                     Add(result, dbTypes, FakturaData.TypyDokumentowEnum.ParagonZakupu, Resources.NewDokumentPicker_ParagonZakupu, "images/lista_dokumentow.png");
-                    Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaRR, Resources.EwidencjaVAT_FakturaRR, "images/lista_dokumentow.png");
+                    Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FRR, Resources.EwidencjaVAT_FakturaRR, "images/lista_dokumentow.png");
                     return result;
                 }
 
-                if (kategoria == FakturaData.KategorieDokumentowEnum.Zamowienie)
+                if (kategoria == FakturaData.KategorieDokumentowEnum.DokumentyZamowienia)
                 {
                     Add(result, dbTypes, FakturaData.TypyDokumentowEnum.ZamowienieOdKlienta, Resources.NewDokumentPicker_ZamowienieOdKlienta, "images/lista_dokumentow.png");
                     Add(result, dbTypes, FakturaData.TypyDokumentowEnum.ZamowienieDlaDostawcy, Resources.NewDokumentPicker_ZamowienieDlaDostawcy, "images/lista_dokumentow.png");
@@ -273,26 +273,26 @@ namespace Desktop2.ViewModels
                     return result;
                 }
 
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Faktura, Resources.NewDokumentPicker_Faktura, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaMP, Resources.NewDokumentPicker_FakturaMP, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FVSprzedaz, Resources.NewDokumentPicker_Faktura, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FVMP, Resources.NewDokumentPicker_FakturaMP, "images/lista_dokumentow.png");
                 // A non-breaking hyphen keeps WPF from wrapping the label at the hyphen.
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaProforma, Resources.NewDokumentPicker_FakturaProforma.Replace('-', '‑'), "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaKorekta, Resources.NewDokumentPicker_FakturaKorekta, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaZaliczkowa, Resources.NewDokumentPicker_FakturaZaliczkowa, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaKoncowa, Resources.NewDokumentPicker_FakturaKoncowa, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaEksportowa, Resources.NewDokumentPicker_FakturaEksportowa, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FVProforma, Resources.NewDokumentPicker_FakturaProforma.Replace('-', '‑'), "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FKorekta, Resources.NewDokumentPicker_FakturaKorekta, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Fzaliczkowa, Resources.NewDokumentPicker_FakturaZaliczkowa, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Fkoncowa, Resources.NewDokumentPicker_FakturaKoncowa, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Feksportowa, Resources.NewDokumentPicker_FakturaEksportowa, "images/lista_dokumentow.png");
                 Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Rachunek, Resources.Rachunek, "images/lista_dokumentow.png");
                 Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Paragon, Resources.Paragon, "images/lista_dokumentow.png");
 
                 // These two labels are fixed English text, not resources.
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Commercial, "COMMERCIAL INVOICE", "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.CommercialProforma, "COMMERCIAL INVOICE pro-forma", "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.CommercialInvoice, "COMMERCIAL INVOICE", "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.CommercialInvoiceProforma, "COMMERCIAL INVOICE pro-forma", "images/lista_dokumentow.png");
 
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaMarza, Resources.NewDokumentPicker_FakturaMarza, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaWewnetrzna, Resources.NewDokumentPicker_FakturaWewnetrzna, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaZbiorcza, Resources.NewDokumentPicker_FakturaZbiorcza, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaWDT, Resources.NewDokumentPicker_FakturaWDT, "images/lista_dokumentow.png");
-                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaWNT, Resources.NewDokumentPicker_FakturaWNT, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Fmarza, Resources.NewDokumentPicker_FakturaMarza, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Fwewnetrzna, Resources.NewDokumentPicker_FakturaWewnetrzna, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Fzbiorcza, Resources.NewDokumentPicker_FakturaZbiorcza, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FWDT, Resources.NewDokumentPicker_FakturaWDT, "images/lista_dokumentow.png");
+                Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FWNT, Resources.NewDokumentPicker_FakturaWNT, "images/lista_dokumentow.png");
                 Add(result, dbTypes, FakturaData.TypyDokumentowEnum.FakturaZlom, Resources.NewDokumentPicker_FakturaZlom, "images/lista_dokumentow.png");
                 Add(result, dbTypes, FakturaData.TypyDokumentowEnum.Refaktura, Resources.NewDokumentPicker_Refaktura, "images/lista_dokumentow.png");
                 return result;
@@ -371,8 +371,8 @@ namespace Desktop2.ViewModels
         {
             // Each category has its own saved default type.
             var configured =
-                KategoriaDokumentu == FakturaData.KategorieDokumentowEnum.Zakup ? Properties.Settings.Default.TypDokumentuZakup :
-                KategoriaDokumentu == FakturaData.KategorieDokumentowEnum.Zamowienie ? Properties.Settings.Default.TypDokumentuZamowienie :
+                KategoriaDokumentu == FakturaData.KategorieDokumentowEnum.DokumentyZakupowe ? Properties.Settings.Default.TypDokumentuZakup :
+                KategoriaDokumentu == FakturaData.KategorieDokumentowEnum.DokumentyZamowienia ? Properties.Settings.Default.TypDokumentuZamowienie :
                 Properties.Settings.Default.TypDokumentuSprzedaz;
 
             if (configured != 0)
@@ -389,10 +389,10 @@ namespace Desktop2.ViewModels
 
         private static string ResolveTitle(FakturaData.KategorieDokumentowEnum kategoriaDokumentu)
         {
-            if (kategoriaDokumentu == FakturaData.KategorieDokumentowEnum.Zakup)
+            if (kategoriaDokumentu == FakturaData.KategorieDokumentowEnum.DokumentyZakupowe)
                 return Resources.nowyDokumentZakupu;
 
-            if (kategoriaDokumentu == FakturaData.KategorieDokumentowEnum.Zamowienie)
+            if (kategoriaDokumentu == FakturaData.KategorieDokumentowEnum.DokumentyZamowienia)
                 return Resources.NewDokumentPicker_NoweZamowienie;
 
             return Resources.nowyDokumentSprzedazy;
@@ -450,28 +450,28 @@ namespace Desktop2.ViewModels
         {
             switch (typ)
             {
-                case FakturaData.TypyDokumentowEnum.Faktura: return "faktura_";
-                case FakturaData.TypyDokumentowEnum.FakturaMP: return "fakturamp_";
-                case FakturaData.TypyDokumentowEnum.FakturaProforma: return "fakturaproforma_";
-                case FakturaData.TypyDokumentowEnum.FakturaKorekta: return "fakturakorekta_";
-                case FakturaData.TypyDokumentowEnum.FakturaZaliczkowa: return "fakturazaliczkowa_";
-                case FakturaData.TypyDokumentowEnum.FakturaKoncowa: return "fakturakoncowa_";
-                case FakturaData.TypyDokumentowEnum.FakturaRR: return "fakturarr_";
-                case FakturaData.TypyDokumentowEnum.FakturaEksportowa: return "fakturaeksportowa_";
+                case FakturaData.TypyDokumentowEnum.FVSprzedaz: return "faktura_";
+                case FakturaData.TypyDokumentowEnum.FVMP: return "fakturamp_";
+                case FakturaData.TypyDokumentowEnum.FVProforma: return "fakturaproforma_";
+                case FakturaData.TypyDokumentowEnum.FKorekta: return "fakturakorekta_";
+                case FakturaData.TypyDokumentowEnum.Fzaliczkowa: return "fakturazaliczkowa_";
+                case FakturaData.TypyDokumentowEnum.Fkoncowa: return "fakturakoncowa_";
+                case FakturaData.TypyDokumentowEnum.FRR: return "fakturarr_";
+                case FakturaData.TypyDokumentowEnum.Feksportowa: return "fakturaeksportowa_";
                 case FakturaData.TypyDokumentowEnum.Rachunek: return "rachunek_";
                 case FakturaData.TypyDokumentowEnum.RachunekZakupu: return "rachunekzakupu_";
                 case FakturaData.TypyDokumentowEnum.Paragon: return "paragon_";
                 case FakturaData.TypyDokumentowEnum.ParagonZakupu: return "paragonzakupu_";
-                case FakturaData.TypyDokumentowEnum.Commercial: return "commercial_";
-                case FakturaData.TypyDokumentowEnum.CommercialProforma: return "commercialproforma_";
-                case FakturaData.TypyDokumentowEnum.FakturaMarza: return "fakturamarza_";
-                case FakturaData.TypyDokumentowEnum.FakturaWewnetrzna: return "fakturawewn_";
-                case FakturaData.TypyDokumentowEnum.FakturaZbiorcza: return "fakturazbiorcza_";
-                case FakturaData.TypyDokumentowEnum.FakturaWDT: return "fakturawdt_";
-                case FakturaData.TypyDokumentowEnum.FakturaWNT: return "fakturawnt_";
+                case FakturaData.TypyDokumentowEnum.CommercialInvoice: return "commercial_";
+                case FakturaData.TypyDokumentowEnum.CommercialInvoiceProforma: return "commercialproforma_";
+                case FakturaData.TypyDokumentowEnum.Fmarza: return "fakturamarza_";
+                case FakturaData.TypyDokumentowEnum.Fwewnetrzna: return "fakturawewn_";
+                case FakturaData.TypyDokumentowEnum.Fzbiorcza: return "fakturazbiorcza_";
+                case FakturaData.TypyDokumentowEnum.FWDT: return "fakturawdt_";
+                case FakturaData.TypyDokumentowEnum.FWNT: return "fakturawnt_";
                 case FakturaData.TypyDokumentowEnum.FakturaZlom: return "fakturazlom_";
                 case FakturaData.TypyDokumentowEnum.Refaktura: return "refaktura_";
-                case FakturaData.TypyDokumentowEnum.FakturaZakupu: return "fakturazakupu_";
+                case FakturaData.TypyDokumentowEnum.FVZakup: return "fakturazakupu_";
                 case FakturaData.TypyDokumentowEnum.DowodWewnetrzny: return "dowodwewn_";
                 default: return "dokument_";
             }

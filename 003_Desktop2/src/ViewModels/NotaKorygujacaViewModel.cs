@@ -179,7 +179,7 @@ namespace Desktop2.ViewModels
                 email = Helpers.EmailService.AdresDlaDokumentu(Entity.Dokument);
 
             var szablon = SzablonEmailService.PrzygotujProsty(
-                SzablonEmailTyp.NotaKorygujaca,
+                SzablonEmailTyp.NotyKsiegowe,
                 "Nota korygująca", Entity.NumerNoty, Entity.Datawystawienia, null, null,
                 Entity.Dokument?.Podatnik);
 

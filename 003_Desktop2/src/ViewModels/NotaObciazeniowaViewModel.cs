@@ -162,7 +162,7 @@ namespace Desktop2.ViewModels
                 ? Entity.Pozycje.Sum(p => p.Kwota)
                 : 0m;
             var szablon = SzablonEmailService.PrzygotujProsty(
-                SzablonEmailTyp.NotaKsiegowa,
+                SzablonEmailTyp.NotyKsiegowe,
                 "Nota księgowa",
                 Entity.NumerNotyObciazeniowej,
                 Entity.DataWystawienia,

@@ -227,7 +227,7 @@ namespace Desktop2.ViewModels
                 ? Entity.Pozycje.Sum(p => p.Odsetki)
                 : 0m;
             var szablon = SzablonEmailService.PrzygotujProsty(
-                FakturaData.SzablonEmailTyp.NotaOdsetkowa,
+                FakturaData.SzablonEmailTyp.NotyOdsetkowe,
                 "Nota odsetkowa",
                 Entity.NumerNotyOdsetkowej,
                 Entity.DataWystawienia,

@@ -193,7 +193,7 @@ namespace Desktop2.ViewModels
             // according to the sale mode.
             ApplyTowarPriceLevel(towar);
 
-            if (SposobSprzedazy == SposobSprzedazy.Netto)
+            if (SposobSprzedazy == SposobSprzedazy.netto)
                 Cena = CenaNetto;
             else
                 Cena = CenaBrutto;
@@ -311,7 +311,7 @@ namespace Desktop2.ViewModels
                 Cena,
                 Rabat,
                 stawka,
-                SposobSprzedazy == SposobSprzedazy.Netto,
+                SposobSprzedazy == SposobSprzedazy.netto,
                 zwolniona,
                 out decimal cenaNetto,
                 out decimal cenaBrutto,
@@ -323,7 +323,7 @@ namespace Desktop2.ViewModels
             CenaBrutto = cenaBrutto;
             // Cena is replaced by the computed net or gross price, so a typed price can come back
             // altered by the calculation.
-            Cena = SposobSprzedazy == SposobSprzedazy.Netto ? CenaNetto : CenaBrutto;
+            Cena = SposobSprzedazy == SposobSprzedazy.netto ? CenaNetto : CenaBrutto;
             WartoscNetto = wartoscNetto;
             KwotaVAT = kwotaVat;
             WartoscBrutto = wartoscBrutto;
@@ -895,7 +895,7 @@ namespace Desktop2.ViewModels
                     // The entered amount includes VAT. In net mode it is converted to a net price
                     // at the current rate; in gross mode it is used as is. Nothing changes when
                     // the rate ID is 0 or unknown.
-                    if (SposobSprzedazy == SposobSprzedazy.Netto)
+                    if (SposobSprzedazy == SposobSprzedazy.netto)
                     {
                         Cena = Calculations.WyliczNetto(ZmianaCenyViewModel.Cena, stawka.Wartosc);
                     }

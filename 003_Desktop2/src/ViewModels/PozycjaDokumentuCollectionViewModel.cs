@@ -47,35 +47,35 @@ namespace Desktop2.ViewModels
 
 		private static readonly IEnumerable<FilterExpressionInfo<PozycjaDokumentu>> filters = new FilterExpressionInfo<PozycjaDokumentu>[30]
 		{
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaVat, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaVat)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaMp, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaMp)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Proforma, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Proforma)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Korekta, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Zaliczkowa, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Zaliczkowa)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Koncowa, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Koncowa)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaRR, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Eksportowa, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Eksportowa)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaVat, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaMp, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVMP)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Proforma, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVProforma)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Korekta, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Zaliczkowa, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Koncowa, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fkoncowa)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaRR, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Eksportowa, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Feksportowa)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.Rachunek, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.Paragon, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Paragon)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Marza, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Marza)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Wewnetrzna, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Wewnetrzna)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterFakturaZbiorcza, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZbiorcza)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_WDT, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WDT)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_WNT, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WNT)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Marza, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fmarza)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_Wewnetrzna, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fwewnetrzna)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterFakturaZbiorcza, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzbiorcza)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_WDT, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FWDT)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_WNT, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FWNT)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterKP, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.KP)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterKW, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.KW)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterWZ, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterPZ, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterMM, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MM)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaZakupu, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupu)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FakturaZakupu, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_RachunekZakupu, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RachunekZakupu)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_ParagonZakupu, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ParagonZakupu)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterZamowienieOdKlienta, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterZamowienieDlaDostawcy, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterZlecenieWewnetrzne, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZlecenieWewnetrzne)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterOferta, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Oferta)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterDokumentySprzedazowe, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Sprzedazowe)),
-			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterDokumentyZakupowe, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakupowe)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterDokumentySprzedazowe, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe)),
+			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterDokumentyZakupowe, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)),
 			new FilterExpressionInfo<PozycjaDokumentu>(Resources.EwidencjaVAT_FilterWszystkie, (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => true))
 		};
 
@@ -777,22 +777,22 @@ namespace Desktop2.ViewModels
 		private Expression<Func<PozycjaDokumentu, bool>> BuildDocumentTypeExpression()
 		{
 			List<TypyDokumentowEnum> selectedTypes = new List<TypyDokumentowEnum>();
-			AddSelectedType(selectedTypes, SprzedazFakturaVat, TypyDokumentowEnum.FakturaVat);
-			AddSelectedType(selectedTypes, SprzedazFakturaMp, TypyDokumentowEnum.FakturaMp);
-			AddSelectedType(selectedTypes, SprzedazProforma, TypyDokumentowEnum.Proforma);
-			AddSelectedType(selectedTypes, SprzedazKorekta, TypyDokumentowEnum.Korekta);
-			AddSelectedType(selectedTypes, SprzedazZaliczkowa, TypyDokumentowEnum.Zaliczkowa);
-			AddSelectedType(selectedTypes, SprzedazKoncowa, TypyDokumentowEnum.Koncowa);
-			AddSelectedType(selectedTypes, SprzedazEksportowa, TypyDokumentowEnum.Eksportowa);
+			AddSelectedType(selectedTypes, SprzedazFakturaVat, TypyDokumentowEnum.FVSprzedaz);
+			AddSelectedType(selectedTypes, SprzedazFakturaMp, TypyDokumentowEnum.FVMP);
+			AddSelectedType(selectedTypes, SprzedazProforma, TypyDokumentowEnum.FVProforma);
+			AddSelectedType(selectedTypes, SprzedazKorekta, TypyDokumentowEnum.FKorekta);
+			AddSelectedType(selectedTypes, SprzedazZaliczkowa, TypyDokumentowEnum.Fzaliczkowa);
+			AddSelectedType(selectedTypes, SprzedazKoncowa, TypyDokumentowEnum.Fkoncowa);
+			AddSelectedType(selectedTypes, SprzedazEksportowa, TypyDokumentowEnum.Feksportowa);
 			AddSelectedType(selectedTypes, SprzedazRachunek, TypyDokumentowEnum.Rachunek);
 			AddSelectedType(selectedTypes, SprzedazParagon, TypyDokumentowEnum.Paragon);
 			AddSelectedType(selectedTypes, SprzedazCommercialInvoice, TypyDokumentowEnum.CommercialInvoice);
 			AddSelectedType(selectedTypes, SprzedazCommercialInvoiceProforma, TypyDokumentowEnum.CommercialInvoiceProforma);
-			AddSelectedType(selectedTypes, SprzedazMarza, TypyDokumentowEnum.Marza);
-			AddSelectedType(selectedTypes, SprzedazWewnetrzna, TypyDokumentowEnum.Wewnetrzna);
-			AddSelectedType(selectedTypes, SprzedazWdt, TypyDokumentowEnum.WDT);
-			AddSelectedType(selectedTypes, SprzedazWnt, TypyDokumentowEnum.WNT);
-			AddSelectedType(selectedTypes, ZakupFaktura, TypyDokumentowEnum.FakturaZakupu);
+			AddSelectedType(selectedTypes, SprzedazMarza, TypyDokumentowEnum.Fmarza);
+			AddSelectedType(selectedTypes, SprzedazWewnetrzna, TypyDokumentowEnum.Fwewnetrzna);
+			AddSelectedType(selectedTypes, SprzedazWdt, TypyDokumentowEnum.FWDT);
+			AddSelectedType(selectedTypes, SprzedazWnt, TypyDokumentowEnum.FWNT);
+			AddSelectedType(selectedTypes, ZakupFaktura, TypyDokumentowEnum.FVZakup);
 			AddSelectedType(selectedTypes, ZakupDowodWewnetrzny, TypyDokumentowEnum.DowodWewnetrzny);
 			AddSelectedType(selectedTypes, ZakupRachunek, TypyDokumentowEnum.RachunekZakupu);
 			AddSelectedType(selectedTypes, ZakupParagon, TypyDokumentowEnum.ParagonZakupu);
@@ -801,7 +801,7 @@ namespace Desktop2.ViewModels
 			{
 				return (PozycjaDokumentu x) => false;
 			}
-			return (PozycjaDokumentu x) => selectedTypes.Contains(x.Dokument.TypDokumentu.TypyDokumentowEnum) || (zakupRr && x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRR);
+			return (PozycjaDokumentu x) => selectedTypes.Contains(x.Dokument.TypDokumentu.TypyDokumentowEnum) || (zakupRr && x.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FRR);
 		}
 
 		private static void AddSelectedType(List<TypyDokumentowEnum> selectedTypes, bool include, TypyDokumentowEnum typ)
@@ -859,7 +859,7 @@ namespace Desktop2.ViewModels
 			}
 			if (_bezZaliczek)
 			{
-				allExpressions.Add((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Zaliczkowa);
+				allExpressions.Add((PozycjaDokumentu x) => x.Dokument.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Fzaliczkowa);
 			}
 			if (allExpressions.Count == 0)
 			{

@@ -62,7 +62,7 @@ namespace Desktop2.ViewModels
                 StanMagazynowy[] stanyMagazynoweZrod = fdb.StanyMagazynowe.Where(w => w.MagazynID == Entity.DokumentMag.MagazynZrodlowyID && w.TowarID == Entity.TowarID).ToArray();
                 // The three type checks are independent. A document type matches at most one of
                 // them.
-                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MMWydanie)
+                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ)
                 {
                     if(stanyMagazynoweDest.Count() == 0) { MessageBoxService.ShowMessage(Resources.PozycjaDokumentuMag_BrakTowaruNaMagazynie); return false; }
                     decimal iloscPoWydaniu = stanyMagazynoweDest[0].Ilosc;
@@ -71,7 +71,7 @@ namespace Desktop2.ViewModels
                     fdb.SaveChanges();
                     Messenger.Default.Send(new EntityMessage<StanMagazynowy, int>(stanyMagazynoweDest[0].StanMagazynowyID, EntityMessageType.Changed));
                 }
-                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MMPrzyjecie)
+                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ)
                 {
                     if (stanyMagazynoweDest.Count() == 0)
                     {
@@ -92,7 +92,7 @@ namespace Desktop2.ViewModels
                         Messenger.Default.Send(new EntityMessage<StanMagazynowy, int>(stanyMagazynoweDest[0].StanMagazynowyID, EntityMessageType.Changed));
                     }
                 }
-                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MMPrzesuniecie)
+                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.MM)
                 {
                     // The source is checked and reduced first, and only then is the destination
                     // raised. Example: source 10 and destination 2, moving 3, leave 7 and 5.

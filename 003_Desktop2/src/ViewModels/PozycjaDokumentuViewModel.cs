@@ -178,12 +178,12 @@ namespace Desktop2.ViewModels {
                 Entity.JednostkaMiaryID = Entity.Towar.JednostkaMiaryID.GetValueOrDefault();
                 // Choosing a product resets the quantity to 1.
                 Entity.Ilosc = 1;
-                SposobSprzedazy sposobSprzedazy = SposobSprzedazy.Netto;
+                SposobSprzedazy sposobSprzedazy = SposobSprzedazy.netto;
                 if(Entity.Dokument != null) sposobSprzedazy = Entity.Dokument.SposobSprzedazy;
                 // A recurring invoice's selling mode overrides the document's mode when both are
                 // set.
                 if(Entity.FakturaCykliczna != null) sposobSprzedazy = Entity.FakturaCykliczna.SposobSprzedazy;
-                if(sposobSprzedazy == SposobSprzedazy.Netto) {
+                if(sposobSprzedazy == SposobSprzedazy.netto) {
                     // *** NETTO *** 
                     ApplyTowarPriceLevel();
                 } else {
@@ -196,7 +196,7 @@ namespace Desktop2.ViewModels {
             // This runs for existing items too. The fund column is shown only on advance invoices,
             // and with no document the visibility is left unchanged.
             if(Entity != null && Entity.Dokument != null) {
-                if(Entity.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowa) {
+                if(Entity.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa) {
                     SetFunduszVisible("Visible");
                 } else {
                     SetFunduszVisible("Collapsed");
@@ -222,7 +222,7 @@ namespace Desktop2.ViewModels {
         }
 
         void PrzeliczWartosci(double stawka) {
-            SposobSprzedazy sposobSprzedazy = SposobSprzedazy.Netto;
+            SposobSprzedazy sposobSprzedazy = SposobSprzedazy.netto;
             if(Entity.Dokument != null) sposobSprzedazy = Entity.Dokument.SposobSprzedazy;
             if(Entity.FakturaCykliczna != null) sposobSprzedazy = Entity.FakturaCykliczna.SposobSprzedazy;
             bool czyStawkaZwolniona = Calculations.CzyStawkaZwolniona(
@@ -231,13 +231,13 @@ namespace Desktop2.ViewModels {
 
             // Only the price on the selling-mode side is the input. The other price is recomputed
             // from it, so both prices are overwritten below.
-            decimal bazowaCena = sposobSprzedazy == SposobSprzedazy.Netto ? Entity.CenaNetto : Entity.CenaBrutto;
+            decimal bazowaCena = sposobSprzedazy == SposobSprzedazy.netto ? Entity.CenaNetto : Entity.CenaBrutto;
             Calculations.CalculatePositionValuesLikeVb6(
                 Entity.Ilosc,
                 bazowaCena,
                 Entity.Rabat,
                 stawka,
-                sposobSprzedazy == SposobSprzedazy.Netto,
+                sposobSprzedazy == SposobSprzedazy.netto,
                 czyStawkaZwolniona,
                 out decimal cenaNetto,
                 out decimal cenaBrutto,

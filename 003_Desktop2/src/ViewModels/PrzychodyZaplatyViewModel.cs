@@ -121,14 +121,9 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly List<TypyDokumentowEnum> SprzedazEnums = new List<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.FS,
-            TypyDokumentowEnum.FSK,
-            TypyDokumentowEnum.FSP,
-            TypyDokumentowEnum.FSZ,
-            TypyDokumentowEnum.FSZK,
-            TypyDokumentowEnum.KFS,
-            TypyDokumentowEnum.FZ,
-            TypyDokumentowEnum.FA
+            TypyDokumentowEnum.FVSprzedaz,
+            TypyDokumentowEnum.FKorekta,
+            TypyDokumentowEnum.Fzaliczkowa,
         };
     }
 

@@ -450,7 +450,6 @@ namespace Desktop2.ViewModels
                     // The shop order number becomes the document number as is, with no program
                     // numbering.
                     dok.Uwagi = "[Sklep: " + providerName + " | Zamówienie: " + zam.NumerZam + " | Import: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "]";
-                    dok.SposobSprzedazy = SposobSprzedazy.Sklep;
 
                     try
                     {
@@ -485,12 +484,12 @@ namespace Desktop2.ViewModels
 
         public void WystawFakture()
         {
-            WystawDokumentSprzedazy(TypyDokumentowEnum.FS, "Faktura");
+            WystawDokumentSprzedazy(TypyDokumentowEnum.FVSprzedaz, "Faktura");
         }
 
         public void WystawParagon()
         {
-            WystawDokumentSprzedazy(TypyDokumentowEnum.PAR, "Paragon");
+            WystawDokumentSprzedazy(TypyDokumentowEnum.Paragon, "Paragon");
         }
 
         private void WystawDokumentSprzedazy(TypyDokumentowEnum typ, string label)
@@ -595,7 +594,6 @@ namespace Desktop2.ViewModels
                 dok.DataWystawienia = now;
                 dok.DataZakonczenia = zam.DataZamowienia;
                 dok.DataZamowienia = zam.DataZamowienia;
-                dok.SposobSprzedazy = SposobSprzedazy.Sklep;
 
                 decimal sumaBrutto = 0;
                 foreach (PozycjaDokumentu poz in pozycje)

@@ -137,7 +137,7 @@ namespace Desktop2.ViewModels
                using (var dc = new FakturaDBContext())
                {
                   fkorektaTypId  = dc.TypyDokumentow
-                                        .Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorektaSprzedazy)
+                                        .Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                                         .Select(x => x.TypDokumentuID)
                                         .FirstOrDefault();
                }

@@ -120,7 +120,7 @@ namespace Desktop2.ViewModels
             if (typDokSprzedaz == null)
             {
                 typDokSprzedaz = _unifOfWork.TypyDokumentow
-                    .Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Faktura)
+                    .Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz)
                     .FirstOrDefault();
             }
             if (typDokSprzedaz == null)
@@ -488,7 +488,7 @@ namespace Desktop2.ViewModels
                 this.ZmianaCenyViewModel = new ZmianaCenyViewModel();
             }
 
-            ZmianaCenyViewModel.Tytul = dok != null && dok.SposobSprzedazy == SposobSprzedazy.Netto ? Properties.Resources.SzybkaSprzedaz_NowaCenaNetto : Properties.Resources.SzybkaSprzedaz_NowaCenaBrutto;
+            ZmianaCenyViewModel.Tytul = dok != null && dok.SposobSprzedazy == SposobSprzedazy.netto ? Properties.Resources.SzybkaSprzedaz_NowaCenaNetto : Properties.Resources.SzybkaSprzedaz_NowaCenaBrutto;
             // Starting at 0 means that closing with OK without typing anything changes nothing.
             ZmianaCenyViewModel.Cena = 0;
             ZmianaCenyViewModel.PokazUpustKwota = Visibility.Hidden;
@@ -512,7 +512,7 @@ namespace Desktop2.ViewModels
 
                     // In net sale mode the typed price is net and gross is derived from the VAT
                     // rate. Otherwise the typed price is gross and net is derived.
-                    if (dok != null && dok.SposobSprzedazy == SposobSprzedazy.Netto)
+                    if (dok != null && dok.SposobSprzedazy == SposobSprzedazy.netto)
                     {
                         SelectedPozycja.CenaNetto = ZmianaCenyViewModel.Cena;
                         SelectedPozycja.CenaBrutto = Calculations.WyliczBrutto(SelectedPozycja.CenaNetto, stawka.Wartosc);
@@ -1152,7 +1152,7 @@ namespace Desktop2.ViewModels
 
             var currentDok = _unifOfWork.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == dok.TypDokumentuID);
             bool bylParagon = currentDok != null && currentDok.TypyDokumentowEnum == TypyDokumentowEnum.Paragon;
-            TypyDokumentowEnum docelowyEnum = bylParagon ? TypyDokumentowEnum.Faktura : TypyDokumentowEnum.Paragon;
+            TypyDokumentowEnum docelowyEnum = bylParagon ? TypyDokumentowEnum.FVSprzedaz : TypyDokumentowEnum.Paragon;
 
             var nowyTyp = _unifOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == docelowyEnum);
             if (nowyTyp == null)

@@ -60,7 +60,7 @@ namespace Desktop2.ViewModels
         public override bool CanDelete(Uzytkownik projectionEntity)
         {
             // Nie pozwalaj skasować ostatniego administratora.
-            if (projectionEntity != null && ((projectionEntity.Profil != null && projectionEntity.Profil.CzyAdministrator) || (projectionEntity.TypUzytkownika != null && projectionEntity.TypUzytkownika.TypUzytkownikaEnum == TypUzytkownikaEnum.Standardowy)) && CreateUnitOfWork().Uzytkownicy.Count() > 1)
+            if (projectionEntity != null && ((projectionEntity.Profil != null && projectionEntity.Profil.CzyAdministrator) || (projectionEntity.TypUzytkownika != null && projectionEntity.TypUzytkownika.TypUzytkownikaEnum == TypUzytkownikaEnum.Administrator)) && CreateUnitOfWork().Uzytkownicy.Count() > 1)
             {
                 if (CreateUnitOfWork().Uzytkownicy.Where(x => x.Profil.CzyAdministrator).Count() <= 1)
                 {

@@ -52,7 +52,7 @@ namespace Desktop2.ViewModels
         {
             //Nie pozwól skasować ostatniego administratora
             var ret = base.CanDelete();
-            if (((Entity.Profil != null && Entity.Profil.CzyAdministrator) || (Entity.TypUzytkownika != null && Entity.TypUzytkownika.TypUzytkownikaEnum == TypUzytkownikaEnum.Standardowy)) && UnitOfWork.Uzytkownicy.Count() > 1)
+            if (((Entity.Profil != null && Entity.Profil.CzyAdministrator) || (Entity.TypUzytkownika != null && Entity.TypUzytkownika.TypUzytkownikaEnum == TypUzytkownikaEnum.Administrator)) && UnitOfWork.Uzytkownicy.Count() > 1)
             {
                 if (UnitOfWork.Uzytkownicy.Where(x => x.Profil.CzyAdministrator).Count() <= 1)
                 {

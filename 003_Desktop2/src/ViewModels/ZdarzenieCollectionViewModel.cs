@@ -263,13 +263,13 @@ namespace Desktop2.ViewModels
                     entity.OpisZdarzenia = dokument.TypDokumentu.Name;
                     // Mode 1 is KupnoSprzedaz; any other value is PzpKzp. The same value picks the
                     // purchase column below.
-                    entity.TypKsiegowania = typKsiegowania == 1 ? TypKsiegowania.KupnoSprzedaz : TypKsiegowania.PzpKzp;
+                    entity.TypKsiegowania = typKsiegowania == 1 ? TypKsiegowania.Przychodu : TypKsiegowania.Koszta;
 
                     var kategoriaKpir = dokument.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum;
                     // An advance-correction invoice takes its category from its source document:
                     // the linked original, else the document of the first position that has an
                     // original position. With no usable source it is booked as a sale.
-                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujacaZaliczki)
+                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                     {
                         var zrodlo = dokument.OryginalnyDokument;
                         if (zrodlo == null && dokument.PozycjeDokumentu != null)
@@ -280,26 +280,26 @@ namespace Desktop2.ViewModels
                                 .FirstOrDefault(d => d != null);
                         }
 
-                        kategoriaKpir = zrodlo?.TypDokumentu?.KategoriaDokumentow != null ? zrodlo.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum : KategorieDokumentowEnum.Sprzedazy;
-                        if (zrodlo?.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupuZaliczka)
+                        kategoriaKpir = zrodlo?.TypDokumentu?.KategoriaDokumentow != null ? zrodlo.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum : KategorieDokumentowEnum.DokumentySprzedazowe;
+                        if (zrodlo?.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup)
                         {
-                            kategoriaKpir = KategorieDokumentowEnum.Zakupu;
+                            kategoriaKpir = KategorieDokumentowEnum.DokumentyZakupowe;
                         }
                     }
 
                     // A purchase advance invoice is always booked as a purchase, whatever its
                     // document category says.
-                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupuZaliczka)
+                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup)
                     {
-                        kategoriaKpir = KategorieDokumentowEnum.Zakupu;
+                        kategoriaKpir = KategorieDokumentowEnum.DokumentyZakupowe;
                     }
 
                     // Categories other than sale and purchase leave all amount columns unset.
-                    if (kategoriaKpir == KategorieDokumentowEnum.Sprzedazy)
+                    if (kategoriaKpir == KategorieDokumentowEnum.DokumentySprzedazowe)
                     {
                         entity.WartSprzedanychTowarow = kwota;
                     }
-                    else if (kategoriaKpir == KategorieDokumentowEnum.Zakupu)
+                    else if (kategoriaKpir == KategorieDokumentowEnum.DokumentyZakupowe)
                     {
                         if (typKsiegowania == 1)
                         {

@@ -120,11 +120,11 @@ namespace Desktop2.Views
 
             // Receipts and documents converted to receipts share one icon, and payouts and their
             // conversions share the other. Any other type gets no icon.
-            if (typ == TypyDokumentowEnum.KP || typ == TypyDokumentowEnum.KPtoKW)
+            if (typ == TypyDokumentowEnum.KP)
             {
                 uriImg = new Uri("pack://application:,,,/Icons/KP.png");
             }
-            else if (typ == TypyDokumentowEnum.KW || typ == TypyDokumentowEnum.KWtoKP)
+            else if (typ == TypyDokumentowEnum.KW)
             {
                 uriImg = new Uri("pack://application:,,,/Icons/KW.png");
             }

@@ -72,15 +72,15 @@ namespace Desktop2.Views
 
             // Each document type maps to its own report; any type not listed here falls back to
             // XtraReport4.
-            if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.przyjecie_wewnetrzne_magazyn)
+            if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
             {
                 report = new MM_MasterReport();
             }
-            else if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.wydanie_wewnetrzne_magazyn || selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.niepelne_wydanie_wewnetrzne_magazyn)
+            else if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RW)
             {
                 report = new RWMasterReport();
             }
-            else if(selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.przyjecie_zewnetrzne_magazyn || selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.wydanie_zewnetrzne_magazyn)
+            else if(selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ || selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ)
             {
                 report = new WZPZMasterReport();
             }

@@ -112,14 +112,14 @@ public partial class FakturaCyklicznaCollectionView : UserControl
                 // for interval types other than days and months.
                 if (fc.DataWystawieniaDO >= startDate)
                 {
-                    if (fc.Interwal.TypInterwalu == TypInterwalu.dni)
+                    if (fc.Interwal.TypInterwalu == TypInterwalu.dzien)
                     {
                         // Days truncates partial days.
                         TimeSpan difference = fc.DataWystawieniaDO.GetValueOrDefault() - startDate;
                         int daysDifference = difference.Days;
                         e.Value = daysDifference;
                     }
-                    if (fc.Interwal.TypInterwalu == TypInterwalu.miesiaca)
+                    if (fc.Interwal.TypInterwalu == TypInterwalu.miesiac)
                     {
                         // Only month and year are used; days are ignored. Starting in month 11 and
                         // ending in month 2 of the next year gives 2 - 11 + 12 = 3.

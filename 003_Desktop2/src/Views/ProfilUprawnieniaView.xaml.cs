@@ -39,7 +39,7 @@ namespace Desktop2.Views
             (ModulAplikacji.Magazyn, "Magazyn"),
             (ModulAplikacji.Kasa, "Kasa"),
             (ModulAplikacji.Raporty, "Raporty"),
-            (ModulAplikacji.Rozliczenia, "Księgowość"),
+            (ModulAplikacji.Ksiegowosc, "Księgowość"),
             (ModulAplikacji.Platnosci, "Płatności"),
             (ModulAplikacji.Druki, "Druki"),
             (ModulAplikacji.Ustawienia, "Ustawienia"),
@@ -53,13 +53,13 @@ namespace Desktop2.Views
         /// </summary>
         private static readonly (GrupaDokumentow, string)[] GrupyNazwy = new[]
         {
-            (GrupaDokumentow.FakturyWszystkieTypy, "Faktury (wszystkie typy)"),
-            (GrupaDokumentow.Paragony, "Paragony"),
-            (GrupaDokumentow.Rachunki, "Rachunki"),
-            (GrupaDokumentow.DokumentyMagazynowe, "Dokumenty magazynowe"),
+            (GrupaDokumentow.Faktury, "Faktury (wszystkie typy)"),
+            (GrupaDokumentow.Paragon, "Paragony"),
+            (GrupaDokumentow.Rachunek, "Rachunki"),
+            (GrupaDokumentow.Magazynowe, "Dokumenty magazynowe"),
             (GrupaDokumentow.OfertyZamowienia, "Oferty i zamówienia"),
-            (GrupaDokumentow.KasowePrzychodRozchod, "Kasowe KP/KW/BP/BW"),
-            (GrupaDokumentow.DokumentyZakupu, "Dokumenty zakupu"),
+            (GrupaDokumentow.Kasowe, "Kasowe KP/KW/BP/BW"),
+            (GrupaDokumentow.Zakupy, "Dokumenty zakupu"),
         };
 
         public ProfilUprawnieniaView()

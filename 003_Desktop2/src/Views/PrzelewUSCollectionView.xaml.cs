@@ -93,10 +93,10 @@ namespace Desktop2.Views
                 {
                     // Which field fills the cell depends on the transfer kind; a kind other than
                     // these two leaves the cell empty.
-                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.PrzelewNaRachunekNaczelnika)
+                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly)
                         e.Value = przelewUS.NazwaOdbiorcy;
 
-                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.PrzelewNaRachunekUrzedu)
+                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.US)
                         e.Value = przelewUS.NazwaIAdresUS;
                 }
             }
@@ -106,10 +106,10 @@ namespace Desktop2.Views
                 PrzelewUS przelewUS = ((System.Collections.IList)((DevExpress.Xpf.Grid.GridControl)sender).ItemsSource)[e.ListSourceRowIndex] as PrzelewUS;
                 if (przelewUS != null)
                 {
-                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.PrzelewNaRachunekNaczelnika)
+                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly)
                         e.Value = przelewUS.NazwaZleceniodawcy;
 
-                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.PrzelewNaRachunekUrzedu)
+                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.US)
                         e.Value = przelewUS.NazwaPodatnika;
                 }
             }
@@ -119,12 +119,12 @@ namespace Desktop2.Views
                 PrzelewUS przelewUS = ((System.Collections.IList)((DevExpress.Xpf.Grid.GridControl)sender).ItemsSource)[e.ListSourceRowIndex] as PrzelewUS;
                 if (przelewUS != null)
                 {
-                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.PrzelewNaRachunekNaczelnika)
+                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly)
                         e.Value = przelewUS.Tytulem;
 
                     // The title for a transfer to the tax office is the two FullName values joined
                     // by one space.
-                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.PrzelewNaRachunekUrzedu)
+                    if (przelewUS.RodzajPrzelewu.RodzajPrzelewuEnum == RodzajPrzelewuEnum.US)
                         e.Value = przelewUS.SymbolFormularza.FullName + " " + przelewUS.IdentyfikatorOkresu.FullName;
                 }
             }

@@ -103,7 +103,7 @@ namespace Desktop2.Views
                         .Include(d => d.Kotrahent)
                         .Include(d => d.TerminZaplaty)
                         .Where(d => d.Pozostalo > 0 && d.TerminZaplaty != null
-                                 && d.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == (int)KategorieDokumentowEnum.Sprzedaz
+                                 && d.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == (int)KategorieDokumentowEnum.DokumentySprzedazowe
                                  && d.DataWystawienia.AddDays(d.TerminZaplaty.IloscDni) <= limit)
                         .ToList()
                         .Select(d => new PrzypomnienieWiersz
@@ -168,8 +168,8 @@ namespace Desktop2.Views
             if (lista.Count == 0)
             {
                 lista.Add(new RodzajWezwania { Typ = TypWezwaniaEnum.Przypomnienie, Nazwa = "Przypomnienie" });
-                lista.Add(new RodzajWezwania { Typ = TypWezwaniaEnum.PierwszeWezwanie, Nazwa = "Wezwanie do zapłaty" });
-                lista.Add(new RodzajWezwania { Typ = TypWezwaniaEnum.OstateczneWezwanie, Nazwa = "Ostateczne wezwanie do zapłaty" });
+                lista.Add(new RodzajWezwania { Typ = TypWezwaniaEnum.Wezwanie, Nazwa = "Wezwanie do zapłaty" });
+                lista.Add(new RodzajWezwania { Typ = TypWezwaniaEnum.WezwanieOstateczne, Nazwa = "Ostateczne wezwanie do zapłaty" });
             }
             cmbRodzajWezwania.ItemsSource = lista;
             // ValueMember is Typ, so EditValue holds the enum itself, not a row.

@@ -59,7 +59,7 @@ public partial class ResetHaslaWindow : DevExpress.Xpf.Core.ThemedWindow
           .OrderBy(u => u.UzytkownikID)
           .FirstOrDefault()
           ?? db.Uzytkownicy
-          .Where(u => u.TypUzytkownika != null && u.TypUzytkownika.TypUzytkownikaEnum == TypUzytkownikaEnum.SuperAdministrator)
+          .Where(u => u.TypUzytkownika != null && u.TypUzytkownika.TypUzytkownikaEnum == TypUzytkownikaEnum.Administrator)
           .OrderBy(u => u.UzytkownikID)
           .FirstOrDefault();
 

@@ -97,7 +97,7 @@ namespace Desktop2.Views
 
             // Without a template the built-in subject and body are used. In both cases the range
             // header is appended to the subject.
-            var szablon = Desktop2.Helpers.SzablonEmailService.PrzygotujDlaDokumentu(null, SzablonEmailTyp.KsiegowaKPiR);
+            var szablon = Desktop2.Helpers.SzablonEmailService.PrzygotujDlaDokumentu(null, SzablonEmailTyp.ZestawieniaDokumentow);
             var dane = new SumMailDane
             {
                 Temat = (szablon != null ? szablon.Temat : "Sumowanie KPiR") + " " + _vm.NaglowekZakres,

@@ -15,16 +15,10 @@ namespace Desktop2.Integrations.KSeF
         /// </summary>
         private static readonly HashSet<TypyDokumentowEnum> EligibleTypes = new HashSet<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.Sprzedaż_faktura_VAT,
-            TypyDokumentowEnum.Sprzedaż_faktura_VAT_detaliczna,
-            TypyDokumentowEnum.Sprzedaż_faktura_VAT_RR,
-            TypyDokumentowEnum.Zakup_faktura,
-            TypyDokumentowEnum.Korekta_faktury_sprzedaży_detalicznej,
-            TypyDokumentowEnum.Korekta_faktury_zakupu,
-            TypyDokumentowEnum.PIT_11_XXVII,
-            TypyDokumentowEnum.PIT_11B_XV_a,
-            TypyDokumentowEnum.Certyfikat_przestrzegania_ceny_odsprzedaży_netto_walut,
-            TypyDokumentowEnum.Sprzedaż_faktura_VAT_RM
+            TypyDokumentowEnum.FVSprzedaz,
+            TypyDokumentowEnum.FRR,
+            TypyDokumentowEnum.FVZakup,
+            TypyDokumentowEnum.FKorekta,
         };
 
         /// <summary>

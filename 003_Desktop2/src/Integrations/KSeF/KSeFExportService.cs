@@ -255,7 +255,7 @@ public static class KSeFExportService
 
             // Korekta odwolujaca sie do oryginalu, ktory nie ma jeszcze numeru KSeF - odrocz,
             // inaczej XML oznaczylby oryginal jako wystawiony poza KSeF.
-            if (typDokument == TypyDokumentowEnum.KOREKTA_ZALICZKOWA || typDokument == TypyDokumentowEnum.Korekta_AutomatZetoOddokumentow)
+            if (typDokument == TypyDokumentowEnum.FKorekta)
             {
                 var oryg = dok.OryginalnyDokument;
                 // A correction is deferred only when its original exists, has no KSeF number and
@@ -415,8 +415,7 @@ public static class KSeFExportService
             }
 
             // Faktura eksportowa bez rozpoznanego kraju nabywcy - do KSeF trafilby KodKraju=PL.
-            if (typDokument is TypyDokumentowEnum.FakturaEksportowa or TypyDokumentowEnum.FakturaWSTO_EE
-                or TypyDokumentowEnum.KOREKTA_Waluta_BezSprzedazyWSTOEE
+            if (typDokument is TypyDokumentowEnum.Feksportowa
                 || dok.OznWSTO_EE)
             {
                 var nipN = (dok.NIPNabywcy ?? dok.Kotrahent?.NIP ?? "").Trim();

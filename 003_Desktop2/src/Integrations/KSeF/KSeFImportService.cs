@@ -994,7 +994,7 @@ namespace Desktop2.Integrations.KSeF
 
         private static Dokument? CreateDokumentFromParsed(FakturaData.FakturaDBContext ctx, KSeFParsedInvoice parsed, string ksefRefNumber)
         {
-            var typDok = ctx.TypyDokumentow.FirstOrDefault(t => t.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FV);
+            var typDok = ctx.TypyDokumentow.FirstOrDefault(t => t.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FVSprzedaz);
             // The FV type is looked up by enum. Without a row, the ID falls back to 2.
             int typDokumentuID = typDok?.TypDokumentuID ?? 2;
 
@@ -1005,7 +1005,6 @@ namespace Desktop2.Integrations.KSeF
                 DataWystawienia = parsed.DataWystawienia,
                 DataZakonczenia = parsed.DataSprzedazy ?? parsed.DataWystawienia,
                 MiejsceWystawienia = "",
-                SposobSprzedazy = FakturaData.SposobSprzedazy.KSeF,
                 WartoscBrutto = parsed.Brutto,
                 Zaplacono = parsed.Zaplacono ? parsed.Brutto : 0,
                 Pozostalo = parsed.Zaplacono ? 0 : parsed.Brutto,

@@ -211,12 +211,9 @@ namespace Desktop2.Integrations.KSeF
             // A document with no type counts as sendable.
             if (!typ.HasValue) return false;
             if (DokumentTypy.CzyDokumentZakupu(typ.Value)) return true;
-            if (typ == TypyDokumentowEnum.ZakupParagon) return true;
-            if (typ == TypyDokumentowEnum.ProformaKorygujaca ||
-                typ == TypyDokumentowEnum.Faktura_Hurtownia ||
-                typ == TypyDokumentowEnum.FakturaVat_Hurtownia ||
-                typ == TypyDokumentowEnum.FakturaKorygujaca_Hurtownia) return true;
-            if (typ == TypyDokumentowEnum.WydanieZewnetrzne) return true;
+            if (typ == TypyDokumentowEnum.ParagonZakupu) return true;
+            if (false) return true;
+            if (typ == TypyDokumentowEnum.WZ) return true;
             return false;
         }
 

@@ -147,7 +147,7 @@ namespace Desktop2.Integrations.KSeF
 
         private static bool IsWDT(Dokument dok)
         {
-            if (dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaWDT) return true;
+            if (dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FWDT) return true;
             string s = dok.SposobRozliczenia?.Name ?? "";
             // A document also counts as WDT when its settlement method name contains "TT_D", in
             // any case.
@@ -157,7 +157,7 @@ namespace Desktop2.Integrations.KSeF
         {
             if (dok.TypDokumentu == null) return false;
             var typ = dok.TypDokumentu.TypyDokumentowEnum;
-            return typ == TypyDokumentowEnum.FakturaEksportKraj || typ == TypyDokumentowEnum.FakturaEksportWKraju;
+            return typ == TypyDokumentowEnum.Feksportowa;
         }
         private static bool IsOSS(Dokument dok)
         {
@@ -166,9 +166,9 @@ namespace Desktop2.Integrations.KSeF
             // in P_12_XII and adds P_13_5/P_14_5.
             return s.Contains("oss") || s.Contains("wsto");
         }
-        private static bool IsCorrection(Dokument dok) => dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta;
-        private static bool IsAdvance(Dokument dok) => dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowa;
-        private static bool IsFinal(Dokument dok) => dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRozliczeniowa;
+        private static bool IsCorrection(Dokument dok) => dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta;
+        private static bool IsAdvance(Dokument dok) => dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa;
+        private static bool IsFinal(Dokument dok) => dok.TypDokumentu != null && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fkoncowa;
 
         // ═════════════════ MAPOWANIE STAWEK VAT (FA3) ═════════════════
 
@@ -741,7 +741,7 @@ namespace Desktop2.Integrations.KSeF
                 // A net sale writes the net price and P_11; otherwise the gross price goes into
                 // P_9B and P_11A. The discount is price × quantity × percent / 100: 100.00 × 3 at
                 // 10 gives 30.00.
-                if (dok.SposobSprzedazy == SposobSprzedazy.Netto)
+                if (dok.SposobSprzedazy == SposobSprzedazy.netto)
                 {
                     row.Add(new XElement(FA + "P_9A", FmtCena(p.CenaNetto)));
                     if (p.Rabat > 0)
@@ -963,9 +963,9 @@ namespace Desktop2.Integrations.KSeF
 
             switch (dok.TypDokumentu.TypyDokumentowEnum)
             {
-                case TypyDokumentowEnum.FakturaZaliczkowa: return "ZAL";
-                case TypyDokumentowEnum.FakturaRozliczeniowa: return "ROZ";
-                case TypyDokumentowEnum.Korekta: return "KOR";
+                case TypyDokumentowEnum.Fzaliczkowa: return "ZAL";
+                case TypyDokumentowEnum.Fkoncowa: return "ROZ";
+                case TypyDokumentowEnum.FKorekta: return "KOR";
                 default:
                     // A simplified invoice applies only to types other than advance, final and
                     // correction.
@@ -1078,10 +1078,10 @@ namespace Desktop2.Integrations.KSeF
             var oryg = dok.OryginalnyDokument;
             // The correction kind follows the original's type: an advance gives KOR_ZAL and a
             // final invoice gives KOR_ROZ. Any other type, or no original at all, gives KOR.
-            if (oryg != null && oryg.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZaliczkowa)
+            if (oryg != null && oryg.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa)
                 korZal = true;
             if (korZal) korRodzaj = "KOR_ZAL";
-            else if (oryg != null && oryg.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaRozliczeniowa)
+            else if (oryg != null && oryg.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.Fkoncowa)
                 korRodzaj = "KOR_ROZ";
 
             faElem.Add(new XElement(FA + "RodzajFaktury", korRodzaj));
@@ -1393,11 +1393,11 @@ namespace Desktop2.Integrations.KSeF
             // An unknown type falls back to a regular invoice.
             switch (dok.TypDokumentu.TypyDokumentowEnum)
             {
-                case TypyDokumentowEnum.Korekta:
+                case TypyDokumentowEnum.FKorekta:
                     return GenerateCorrectionXml(dok, podatnik);
-                case TypyDokumentowEnum.FakturaZaliczkowa:
+                case TypyDokumentowEnum.Fzaliczkowa:
                     return GenerateAdvanceXml(dok, podatnik);
-                case TypyDokumentowEnum.FakturaRozliczeniowa:
+                case TypyDokumentowEnum.Fkoncowa:
                     return GenerateFinalXml(dok, podatnik);
                 default:
                     return GenerateInvoiceXml(dok, podatnik);

@@ -193,7 +193,7 @@ namespace Desktop2.Integrations.Mobilna
             string wal = string.IsNullOrWhiteSpace(d.SymbolWaluty) ? "PLN" : d.SymbolWaluty.Trim();
             // Both Liczenie and Naliczanie take this value: 1 for the simplified invoice and 2 for
             // every other sale type.
-            int liczeniePanel = d.SposobSprzedazy == FakturaData.SposobSprzedazy.UproszczonaFaktura ? 1 : 2;
+            int liczeniePanel = d.SposobSprzedazy == FakturaData.SposobSprzedazy.netto ? 1 : 2;
 
             var dto = new DokumentExportDto
             {
@@ -285,7 +285,7 @@ namespace Desktop2.Integrations.Mobilna
             string dataWydania = MobilnaMappings.DataDoPanelu(d.DataWystawienia);
 
             // Korekta: najpierw pozycje z dokumentu ORYGINALNEGO.
-            if (typ == FakturaData.TypyDokumentowEnum.Korekta && d.OryginalnyDokument?.PozycjeDokumentu != null)
+            if (typ == FakturaData.TypyDokumentowEnum.FKorekta && d.OryginalnyDokument?.PozycjeDokumentu != null)
             {
                 foreach (var poz in d.OryginalnyDokument.PozycjeDokumentu.OrderBy(x => x.PozycjaDokumentuID))
                     dto.Pozycje.Add(MapujPozycje(poz, dataWydania));

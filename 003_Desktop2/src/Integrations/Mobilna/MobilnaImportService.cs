@@ -214,7 +214,7 @@ namespace Desktop2.Integrations.Mobilna
                 Uwagi = MobilnaMappings.OdkodujEncje(MobilnaJson.GetStr(dok, "uwagi")),
                 DodatkowyTekst = MobilnaMappings.OdkodujEncje(MobilnaJson.GetStr(dok, "dodatkowy_tekst")),
                 Opis = MobilnaMappings.OdkodujEncje(MobilnaJson.GetStr(dok, "wycena_wg")),
-                SposobSprzedazy = liczenie == 1 ? SposobSprzedazy.JednostkiPoCenieNetto : SposobSprzedazy.JednostkiPoCenieBrutto,
+                SposobSprzedazy = liczenie == 1 ? SposobSprzedazy.netto : SposobSprzedazy.brutto,
                 SymbolWaluty = waluta,
                 CzyPrzeliczycWalute = waluta != "PLN",
                 PrzelicznikWaluty = MobilnaJson.GetDec(dok, "kurs_waluty", 1m),
@@ -321,7 +321,7 @@ namespace Desktop2.Integrations.Mobilna
             string korektaNr = MobilnaMappings.OdkodujEncje(MobilnaJson.GetStr(dok, "korekta_nr_dokumentu")).Trim();
             // The original is linked only for corrections, to the first document with the same
             // number. No match leaves the link empty.
-            if (typEnum == TypyDokumentowEnum.KorektaFaktur && !string.IsNullOrEmpty(korektaNr))
+            if (typEnum == TypyDokumentowEnum.FKorekta && !string.IsNullOrEmpty(korektaNr))
             {
                 var orig = ctx.Dokumenty.FirstOrDefault(x => x.NumerDokumentu == korektaNr);
                 if (orig != null) nowy.OryginalnyDokumentID = orig.DokumentID;

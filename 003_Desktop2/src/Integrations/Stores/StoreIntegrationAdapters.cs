@@ -46,8 +46,8 @@ internal static class StoreIntegrationAdapterFactory
             // Enum values not listed here fall through to Unknown.
             switch (zrodlo.Value)
             {
-                case ZrodloDanychEnum.PrestaSklep:
-                case ZrodloDanychEnum.PrestShop_INT:
+                case ZrodloDanychEnum.PrestaShop:
+                case ZrodloDanychEnum.PretaShop:
                     return StorePlatformType.PrestaShop;
                 case ZrodloDanychEnum.WooCommerce:
                     return StorePlatformType.WooCommerce;

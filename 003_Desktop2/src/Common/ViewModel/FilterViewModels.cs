@@ -283,10 +283,10 @@ namespace Desktop2.Common.ViewModel {
         /// Passed as the init callback, it sets the global document category for the new document.
         /// </summary>
         void InitSprzedaz(FakturaData.Dokument dokument) {
-            GlobalVar.KategoriaDok = FakturaData.KategorieDokumentowEnum.Sprzedaz;
+            GlobalVar.KategoriaDok = FakturaData.KategorieDokumentowEnum.DokumentySprzedazowe;
         }
         void InitZakup(FakturaData.Dokument dokument) {
-            GlobalVar.KategoriaDok = FakturaData.KategorieDokumentowEnum.Zakup;
+            GlobalVar.KategoriaDok = FakturaData.KategorieDokumentowEnum.DokumentyZakupowe;
         }
 
 

@@ -19,9 +19,11 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Xml.Linq;
 using DevExpress.Data;
+using DevExpress.Utils;
 using DevExpress.Xpf.Core.Serialization;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
+using DevExpress.Xpf.Printing;
 
 namespace DevExpress.Xpf.Grid
 {
@@ -153,7 +155,7 @@ namespace DevExpress.Xpf.Grid
         public DataTemplate CellTemplate { get; set; }
     }
 
-    public partial class ColumnBase : BaseColumn
+    public class ColumnBase : BaseColumn
     {
         public static readonly DependencyProperty EditSettingsProperty =
             DependencyProperty.Register("EditSettings", typeof(BaseEditSettings), typeof(ColumnBase));
@@ -170,6 +172,14 @@ namespace DevExpress.Xpf.Grid
         public Type UnboundDataType { get; set; }
         public bool ReadOnly { get; set; }
         public BindingBase Binding { get; set; }
+
+        public DefaultBoolean AllowEditing { get; set; }
+        public DefaultBoolean AllowMoving { get; set; }
+        public DefaultBoolean AllowSorting { get; set; }
+        public DefaultBoolean AllowGrouping { get; set; }
+        public DefaultBoolean AllowColumnFiltering { get; set; }
+        public DefaultBoolean AllowResizing { get; set; }
+        public DefaultBoolean AllowBestFit { get; set; }
 
         /// <summary>Siatka, do której kolumna należy.</summary>
         internal GridControl Owner { get; set; }
@@ -808,8 +818,11 @@ namespace DevExpress.Xpf.Grid
 
     // ---------------------------------------------------------------- widoki
 
-    /// <summary>Widok siatki: ustawienia wyglądu (przechowywane) oraz eksport wierszy do pliku.</summary>
-    public partial class DataViewBase : Control
+    /// <summary>
+    /// Widok siatki: ustawienia wyglądu (przechowywane) oraz eksport wierszy do pliku; można go
+    /// wydrukować przez PrintableControlLink.
+    /// </summary>
+    public class DataViewBase : Control, IPrintableControl
     {
         internal GridControl DataControl { get; set; }
         public GridControl Grid => DataControl;

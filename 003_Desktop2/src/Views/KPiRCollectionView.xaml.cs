@@ -15,7 +15,6 @@ using Desktop2.Helpers;
 using FakturaData;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Exporting;
-using GridControlMessageBox = DevExpress.Xpf.Core.DXMessageBox;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Linq;

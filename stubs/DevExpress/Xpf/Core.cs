@@ -33,11 +33,6 @@ namespace DevExpress.Xpf.Core
     {
     }
 
-    /// <summary>Okno komunikatu; program odwołuje się tylko do nazwy typu (alias).</summary>
-    public static class DXMessageBox
-    {
-    }
-
     public static class ThemedMessageBox
     {
         /// <summary>Pokazuje zwykły MessageBox WPF z podanymi tytułem, treścią i przyciskami.</summary>

@@ -664,6 +664,7 @@ namespace DevExpress.Xpf.Grid
                 UstawPole(GetRow(rowHandle), fieldName, value);
         }
 
+        /// <summary>Zapisuje wartość komórki w wierszu źródła; widok tabeli zgłasza CellValueChanged.</summary>
         public void SetCellValue(int rowHandle, GridColumn column, object value)
         {
             if (!IsValidRowHandle(rowHandle))
@@ -672,6 +673,7 @@ namespace DevExpress.Xpf.Grid
                 CustomUnboundColumnData?.Invoke(this, new GridColumnDataEventArgs(this, column, GetListIndexByRowHandle(rowHandle), false, value));
             else
                 UstawPole(GetRow(rowHandle), column.FieldName, value);
+            (View as TableView)?.ZglosZmianeWartosci(new CellValueChangedEventArgs(rowHandle, GetRow(rowHandle), column, value));
         }
 
         /// <summary>Zapisuje układ kolumn (właściwości dopuszczone przez DXSerializer.AllowProperty).</summary>
@@ -939,6 +941,8 @@ namespace DevExpress.Xpf.Grid
         public event GridCellValidationEventHandler ValidateCell;
         public event GridRowValidationEventHandler ValidateRow;
         public event InitNewRowEventHandler InitNewRow;
+
+        internal void ZglosZmianeWartosci(CellValueChangedEventArgs e) => CellValueChanged?.Invoke(this, e);
 
         /// <summary>Zaślepka nie mierzy tekstu, więc szerokości kolumn zostają.</summary>
         public void BestFitColumns()

@@ -2712,6 +2712,582 @@ namespace Desktop2.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole10 {
+            get {
+                return ((string)(this["VAT7Pole10"]));
+            }
+            set {
+                this["VAT7Pole10"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole11 {
+            get {
+                return ((string)(this["VAT7Pole11"]));
+            }
+            set {
+                this["VAT7Pole11"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole12 {
+            get {
+                return ((string)(this["VAT7Pole12"]));
+            }
+            set {
+                this["VAT7Pole12"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole13 {
+            get {
+                return ((string)(this["VAT7Pole13"]));
+            }
+            set {
+                this["VAT7Pole13"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole14 {
+            get {
+                return ((string)(this["VAT7Pole14"]));
+            }
+            set {
+                this["VAT7Pole14"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole15 {
+            get {
+                return ((string)(this["VAT7Pole15"]));
+            }
+            set {
+                this["VAT7Pole15"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole16 {
+            get {
+                return ((string)(this["VAT7Pole16"]));
+            }
+            set {
+                this["VAT7Pole16"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole17 {
+            get {
+                return ((string)(this["VAT7Pole17"]));
+            }
+            set {
+                this["VAT7Pole17"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole18 {
+            get {
+                return ((string)(this["VAT7Pole18"]));
+            }
+            set {
+                this["VAT7Pole18"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole19 {
+            get {
+                return ((string)(this["VAT7Pole19"]));
+            }
+            set {
+                this["VAT7Pole19"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole20 {
+            get {
+                return ((string)(this["VAT7Pole20"]));
+            }
+            set {
+                this["VAT7Pole20"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole21 {
+            get {
+                return ((string)(this["VAT7Pole21"]));
+            }
+            set {
+                this["VAT7Pole21"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole22 {
+            get {
+                return ((string)(this["VAT7Pole22"]));
+            }
+            set {
+                this["VAT7Pole22"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole23 {
+            get {
+                return ((string)(this["VAT7Pole23"]));
+            }
+            set {
+                this["VAT7Pole23"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole24 {
+            get {
+                return ((string)(this["VAT7Pole24"]));
+            }
+            set {
+                this["VAT7Pole24"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole25 {
+            get {
+                return ((string)(this["VAT7Pole25"]));
+            }
+            set {
+                this["VAT7Pole25"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole26 {
+            get {
+                return ((string)(this["VAT7Pole26"]));
+            }
+            set {
+                this["VAT7Pole26"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole27 {
+            get {
+                return ((string)(this["VAT7Pole27"]));
+            }
+            set {
+                this["VAT7Pole27"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole28 {
+            get {
+                return ((string)(this["VAT7Pole28"]));
+            }
+            set {
+                this["VAT7Pole28"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole29 {
+            get {
+                return ((string)(this["VAT7Pole29"]));
+            }
+            set {
+                this["VAT7Pole29"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole30 {
+            get {
+                return ((string)(this["VAT7Pole30"]));
+            }
+            set {
+                this["VAT7Pole30"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole31 {
+            get {
+                return ((string)(this["VAT7Pole31"]));
+            }
+            set {
+                this["VAT7Pole31"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole32 {
+            get {
+                return ((string)(this["VAT7Pole32"]));
+            }
+            set {
+                this["VAT7Pole32"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole33 {
+            get {
+                return ((string)(this["VAT7Pole33"]));
+            }
+            set {
+                this["VAT7Pole33"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole34 {
+            get {
+                return ((string)(this["VAT7Pole34"]));
+            }
+            set {
+                this["VAT7Pole34"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole35 {
+            get {
+                return ((string)(this["VAT7Pole35"]));
+            }
+            set {
+                this["VAT7Pole35"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole36 {
+            get {
+                return ((string)(this["VAT7Pole36"]));
+            }
+            set {
+                this["VAT7Pole36"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole37 {
+            get {
+                return ((string)(this["VAT7Pole37"]));
+            }
+            set {
+                this["VAT7Pole37"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole38 {
+            get {
+                return ((string)(this["VAT7Pole38"]));
+            }
+            set {
+                this["VAT7Pole38"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole39 {
+            get {
+                return ((string)(this["VAT7Pole39"]));
+            }
+            set {
+                this["VAT7Pole39"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole40 {
+            get {
+                return ((string)(this["VAT7Pole40"]));
+            }
+            set {
+                this["VAT7Pole40"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole41 {
+            get {
+                return ((string)(this["VAT7Pole41"]));
+            }
+            set {
+                this["VAT7Pole41"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole42 {
+            get {
+                return ((string)(this["VAT7Pole42"]));
+            }
+            set {
+                this["VAT7Pole42"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole43 {
+            get {
+                return ((string)(this["VAT7Pole43"]));
+            }
+            set {
+                this["VAT7Pole43"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole44 {
+            get {
+                return ((string)(this["VAT7Pole44"]));
+            }
+            set {
+                this["VAT7Pole44"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole45 {
+            get {
+                return ((string)(this["VAT7Pole45"]));
+            }
+            set {
+                this["VAT7Pole45"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole46 {
+            get {
+                return ((string)(this["VAT7Pole46"]));
+            }
+            set {
+                this["VAT7Pole46"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole47 {
+            get {
+                return ((string)(this["VAT7Pole47"]));
+            }
+            set {
+                this["VAT7Pole47"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole48 {
+            get {
+                return ((string)(this["VAT7Pole48"]));
+            }
+            set {
+                this["VAT7Pole48"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole49 {
+            get {
+                return ((string)(this["VAT7Pole49"]));
+            }
+            set {
+                this["VAT7Pole49"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole50 {
+            get {
+                return ((string)(this["VAT7Pole50"]));
+            }
+            set {
+                this["VAT7Pole50"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole51 {
+            get {
+                return ((string)(this["VAT7Pole51"]));
+            }
+            set {
+                this["VAT7Pole51"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole52 {
+            get {
+                return ((string)(this["VAT7Pole52"]));
+            }
+            set {
+                this["VAT7Pole52"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole53 {
+            get {
+                return ((string)(this["VAT7Pole53"]));
+            }
+            set {
+                this["VAT7Pole53"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole54 {
+            get {
+                return ((string)(this["VAT7Pole54"]));
+            }
+            set {
+                this["VAT7Pole54"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole58 {
+            get {
+                return ((string)(this["VAT7Pole58"]));
+            }
+            set {
+                this["VAT7Pole58"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole68 {
+            get {
+                return ((string)(this["VAT7Pole68"]));
+            }
+            set {
+                this["VAT7Pole68"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string VAT7Pole69 {
+            get {
+                return ((string)(this["VAT7Pole69"]));
+            }
+            set {
+                this["VAT7Pole69"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string VAT7Urzad {
             get {
                 return ((string)(this["VAT7Urzad"]));

@@ -1,24 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Desktop2.Common.Helpers6.POSService;
 using Desktop2.Common.ViewModel;
-using Desktop2.DocumentNotesDataModel;
 using Desktop2.Helpers;
-using Desktop2.Helpers.BL;
-using Desktop2.Helpers.BL.Microinvest;
-using Desktop2.Helpers.Export;
-using Desktop2.Helpers.Mail;
-using Desktop2.Helpers.MobiPos;
-using Desktop2.Helpers.Sms;
 using Desktop2.Properties;
 using Desktop2.Views;
 using FakturaData;
-using DevExpress.Mvvm.Native;
-using FakturaModel.Model;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.Views.Buffera;
-using Desktop2.Views.BLView;
 
 namespace Desktop2.ViewModels
 {

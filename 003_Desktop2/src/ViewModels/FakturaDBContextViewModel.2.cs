@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Desktop2.ViewModels
 {
-public class FakturaDBContextViewModel : DocumentsViewModel<FakturaDBContextModuleDescription, IFakturaDBContextUnitOfWork>
+public partial class FakturaDBContextViewModel : DocumentsViewModel<FakturaDBContextModuleDescription, IFakturaDBContextUnitOfWork>
 {
 protected override FakturaDBContextModuleDescription[] CreateModules()
 {

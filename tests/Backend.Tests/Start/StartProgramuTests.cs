@@ -89,6 +89,26 @@ namespace Backend.Tests.Start
         }
 
         [Fact]
+        public void Migracja_przenosi_dane_i_kopiuje_licencje_poprzedniej_edycji()
+        {
+            string stary = Path.Combine(_folder, "DalneMex", AppDataPaths.LegacyFolderName);
+            Directory.CreateDirectory(Path.Combine(stary, "Logs"));
+            File.WriteAllText(Path.Combine(stary, "Logs", "fvat_startup.log"), "stary log");
+            string staraLicencja = Path.Combine(_folder, AppDataPaths.LegacyLicenseFolderName);
+            Directory.CreateDirectory(staraLicencja);
+            File.WriteAllText(Path.Combine(staraLicencja, "licencja.dat"), "{}");
+            var log = new System.Collections.Generic.List<string>();
+
+            AppDataPaths.MigrateFromPreviousVersion(log.Add);
+
+            Assert.Equal("stary log", File.ReadAllText(Path.Combine(AppDataPaths.Logs, "fvat_startup.log")));
+            Assert.False(Directory.Exists(stary));
+            Assert.True(File.Exists(Path.Combine(AppDataPaths.LicenseFolder, "licencja.dat")));
+            Assert.True(File.Exists(Path.Combine(staraLicencja, "licencja.dat")));
+            Assert.DoesNotContain(log, k => k.StartsWith("BLAD"));
+        }
+
+        [Fact]
         public void Po_okresie_probnym_serwer_daje_licencje_wygasla()
         {
             using var serwer = new SerwerLicencji(new System.Collections.Generic.Dictionary<string, DateTime> { ["5260250274"] = DateTime.Today.AddDays(-40) });

@@ -36,17 +36,6 @@ namespace DevExpress.Drawing
         Custom
     }
 
-    public enum DXGraphicsUnit
-    {
-        World,
-        Display,
-        Pixel,
-        Point,
-        Inch,
-        Document,
-        Millimeter
-    }
-
     /// <summary>Czcionka: nazwa, rozmiar (w punktach) i styl.</summary>
     public class DXFont
     {
@@ -57,32 +46,17 @@ namespace DevExpress.Drawing
             Name = familyName;
             Size = size;
             Style = style;
-            Unit = DXGraphicsUnit.Point;
         }
 
         public DXFont(string familyName, float size, System.Drawing.FontStyle style)
             : this(familyName, size, (DXFontStyle)(int)style) { }
 
-        public DXFont(string familyName, float size, DXFontStyle style, DXGraphicsUnit unit)
-            : this(familyName, size, style)
-        {
-            Unit = unit;
-        }
-
         public DXFont(DXFont prototype, DXFontStyle style)
-            : this(prototype.Name, prototype.Size, style, prototype.Unit) { }
-
-        public DXFont(DXFont prototype, float size)
-            : this(prototype.Name, size, prototype.Style, prototype.Unit) { }
+            : this(prototype.Name, prototype.Size, style) { }
 
         public string Name { get; }
         public float Size { get; }
         public DXFontStyle Style { get; }
-        public DXGraphicsUnit Unit { get; }
-        public bool Bold => (Style & DXFontStyle.Bold) != 0;
-        public bool Italic => (Style & DXFontStyle.Italic) != 0;
-        public bool Underline => (Style & DXFontStyle.Underline) != 0;
-        public bool Strikeout => (Style & DXFontStyle.Strikeout) != 0;
 
         public static implicit operator DXFont(System.Drawing.Font font)
         {
@@ -102,8 +76,6 @@ namespace DevExpress.Drawing
     /// <summary>Marginesy strony w jednostkach raportu.</summary>
     public class DXMargins
     {
-        public DXMargins() { }
-
         public DXMargins(float left, float right, float top, float bottom)
         {
             Left = left;

@@ -19,7 +19,6 @@ namespace DevExpress.XtraReports.Parameters
         public Type Type { get; set; } = typeof(string);
         public string ValueInfo { get; set; }
         public bool Visible { get; set; } = true;
-        public bool MultiValue { get; set; }
         public LookUpSettings LookUpSettings { get; set; }
 
         public object Value

@@ -64,14 +64,14 @@ namespace DevExpress.Xpf.Printing
     /// <summary>Wydruk kontrolki (np. widoku siatki): trzyma kontrolkę i szablon nagłówka strony.</summary>
     public class PrintableControlLink
     {
+        private readonly IPrintableControl printableControl;
+
         public PrintableControlLink(IPrintableControl printableControl)
         {
-            PrintableControl = printableControl;
+            this.printableControl = printableControl;
         }
 
-        public IPrintableControl PrintableControl { get; }
         public DataTemplate PageHeaderTemplate { get; set; }
-        public DataTemplate PageFooterTemplate { get; set; }
 
         public void CreateDocument(bool buildPagesInBackground) { }
 

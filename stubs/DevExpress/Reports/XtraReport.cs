@@ -34,7 +34,6 @@ namespace DevExpress.XtraReports.UI
         public BandCollection Bands { get; }
         public object DataSource { get; set; }
         public string DataMember { get; set; }
-        public string FilterString { get; set; }
         public int Level { get; set; }
         public ReportPrintOptions ReportPrintOptions { get; } = new ReportPrintOptions();
 
@@ -72,7 +71,6 @@ namespace DevExpress.XtraReports.UI
             Parameters = new ParameterCollection();
         }
 
-        public string DisplayName { get; set; }
         public string Version { get; set; }
         public DXPaperKind PaperKind { get; set; } = DXPaperKind.Letter;
         public string PaperName { get; set; }
@@ -80,7 +78,6 @@ namespace DevExpress.XtraReports.UI
         public DXMargins Margins { get; set; } = new DXMargins(100, 100, 100, 100);
         public ReportUnit ReportUnit { get; set; } = ReportUnit.HundredthsOfAnInch;
         public bool RequestParameters { get; set; } = true;
-        public bool ShowPrintMarginsWarning { get; set; } = true;
         public ParameterCollection Parameters { get; }
         public CalculatedFieldCollection CalculatedFields { get; } = new CalculatedFieldCollection();
         public FormattingRuleSheet FormattingRuleSheet { get; } = new FormattingRuleSheet();
@@ -96,7 +93,12 @@ namespace DevExpress.XtraReports.UI
 
         public int PageHeight
         {
-            get => (int)Math.Round(PageHeightF);
+            get
+            {
+                if (pageHeight.HasValue && PaperKind == DXPaperKind.Custom) return (int)Math.Round(pageHeight.Value);
+                var s = DXPaperSizes.GetSize(PaperKind);
+                return (int)Math.Round(NaJednostki(Landscape ? s.Width : s.Height));
+            }
             set => pageHeight = value;
         }
 
@@ -111,24 +113,11 @@ namespace DevExpress.XtraReports.UI
             set => pageWidth = value;
         }
 
-        public float PageHeightF
-        {
-            get
-            {
-                if (pageHeight.HasValue && PaperKind == DXPaperKind.Custom) return pageHeight.Value;
-                var s = DXPaperSizes.GetSize(PaperKind);
-                return NaJednostki(Landscape ? s.Width : s.Height);
-            }
-            set => pageHeight = value;
-        }
-
-        public System.Drawing.Size PageSize => new System.Drawing.Size(PageWidth, PageHeight);
-
         private float NaJednostki(float setneCala)
             => ReportUnit == ReportUnit.TenthsOfAMillimeter ? setneCala * 2.54f
                 : ReportUnit == ReportUnit.Pixels ? setneCala * 0.96f : setneCala;
 
-        public PrintingSystemBase PrintingSystem => printingSystem ??= new PrintingSystem();
+        public PrintingSystemBase PrintingSystem => printingSystem ??= new PrintingSystemBase();
 
         public PageList Pages => PrintingSystem.Pages;
 
@@ -213,7 +202,6 @@ namespace DevExpress.XtraReports.UI
         public bool ShowBehind { get; set; } = true;
         public System.Drawing.Image Image { get; set; }
         public DevExpress.XtraPrinting.Drawing.ImageViewMode ImageViewMode { get; set; }
-        public int ImageTransparency { get; set; }
     }
 
     /// <summary>

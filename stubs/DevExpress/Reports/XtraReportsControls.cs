@@ -46,35 +46,19 @@ namespace DevExpress.XtraReports.UI
         UseColumnWidth
     }
 
-    public enum LineDirection
-    {
-        Horizontal,
-        Vertical,
-        Slant,
-        BackSlant
-    }
-
     /// <summary>Które właściwości kontrolki mają pierwszeństwo przed stylem.</summary>
     public class StylePriority
     {
         public bool UseFont { get; set; } = true;
         public bool UseTextAlignment { get; set; } = true;
         public bool UseBorders { get; set; } = true;
-        public bool UseBorderColor { get; set; } = true;
-        public bool UseBorderWidth { get; set; } = true;
-        public bool UseBorderDashStyle { get; set; } = true;
         public bool UseBackColor { get; set; } = true;
-        public bool UseForeColor { get; set; } = true;
         public bool UsePadding { get; set; } = true;
     }
 
     /// <summary>Powiązanie właściwości z wyrażeniem (obsługiwana postać "[Pole]" / "[A.B]").</summary>
     public class ExpressionBinding
     {
-        public ExpressionBinding() { }
-
-        public ExpressionBinding(string propertyName, string expression) : this("BeforePrint", propertyName, expression) { }
-
         public ExpressionBinding(string eventName, string propertyName, string expression)
         {
             EventName = eventName;
@@ -118,7 +102,7 @@ namespace DevExpress.XtraReports.UI
             foreach (var b in bindings) Add(b);
         }
 
-        public XRBinding this[string propertyName] => this.FirstOrDefault(b => b.PropertyName == propertyName);
+        internal XRBinding this[string propertyName] => this.FirstOrDefault(b => b.PropertyName == propertyName);
     }
 
     /// <summary>Podsumowanie (suma) wartości pola powiązanego z etykietą.</summary>
@@ -126,23 +110,18 @@ namespace DevExpress.XtraReports.UI
     {
         public SummaryRunning Running { get; set; }
         public string FormatString { get; set; }
-        public bool IgnoreNullValues { get; set; }
     }
 
     public class FormattingRule
     {
         public string Name { get; set; }
         public string Condition { get; set; }
-        public object DataSource { get; set; }
-        public string DataMember { get; set; }
         public Formatting Formatting { get; } = new Formatting();
     }
 
     public class Formatting
     {
         public DefaultBoolean Visible { get; set; } = DefaultBoolean.Default;
-        public Color ForeColor { get; set; } = Color.Empty;
-        public Color BackColor { get; set; } = Color.Empty;
     }
 
     public class FormattingRuleCollection : Collection<FormattingRule>
@@ -220,14 +199,12 @@ namespace DevExpress.XtraReports.UI
         public virtual float WidthF { get; set; } = 100f;
         public virtual float HeightF { get; set; } = 23f;
 
-        public int Left { get => (int)Math.Round(LeftF); set => LeftF = value; }
         public int Top { get => (int)Math.Round(TopF); set => TopF = value; }
         public int Width { get => (int)Math.Round(WidthF); set => WidthF = value; }
         public int Height { get => (int)Math.Round(HeightF); set => HeightF = value; }
 
         public float RightF => LeftF + WidthF;
         public float BottomF => TopF + HeightF;
-        public int Right => (int)Math.Round(RightF);
         public int Bottom => (int)Math.Round(BottomF);
 
         public PointF LocationF
@@ -246,12 +223,6 @@ namespace DevExpress.XtraReports.UI
         {
             get => new SizeF(WidthF, HeightF);
             set { WidthF = value.Width; HeightF = value.Height; }
-        }
-
-        public RectangleF BoundsF
-        {
-            get => new RectangleF(LeftF, TopF, WidthF, HeightF);
-            set { LeftF = value.X; TopF = value.Y; WidthF = value.Width; HeightF = value.Height; }
         }
 
         /// <summary>Czcionka; nieustawiona jest brana od rodzica (domyślnie Arial 9,75).</summary>
@@ -290,7 +261,7 @@ namespace DevExpress.XtraReports.UI
             }
         }
 
-        public XtraReport RootReport
+        internal XtraReport RootReport
         {
             get
             {
@@ -357,10 +328,8 @@ namespace DevExpress.XtraReports.UI
     {
         public XRSummary Summary { get; set; } = new XRSummary();
         public DXStringTrimming TextTrimming { get; set; }
-        public string TextFormatString { get; set; }
         public string NavigateUrl { get; set; }
         public bool AutoWidth { get; set; }
-        public float Angle { get; set; }
     }
 
     public class XRPanel : XRControl
@@ -374,9 +343,7 @@ namespace DevExpress.XtraReports.UI
     public class XRLine : XRControl
     {
         public int LineWidth { get; set; } = 1;
-        public float LineWidthF { get; set; } = 1f;
         public DXDashStyle LineStyle { get; set; }
-        public LineDirection LineDirection { get; set; }
     }
 
     public class XRShape : XRControl
@@ -384,8 +351,6 @@ namespace DevExpress.XtraReports.UI
         public DevExpress.XtraPrinting.Shape.ShapeBase Shape { get; set; }
         public Color FillColor { get; set; } = Color.Transparent;
         public int LineWidth { get; set; } = 1;
-        public bool Stretch { get; set; }
-        public int Angle { get; set; }
     }
 
     public class XRPictureBox : XRControl
@@ -399,7 +364,6 @@ namespace DevExpress.XtraReports.UI
         public DevExpress.XtraPrinting.BarCode.BarCodeGeneratorBase Symbology { get; set; }
         public bool AutoModule { get; set; }
         public bool ShowText { get; set; } = true;
-        public float Module { get; set; } = 2f;
     }
 
     public class XRSubreport : XRControl
@@ -519,9 +483,6 @@ namespace DevExpress.XtraReports.UI
             foreach (var r in rows) Add(r);
         }
 
-        public XRTableRow FirstRow => Count > 0 ? this[0] : null;
-        public XRTableRow LastRow => Count > 0 ? this[Count - 1] : null;
-
         protected override void InsertItem(int index, XRTableRow item)
         {
             item.Parent = owner;
@@ -568,16 +529,6 @@ namespace DevExpress.XtraReports.UI
 
     public class GroupField
     {
-        public GroupField() { }
-
-        public GroupField(string fieldName) : this(fieldName, XRColumnSortOrder.Ascending) { }
-
-        public GroupField(string fieldName, XRColumnSortOrder sortOrder)
-        {
-            FieldName = fieldName;
-            SortOrder = sortOrder;
-        }
-
         public string FieldName { get; set; }
         public XRColumnSortOrder SortOrder { get; set; } = XRColumnSortOrder.Ascending;
     }
@@ -622,7 +573,6 @@ namespace DevExpress.XtraReports.UI
     public class DetailBand : Band
     {
         public MultiColumn MultiColumn { get; } = new MultiColumn();
-        public GroupFieldCollection SortFields { get; } = new GroupFieldCollection();
     }
 
     public class TopMarginBand : Band
@@ -639,7 +589,6 @@ namespace DevExpress.XtraReports.UI
 
     public class ReportFooterBand : Band
     {
-        public bool PrintAtBottom { get; set; }
     }
 
     public class PageHeaderBand : Band
@@ -653,7 +602,6 @@ namespace DevExpress.XtraReports.UI
     public class GroupBand : Band
     {
         public int Level { get; set; }
-        public bool RepeatEveryPage { get; set; }
     }
 
     public enum GroupUnion
@@ -666,12 +614,12 @@ namespace DevExpress.XtraReports.UI
     public class GroupHeaderBand : GroupBand
     {
         public GroupUnion GroupUnion { get; set; }
+        public bool RepeatEveryPage { get; set; }
         public GroupFieldCollection GroupFields { get; } = new GroupFieldCollection();
     }
 
     public class GroupFooterBand : GroupBand
     {
-        public bool PrintAtBottom { get; set; }
     }
 
     public class BandCollection : Collection<Band>
@@ -684,8 +632,6 @@ namespace DevExpress.XtraReports.UI
         {
             foreach (var b in bands) Add(b);
         }
-
-        public Band this[string name] => this.FirstOrDefault(b => b.Name == name);
 
         protected override void InsertItem(int index, Band item)
         {
@@ -711,8 +657,6 @@ namespace DevExpress.XtraReports.UI
         public string Name { get; set; }
         public string DataMember { get; set; }
         public string Expression { get; set; }
-        public object DataSource { get; set; }
-        public Type FieldType { get; set; }
     }
 
     public class CalculatedFieldCollection : Collection<CalculatedField>
@@ -726,6 +670,5 @@ namespace DevExpress.XtraReports.UI
     public class ReportPrintOptions
     {
         public int DetailCountOnEmptyDataSource { get; set; } = 1;
-        public bool PrintOnEmptyDataSource { get; set; } = true;
     }
 }

@@ -104,10 +104,14 @@ namespace Desktop2.Common.ViewModel {
                 MessageBoxService.ShowMessage(e.ErrorMessage, e.ErrorCaption, MessageButton.OK, MessageIcon.Error);
                 return;
             }
-            Messenger.Default.Send(new EntityMessage<TEntity, TPrimaryKey>(klucz, EntityMessageType.Deleted));
+            OnEntityDeleted(klucz, projectionEntity);
         }
         public virtual bool CanDelete(TEntity projectionEntity) {
             return projectionEntity != null;
+        }
+        /// <summary>After a delete was written: tells the other views (and this list, which reloads).</summary>
+        protected virtual void OnEntityDeleted(TPrimaryKey primaryKey, TEntity entity) {
+            Messenger.Default.Send(new EntityMessage<TEntity, TPrimaryKey>(primaryKey, EntityMessageType.Deleted));
         }
 
         /// <summary>Saves the changes made to a listed entity in place (e.g. in the grid).</summary>

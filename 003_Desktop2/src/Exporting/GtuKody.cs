@@ -1,3 +1,5 @@
+using System;
+
 namespace Desktop2.Exporting;
 
 internal static class GtuKody

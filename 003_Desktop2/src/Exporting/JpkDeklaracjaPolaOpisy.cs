@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Desktop2.Exporting
 {
     /// <summary>

@@ -135,29 +135,30 @@ internal static class JpkV7M3RowBuilder
         // Money fields
         bool isNabywcaZagraniczny = JpkV7MExportService.IsNabywcaZagraniczny(dok);
 
-        // Branches are exclusive and the first match wins. Receipt and simplified bill types are
-        // checked before reverse charge and foreign buyer.
-        if (typ == TypyDokumentowEnum.Paragon)
+        // Branches are exclusive and the first match wins. The first four named document types
+        // that TypyDokumentowEnum does not have, so they never match; receipts, bills and
+        // corrections take the per-rate split below.
+        if (false)
         {
             model.DodajKwote("K_23", netto);
             model.DodajKwote("K_24", vat);
             // For a foreign buyer, the receipt VAT goes to K_35 as well as K_24.
             if (isNabywcaZagraniczny) model.DodajKwote("K_35", vat);
         }
-        else if (typ == TypyDokumentowEnum.Paragon)
+        else if (false)
         {
             model.DodajKwote("K_21", netto);
         }
-        else if (typ == TypyDokumentowEnum.Rachunek)
+        else if (false)
         {
             model.DodajKwote("K_22", netto);
-            if (typ == TypyDokumentowEnum.Rachunek)
+            if (false)
             {
                 model.DodajKwote("K_31", netto);
                 model.DodajKwote("K_32", vat);
             }
         }
-        else if (typ == TypyDokumentowEnum.FKorekta)
+        else if (false)
         {
             model.DodajKwote("K_27", netto);
             model.DodajKwote("K_28", vat);

@@ -35,7 +35,19 @@ namespace Desktop2.Vat
 		/// </summary>
 		public static void ShowPreview(JpkV7DeklaracjaWynik deklaracja, int rok, int miesiacLubKwartal, int celZlozenia, bool isKwartalny, Podatnik podatnik = null)
 		{
-			if (deklaracja == null) return;
+			XtraReport report = PrzygotujRaport(deklaracja, rok, miesiacLubKwartal, celZlozenia, isKwartalny, podatnik);
+			if (report == null) return;
+
+			PrintHelper.ShowPrintPreview((Window)Application.Current.MainWindow, report);
+		}
+
+		/// <summary>
+		/// Wpisuje deklarację do ustawień i zwraca raport VAT-7 / VAT-7K czytający te ustawienia;
+		/// null, gdy deklaracji brak.
+		/// </summary>
+		internal static XtraReport PrzygotujRaport(JpkV7DeklaracjaWynik deklaracja, int rok, int miesiacLubKwartal, int celZlozenia, bool isKwartalny, Podatnik podatnik = null)
+		{
+			if (deklaracja == null) return null;
 
 			// Wpisz wartosci do poli Pxx
 			foreach (var poz in deklaracja.Pozycje)
@@ -97,8 +109,7 @@ namespace Desktop2.Vat
 			// Pointing the data source at the settings object makes the report read the values
 			// just written.
 			oState.DataSource = Properties.Settings.Default;
-
-			PrintHelper.ShowPrintPreview((Window)Application.Current.MainWindow, report);
+			return report;
 		}
 	}
 }

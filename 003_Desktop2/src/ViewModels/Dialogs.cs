@@ -1,7 +1,7 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using FakturaData;
-using FakturaLib;
+
 using System.Windows;
 using System.Windows.Controls;
 using static FakturaData.FakturaDBContext;

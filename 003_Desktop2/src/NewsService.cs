@@ -11,7 +11,8 @@ namespace Desktop2
     /// </summary>
     public class NewsService
     {
-        private const string NEWS_URL = "https://www.fvatnews.example/pliki/fvat_news.json";
+        // Adres kanalu z ustawienia AktualnosciUrl (domyslnie serwer producenta).
+        private static string NEWS_URL => Desktop2.Properties.Settings.Default.AktualnosciUrl;
         private const int TIMEOUT_MS = 10000;
 
         public List<NewsItem> FetchNews()

@@ -19,7 +19,7 @@ namespace Desktop2.Helpers
     /// </summary>
     public sealed class UpdateService
     {
-        /// <summary>Produkcyjny adres version.json – nadpisywany zmienną FVAT_UPDATE_URL (testy).</summary>
+        /// <summary>Produkcyjny adres version.json (gdy ustawienie AktualizacjaUrl jest puste) – nadpisywany zmienną FVAT_UPDATE_URL (testy).</summary>
         private const string UrlWersjiProdukcyjny = "https://www.dalnemex.example/pliki/fvat/version.json";
 
         /// <summary>Limit czasu pobrania metadanych (version.json jest niewielki).</summary>
@@ -54,7 +54,8 @@ namespace Desktop2.Helpers
                 catch
                 {
                 }
-                return UrlWersjiProdukcyjny;
+                string zUstawien = Settings.Default.AktualizacjaUrl;
+                return string.IsNullOrWhiteSpace(zUstawien) ? UrlWersjiProdukcyjny : zUstawien.Trim();
             }
         }
 

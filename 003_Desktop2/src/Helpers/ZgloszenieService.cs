@@ -17,7 +17,8 @@ namespace Desktop2.Helpers;
 
 public static class ZgloszenieService
 {
-    private const string ChangesUrl = "https://test.dalnemex.net/auth/changes.php";
+    // Adres formularza zgłoszeń z ustawienia ZgloszenieUrl (domyślnie serwer producenta).
+    private static string ChangesUrl => Settings.Default.ZgloszenieUrl;
     /// <summary>
     /// Success requires exactly this body, after trimming and ignoring case; HTTP 200 with any
     /// other text is a failure.

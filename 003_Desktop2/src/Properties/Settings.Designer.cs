@@ -204,6 +204,30 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.dalnemex.example/pliki/fvat/version.json")]
+        public string AktualizacjaUrl {
+            get {
+                return ((string)(this["AktualizacjaUrl"]));
+            }
+            set {
+                this["AktualizacjaUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.fvatnews.example/pliki/fvat_news.json")]
+        public string AktualnosciUrl {
+            get {
+                return ((string)(this["AktualnosciUrl"]));
+            }
+            set {
+                this["AktualnosciUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string AllegroRefreshToken {
             get {
@@ -2910,6 +2934,18 @@ namespace Desktop2.Properties {
             }
             set {
                 this["ZgloszenieImie"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://test.dalnemex.net/auth/changes.php")]
+        public string ZgloszenieUrl {
+            get {
+                return ((string)(this["ZgloszenieUrl"]));
+            }
+            set {
+                this["ZgloszenieUrl"] = value;
             }
         }
     }

@@ -1,6 +1,8 @@
 namespace Desktop2
 {
-    /// <summary>Aktualność z kanału wiadomości (NewsService) na pulpicie.</summary>
+    /// <summary>
+    /// Jedna aktualnosc z kanalu wiadomosci (NewsService) - pola obiektu z tablicy "news".
+    /// </summary>
     public class NewsItem
     {
         public string Title { get; set; }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Desktop2.Integrations.FiscalPrinter {
 
     public interface IFiscalPrinterService {

@@ -64,7 +64,7 @@ namespace Desktop2.Integrations.FiscalPrinter
                 }
 
                 // Skonfiguruj port szeregowy (sterowanie przepływem XON/XOFF)
-                _serialPort.Open(portName, baudRate, Handshake.XOnXOff, readTimeoutMs: 5000, writeTimeoutMs: 5000);
+                _serialPort.Open(portName, baudRate, Handshake.XOnXOff, readTimeout: 5000, writeTimeout: 5000);
 
                 // The service is marked connected as soon as Open succeeds, and the status query
                 // below never resets this.
@@ -79,7 +79,7 @@ namespace Desktop2.Integrations.FiscalPrinter
                 if (statusResponse != null && statusResponse.Contains("ONL=0"))
                 {
                     // Drukarka nie jest online
-                    Desktop2.Helpers.FiskalneKomunikaty.Ostrzezenie(string.Format(Desktop2.Properties.Resources.Posnet_DrukarkaOffline, portName), Desktop2.Properties.Resources.Posnet_Tytul);
+                    FiskalneKomunikaty.Ostrzezenie(string.Format(Desktop2.Properties.Resources.Posnet_DrukarkaOffline, portName), Desktop2.Properties.Resources.Posnet_Tytul);
                 }
 
                 // This also returns true when the printer reports offline or gives no status. Only
@@ -88,7 +88,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladPolaczenia, portName, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladPolaczenia, portName, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 _isConnected = false;
                 return false;
             }
@@ -176,7 +176,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_WyjatekDrukowaniaParagonu, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_WyjatekDrukowaniaParagonu, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 CancelReceipt();
                 return false;
             }
@@ -204,7 +204,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladOtwarciaParagonu, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladOtwarciaParagonu, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 return false;
             }
         }
@@ -248,7 +248,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladPozycjiParagonu, item.Name, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladPozycjiParagonu, item.Name, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 return false;
             }
         }
@@ -297,7 +297,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladZamknieciaParagonu, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladZamknieciaParagonu, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 return false;
             }
         }
@@ -339,7 +339,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladRaportuDobowego, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladRaportuDobowego, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 return false;
             }
             finally
@@ -482,7 +482,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladOtwarciaSzuflady, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladOtwarciaSzuflady, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 return false;
             }
             finally
@@ -972,7 +972,7 @@ namespace Desktop2.Integrations.FiscalPrinter
                     {
                         // This dialog appears even when the call comes through WykonajPosnet,
                         // which otherwise only logs.
-                        Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_DrukarkaZwrocilaBlad, response), Desktop2.Properties.Resources.Posnet_Tytul);
+                        FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_DrukarkaZwrocilaBlad, response), Desktop2.Properties.Resources.Posnet_Tytul);
                         return false;
                     }
                 }
@@ -987,7 +987,7 @@ namespace Desktop2.Integrations.FiscalPrinter
             }
             catch (Exception ex)
             {
-                Desktop2.Helpers.FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladKomunikacji, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
+                FiskalneKomunikaty.Blad(string.Format(Desktop2.Properties.Resources.Posnet_BladKomunikacji, ex.Message), Desktop2.Properties.Resources.Posnet_Tytul);
                 return false;
             }
         }

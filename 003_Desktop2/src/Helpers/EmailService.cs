@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Desktop2.Helpers;
 
 public class ZalacznikEmail

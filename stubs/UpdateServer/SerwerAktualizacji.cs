@@ -178,7 +178,7 @@ namespace UpdateServer
                 }
                 if (metoda == "GET" && sciezka == "news.json")
                 {
-                    var news = _aktualnosci.Select(a => new { title = a.Tytul, date = a.Data, description = a.Opis, url = a.Url });
+                    var news = _aktualnosci.Select(a => new { title = a.Tytul ?? "", date = a.Data ?? "", description = a.Opis ?? "", url = a.Url ?? "" });
                     Odpowiedz(ctx, 200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(new { news }, Json));
                     return;
                 }

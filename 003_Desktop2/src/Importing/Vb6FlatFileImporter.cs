@@ -1995,7 +1995,7 @@ namespace Desktop2.Importing
                 var jednostka = GetOrCreateJednostkaFromFkt(unitOfWork, jedn, cache);
                 var towar = GetOrCreateTowarFromFkt(unitOfWork, nazwaTowaru, kod, jednostka, stawka, cache, pkwiu, gtuNumer);
 
-                var pozycja = unitOfWork.PozycjeDokumentu.Create(tworzRelacje: true);
+                var pozycja = unitOfWork.PozycjeDokumentu.Create(true);
                 pozycja.Towar = towar;
                 if (towar.TowarID != 0) pozycja.TowarID = towar.TowarID;
                 if (jednostka != null)
@@ -2166,7 +2166,7 @@ namespace Desktop2.Importing
                 }
             }
 
-            var towar = unitOfWork.Towary.Create(tworzRelacje: true);
+            var towar = unitOfWork.Towary.Create(true);
             towar.Name = name;
             towar.Symbol = symbol;
             towar.isTowar = true;
@@ -2227,7 +2227,7 @@ namespace Desktop2.Importing
                 }
             }
 
-            var nowaJm = unitOfWork.JednostkiMiary.Create(tworzRelacje: true);
+            var nowaJm = unitOfWork.JednostkiMiary.Create(true);
             nowaJm.Name = jm;
             unitOfWork.JednostkiMiary.Add(nowaJm);
             if (cache != null)
@@ -2282,7 +2282,7 @@ namespace Desktop2.Importing
                 stawkaTxtNorm = "23%";
             }
 
-            var stawka = unitOfWork.StawkiVAT.Create(tworzRelacje: true);
+            var stawka = unitOfWork.StawkiVAT.Create(true);
             stawka.Name = stawkaTxtNorm;
             stawka.RodzajStawkiVATID = 1;
             stawka.Wartosc = FakturaData.StawkiVatHelper.WartoscProcentowa(stawkaTxtNorm);

@@ -52,7 +52,7 @@ namespace Desktop2.ViewModels
 		/// A null source gives an empty string, unlike the other columns that give null, and any
 		/// type other than Sprzedaz shows as Zakup.
 		/// </summary>
-		public string Typ => Zrodlo == null ? string.Empty : (Zrodlo.Typ == JpkV7DokumentTyp.Sprzedaz ? "Sprzedaz" : "Zakup");
+		public string Typ => Zrodlo == null ? string.Empty : (Zrodlo.Typ == JpkV7TypWiersza.Sprzedaz ? "Sprzedaz" : "Zakup");
 
 		public string NumerDokumentu => Zrodlo?.NumerDokumentu;
 

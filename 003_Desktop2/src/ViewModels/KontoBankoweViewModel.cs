@@ -58,7 +58,7 @@ namespace Desktop2.ViewModels
                 if (lista.Count > 0) return lista;
             }
             catch { }
-            return FakturaData.SlownikiDomyslne.Waluty.Select(w => w.nazwa).ToList();
+            return FakturaData.SlownikiDomyslne.Waluty.Select(w => w.Symbol).ToList();
         }
 
         protected override void OnEntityChanged()

@@ -6,7 +6,6 @@ using DevExpress.Mvvm.POCO;
 using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
-using FakturaData.HelperClasses;
 using System.Linq.Expressions;
 
 namespace Desktop2.ViewModels

@@ -1,10 +1,8 @@
 using Desktop2.Common;
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Services.Dialogs;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
-using FakturaData.HelperClasses;
 using DevExpress.Xpf.Grid;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;

@@ -21,7 +21,7 @@ namespace Desktop2.ViewModels
             : base(unitOfWorkFactory ?? UnitOfWorkSource.GetUnitOfWorkFactory(), x => x.Uzytkownicy, x => x.Name)
         {
         }
-        public IEntitiesViewModel<Profil> LookUpProfile
+        public IEntitiesViewModel<FakturaData.Profil> LookUpProfile
         {
             get
             {

@@ -1,15 +1,12 @@
 using DevExpress.XtraReports.UI;
 using Desktop2.Helpers;
 using Desktop2.Integrations.KSeF;
-using Desktop2.Modules;
 using Desktop2.ViewModels;
 using FakturaData;
-using Fiskalizacja;
 using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using Desktop2.Globalization;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 

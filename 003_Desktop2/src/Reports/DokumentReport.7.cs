@@ -6,7 +6,6 @@ using DevExpress.XtraReports.UI;
 using FakturaData;
 using DevExpress.XtraPrinting;
 using Desktop2.Helpers;
-using Desktop2.DataBase;
 using Desktop2.ViewModels;
 
 namespace Desktop2.Reports

@@ -10,8 +10,6 @@ using DevExpress.XtraPrinting.Drawing;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using FakturaData;
-using FakturaData.Tlumaczenia;
-using Faktury.Helper;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;
 using Rectangle = System.Drawing.Rectangle;

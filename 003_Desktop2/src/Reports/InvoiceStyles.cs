@@ -1,6 +1,6 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using Desktop2.Helpers.Printing;
+using static Desktop2.Helpers.Printing;
 using System;
 using System.Drawing;
 

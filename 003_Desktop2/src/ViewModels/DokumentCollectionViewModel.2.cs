@@ -1,9 +1,5 @@
 using Desktop2.Common.ViewModel;
-using Desktop2.Common.Enums;
-using Desktop2.Common.Messages;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.Fiscal;
-using Desktop2.Printers;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm;
 using FakturaData;

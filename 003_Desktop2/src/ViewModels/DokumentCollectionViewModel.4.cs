@@ -13,7 +13,6 @@ using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Common.ViewModel;
 using RestSharp;
 using Desktop2.Views.Common;
-using Calculations = Desktop2.FakturaDBContextDataModel.Calculations;
 using Desktop2.ViewModels;
 using FakturaData;
 using Desktop2.Reports;

@@ -15,22 +15,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.EntityFrameworkCore;
 using System.Globalization;
-using Desktop2.ViewModels.Common;
 using System.Windows;
 using FakturaData;
-using Desktop2.Services;
-using Desktop2.Views.MsgInformation;
-using Desktop2.Views.FWSubskrypcja;
 using Desktop2.Views.Common;
-using Desktop2.Views.Towary;
 using DevExpress.XtraPrinting;
 using Desktop2.Importing;
-using Desktop2.Views.Messages;
 using System.Collections.Concurrent;
-using Desktop2.Models;
 using DevExpress.Xpf.Grid;
-using Desktop2.Windows;
-using Association = FakturaData.Association;
 
 namespace Desktop2.ViewModels
 {

@@ -13,7 +13,6 @@ using FakturaData;
 using System.Windows.Forms;
 using Desktop2.Helpers;
 using Desktop2.Common;
-using Desktop2.Services;
 using System.IO;
 using System.Windows;
 using System.Security.Cryptography;
@@ -21,16 +20,9 @@ using SMSApi.Api;
 using SMSApi.Api.Action;
 using SMSApi.Api.Response;
 using System.Windows.Threading;
-using Desktop2.Common.Message;
-using Desktop2.ViewModels.Services;
-using DevExpress.Mvvm.Native;
-using Desktop2.Raporty;
-using Desktop2.DataGenerator;
-using Desktop2.Views.Kotrahent.Services;
 using System.Net.Mail;
 using Desktop2.Views.Common;
 using DevExpress.Xpf.Core;
-using Desktop2.Helpers.Http;
 using Desktop2.Properties;
 
 namespace Desktop2.ViewModels

@@ -23,14 +23,6 @@ namespace Desktop2.ViewModels
 {
     public partial class DokumentCollectionViewModel : CollectionViewModel<FakturaData.Dokument, int, IFakturaDBContextUnitOfWork>
     {
-        private ICommand _ClipboardCommand;
-
-        public virtual bool KSeFSelectedOnly { get; set; }
-
-        public DateTime? DataOd { get; set; }
-
-        public DateTime? DataDo { get; set; }
-
         public void CopyDokumentySelectionToClipboard()
         {
             // Rows come from the multi-selection if there is one, otherwise from the focused row,

@@ -1,14 +1,9 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using Desktop2.Common.ViewModel;
-using Desktop2.DAL.Faktura;
-using Desktop2.Data;
-using Desktop2.DataServices;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Services;
 using Desktop2.Views.Common;
-using Desktop2.Views.FakturaEditor;
 using FakturaData;
 using System;
 using System.Collections.Generic;

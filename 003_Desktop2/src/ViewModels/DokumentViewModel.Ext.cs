@@ -3,7 +3,6 @@ using DevExpress.Mvvm.POCO;
 using FakturaData;
 using Desktop2.Common.Utils;
 using Desktop2.Common.ViewModel;
-using Desktop2.Messages;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Properties;
 using System;

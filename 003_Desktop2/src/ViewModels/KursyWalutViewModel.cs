@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Globalization;
-using Desktop2.SearchKat;
 using Microsoft.Web.WebView2.Wpf;
 using System.IO;
 using System.Net;

@@ -4,10 +4,8 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using FakturaData;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.ViewModels.Report;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
-using Desktop2.Helpers.Data;
 
 namespace Desktop2.ViewModels
 {

@@ -10,7 +10,6 @@ using Desktop2.Helpers;
 using Desktop2.Properties;
 using System;
 using System.Windows.Input;
-using Desktop2.Helpers.Data;
 
 namespace Desktop2.ViewModels
 {

@@ -5,8 +5,6 @@ using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Interfaces;
-using Desktop2.Reports.NotaOdsetkowa;
 using FakturaData;
 using System;
 using System.Linq;

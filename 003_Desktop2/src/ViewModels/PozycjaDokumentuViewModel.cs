@@ -6,7 +6,6 @@ using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
 using System.Linq;
 using System.Windows.Input;
-using Desktop2.Models;
 using System.Collections.Generic;
 using Desktop2.Properties;
 namespace Desktop2.ViewModels {

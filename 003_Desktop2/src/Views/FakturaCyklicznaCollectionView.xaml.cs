@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
 using FakturaData;
-using FakturaWPF.ViewModel;
 using Microsoft.Win32;
 using System;
 using System.Collections;

@@ -11,7 +11,8 @@ namespace Desktop2
     /// </summary>
     public static class BialaListaService
     {
-        private const string BASE_URL = "https://wl-api.mf.gov.pl";
+        // Adres serwisu z ustawienia SerwerBialejListyUrl (domyślnie adres MF).
+        private static string BASE_URL => Properties.Settings.Default.SerwerBialejListyUrl.TrimEnd('/');
 
         private static string OnlyDigits(string s)
         {

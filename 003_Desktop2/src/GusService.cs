@@ -20,7 +20,8 @@ namespace Desktop2
     /// </summary>
     public static class GusService
     {
-        private const string GUS_URL = "https://wyszukiwarkaregon.stat.gov.pl/wsBIR/UslugaBIRzewnPubl.svc";
+        // Adres usługi z ustawienia SerwerGusUrl (domyślnie adres GUS).
+        private static string GUS_URL => Properties.Settings.Default.SerwerGusUrl;
         private const string CLIENT_ID = "YOUR_GUS_API_KEY";
 
         /// <summary>
@@ -133,7 +134,7 @@ namespace Desktop2
         private static HttpWebRequest CreateRequest(string sid)
         {
             HttpWebRequest HttpRequest = (HttpWebRequest)WebRequest.Create(GUS_URL);
-            HttpRequest.Host = "wyszukiwarkaregon.stat.gov.pl";
+            HttpRequest.Host = new Uri(GUS_URL).Authority;
             HttpRequest.ContentType = "application/soap+xml;charset=UTF-8";
             HttpRequest.Accept = "gzip,deflate";
             HttpRequest.Method = "POST";

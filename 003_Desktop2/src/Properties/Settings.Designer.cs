@@ -2423,6 +2423,30 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://wl-api.mf.gov.pl")]
+        public string SerwerBialejListyUrl {
+            get {
+                return ((string)(this["SerwerBialejListyUrl"]));
+            }
+            set {
+                this["SerwerBialejListyUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://wyszukiwarkaregon.stat.gov.pl/wsBIR/UslugaBIRzewnPubl.svc")]
+        public string SerwerGusUrl {
+            get {
+                return ((string)(this["SerwerGusUrl"]));
+            }
+            set {
+                this["SerwerGusUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://belvetro.pl/")]
         public string SerwerLicencjiUrl {
             get {

@@ -1,8 +1,6 @@
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Threading;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.FakturaDBContextDataModel.Providers;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using FakturaData;

@@ -1,7 +1,6 @@
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.FakturaDBContextDataModel.Providers;
 using Desktop2.Properties;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;

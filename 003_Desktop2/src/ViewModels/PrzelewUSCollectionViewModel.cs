@@ -1,10 +1,7 @@
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
-using Desktop2.Dialogs;
-using Desktop2.Extensions;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Pomoc;
 using Desktop2.Reports;
 using Desktop2.Views;
 using FakturaData;

@@ -5,7 +5,6 @@ using FakturaData;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.DataModel.TenantDBContext;
 using DevExpress.Mvvm.POCO;
 using DevExpress.XtraReports.UI;
 using Desktop2.Reports;

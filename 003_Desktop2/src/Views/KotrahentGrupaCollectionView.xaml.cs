@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Grid;
-using FakturaData.ViewModels;
 using Microsoft.Win32;
 
 namespace Desktop2.Views

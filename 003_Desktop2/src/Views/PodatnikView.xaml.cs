@@ -2,12 +2,10 @@ using System.Diagnostics;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using System.Windows;
-using FVAT2025PRO.Helpers;
 using Desktop2.Views.Common;
 using Microsoft.Win32;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Desktop2.Views.MainNavigation.Tiles;
 using Desktop2.Helpers;
 using Desktop2.Properties;
 

@@ -1,5 +1,4 @@
 using FakturaData;
-using Desktop2.Infrastructure;
 using Desktop2.ViewModels;
 using Desktop2.Views.Common;
 using DevExpress.Xpf.Core;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Core;
 using Desktop2.ViewModels;
 using FakturaData;
-using FakturaData.DataAccess;
 using Microsoft.EntityFrameworkCore;
 
 namespace Desktop2.Views

@@ -4,10 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using Desktop2.Views.Common;
-using Desktop2.Service;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
-using Desktop2.Models;
 using Desktop2.Helpers;
 
 #nullable enable

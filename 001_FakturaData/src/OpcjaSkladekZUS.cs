@@ -14,6 +14,10 @@ namespace FakturaData
         public string Rok { get; set; }
         public decimal PodstawaSpoleczne { get; set; }
         /// <summary>
+        /// Podstawa wymiaru składki zdrowotnej (9%).
+        /// </summary>
+        public decimal PodstawaZdrowotne { get; set; }
+        /// <summary>
         /// Dzień miesiąca terminu płatności składek.
         /// </summary>
         public int TerminDzien { get; set; }

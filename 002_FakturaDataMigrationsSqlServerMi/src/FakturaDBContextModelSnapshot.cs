@@ -1743,6 +1743,10 @@ namespace FakturaData.Migrations.SqlServer.Migrations
                         .HasPrecision(18, 4)
                         .HasColumnType("decimal(18,4)");
 
+                    b.Property<decimal>("PodstawaZdrowotne")
+                        .HasPrecision(18, 4)
+                        .HasColumnType("decimal(18,4)");
+
                     b.Property<string>("Rok")
                         .HasColumnType("nvarchar(max)");
 

@@ -1634,6 +1634,9 @@ namespace FakturaData.Migrations
                     b.Property<double>("PodstawaSpoleczne")
                         .HasColumnType("decimal");
 
+                    b.Property<double>("PodstawaZdrowotne")
+                        .HasColumnType("decimal");
+
                     b.Property<string>("Rok")
                         .HasColumnType("TEXT");
 

@@ -82,7 +82,7 @@ namespace Desktop2.ViewModels
             KopiujDoSchowkaCommand = _kopiujDoSchowkaCommand;
             UsunZaznaczoneCommand = _usunZaznaczoneCommand;
             PrzenumerujLpCommand = _przenumerujLpCommand;
-            Dok4KPiRCollectionViewModel = Dok4KPiRCollectionViewModel.Create();
+            Dok4KPiRCollectionViewModel = Dok4KPiRCollectionViewModel.Create(unitOfWorkFactory);
             UstawLata();
             OdswiezStatusMiesiaca();
         }

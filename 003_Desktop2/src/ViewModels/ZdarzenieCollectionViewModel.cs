@@ -211,6 +211,17 @@ namespace Desktop2.ViewModels
             // reference, triggers the import.
             if (Dok4KPiRDialogService.ShowDialog(new List<UICommand> { okCommand, cancelCommand }, "Wstaw dokumenty", Dok4KPiRCollectionViewModel) == okCommand)
             {
+                WstawDokumenty(Dok4KPiRCollectionViewModel.SelectedEntities);
+            }
+        }
+
+        /// <summary>
+        /// Books the chosen documents, skipping those already in the book, with the purchase column
+        /// and net/gross choice of the document picker.
+        /// </summary>
+        internal void WstawDokumenty(IEnumerable<Dokument> wybrane)
+        {
+            {
                 var unitOfWork = CreateUnitOfWork();
                 var typKsiegowania = Dok4KPiRCollectionViewModel.TypKsiegowania;
                 var isVatExempt = Dok4KPiRCollectionViewModel.IsVatExempt;
@@ -226,7 +237,7 @@ namespace Desktop2.ViewModels
                 // max for 2024 is 12, so three 2024 invoices get 13, 14 and 15.
                 var maxLpByYear = new Dictionary<int, int>();
 
-                foreach (var dokument in Dok4KPiRCollectionViewModel.SelectedEntities)
+                foreach (var dokument in wybrane)
                 {
                     if (existingIds.Contains(dokument.DokumentID))
                     {

@@ -240,6 +240,18 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://allegro.pl/auth/oauth/")]
+        public string AllegroOAuthUrl {
+            get {
+                return ((string)(this["AllegroOAuthUrl"]));
+            }
+            set {
+                this["AllegroOAuthUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool Archiwizacja {
             get {

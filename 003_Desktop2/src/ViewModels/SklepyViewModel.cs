@@ -14,7 +14,7 @@ using Desktop2.Integrations.Stores;
 using Desktop2.Properties;
 using FakturaData;
 using Microsoft.EntityFrameworkCore;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;

@@ -19,10 +19,15 @@ namespace Backend.Tests.Integrations
             return this;
         }
 
+        /// <summary>Kod programu zapisuje ustawienia (Save): po przywróceniu zapisz je ponownie.</summary>
+        public bool ZapisywanePrzezProgram { get; set; }
+
         public void Dispose()
         {
             foreach (var p in _poprzednie)
                 Settings.Default[p.Key] = p.Value;
+            if (ZapisywanePrzezProgram)
+                Settings.Default.Save();
         }
     }
 }

@@ -23,7 +23,8 @@ namespace Desktop2.Integrations.Stores
     internal sealed class AllegroStoreIntegrationAdapter : IStoreIntegrationAdapter
     {
         private const string DefaultBaseUrl = "https://api.allegro.pl/";
-        private const string OAuthBaseUrl = "https://allegro.pl/auth/oauth/";
+        // Adres OAuth z ustawienia AllegroOAuthUrl (domyślnie https://allegro.pl/auth/oauth/).
+        private static string OAuthBaseUrl => Settings.Default.AllegroOAuthUrl;
         private const string DefaultAccept = "application/vnd.allegro.public.v1+json";
         private const string UserAgent = "FVAT-NET/2027";
 

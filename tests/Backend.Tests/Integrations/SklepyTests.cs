@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Backend.Tests.Start;
+using Desktop2.Integrations.Stores;
+using FakturaData;
+using SklepyApi;
+using Xunit;
+
+namespace Backend.Tests.Integrations
+{
+    /// <summary>
+    /// Integracje sklepów przez adaptery programu, na zastępczych serwerach API (127.0.0.1):
+    /// zamówienia, towary ze sklepu do kartoteki i towary z programu do sklepu.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class SklepyTests : IDisposable
+    {
+        private readonly BazaProgramu baza = new BazaProgramu();
+        private readonly UstawieniaTestowe ustawienia = new UstawieniaTestowe();
+
+        public void Dispose()
+        {
+            ustawienia.Dispose();
+            baza.Dispose();
+        }
+
+        private static int IdStawki(string nazwa)
+        {
+            using var ctx = new FakturaDBContext();
+            return ctx.StawkiVAT.Single(s => s.Name == nazwa).StawkaVATID;
+        }
+
+        private static Towar TowarDoSklepu(string nazwa, string symbol, decimal netto)
+            => new Towar { Name = nazwa, Symbol = symbol, CenaNettoA = netto, StawkaVAT = new StawkaVAT { Name = "8%", Wartosc = 8 } };
+
+        [Fact]
+        public void WooCommerce_zamowienia_towary_ze_sklepu_i_do_sklepu()
+        {
+            using var serwer = new WooCommerceSerwis("ck_1", "cs_1");
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":11,""number"":""1011"",""status"":""processing"",""total"":""246.00"",
+                ""payment_method_title"":""Przelew"",""date_created"":""2026-05-10T10:00:00"",
+                ""billing"":{""first_name"":""Jan"",""last_name"":""Nowak"",""postcode"":""00-001"",""city"":""Warszawa"",""address_1"":""Prosta 1""},
+                ""line_items"":[{""product_id"":5,""name"":""Kubek"",""sku"":""KUB-1"",""quantity"":2,""price"":100,""total"":""200.00"",""total_tax"":""46.00""}]}"));
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":12,""number"":""1012"",""status"":""pending"",""date_created"":""2026-05-11T10:00:00"",""line_items"":[]}"));
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":13,""number"":""1013"",""status"":""completed"",""date_created"":""2026-04-01T10:00:00"",""line_items"":[]}"));
+            serwer.Produkty.Add((JsonObject)JsonNode.Parse(@"{""id"":5,""name"":""Kubek"",""sku"":""KUB-1"",""regular_price"":""100.00""}"));
+            serwer.Produkty.Add((JsonObject)JsonNode.Parse(@"{""id"":6,""name"":""Talerz"",""sku"":""TAL-1"",""regular_price"":"""",""price"":""35.50""}"));
+            var pol = new PolaczenieSklepu { Name = "Woo", HostName = serwer.Adres, KluczAPI = "ck_1", Haslo = "cs_1" };
+            var adapter = new WooCommerceStoreIntegrationAdapter();
+
+            var zamowienia = adapter.LoadOrders(pol, new DateTime(2026, 5, 1), new DateTime(2026, 5, 31));
+
+            var zam = Assert.Single(zamowienia);
+            Assert.Equal("1011", zam.NumerZam);
+            Assert.Equal("Jan Nowak", zam.KlientName);
+            Assert.Equal("Warszawa", zam.KlientCity);
+            Assert.Equal(246m, zam.Wartosc);
+            var poz = Assert.Single(zam.ImportedItems);
+            Assert.Equal(("Kubek", "KUB-1", 2m, 100m, 23m), (poz.Name, poz.Symbol, poz.Quantity, poz.UnitNetPrice, poz.VatRate));
+            Assert.Equal(5, zam.OrderRows.Single().product_id);
+
+            var towary = adapter.LoadProducts(pol, null);
+            Assert.Equal(new[] { ("Kubek", "KUB-1", 100m), ("Talerz", "TAL-1", 35.50m) },
+                towary.Select(t => (t.Name, t.Symbol, t.CenaNettoA)));
+
+            adapter.PushProducts(pol, new[] { TowarDoSklepu("Dzbanek", "DZB-1", 49.99m) });
+            var wyslany = serwer.Produkty.Last();
+            Assert.Equal("Dzbanek", (string)wyslany["name"]);
+            Assert.Equal("DZB-1", (string)wyslany["sku"]);
+            Assert.Equal("49.99", (string)wyslany["regular_price"]);
+        }
+
+        [Fact]
+        public void WooCommerce_zly_klucz_daje_blad_polaczenia()
+        {
+            using var serwer = new WooCommerceSerwis("ck_1", "cs_1");
+            var pol = new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "ck_1", Haslo = "zle" };
+
+            var ex = Assert.Throws<InvalidOperationException>(() => new WooCommerceStoreIntegrationAdapter().TestConnection(pol));
+            Assert.Contains("HTTP 401", ex.Message);
+        }
+
+        [Fact]
+        public void BaseLinker_zamowienia_faktury_towary_ze_sklepu_i_do_sklepu()
+        {
+            using var serwer = new BaseLinkerSerwis("tok");
+            serwer.Magazyny[7] = "Główny";
+            serwer.Produkty[7] = new System.Collections.Generic.Dictionary<long, JsonObject>
+            {
+                [101] = (JsonObject)JsonNode.Parse(@"{""sku"":""LAMP-1"",""text_fields"":{""name"":""Lampka""},""prices"":{""1"":0,""2"":59.9}}")
+            };
+            long od = new DateTimeOffset(new DateTime(2026, 6, 1)).ToUnixTimeSeconds();
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""order_id"":501,""shop_order_id"":""S-501"",""confirmed"":true,""date_confirmed"":" + (od + 3600) + @",""date_add"":" + (od + 3600) + @",
+                ""delivery_fullname"":""Anna Kowal"",""delivery_address"":""Długa 5"",""delivery_address2"":""m. 2"",""delivery_city"":""Kraków"",""delivery_postcode"":""30-001"",""payment_done"":24.6,
+                ""products"":[{""product_id"":""101"",""name"":""Lampka"",""sku"":""LAMP-1"",""quantity"":1,""price_brutto"":24.6,""tax_rate"":23}]}"));
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""order_id"":400,""confirmed"":true,""date_confirmed"":" + (od - 86400) + @",""products"":[]}"));
+            serwer.Faktury.Add((JsonObject)JsonNode.Parse(@"{""invoice_id"":9,""number"":""FV 9/BL"",""date_add"":" + (od + 60) + @",""total_price_brutto"":123,""total_price_netto"":100,""invoice_company"":""Firma X"",""invoice_nip"":""5250000000""}"));
+            var pol = new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "tok" };
+            var adapter = new BaseLinkerStoreIntegrationAdapter();
+
+            var zam = Assert.Single(adapter.LoadOrders(pol, new DateTime(2026, 6, 1), null));
+            Assert.Equal(("S-501", "Anna Kowal", "Długa 5 m. 2"), (zam.NumerZam, zam.KlientName, zam.KlientAdress));
+            var poz = Assert.Single(zam.ImportedItems);
+            Assert.Equal(20.00m, poz.UnitNetPrice);
+            Assert.Equal(23m, poz.VatRate);
+
+            var fv = Assert.Single(adapter.LoadInvoices(pol, new DateTime(2026, 6, 1), null));
+            Assert.Equal(("FV 9/BL", "Firma X", "5250000000"), (fv.NumerZam, fv.KlientName, fv.KlientNIP));
+            Assert.Equal(23m, fv.ImportedItems.Single().VatRate);
+
+            var towar = Assert.Single(adapter.LoadProducts(pol, null));
+            Assert.Equal(("Lampka", "LAMP-1", 59.9m), (towar.Name, towar.Symbol, towar.CenaNettoA));
+
+            adapter.PushProducts(pol, new[] { TowarDoSklepu("Abażur", "590123", 30m) });
+            var dodany = serwer.Produkty[7][102];
+            Assert.Equal("Abażur", (string)dodany["product_sku"]);
+            Assert.Equal(8m, (decimal)dodany["tax_rate"]);
+            Assert.Equal(30m, (decimal)dodany["prices"]["default"]);
+        }
+
+        [Fact]
+        public void BaseLinker_zly_token_zwraca_komunikat_serwisu()
+        {
+            using var serwer = new BaseLinkerSerwis("tok");
+            var ex = Assert.Throws<InvalidOperationException>(() =>
+                new BaseLinkerStoreIntegrationAdapter().TestConnection(new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "inny" }));
+            Assert.Equal("Invalid user token", ex.Message);
+        }
+
+        [Fact]
+        public void Allegro_zamowienia_ze_stawka_oferty_i_oferty_jako_towary()
+        {
+            using var serwer = new AllegroSerwis("cid", "sec", "token-1", "r-1");
+            serwer.Oferty.Add((JsonObject)JsonNode.Parse(@"{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""},""sellingMode"":{""price"":{""amount"":""199.00""}},
+                ""taxSettings"":{""rates"":[{""rate"":""8.00""}]}}"));
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":""abc-1"",""status"":""READY_FOR_PROCESSING"",""updatedAt"":""2026-07-02T12:00:00Z"",
+                ""buyer"":{""login"":""kupujacy1""},""payment"":{""type"":""ONLINE""},""summary"":{""totalToPay"":{""amount"":""199.00""}},
+                ""delivery"":{""address"":{""street"":""Leśna"",""houseNumber"":""3"",""city"":""Gdańsk"",""zipCode"":""80-001""}},
+                ""lineItems"":[{""offer"":{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""}},""quantity"":1,""price"":{""amount"":""199.00""}}]}"));
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":""old"",""updatedAt"":""2026-05-01T12:00:00Z"",""lineItems"":[]}"));
+            var pol = new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "token-1", Uzytkownik = "cid", Haslo = "sec" };
+            var adapter = new AllegroStoreIntegrationAdapter();
+
+            var zam = Assert.Single(adapter.LoadOrders(pol, new DateTime(2026, 7, 1), new DateTime(2026, 7, 31)));
+            Assert.Equal(("abc-1", "kupujacy1", "Leśna 3", "Gdańsk"), (zam.NumerZam, zam.KlientName, zam.KlientAdress, zam.KlientCity));
+            var poz = Assert.Single(zam.ImportedItems);
+            Assert.Equal(("Plecak", "PLC-1", 8m), (poz.Name, poz.Symbol, poz.VatRate));
+
+            var towar = Assert.Single(adapter.LoadProducts(pol, null));
+            Assert.Equal(("Plecak", "PLC-1", 199m), (towar.Name, towar.Symbol, towar.CenaNettoA));
+
+            Assert.Throws<NotSupportedException>(() => adapter.PushProducts(pol, new[] { TowarDoSklepu("X", "X", 1m) }));
+        }
+
+        [Fact]
+        public void Allegro_wygasly_token_odswiezany_tokenem_odswiezania_z_ustawien()
+        {
+            using var serwer = new AllegroSerwis("cid", "sec", "token-nowy", "r-1");
+            ustawienia.Ustaw("AllegroOAuthUrl", serwer.AdresOAuth).Ustaw("AllegroRefreshToken", "r-1");
+            ustawienia.ZapisywanePrzezProgram = true;
+            var pol = new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "token-stary", Uzytkownik = "cid", Haslo = "sec" };
+
+            new AllegroStoreIntegrationAdapter().TestConnection(pol);
+
+            Assert.Equal(serwer.AccessToken, pol.KluczAPI);
+            Assert.Equal(serwer.RefreshToken, Desktop2.Properties.Settings.Default.AllegroRefreshToken);
+        }
+    }
+}

@@ -219,11 +219,11 @@ namespace Desktop2.Exporting
                 "0,1250",
                 Quote("Faktura 2026 Dalnemex"),
                 Quote(string.Empty),
-                Quote(Escape(taxpayer?.Name)),
-                Quote(Escape(taxpayer?.Name)),
+                Quote(taxpayer?.Name),
+                Quote(taxpayer?.Name),
                 Quote(taxpayer?.City),
                 Quote(taxpayer?.Code),
-                Quote(Escape(taxpayer?.Adress)),
+                Quote(taxpayer?.Adress),
                 Quote(taxpayer?.NIP),
                 Quote("m12"),
                 Quote("m13"),
@@ -275,7 +275,7 @@ namespace Desktop2.Exporting
                 Quote(fullName),
                 Quote(kontrahent?.City),
                 Quote(kontrahent?.Code),
-                Quote(Escape(kontrahent?.Adress)),
+                Quote(kontrahent?.Adress),
                 Quote(kontrahent?.NIP),
                 Quote(mnemonik == "FZ" ? "Zakup" : "Sprzedaż"),
                 Quote(mnemonik == "FZ" ? "Zakup od kontrahenta" : "Sprzedaż dla klienta"),
@@ -307,8 +307,8 @@ namespace Desktop2.Exporting
                 "0",
                 "1",
                 "0",
-                Quote(Escape(dokument.WystawcaDokumentu)),
-                Quote(Escape(dokument.OdbiorcaDokumentu)),
+                Quote(dokument.WystawcaDokumentu),
+                Quote(dokument.OdbiorcaDokumentu),
                 string.Empty,
                 FormatDecimal(0),
                 string.Empty,
@@ -413,7 +413,7 @@ namespace Desktop2.Exporting
                 Quote(TrimToLength(kontrahent?.Name, 255)),
                 Quote(kontrahent?.City),
                 Quote(kontrahent?.Code),
-                Quote(Escape(kontrahent?.Adress)),
+                Quote(kontrahent?.Adress),
                 Quote(kontrahent?.NIP),
                 Quote(kontrahent?.Regon),
                 Quote(kontrahent?.Phone),
@@ -522,7 +522,7 @@ namespace Desktop2.Exporting
                 Quote(isPurchase ? FormatDate(paymentDate) : string.Empty),
                 Quote(FormatDate(issueDate)),
                 Quote(FormatDate(dokument.DataWystawienia)),
-                Quote(Escape(dokument.NumerDokumentu)),
+                Quote(dokument.NumerDokumentu),
                 Quote(label),
                 Quote(cashPayment),
                 Quote(delayDays.ToString(CultureInfo.InvariantCulture)),
@@ -550,8 +550,8 @@ namespace Desktop2.Exporting
                 Quote(TrimToLength(kontrahent?.Name, 50)),
                 Quote(string.Empty),
                 Quote(string.Empty),
-                Quote(Escape(street)),
-                Quote(Escape(houseNumber)),
+                Quote(street),
+                Quote(houseNumber),
                 Quote(kontrahent?.Code),
                 Quote(kontrahent?.City),
                 Quote(string.Empty),
@@ -748,12 +748,12 @@ namespace Desktop2.Exporting
         }
 
         /// <summary>
-        /// Escapes before cutting, so doubled quotes count toward the length limit.
+        /// Cuts the plain text; callers pass the result to Quote, which escapes.
         /// </summary>
         private static string TrimToLength(string? value, int length)
         {
-            var escaped = Escape(value);
-            return escaped.Length <= length ? escaped : escaped[..length];
+            var text = value ?? string.Empty;
+            return text.Length <= length ? text : text[..length];
         }
 
         /// <summary>

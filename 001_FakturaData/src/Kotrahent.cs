@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace FakturaData
 {
-    public class Kotrahent
+    public class Kotrahent : IDataErrorInfo
     {
         public Kotrahent()
         {
@@ -66,5 +67,37 @@ namespace FakturaData
         public int? OpiekunID { get; set; }
         public virtual Uzytkownik Opiekun { get; set; }
         public virtual ICollection<Dokument> Dokumenty { get; set; }
+
+        #region IDataErrorInfo Members
+
+        public string Error
+        {
+            get
+            {
+                if (this["Name"] != null)
+                {
+                    return "Correct values";
+                }
+
+                return null;
+            }
+        }
+
+        public string this[string columnName]
+        {
+            get
+            {
+                if (columnName == "Name")
+                {
+                    if (string.IsNullOrWhiteSpace(Name))
+                    {
+                        return "Proszę podać nazwę kontrahenta.";
+                    }
+                }
+                return null;
+            }
+        }
+
+        #endregion
     }
 }

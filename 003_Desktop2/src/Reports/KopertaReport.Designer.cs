@@ -46,13 +46,13 @@ namespace Desktop2.Reports {
             panel.Borders = DevExpress.XtraPrinting.BorderSide.None;
 
             var name = Helpers.Printing.CreateLabel(this, panel.Controls, klient.Name,
-                Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", Rozmiar), "nazwa", false, 0, 0);
+                Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", Rozmiar), "nazwa", false, 0, 0, true);
             name.Borders = DevExpress.XtraPrinting.BorderSide.None;
             var adr = Helpers.Printing.CreateLabel(this, panel.Controls, klient.Adress,
-                Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", Rozmiar), "adres", false, name.BottomF, 0);
+                Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", Rozmiar), "adres", false, name.BottomF, 0, true);
             adr.Borders = DevExpress.XtraPrinting.BorderSide.None;
             var kod = Helpers.Printing.CreateLabel(this, panel.Controls, klient.Code + " " + klient.City,
-                Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", Rozmiar), "kod", false, adr.BottomF, 0);
+                Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", Rozmiar), "kod", false, adr.BottomF, 0, true);
             kod.Borders = DevExpress.XtraPrinting.BorderSide.None;
             panel.HeightF = kod.BottomF;
 
@@ -66,13 +66,13 @@ namespace Desktop2.Reports {
                 var nadFont = new System.Drawing.Font("Tahoma", Math.Max(Rozmiar - 2, 8));
 
                 var nadName = Helpers.Printing.CreateLabel(this, nadPanel.Controls, NadawcaNazwa,
-                    Helpers.Printing.LabelPosition.Left, nadFont, "nadNazwa", false, 0, 0);
+                    Helpers.Printing.LabelPosition.Left, nadFont, "nadNazwa", false, 0, 0, true);
                 nadName.Borders = DevExpress.XtraPrinting.BorderSide.None;
                 var nadAdres = Helpers.Printing.CreateLabel(this, nadPanel.Controls, NadawcaAdres ?? "",
-                    Helpers.Printing.LabelPosition.Left, nadFont, "nadAdres", false, nadName.BottomF, 0);
+                    Helpers.Printing.LabelPosition.Left, nadFont, "nadAdres", false, nadName.BottomF, 0, true);
                 nadAdres.Borders = DevExpress.XtraPrinting.BorderSide.None;
                 var nadKod = Helpers.Printing.CreateLabel(this, nadPanel.Controls, NadawcaKodMiasto ?? "",
-                    Helpers.Printing.LabelPosition.Left, nadFont, "nadKod", false, nadAdres.BottomF, 0);
+                    Helpers.Printing.LabelPosition.Left, nadFont, "nadKod", false, nadAdres.BottomF, 0, true);
                 nadKod.Borders = DevExpress.XtraPrinting.BorderSide.None;
                 nadPanel.HeightF = nadKod.BottomF;
 
@@ -84,7 +84,7 @@ namespace Desktop2.Reports {
             if (Priorytet) {
                 var etykieta = Helpers.Printing.CreateLabel(this, Detail.Controls, "PRIORYTET",
                     Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 14, System.Drawing.FontStyle.Bold),
-                    "priorytet", false, 0, 0);
+                    "priorytet", false, 0, 0, true);
                 etykieta.Borders = DevExpress.XtraPrinting.BorderSide.None;
                 etykieta.BeforePrint += Priorytet_BeforePrint;
             }

@@ -49,7 +49,7 @@ namespace Desktop2.ViewModels
 
             // Services are excluded, so only stock goods can be chosen for line items. The list is
             // read once, at construction.
-            _towary = new ObservableCollection<Towar>(UnitOfWork.Towary.Where(x => x.TypTowaruEnum != FakturaData.TypyTowarowEnum.Usługa).ToList());
+            _towary = new ObservableCollection<Towar>(UnitOfWork.Towary.Where(x => x.TypTowaruEnum != FakturaData.TypTowaruEnum.Usluga).ToList());
             KotrahentName = "nie wybrano";
         }
 

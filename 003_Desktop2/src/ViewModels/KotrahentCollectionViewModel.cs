@@ -638,7 +638,7 @@ namespace Desktop2.ViewModels {
         private void InitZwykly(PrzelewUS przelew) {
             var UnitOfWork = CreateUnitOfWork();
             var Podatnik = UnitOfWork.Podatnicy.FirstOrDefault();
-            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajePrzelewowEnum.Zwykly).FirstOrDefault().RodzajPrzelewuID;
+            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly).FirstOrDefault().RodzajPrzelewuID;
             przelew.NazwaOdbiorcy = Podatnik.Name;
             przelew.AdresOdbiorcy = Podatnik.Adress + ", " + Podatnik.Code + " " + Podatnik.City;
             // The default bank account is preferred, then any account. With no account at all, the

@@ -60,8 +60,9 @@ namespace Desktop2.ViewModels
                 StanMagazynowy[] stanyMagazynoweDest = fdb.StanyMagazynowe.Where(w => w.MagazynID == Entity.DokumentMag.MagazynDocelowyID && w.TowarID == Entity.TowarID).ToArray();
                 StanMagazynowy[] stanyMagazynoweZrod = fdb.StanyMagazynowe.Where(w => w.MagazynID == Entity.DokumentMag.MagazynZrodlowyID && w.TowarID == Entity.TowarID).ToArray();
                 // The three type checks are independent. A document type matches at most one of
-                // them.
-                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ)
+                // them. An internal issue (RW) lowers the stock like WZ, an internal receipt (PW)
+                // raises it like PZ.
+                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.WZ || Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RW)
                 {
                     if(stanyMagazynoweDest.Count() == 0) { MessageBoxService.ShowMessage(Resources.PozycjaDokumentuMag_BrakTowaruNaMagazynie); return false; }
                     decimal iloscPoWydaniu = stanyMagazynoweDest[0].Ilosc;
@@ -70,13 +71,13 @@ namespace Desktop2.ViewModels
                     fdb.SaveChanges();
                     Messenger.Default.Send(new EntityMessage<StanMagazynowy, int>(stanyMagazynoweDest[0].StanMagazynowyID, EntityMessageType.Changed));
                 }
-                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ)
+                if (Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ || Entity.DokumentMag.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
                 {
                     if (stanyMagazynoweDest.Count() == 0)
                     {
                         // A receipt into a warehouse with no row for these goods creates the row
                         // holding the line quantity.
-                        StanMagazynowy sm = new StanMagazynowy { TowarID = Entity.TowarID, MagazynID = Entity.DokumentMag.MagazynDocelowyID, Ilosc = Entity.Ilosc };
+                        StanMagazynowy sm = new StanMagazynowy { TowarID = (int)Entity.TowarID, MagazynID = (int)Entity.DokumentMag.MagazynDocelowyID, Ilosc = Entity.Ilosc };
                         fdb.StanyMagazynowe.Add(sm);
                         fdb.SaveChanges();
                         // The new row's ID is read after SaveChanges, when the database-generated
@@ -104,7 +105,7 @@ namespace Desktop2.ViewModels
                     if (stanyMagazynoweDest.Count() == 0)
                     {
                         // A destination with no row gets a new row with the moved quantity.
-                        StanMagazynowy sm = new StanMagazynowy { TowarID = Entity.TowarID, MagazynID = Entity.DokumentMag.MagazynDocelowyID, Ilosc = Entity.Ilosc };
+                        StanMagazynowy sm = new StanMagazynowy { TowarID = (int)Entity.TowarID, MagazynID = (int)Entity.DokumentMag.MagazynDocelowyID, Ilosc = Entity.Ilosc };
                         fdb.StanyMagazynowe.Add(sm);
                         fdb.SaveChanges();
                         Messenger.Default.Send(new EntityMessage<StanMagazynowy, int>(sm.StanMagazynowyID, EntityMessageType.Added));

@@ -370,7 +370,7 @@ namespace Desktop2.ViewModels
             // No is the default button, so pressing Enter does not clear the register.
             if (Komunikaty.Pokaz("Czy na pewno wyczyścić rejestr przelewów?", "Wyczyść rejestr",
                 System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question,
-                defaultResult: System.Windows.MessageBoxResult.No) != System.Windows.MessageBoxResult.Yes)
+                domyslny: System.Windows.MessageBoxResult.No) != System.Windows.MessageBoxResult.Yes)
                 return;
 
             // This is a unit of work separate from the one the list reads, so Refresh is needed

@@ -110,7 +110,7 @@ namespace Desktop2.ViewModels
     using (FakturaDBContext dbContext = new FakturaDBContext())
     {
         // Services are left out; only goods with the current rate are listed.
-        towary = dbContext.Towary.Where(x => x.TypTowaruEnum != TypTowaru.Usluga && x.StawkaVATID == BiezacaID).ToList();
+        towary = dbContext.Towary.Where(x => x.TypTowaruEnum != TypTowaruEnum.Usluga && x.StawkaVATID == BiezacaID).ToList();
     }
     Towary = new ObservableCollection<Towar>(towary);
     TowaryZmiana = new ObservableCollection<TowaryZmiana>();

@@ -17,6 +17,7 @@ namespace Desktop2.Common.DataModel {
 
         void IUnitOfWork.SaveChanges() { }
         bool IUnitOfWork.HasChanges() { return false; }
+        void IDisposable.Dispose() { }
     }
 
     /// <summary>Entities of one type kept in a list.</summary>

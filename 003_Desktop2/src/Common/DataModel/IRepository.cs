@@ -15,9 +15,9 @@ namespace Desktop2.Common.DataModel {
 		void Add(TEntity entity);
 		void Remove(TEntity entity);
 		/// <summary>
-		/// With add false, the new instance is not added to the set.
+		/// With isNew false, the new instance is not added to the set.
 		/// </summary>
-		TEntity Create(bool add = true);
+		TEntity Create(bool isNew = true);
 		void Attach(TEntity entity);
 		EntityState GetState(TEntity entity);
 		void Update(TEntity entity);

@@ -11,7 +11,7 @@ namespace Desktop2.Common.DataModel {
 	/// <summary>
 	/// HasChanges reports whether SaveChanges has anything pending to write.
 	/// </summary>
-	public interface IUnitOfWork {
+	public interface IUnitOfWork : System.IDisposable {
 		void SaveChanges();
 		bool HasChanges();
 	}

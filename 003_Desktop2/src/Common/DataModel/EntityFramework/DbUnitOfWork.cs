@@ -34,6 +34,11 @@ namespace Desktop2.Common.DataModel.EntityFramework {
         bool IUnitOfWork.HasChanges() {
             return Context.ChangeTracker.HasChanges();
         }
+        /// <summary>Disposes the context, if one was built.</summary>
+        void IDisposable.Dispose() {
+            if(context.IsValueCreated)
+                context.Value.Dispose();
+        }
 
         /// <summary>
         /// Every repository handed out here shares this unit's context. The construction lambda is

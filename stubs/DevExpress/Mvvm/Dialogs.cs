@@ -12,17 +12,15 @@ namespace DevExpress.Mvvm {
 
     public interface IMessageBoxService {
         MessageResult Show(string messageBoxText, string caption, MessageButton button, MessageIcon icon, MessageResult defaultResult);
-    }
 
-    public static class MessageBoxServiceExtensions {
-        public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText) {
-            return service.Show(messageBoxText, string.Empty, MessageButton.OK, MessageIcon.None, MessageResult.None);
+        MessageResult ShowMessage(string messageBoxText) {
+            return Show(messageBoxText, string.Empty, MessageButton.OK, MessageIcon.None, MessageResult.None);
         }
-        public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText, string caption, MessageButton button) {
-            return service.Show(messageBoxText, caption, button, MessageIcon.None, MessageResult.None);
+        MessageResult ShowMessage(string messageBoxText, string caption, MessageButton button) {
+            return Show(messageBoxText, caption, button, MessageIcon.None, MessageResult.None);
         }
-        public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText, string caption, MessageButton button, MessageIcon icon) {
-            return service.Show(messageBoxText, caption, button, icon, MessageResult.None);
+        MessageResult ShowMessage(string messageBoxText, string caption, MessageButton button, MessageIcon icon) {
+            return Show(messageBoxText, caption, button, icon, MessageResult.None);
         }
     }
 

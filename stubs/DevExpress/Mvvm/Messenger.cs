@@ -7,7 +7,11 @@ using System.Runtime.CompilerServices;
 
 namespace DevExpress.Mvvm {
     public interface IMessenger {
+        void Register<TMessage>(object recipient, Action<TMessage> action);
+        void Register<TMessage>(object recipient, object token, Action<TMessage> action);
         void Register<TMessage>(object recipient, object token, bool receiveInheritedMessages, Action<TMessage> action);
+        void Send<TMessage>(TMessage message);
+        void Send<TMessage>(TMessage message, object token);
         void Send<TMessage>(TMessage message, Type messageTargetType, object token);
         void Unregister(object recipient);
     }
@@ -34,6 +38,12 @@ namespace DevExpress.Mvvm {
         readonly ConditionalWeakTable<object, List<Rejestracja>> rejestracje = new ConditionalWeakTable<object, List<Rejestracja>>();
         readonly List<WeakReference> odbiorcy = new List<WeakReference>();
 
+        public void Register<TMessage>(object recipient, Action<TMessage> action) {
+            Register(recipient, null, false, action);
+        }
+        public void Register<TMessage>(object recipient, object token, Action<TMessage> action) {
+            Register(recipient, token, false, action);
+        }
         public void Register<TMessage>(object recipient, object token, bool receiveInheritedMessages, Action<TMessage> action) {
             if(recipient == null)
                 throw new ArgumentNullException(nameof(recipient));
@@ -49,6 +59,12 @@ namespace DevExpress.Mvvm {
             }
         }
 
+        public void Send<TMessage>(TMessage message) {
+            Send(message, null, null);
+        }
+        public void Send<TMessage>(TMessage message, object token) {
+            Send(message, null, token);
+        }
         public void Send<TMessage>(TMessage message, Type messageTargetType, object token) {
             Type typ = message?.GetType() ?? typeof(TMessage);
             var doWykonania = new List<Action<object>>();
@@ -79,12 +95,6 @@ namespace DevExpress.Mvvm {
     public static class MessengerExtensions {
         public static void Register<TMessage>(this IMessenger messenger, object recipient, Action<TMessage> action) {
             messenger.Register(recipient, null, false, action);
-        }
-        public static void Register<TMessage>(this IMessenger messenger, object recipient, object token, Action<TMessage> action) {
-            messenger.Register(recipient, token, false, action);
-        }
-        public static void Send<TMessage>(this IMessenger messenger, TMessage message) {
-            messenger.Send(message, null, null);
         }
         public static void Send<TMessage>(this IMessenger messenger, TMessage message, object token) {
             messenger.Send(message, null, token);

@@ -27,5 +27,13 @@ namespace DevExpress.Mvvm {
             }
         }
         protected virtual void OnParentViewModelChanged(object parentViewModel) { }
+
+        /// <summary>The service of type T: this view model's, its parent's or a default one (null when none).</summary>
+        protected T GetService<T>() where T : class {
+            return ServiceContainer.GetService<T>();
+        }
+        protected T GetService<T>(string key) where T : class {
+            return ServiceContainer.GetService<T>(key);
+        }
     }
 }

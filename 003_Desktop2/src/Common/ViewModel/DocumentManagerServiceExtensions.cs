@@ -15,6 +15,11 @@ namespace Desktop2.Common.ViewModel {
                 ?? documentManagerService.CreateDocument(GetDocumentTypeName<TEntity>(), null, primaryKey, parentViewModel);
             document.Show();
         }
+        /// <summary>The same, with the entity type taken from the list that asks.</summary>
+        public static void ShowExistingEntityDocument<TEntity, TPrimaryKey>(this IDocumentManagerService documentManagerService, IEntitiesViewModel<TEntity> parentViewModel, TPrimaryKey primaryKey)
+            where TEntity : class {
+            ShowExistingEntityDocument<TEntity, TPrimaryKey>(documentManagerService, (object)parentViewModel, primaryKey);
+        }
 
         /// <summary>
         /// Opens the editor of a new entity, which newEntityInitializer prepares. documentType names

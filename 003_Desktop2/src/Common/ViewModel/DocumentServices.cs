@@ -8,7 +8,7 @@ namespace Desktop2.Common.ViewModel {
     /// </summary>
     public static class DocumentServices {
         /// <summary>An entity's editor opened from another view: in a window when there is the windowed service.</summary>
-        public static IDocumentManagerService DlaEdytora(object viewModel) {
+        public static IDocumentManagerService DlaEdytora(this object viewModel) {
             return viewModel.GetService<IDocumentManagerService>("windowedService") ?? Glowna(viewModel);
         }
 
@@ -16,7 +16,7 @@ namespace Desktop2.Common.ViewModel {
         /// A sales or purchase document: inside the main window when the OtwierajDokumentWewnatrz
         /// setting is on (or there is no windowed service), otherwise in a window.
         /// </summary>
-        public static IDocumentManagerService DlaDokumentu(object viewModel) {
+        public static IDocumentManagerService DlaDokumentu(this object viewModel) {
             IDocumentManagerService okna = viewModel.GetService<IDocumentManagerService>("windowedService");
             if(Properties.Settings.Default.OtwierajDokumentWewnatrz || okna == null)
                 return Glowna(viewModel);

@@ -38,7 +38,11 @@ namespace Desktop2.Common.ViewModel {
         protected IUnitOfWorkFactory<TUnitOfWork> UnitOfWorkFactory { get; private set; }
         protected TUnitOfWork UnitOfWork { get; private set; }
         protected IRepository<TEntity, TPrimaryKey> Repository { get { return getRepositoryFunc(UnitOfWork); } }
-        protected IMessageBoxService MessageBoxService { get { return this.GetRequiredService<IMessageBoxService>(); } }
+        protected IMessageBoxService MessageBoxService { get { return GetRequiredService<IMessageBoxService>(); } }
+        /// <summary>The service of type T (registered under key, when given); an exception when there is none.</summary>
+        protected T GetRequiredService<T>(string key = null) where T : class {
+            return key == null ? POCOViewModelExtensions.GetRequiredService<T>(this) : POCOViewModelExtensions.GetRequiredService<T>(this, key);
+        }
 
         public virtual TEntity Entity { get; protected set; }
         public TPrimaryKey PrimaryKey { get; private set; }
@@ -48,11 +52,11 @@ namespace Desktop2.Common.ViewModel {
             if(Entity != null && Repository.HasPrimaryKey(Entity))
                 PrimaryKey = Repository.GetPrimaryKey(Entity);
             RefreshLookUpCollections(true);
-            Update();
+            UpdateTitle();
         }
 
         /// <summary>Sets the title after the entity or its state changed.</summary>
-        protected void Update() {
+        protected void UpdateTitle() {
             Title = Entity == null ? null : IsNew() ? GetTitleForNewEntity() : GetTitle();
         }
         protected virtual string GetTitle() {
@@ -137,7 +141,7 @@ namespace Desktop2.Common.ViewModel {
             }
             PrimaryKey = Repository.GetPrimaryKey(Entity);
             OnEntitySaved(PrimaryKey, Entity, nowa);
-            Update();
+            UpdateTitle();
             return true;
         }
         protected virtual void OnBeforeEntitySaved(TPrimaryKey primaryKey, TEntity entity, bool isNewEntity) { }

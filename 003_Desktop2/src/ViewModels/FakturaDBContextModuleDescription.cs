@@ -16,7 +16,7 @@ namespace Desktop2.ViewModels
         /// The base class gets only the group's name. The full group, including its image, is kept
         /// in ModuleGroup1.
         /// </summary>
-        public FakturaDBContextModuleDescription(string title, string documentType, Group group, string itemImage, bool isRestricted, Func<FakturaDBContextModuleDescription, object> peekCollectionViewModelFactory = null, object entity = null)
+        public FakturaDBContextModuleDescription(string title, string documentType, Group group, string itemImage = null, bool isRestricted = false, Func<FakturaDBContextModuleDescription, object> peekCollectionViewModelFactory = null, object entity = null)
             : base(title, documentType, @group.Name, itemImage, isRestricted, peekCollectionViewModelFactory, entity)
         {
             ModuleGroup1 = @group;

@@ -320,7 +320,7 @@ namespace Desktop2.ViewModels
                                 }
                         }));
                         },
-                    komunikat: (komunikat) =>
+                    krok: (komunikat) =>
                     {
                     Application.Current?.Dispatcher.BeginInvoke(new Action(() =>
                     {
@@ -329,7 +329,7 @@ namespace Desktop2.ViewModels
                     },
                     dolaczLogi: PomocTechnicznaViewModel.DolaczLogi);
 
-                if (wynik.Wyslano)
+                if (wynik.Ok)
                     {
                     PomocTechnicznaViewModel.PostepProcent = 100;
                     PomocTechnicznaViewModel.Status = "Gotowy";
@@ -339,8 +339,8 @@ namespace Desktop2.ViewModels
                     return true;
                     }
 
-                PomocTechnicznaViewModel.Status = "Blad: " + wynik.Komunikat;
-                MessageBoxService.ShowMessage(string.Format(Desktop2.Properties.Resources.FakturaDBContext_NieMoznaWyslacZgloszenia, wynik.Komunikat), Desktop2.Properties.Resources.FakturaDBContext_ZgloszenieUwagiLubPropozycjiZmian, MessageButton.OK, MessageIcon.Error);
+                PomocTechnicznaViewModel.Status = "Blad: " + wynik.Blad;
+                MessageBoxService.ShowMessage(string.Format(Desktop2.Properties.Resources.FakturaDBContext_NieMoznaWyslacZgloszenia, wynik.Blad), Desktop2.Properties.Resources.FakturaDBContext_ZgloszenieUwagiLubPropozycjiZmian, MessageButton.OK, MessageIcon.Error);
                 return false;
                 }
             finally

@@ -43,7 +43,7 @@ namespace Desktop2.ViewModels
         /// </summary>
         private void InitNewWZ(DokumentMag dokument)
         {
-            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentow.WZ);
+            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.WZ);
             if (typDokumentu != null)
             {
                 dokument.TypDokumentuID = typDokumentu.TypDokumentuID;
@@ -57,7 +57,7 @@ namespace Desktop2.ViewModels
         }
         private void InitNewPZ(DokumentMag dokument)
         {
-            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentow.PZ);
+            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.PZ);
             if (typDokumentu != null)
             {
                 dokument.TypDokumentuID = typDokumentu.TypDokumentuID;
@@ -71,7 +71,7 @@ namespace Desktop2.ViewModels
         }
         private void InitNewMM(DokumentMag dokument)
         {
-            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentow.MM);
+            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.MM);
             if (typDokumentu != null)
             {
                 dokument.TypDokumentuID = typDokumentu.TypDokumentuID;
@@ -85,7 +85,7 @@ namespace Desktop2.ViewModels
         }
         private void InitNewRW(DokumentMag dokument)
         {
-            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentow.RW);
+            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.RW);
             if (typDokumentu != null)
             {
                 dokument.TypDokumentuID = typDokumentu.TypDokumentuID;
@@ -99,7 +99,7 @@ namespace Desktop2.ViewModels
         }
         private void InitNewPW(DokumentMag dokument)
         {
-            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentow.PW);
+            var typDokumentu = CreateUnitOfWork().TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.PW);
             if (typDokumentu != null)
             {
                 dokument.TypDokumentuID = typDokumentu.TypDokumentuID;

@@ -350,7 +350,7 @@ namespace Desktop2.ViewModels {
         }
 
         public virtual void ImportLegacyWizard() {
-            RunLegacyWizardImport(showProgressDialog: true);
+            RunLegacyWizardImport(showCompletionMessage: true);
         }
 
         public virtual void ImportDaneKsiegoweFa4() {

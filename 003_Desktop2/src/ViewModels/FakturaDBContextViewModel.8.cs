@@ -331,23 +331,23 @@ namespace Desktop2.ViewModels
             string value = (coIleWystaw ?? string.Empty).Trim().ToUpperInvariant();
             if (value.Contains("TYDZ"))
             {
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Tygodniowy).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.tydzien).FirstOrDefault();
             }
             if (value.Contains("ROK"))
             {
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Roczny).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.rok).FirstOrDefault();
             }
             if (value.Contains("KWARTA"))
             {
                 // A quarter is the monthly interval row with IloscDni 3. A month is the one with
                 // IloscDni 1. Null if no such row exists.
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Miesieczny && x.IloscDni == 3).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.miesiac && x.IloscDni == 3).FirstOrDefault();
             }
             if (value.Contains("MIES"))
             {
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Miesieczny && x.IloscDni == 1).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.miesiac && x.IloscDni == 1).FirstOrDefault();
             }
-            return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Dzienny).FirstOrDefault();
+            return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.dzien).FirstOrDefault();
         }
 
         private int ImportCykliczneFromMdb(string cyklicznePath, IFakturaDBContextUnitOfWork unitOfWork)

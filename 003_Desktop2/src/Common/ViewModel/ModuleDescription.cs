@@ -7,7 +7,7 @@ namespace Desktop2.Common.ViewModel {
     /// Entity starts a new document (see DocumentsViewModel).
     /// </summary>
     public abstract class ModuleDescription<TModule> where TModule : ModuleDescription<TModule> {
-        readonly Func<TModule, object> peekCollectionViewModelFactory;
+        internal Func<TModule, object> peekCollectionViewModelFactory;
 
         protected ModuleDescription(string title, string documentType, string group, string itemImage, bool isRestricted, Func<TModule, object> peekCollectionViewModelFactory = null, object entity = null) {
             ModuleTitle = title;

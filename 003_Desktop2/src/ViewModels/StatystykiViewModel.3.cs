@@ -9,7 +9,7 @@ using System.Windows;
 namespace Desktop2.ViewModels {
     public partial class StatystykiViewModel : ViewModelBase {
         private void Calculate() {
-            var typ = RodzajeRaportu.FirstOrDefault(x => x.Type == SelectedRodzajRaportu);
+            var typ = RodzajeRaportu.FirstOrDefault(x => x.RodzajRaportuID == SelectedRodzajRaportu);
             var typIds = GetSelectedTypIds();
 
             // Returning here leaves Dane and every visibility flag as they were from the previous
@@ -124,7 +124,7 @@ namespace Desktop2.ViewModels {
                         (gid == 0 || t.Towar.GrupaTowarowID == gid))
             .GroupBy(t => new { TowarID = t.TowarID, Name = t.Towar.Name })
             .Select(t => new DataRaport {
-                TowarID = t.Key.TowarID,
+                TowarID = t.Key.TowarID ?? 0,
                 Name = t.Key.Name,
                 Wartosc = netto ? t
                      .Sum(a =>
@@ -203,7 +203,7 @@ namespace Desktop2.ViewModels {
                         (gid == 0 || t.Towar.GrupaTowarowID == gid))
             .GroupBy(t => new { TowarID = t.TowarID, Name = t.Towar.Name })
             .Select(t => new DataRaport {
-                TowarID = t.Key.TowarID,
+                TowarID = t.Key.TowarID ?? 0,
                 Name = t.Key.Name,
                 Wartosc = t.Sum(a => a.Ilosc)
             });

@@ -197,6 +197,12 @@ namespace Desktop2.ViewModels
         /// <summary>Drukowanie</summary>
         public virtual void Drukuj()
         {
+            PrintHelper.ShowPrintPreview(System.Windows.Application.Current.MainWindow, PrzygotujRaport());
+        }
+
+        /// <summary>Wydruk rejestru wybranego okresu z kwotami narastająco od początku roku.</summary>
+        internal UproszczonyRejestrSprzedazyReport PrzygotujRaport()
+        {
             var rok = _OkresRok != 0 ? _OkresRok : DateTime.Now.Year;
             var miesiac = _OkresMiesiac;
 
@@ -212,8 +218,7 @@ namespace Desktop2.ViewModels
             // Month 0, or a value with no matching entry, prints an empty month name.
             var nazwaMiesiaca = OkresMiesiace?.FirstOrDefault(m => m.Wartosc == miesiac)?.Nazwa ?? string.Empty;
 
-            var report = new UproszczonyRejestrSprzedazyReport(rejestr, _narastajacoPerId, rok, nazwaMiesiaca);
-            PrintHelper.ShowPrintPreview(System.Windows.Application.Current.MainWindow, report);
+            return new UproszczonyRejestrSprzedazyReport(rejestr, _narastajacoPerId, rok, nazwaMiesiaca);
         }
     }
 }

@@ -240,6 +240,18 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://allegro.pl/auth/oauth/")]
+        public string AllegroOAuthUrl {
+            get {
+                return ((string)(this["AllegroOAuthUrl"]));
+            }
+            set {
+                this["AllegroOAuthUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool Archiwizacja {
             get {
@@ -2442,6 +2454,30 @@ namespace Desktop2.Properties {
             }
             set {
                 this["SelectedTyp"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://wl-api.mf.gov.pl")]
+        public string SerwerBialejListyUrl {
+            get {
+                return ((string)(this["SerwerBialejListyUrl"]));
+            }
+            set {
+                this["SerwerBialejListyUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://wyszukiwarkaregon.stat.gov.pl/wsBIR/UslugaBIRzewnPubl.svc")]
+        public string SerwerGusUrl {
+            get {
+                return ((string)(this["SerwerGusUrl"]));
+            }
+            set {
+                this["SerwerGusUrl"] = value;
             }
         }
         

@@ -1,4 +1,3 @@
-using Desktop2.Models;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -213,14 +213,14 @@ namespace Desktop2.Views
 
             try
             {
-                // The month is always passed as 1, while the events cover the whole chosen year.
+                // The file is always a first filing (purpose 1) and covers the whole chosen year.
                 bool ok = JpkPkpirExportService.Export(
                     zdarzenia: zdarzenia,
                     podatnik: podatnik,
-                    rokObrotowy: rok,
-                    miesiacObrotowy: 1,
-                    kodUrzeduSkarbowego: kodUrzedu,
-                    sciezkaWyjscia: dlg.FileName);
+                    rok: rok,
+                    celZlozenia: 1,
+                    kodUrzedu: kodUrzedu,
+                    sciezkaPliku: dlg.FileName);
 
                 // A false result shows no message. Exceptions are reported with their text and
                 // never rethrown.

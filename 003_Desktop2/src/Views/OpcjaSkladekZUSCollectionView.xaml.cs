@@ -8,7 +8,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Reports.UserDesigner.Extensions;
 using System.Windows.Controls;
-using FVAT2025PRO.Helpers;
 
 namespace Desktop2.Views {
     public partial class OpcjaSkladekZUSCollectionView {

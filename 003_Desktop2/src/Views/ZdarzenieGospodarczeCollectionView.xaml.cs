@@ -5,7 +5,6 @@ using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
 using Desktop2.Helpers;
-using Desktop2.Service;
 using Desktop2.Views.Common;
 using Desktop2.ViewModels;
 

@@ -8,6 +8,7 @@ namespace FakturaData
         public Kotrahent()
         {
             Dokumenty = new HashSet<Dokument>();
+            PoziomCenowyID = 1; // nowy kontrahent dostaje poziom 1 (Cena A, FakturaDbBootstrap)
         }
 
         public int KotrahentID { get; set; }

@@ -1,10 +1,7 @@
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
-using Desktop2.Dialogs;
-using Desktop2.Extensions;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Pomoc;
 using Desktop2.Reports;
 using Desktop2.Views;
 using FakturaData;
@@ -373,7 +370,7 @@ namespace Desktop2.ViewModels
             // No is the default button, so pressing Enter does not clear the register.
             if (Komunikaty.Pokaz("Czy na pewno wyczyścić rejestr przelewów?", "Wyczyść rejestr",
                 System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question,
-                defaultResult: System.Windows.MessageBoxResult.No) != System.Windows.MessageBoxResult.Yes)
+                domyslny: System.Windows.MessageBoxResult.No) != System.Windows.MessageBoxResult.Yes)
                 return;
 
             // This is a unit of work separate from the one the list reads, so Refresh is needed

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using FakturaData.ViewModels;
 using Microsoft.Win32;
 
 namespace Desktop2.Views

@@ -39,6 +39,7 @@ namespace Desktop2.Helpers
 
         public string? SprzedawcaNIP { get; set; }
         public string? KodWaluty { get; set; }
+        public string? NrZamowienia { get; set; }
 
         /// <summary>"Razem do zaplaty" z JPK (P_15).</summary>
         public decimal BruttoZJpk { get; set; }

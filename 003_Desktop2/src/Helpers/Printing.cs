@@ -131,5 +131,17 @@ namespace Desktop2.Helpers
             }
             return lbl;
         }
+
+        /// <summary>
+        /// Etykieta bez linii pod spodem; top to pozycja Y. multiline ustawia zawijanie wierszy,
+        /// positionFromLabel odpowiada updateYPosition.
+        /// </summary>
+        public static XRLabel CreateLabel(XtraReport report, XRControlCollection col, string text, LabelPosition pos, Font font,
+            string ControlName, bool multiline = false, float top = 0, float XOffset = 0, bool positionFromLabel = false)
+        {
+            XRLabel lbl = CreateLabel(report, col, text, pos, font, ControlName, false, top, XOffset, positionFromLabel, false);
+            lbl.Multiline = multiline;
+            return lbl;
+        }
     }
 }

@@ -841,6 +841,18 @@ namespace Desktop2.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool DrukujNipZKreskami {
+            get {
+                return ((bool)(this["DrukujNipZKreskami"]));
+            }
+            set {
+                this["DrukujNipZKreskami"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool DrukujRabat {
             get {
                 return ((bool)(this["DrukujRabat"]));
@@ -1943,6 +1955,18 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://static.nbp.pl/dane/kursy/xml/")]
+        public string NbpAdres {
+            get {
+                return ((string)(this["NbpAdres"]));
+            }
+            set {
+                this["NbpAdres"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool Nierozliczone {
             get {
@@ -2190,6 +2214,54 @@ namespace Desktop2.Properties {
             }
             set {
                 this["PasekNawigacjiZwiniety"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://secure.payu.com/")]
+        public string PayUAdres {
+            get {
+                return ((string)(this["PayUAdres"]));
+            }
+            set {
+                this["PayUAdres"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PayUClientId {
+            get {
+                return ((string)(this["PayUClientId"]));
+            }
+            set {
+                this["PayUClientId"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PayUClientSecret {
+            get {
+                return ((string)(this["PayUClientSecret"]));
+            }
+            set {
+                this["PayUClientSecret"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PayUPosId {
+            get {
+                return ((string)(this["PayUPosId"]));
+            }
+            set {
+                this["PayUPosId"] = value;
             }
         }
         

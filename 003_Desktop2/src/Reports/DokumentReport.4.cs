@@ -132,7 +132,7 @@ namespace Desktop2.Reports
             var topOffset = 0f;
             XRPanel panel = Helpers.Printing.CreatePanel("TekstyNadTabela", false, GetTextsTopByStyle(), this);
             var tableBounds = GetTableBoundsByStyle();
-            panel.LeftF = tableBounds.LeftF;
+            panel.LeftF = tableBounds.left;
 
             var top = 0f;
             if (dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Oferta)
@@ -474,8 +474,8 @@ namespace Desktop2.Reports
             var tableBounds = GetTableBoundsByStyle();
             // Position and width are reapplied at print time from the current style bounds,
             // overriding what AdjustSize produced.
-            table1.LocationF = new DevExpress.Utils.PointFloat(tableBounds.LeftF, 0);
-            table1.WidthF = tableBounds.RightF - tableBounds.LeftF;
+            table1.LocationF = new DevExpress.Utils.PointFloat(tableBounds.left, 0);
+            table1.WidthF = tableBounds.right - tableBounds.left;
 
             foreach (XRTableRow row in table1.Rows)
             {

@@ -60,7 +60,7 @@ namespace Desktop2.Reports
                 }
             }
 
-            XRLabel lRazem = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, Desktop2.Helpers.FontyWydruku.DoZaplaty, "RazemDoZaplaty");
+            XRLabel lRazem = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.DoZaplaty, "RazemDoZaplaty");
 
             if (Desktop2.Properties.Settings.Default.DrukSaldoKolor)
             {
@@ -81,7 +81,7 @@ namespace Desktop2.Reports
             // Spells out wartoscBrutto itself, with PLN passed as the currency, not the correction
             // difference shown above.
             lText = $"({Calculations.KwotaSlownie(wartoscBrutto, "PLN")})";
-            XRLabel lSlownie = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, Desktop2.Helpers.FontyWydruku.Slownie, "KwotaSlownie", false, lSlownieTXT.BottomF);
+            XRLabel lSlownie = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.Slownie, "KwotaSlownie", false, lSlownieTXT.BottomF);
 
             lText = GetLocalizedString("Zapłacono:") + " " + dok.Zaplacono.ToString("C", CultInfo);
             XRLabel lCelaKwota = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Zaplacono", false, lSlownie.BottomF + 10);

@@ -28,7 +28,7 @@ namespace Desktop2.Reports
             var tableBounds = GetTableBoundsByStyle();
 
             string StrKraj = GetLocalizedString("Kraj przeznaczenia:") + " " + kraj;
-            var lblKraj = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrKraj, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "kraj", false, YPosistion + 10, tableBounds.Left, true);
+            var lblKraj = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrKraj, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "kraj", false, YPosistion + 10, tableBounds.left, true);
 
             // Each further line is printed only when the line before it was. Transport type needs
             // delivery terms, and transaction type needs transport type. Each label starts at the
@@ -36,17 +36,17 @@ namespace Desktop2.Reports
             if (dok.WarunekDostawy == null) return;
 
             string StrIncoterms = GetLocalizedString("Incoterms:") + dok.WarunekDostawy.Symbol + " " + dok.MiejsceDostawy + " INCOTERMS 2010";
-            var lblIncoterms = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrIncoterms, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "incoterms", false, lblKraj.BottomF, tableBounds.Left, true);
+            var lblIncoterms = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrIncoterms, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "incoterms", false, lblKraj.BottomF, tableBounds.left, true);
 
             if (dok.RodzajTransportu == null) return;
 
             string StrRodzajTransportu = GetLocalizedString("Rodzaj transportu:") + dok.RodzajTransportu.KodTransportu + " " + dok.RodzajTransportu.Name;
-            var lblRodzajTransportu = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrRodzajTransportu, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "rodzajTransportu", false, lblIncoterms.BottomF, tableBounds.Left, true);
+            var lblRodzajTransportu = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrRodzajTransportu, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "rodzajTransportu", false, lblIncoterms.BottomF, tableBounds.left, true);
 
             if (dok.RodzajTransakcji == null) return;
 
             string StrRodzajTransakcji = GetLocalizedString("Rodzaj transakcji:") + dok.RodzajTransakcji.KodTransakcji + " " + dok.RodzajTransakcji.Name;
-            var lblRodzajTransakcji = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrRodzajTransakcji, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "rodzajTransakcji", false, lblRodzajTransportu.BottomF, tableBounds.Left, true);
+            var lblRodzajTransakcji = Desktop2.Helpers.Printing.CreateLabel(this, ftrRazemIWtym.Controls, StrRodzajTransakcji, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 9.0f), "rodzajTransakcji", false, lblRodzajTransportu.BottomF, tableBounds.left, true);
         }
 
         /// <summary>
@@ -80,8 +80,8 @@ namespace Desktop2.Reports
             var style = GetStyleNumber();
             // Uwagi ciągną się od lewej do prawej strony
             var uwagiBounds = GetUwagiBoundsByStyle();
-            panel.LeftF = uwagiBounds.Left;
-            panel.WidthF = uwagiBounds.Right - uwagiBounds.Left;
+            panel.LeftF = uwagiBounds.left;
+            panel.WidthF = uwagiBounds.right - uwagiBounds.left;
 
             // Styles 1 to 4 replace the full-width bounds. The box starts at a fixed normalized X
             // and runs to the table's right edge, with a width of at least 1.
@@ -89,7 +89,7 @@ namespace Desktop2.Reports
             {
                 var tableBounds = GetTableBoundsByStyle();
                 const float marginLeft = 7290f;
-                float pageWidth = tableBounds.Right;
+                float pageWidth = tableBounds.right;
                 panel.LeftF = NormalizeX(marginLeft);
                 panel.WidthF = Math.Max(1, pageWidth - panel.LeftF);
             }
@@ -175,7 +175,7 @@ namespace Desktop2.Reports
             table.BeginInit();
             table.Name = "Podpisy";
 
-            var row = new XRTableRow { HeightF = verticalMetrics.RowHeight };
+            var row = new XRTableRow { HeightF = verticalMetrics.extraVerticalGapVb6 };
             var cell1 = new XRTableCell();
             if (Desktop2.Properties.Settings.Default.isPodpisOdbiorcy)
             {
@@ -237,11 +237,11 @@ namespace Desktop2.Reports
                 cell21.Text = "";
             }
             cell21.TextAlignment = TextAlignment.TopCenter;
-            if (verticalMetrics.SignatureMargin > 0)
+            if (verticalMetrics.buyerLabelOffsetVb6 > 0)
             {
                 // The signature margin is rounded to whole units and applied as top padding at 96
                 // dpi. It pushes the caption down from the line.
-                var marginPoints = (int)Math.Round(verticalMetrics.SignatureMargin);
+                var marginPoints = (int)Math.Round(verticalMetrics.buyerLabelOffsetVb6);
                 cell21.Padding = new PaddingInfo(0, 0, marginPoints, 0, 96f);
             }
             row2.Cells.Add(cell21);
@@ -255,9 +255,9 @@ namespace Desktop2.Reports
                 cell22.Text = "";
             }
             cell22.TextAlignment = TextAlignment.TopCenter;
-            if (verticalMetrics.SignatureMargin > 0)
+            if (verticalMetrics.buyerLabelOffsetVb6 > 0)
             {
-                var marginPoints = (int)Math.Round(verticalMetrics.SignatureMargin);
+                var marginPoints = (int)Math.Round(verticalMetrics.buyerLabelOffsetVb6);
                 cell22.Padding = new PaddingInfo(0, 0, marginPoints, 0, 96f);
             }
             row2.Cells.Add(cell22);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using DevExpress.XtraPrinting;
 using System.Linq;
+using FakturaData;
 using Desktop2.Properties;
 using DevExpress.XtraPrinting.BarCode;
 

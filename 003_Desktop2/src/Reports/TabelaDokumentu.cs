@@ -57,7 +57,7 @@ namespace Desktop2.Reports
             // The Dokument is always read from the master report's ObjectDataSource. This report
             // therefore needs a master whose data source is an ObjectDataSource holding a
             // Dokument. Every builder below reads it the same way.
-            Dokument dokument = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument dokument = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
 
             DevExpress.XtraReports.UI.XRPanel panel = this.Report.FindControl("TekstyNadTabela", true) as DevExpress.XtraReports.UI.XRPanel;
             // Each part is looked up by name before it is built, so running BeforePrint again does
@@ -111,7 +111,7 @@ namespace Desktop2.Reports
         {
             float YPosistion = 0;
 
-            Dokument dokument = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument dokument = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
             DevExpress.XtraReports.UI.XRPanel panel = Printing.CreatePanel("TekstyNadTabela", false, 0, this);
             float TopTextPX = 0;
 
@@ -175,7 +175,7 @@ namespace Desktop2.Reports
 
         private void CreateIntrastat(float YPosistion)
         {
-            Dokument dokument = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument dokument = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
             // The country's name text is preferred, then the linked country's name, and finally an
             // empty string.
             string kraj = !string.IsNullOrEmpty(dokument.KrajPrzeznaczeniaNazwa) ? dokument.KrajPrzeznaczeniaNazwa : dokument.KrajPrzeznaczenia != null ? dokument.KrajPrzeznaczenia.Name : "";
@@ -193,7 +193,7 @@ namespace Desktop2.Reports
 
         private DevExpress.XtraReports.UI.XRPanel CreateUwagi()
         {
-            Dokument dokument = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument dokument = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
             // RazemTop is still 0 when this runs during the report's BeforePrint. The final
             // position is set in Uwagi_BeforePrint.
             DevExpress.XtraReports.UI.XRPanel panel = Printing.CreatePanel("Uwagi", false, RazemTop, this);
@@ -234,7 +234,7 @@ namespace Desktop2.Reports
 
         private DevExpress.XtraReports.UI.XRTable CreateNaglowkiTabeli()
         {
-            DokumentBase doc = (Dokument)(XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource;
+            DokumentBase doc = (Dokument)(MasterReport.DataSource as ObjectDataSource).DataSource;
             // The header texts double as Tags. Data and totals cells must use exactly these
             // strings, or AdjustTablesSize will not align them with the headers.
             List<string> headersList = new List<string>() { "Lp.", "Nazwa towaru lub usługi", "Jm.", "Ilość", "Cena Netto", "Wartość Netto", "VAT", "Kwota VAT", "Wartość Brutto" };
@@ -296,7 +296,7 @@ namespace Desktop2.Reports
 
         private DevExpress.XtraReports.UI.XRTable CreateMainTable()
         {
-            Dokument doc = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument doc = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
 
 
             float rowHeight = 25;
@@ -460,7 +460,7 @@ namespace Desktop2.Reports
             var cellPadding = new DevExpress.XtraPrinting.PaddingInfo(0, 5, 0, 0);
 
 
-            Dokument doc = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument doc = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
             decimal wartoscNettoITD = 0.0M;
             decimal wartoscBruttoITD = 0.0M;
             decimal kwotaVATITD = 0.0M;
@@ -688,7 +688,7 @@ namespace Desktop2.Reports
 
         private DevExpress.XtraReports.UI.XRPanel CreatePodsumowanieSlownie()
         {
-            Dokument doc = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument doc = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
 
             DevExpress.XtraReports.UI.XRPanel panel = Printing.CreatePanel("Podsumowanie", false, RazemTop, this);
             panel.LeftF = 0;
@@ -760,7 +760,7 @@ namespace Desktop2.Reports
         public decimal GetWartoscNettoForStawka(string nazwaStawki)
         {
             decimal sum = 0;
-            Dokument doc = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument doc = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
             foreach (PozycjaDokumentu dokumentPozycje in doc.PozycjeDokumentu)
             {
                 if (dokumentPozycje.StawkaNazwaZFaktury() == nazwaStawki)
@@ -773,7 +773,7 @@ namespace Desktop2.Reports
 
         private double GetWartoscStawkiZFaktury(string nazwaStawki)
         {
-            Dokument doc = (XtraReportBase.MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
+            Dokument doc = (MasterReport.DataSource as ObjectDataSource).DataSource as Dokument;
             foreach (PozycjaDokumentu dokumentPozycje in doc.PozycjeDokumentu)
             {
                 if (dokumentPozycje.StawkaNazwaZFaktury() == nazwaStawki)

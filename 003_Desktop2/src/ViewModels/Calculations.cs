@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using FakturaData;
 using Desktop2.Properties;
 using Desktop2.Helpers;
+using Microsoft.EntityFrameworkCore;
 
 namespace Desktop2.ViewModels
 {

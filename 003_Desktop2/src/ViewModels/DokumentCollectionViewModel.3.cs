@@ -312,7 +312,7 @@ namespace Desktop2.ViewModels
         {
             var unitofwork = CreateUnitOfWork();
             // Looked up by enum, not by a stored id. If no such row exists, this throws.
-            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajePrzelewowEnum.ZwyklyKrajowy).FirstOrDefault().RodzajPrzelewuID;      // id numer powinien być stały
+            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly).FirstOrDefault().RodzajPrzelewuID;      // id numer powinien być stały
 
             przelew.NazwaOdbiorcy = SelectedEntity.Podatnik.Name;
             przelew.AdresOdbiorcy = SelectedEntity.Podatnik.Adress + ", " + SelectedEntity.Podatnik.Code + " " + SelectedEntity.Podatnik.City;
@@ -431,7 +431,7 @@ namespace Desktop2.ViewModels
 
             // Opened by id after SaveChanges, so the saved document's key is used.
             GetDocumentManagerService()
-                .ShowExistingEntityDocument(this, newentity.DokumentID);
+                .ShowExistingEntityDocument<Dokument, int>(this, newentity.DokumentID);
         }
     }
 }

@@ -374,8 +374,9 @@ namespace Desktop2.ViewModels {
             }
 
             var dlg = new Desktop2.Views.Printing.WydrukWindow(
-                mozliweKopie: false,
-                renderAdnotacji: adn => DokumentReportFactory.CreateZAdnotacja(dokument, Properties.Settings.Default.StylWydruku, adn))
+                pokazZamknijPoWydruku: false,
+                reportFactory: adn => DokumentReportFactory.CreateZAdnotacja(dokument, Properties.Settings.Default.StylWydruku, adn),
+                wyslijMailem: null)
             {
                 // Dialog na aktywnym oknie (modalnie) — gdyby MainWindow był schowany/zaslonięty,
                 // Owner=null robiłby nam okno-sierotę w ALT-tab.

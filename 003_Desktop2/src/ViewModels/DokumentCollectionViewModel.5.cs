@@ -233,7 +233,8 @@ namespace Desktop2.ViewModels
         /// Dla faktura->korekta, ustawiam w korekcie nr zamowienia na faktura.numer. 
         /// Dla faktura->faktura ustawiłoby nr zamowienia na nr nowej faktury - nie to 
         /// </param>        
-        void KonwertujDokument(TypyDokumentowEnum typDocelowy, bool ustawNrZamowienia, bool resetRozliczenia, string dopisekDoUwag, decimal? kwotaZaliczki = null)
+        void KonwertujDokument(TypyDokumentowEnum typDocelowy, bool ustawNrZamowienia = false, bool resetRozliczenia = true, string dopisekDoUwag = null, decimal? stawkaStalaVATZaliczki = null,
+            bool zapewnijNrOferty = false, bool klonzInfoOZap = false, string doklejTytul = null)
         {
             if (!SesjaUzytkownika.MoznaWystawic(typDocelowy))
             {
@@ -251,7 +252,7 @@ namespace Desktop2.ViewModels
             nowyDokument.WersjaJezykowaID = SelectedEntity.WersjaJezykowaID;
             // Only when requested, the source document's number becomes the new document's order
             // number.
-            if (ustawNrZamowienia)
+            if (ustawNrZamowienia || zapewnijNrOferty)
                 nowyDokument.NrZamowienia = SelectedEntity.NumerDokumentu;
             int NumerMiesiaca = 0, NumerRoku = 0, NumerAsInt = 0;
             // Unlike the corrections, a converted document is numbered and dated with the current
@@ -280,7 +281,7 @@ namespace Desktop2.ViewModels
             nowyDokument.WartoscBrutto = nowyDokument.PozycjeDokumentu.Sum(x => x.WartoscBrutto);
             // With resetRozliczenia the new document is fully unpaid. For example, WartoscBrutto
             // 500 gives Zaplacono 0 and Pozostalo 500.
-            if (resetRozliczenia)
+            if (resetRozliczenia && !klonzInfoOZap)
             {
                 nowyDokument.Zaplacono = 0;
                 nowyDokument.Pozostalo = nowyDokument.WartoscBrutto;
@@ -293,12 +294,13 @@ namespace Desktop2.ViewModels
                 // and Pozostalo 500.
                 nowyDokument.Zaplacono = SelectedEntity.Zaplacono;
                 nowyDokument.Pozostalo = SelectedEntity.Pozostalo;
-                if (kwotaZaliczki != null)
-                    nowyDokument.Zaplacono = (decimal)kwotaZaliczki;
+                if (stawkaStalaVATZaliczki != null)
+                    nowyDokument.Zaplacono = (decimal)stawkaStalaVATZaliczki;
             }
             nowyDokument.Uwagi = SelectedEntity.Uwagi;
             // The addition goes on a new line after the copied notes. If the copied notes are null
             // or empty, it becomes the whole text.
+            dopisekDoUwag = dopisekDoUwag ?? doklejTytul;
             if (!string.IsNullOrEmpty(dopisekDoUwag))
                 nowyDokument.Uwagi = string.IsNullOrEmpty(nowyDokument.Uwagi) ? dopisekDoUwag : nowyDokument.Uwagi + Environment.NewLine + dopisekDoUwag;
             nowyDokument.FormaPlatnosciID = SelectedEntity.FormaPlatnosciID;

@@ -471,8 +471,8 @@ namespace Desktop2.ViewModels
                     // The stored document and the row in the list are both updated, so the grid
                     // shows the new mark even before Refresh reloads it. Documents that no longer
                     // exist are skipped.
-                    dok.Oznaczenie = czytag2;
-                    sel.Oznaczenie = czytag2;
+                    dok.Oznaczenie = czytag2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    sel.Oznaczenie = czytag2.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             // All marked documents are saved together in one call.
@@ -565,7 +565,7 @@ namespace Desktop2.ViewModels
             {
                 UICommand yesCommand = new UICommand()
                 {
-                    Caption = "Szukaj".CaptionAkceptacji(),
+                    Caption = AkceleratorHelper.CaptionAkceptacji("Szukaj"),
                     IsCancel = false,
                     IsDefault = true,
                     Command = new DelegateCommand<CancelEventArgs>((x) => { }, (x) => true)
@@ -686,7 +686,7 @@ namespace Desktop2.ViewModels
             var czyWiele = FilterExpression;
             for (var iter = 0; iter < przeszukiwania.Count; iter++)
             {
-                czyWiele = Expression.Lambda<Func<Dokument, bool>>(Expression.AndAlso(new SwapVisitor((czyWiele).Parameters[0], przeszukiwania[iter].Parameters[0]).Visit((czyWiele).Body), przeszukiwania[iter].Body), przeszukiwania[iter].Parameters);
+                czyWiele = System.Linq.Expressions.Expression.Lambda<Func<Dokument, bool>>(System.Linq.Expressions.Expression.AndAlso(new SwapVisitor((czyWiele).Parameters[0], przeszukiwania[iter].Parameters[0]).Visit((czyWiele).Body), przeszukiwania[iter].Body), przeszukiwania[iter].Parameters);
             }
 
             FilterExpression = czyWiele;

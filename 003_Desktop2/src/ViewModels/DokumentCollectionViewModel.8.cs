@@ -197,12 +197,12 @@ namespace Desktop2.ViewModels
 
         public void KIRWszystkie()
         {
-            KirCore(GetExportSource(selectedOnly: false));
+            KirCore(GetExportSource(tylkoZaznaczone: false));
         }
 
         public void KIRZaznaczone()
         {
-            KirCore(GetExportSource(selectedOnly: true));
+            KirCore(GetExportSource(tylkoZaznaczone: true));
         }
 
         private void KirCore(List<FakturaData.Dokument> source)
@@ -425,12 +425,12 @@ namespace Desktop2.ViewModels
 
         public void RewizorGtWszystkie()
         {
-            RewizorGtCore(GetExportSource(selectedOnly: false));
+            RewizorGtCore(GetExportSource(tylkoZaznaczone: false));
         }
 
         public void RewizorGtZaznaczone()
         {
-            RewizorGtCore(GetExportSource(selectedOnly: true));
+            RewizorGtCore(GetExportSource(tylkoZaznaczone: true));
         }
 
         private void RewizorGtCore(List<FakturaData.Dokument> source)
@@ -484,8 +484,8 @@ namespace Desktop2.ViewModels
 
         private void JpkV7MCore(bool tylkoZaznaczone)
         {
-            // JPK_V7M shares its core with the JPK_V7 path, with jpkVat set to false.
-            JpkV73Core(tylkoZaznaczone: tylkoZaznaczone, jpkVat: false);
+            // JPK_V7M shares its core with the JPK_V7 path, with isKwartalny set to false.
+            JpkV73Core(tylkoZaznaczone: tylkoZaznaczone, isKwartalny: false);
         }
     }
 }

@@ -178,7 +178,7 @@ namespace Desktop2.ViewModels
             }
         }
 
-        internal void RefreshEmbeddedPreview(bool persistStyle)
+        internal void RefreshEmbeddedPreview(bool persistStyle = false)
         {
             ZadanieOdswiezeniaPodgladu?.Invoke(persistStyle);
         }

@@ -267,7 +267,7 @@ namespace Desktop2.ViewModels
                 // The number is computed from the source document's issue date, while the new
                 // document's DataWystawienia is DateTime.Now.
                 dokumentMag.NumerDokumentu = Calculations.CalculateDokumentNumber(Entity.DataWystawienia, dokumentMag.TypDokumentuID, targetType1,
-                    out rok, out miesiac, out numerint);
+                    ref rok, ref miesiac, ref numerint);
                 dokumentMag.NumerAsInt = numerint;
                 dokumentMag.NumerMiesiaca = miesiac;
                 dokumentMag.NumerRoku = rok;
@@ -542,7 +542,7 @@ namespace Desktop2.ViewModels
                 {
                     // Failed validation cancels closing the dialog, so the entered data stays for
                     // correction.
-                    if (!SendMailViewModel.Weryfikuj(MessageBoxService, Resources.DokumentView_WysylanieDokumentowMailem))
+                    if (!SendMailViewModel.Weryfikuj(SendMailViewModel, MessageBoxService, Resources.DokumentView_WysylanieDokumentowMailem))
                         if (x != null) x.Cancel = true;
                 }, (x) => true),
                 IsCancel = false, IsDefault = true

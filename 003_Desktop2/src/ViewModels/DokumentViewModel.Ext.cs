@@ -431,7 +431,7 @@ namespace Desktop2.ViewModels
                 ApplyCommercialInvoiceLanguage(Entity.TypDokumentu.TypyDokumentowEnum);
                 ApplyDokumentTypeViewState(Entity.TypDokumentu, IsNew());
                 RefreshDokumentNaglowek();
-                UpdateTitle();
+                Update();
                 RefreshBankAccountState();
                 this.RaisePropertyChanged(x => x.Entity);
             }
@@ -471,7 +471,7 @@ namespace Desktop2.ViewModels
             Entity.NumerRoku = numerRoku;
 
             CurrentNumber = numerAsInt;
-            UpdateTitle();
+            Update();
             this.RaisePropertyChanged(x => x.Entity);
         }
 
@@ -479,7 +479,7 @@ namespace Desktop2.ViewModels
         /// targetEntity lets this run on a document other than Entity. Preview styles are refreshed
         /// only when the target is the current document.
         /// </summary>
-        void ApplyDokumentTypeViewState(TypDokumentu? typ, bool isNewDocument, Dokument? targetEntity = null)
+        void ApplyDokumentTypeViewState(TypDokumentu? typ, bool isNewDocument = false, Dokument? targetEntity = null)
         {
             var stopwatch = Stopwatch.StartNew();
             // The counter pairs each ENTER log line with its EXIT line when calls overlap.

@@ -125,9 +125,9 @@ namespace Desktop2.ViewModels
                 int noumberm = 0;
                 int numbery = 0;
                 int numberoid = 0;
-                // The year, month and sequence parts of the number are returned through the out
+                // The year, month and sequence parts of the number are returned through the ref
                 // values and stored on the document beside the text number.
-                dok.NumerDokumentu = Calculations.CalculateDokumentNumber(datawystawienia, Entity.TypDokumentuID, Entity.TypDokumentu.TypyDokumentowEnum, out numbery, out noumberm, out numberoid);
+                dok.NumerDokumentu = Calculations.CalculateDokumentNumber(datawystawienia, Entity.TypDokumentuID, Entity.TypDokumentu.TypyDokumentowEnum, ref numbery, ref noumberm, ref numberoid);
                 dok.NumerAsInt = numberoid;
                 dok.NumerMiesiaca = noumberm;
                 dok.NumerRoku = numbery;

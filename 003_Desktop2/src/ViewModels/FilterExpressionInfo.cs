@@ -12,7 +12,28 @@ namespace Desktop2.ViewModels {
             DisplayName = displayName;
         }
 
+        /// <summary>
+        /// A filter that also carries a name for the code and the kind of its condition; with
+        /// CriteriaOperatorType.Custom the list builds the condition itself and expression may be
+        /// null.
+        /// </summary>
+        public FilterExpressionInfo(string displayName, Expression<Func<TEntity, bool>> expression, string name, CriteriaOperatorType operatorType = CriteriaOperatorType.Expression)
+            : this(displayName, expression) {
+            Name = name;
+            OperatorType = operatorType;
+        }
+
         public Expression<Func<TEntity, bool>> Expression { get; private set; }
+        public string Name { get; private set; }
+        public CriteriaOperatorType OperatorType { get; private set; }
         public string DisplayName { get; private set; }
+    }
+
+    /// <summary>
+    /// How a filter's condition is given: by its expression, or built by the list's own code.
+    /// </summary>
+    public enum CriteriaOperatorType {
+        Expression,
+        Custom
     }
 }

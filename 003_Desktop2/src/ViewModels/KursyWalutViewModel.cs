@@ -506,13 +506,13 @@ namespace Desktop2.ViewModels
             Waluty = new ObservableCollection<WalutaKursu>();
             ObservableCollection<DataItem> lista = new ObservableCollection<DataItem>();
             string dataSource = "";
-            string remoteFileName = "https://static.nbp.pl/dane/kursy/xml/dir.txt";
+            string remoteFileName = Desktop2.Properties.Settings.Default.NbpAdres + "dir.txt";
             int activeYear = DateTime.Now.Year;
             // Only the current year uses the undated directory file; any other year reads the
             // per-year file, so rok must be a four-digit year.
             if (rok != activeYear.ToString())
             {
-                remoteFileName = "https://static.nbp.pl/dane/kursy/xml/dir" + rok + ".txt";
+                remoteFileName = Desktop2.Properties.Settings.Default.NbpAdres + "dir" + rok + ".txt";
             }
             try
             {
@@ -561,7 +561,7 @@ namespace Desktop2.ViewModels
                 // DTDs are ignored and no resolver is set, so loading the table fetches nothing
                 // beyond the document itself.
                 XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
-                using (XmlReader reader = XmlReader.Create("https://static.nbp.pl/dane/kursy/xml/" + dataSource + ".xml", settings))
+                using (XmlReader reader = XmlReader.Create(Desktop2.Properties.Settings.Default.NbpAdres + dataSource + ".xml", settings))
                 {
                     doc.Load(reader);
                 }

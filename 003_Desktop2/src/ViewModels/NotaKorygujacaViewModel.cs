@@ -181,7 +181,7 @@ namespace Desktop2.ViewModels
             var szablon = SzablonEmailService.PrzygotujProsty(
                 SzablonEmailTyp.NotyKsiegowe,
                 "Nota korygująca", Entity.NumerNoty, Entity.Datawystawienia, null, null,
-                Entity.Dokument?.Podatnik);
+                Entity.Dokument?.Podatnik, null);
 
             await WysylkaMailHelper.WyslijRaportMailem(
                 DialogServiceSendMail, MessageBoxService, "Wysyłanie noty korygującej",

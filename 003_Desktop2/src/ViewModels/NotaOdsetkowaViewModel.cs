@@ -5,6 +5,7 @@ using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
+using Desktop2.Reports.NotaOdsetkowa;
 using FakturaData;
 using System;
 using System.Linq;
@@ -229,9 +230,10 @@ namespace Desktop2.ViewModels
                 "Nota odsetkowa",
                 Entity.NumerNotyOdsetkowej,
                 Entity.DataWystawienia,
-                podatnik: Entity.Podatnik,
-                kontoTekst: FakturaData.KontoBankoweFormat.Opisz(Entity.KontoBankowe),
-                sumaOdsetek: sumaOdsetek);
+                terminPlatnosci: null,
+                firma: Entity.Podatnik,
+                kontoOpis: FakturaData.KontoBankoweFormat.Opisz(Entity.KontoBankowe),
+                kwota: sumaOdsetek);
             // The report is built only when the factory is called. If no debtor is set, the
             // recipient address is null.
             await WysylkaMailHelper.WyslijRaportMailem(

@@ -59,7 +59,7 @@ namespace Desktop2.ViewModels
 
             // Services are never listed for quick sale, and KodChange and NazwaChange keep the
             // same filter.
-            Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.TypTowaruEnum != TypyTowaruEnum.Usluga).ToList());
+            Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.TypTowaruEnum != TypTowaruEnum.Usluga).ToList());
             _pozycje = new ObservableCollection<PozycjaDokumentu>();
             Razem = "RAZEM 0.0";
             LBLRazem = "RAZEM: 0.0";
@@ -834,11 +834,11 @@ namespace Desktop2.ViewModels
             if (KodKreskowy != null && KodKreskowy != "")
             {
                 string kod = KodKreskowy.ToLower();
-                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => (x.Symbol.ToLower().StartsWith(kod) || (x.KodEAN != null && x.KodEAN.ToLower().StartsWith(kod))) && x.TypTowaruEnum != TypyTowaruEnum.Usluga).ToList());
+                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => (x.Symbol.ToLower().StartsWith(kod) || (x.KodEAN != null && x.KodEAN.ToLower().StartsWith(kod))) && x.TypTowaruEnum != TypTowaruEnum.Usluga).ToList());
             }
             else
             {
-                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.TypTowaruEnum != TypyTowaruEnum.Usluga).ToList());
+                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.TypTowaruEnum != TypTowaruEnum.Usluga).ToList());
             }
             // The first match becomes the selection that F4 adds. With no match, SelectedTowar
             // keeps its previous value.
@@ -867,11 +867,11 @@ namespace Desktop2.ViewModels
             if (Nazwa != null && Nazwa != "")
             {
                 string naz = Nazwa.ToLower();
-                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.Name.ToLower().StartsWith(naz) && x.TypTowaruEnum != TypyTowaruEnum.Usluga).ToList());
+                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.Name.ToLower().StartsWith(naz) && x.TypTowaruEnum != TypTowaruEnum.Usluga).ToList());
             }
             else
             {
-                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.TypTowaruEnum != TypyTowaruEnum.Usluga).ToList());
+                Towary = new ObservableCollection<Towar>(_unifOfWork.Towary.Where(x => x.TypTowaruEnum != TypTowaruEnum.Usluga).ToList());
             }
             if (Towary.Count > 0)
                 SelectedTowar = Towary.First();

@@ -41,6 +41,8 @@ namespace DevExpress.Mvvm {
             return true;
         }
 
+        protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> expression) => SetProperty(ref storage, value, GetPropertyName(expression));
+
         protected T GetProperty<T>(Expression<Func<T>> expression) {
             return GetValue<T>(GetPropertyName(expression));
         }

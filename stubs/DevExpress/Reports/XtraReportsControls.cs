@@ -342,7 +342,7 @@ namespace DevExpress.XtraReports.UI
 
     public class XRLine : XRControl
     {
-        public int LineWidth { get; set; } = 1;
+        public float LineWidth { get; set; } = 1;
         public DXDashStyle LineStyle { get; set; }
     }
 
@@ -350,7 +350,7 @@ namespace DevExpress.XtraReports.UI
     {
         public DevExpress.XtraPrinting.Shape.ShapeBase Shape { get; set; }
         public Color FillColor { get; set; } = Color.Transparent;
-        public int LineWidth { get; set; } = 1;
+        public float LineWidth { get; set; } = 1;
     }
 
     public class XRPictureBox : XRControl

@@ -39,6 +39,7 @@ namespace Desktop2.Common.ViewModel {
         protected TUnitOfWork UnitOfWork { get; private set; }
         protected IRepository<TEntity, TPrimaryKey> Repository { get { return getRepositoryFunc(UnitOfWork); } }
         protected IMessageBoxService MessageBoxService { get { return this.GetRequiredService<IMessageBoxService>(); } }
+        protected T GetRequiredService<T>(string key) where T : class { return POCOViewModelExtensions.GetRequiredService<T>(this, key); }
 
         public virtual TEntity Entity { get; protected set; }
         public TPrimaryKey PrimaryKey { get; private set; }

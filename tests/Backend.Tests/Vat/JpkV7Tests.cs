@@ -74,6 +74,43 @@ namespace Backend.Tests.Vat
         }
 
         [Fact]
+        public void Korekta_faktury_daje_P_68_i_P_69_z_roznicy_pozycji()
+        {
+            using var dane = new DaneVat();
+            int idFaktury = dane.Dokument(TypyDokumentowEnum.FVSprzedaz, "FV 5/03/2026", new DateTime(2026, 3, 2), "Odbiorca", "5260000001", ("23%", 1000m));
+            int idPozycji;
+            using (var ctx = dane.Kontekst())
+                idPozycji = ctx.PozycjeDokumentu.Single(p => p.DokumentID == idFaktury).PozycjaDokumentuID;
+            dane.Dokument(TypyDokumentowEnum.FKorekta, "KOR 1/03/2026", new DateTime(2026, 3, 20), "Odbiorca", "5260000001",
+                d => d.PozycjeDokumentu.Single().OryginalnaPozycjaID = idPozycji, ("23%", 800m));
+
+            var wiersze = JpkV7M3RowBuilder.Build(dane.Dokumenty(), false);
+            var korekta = wiersze.Single(w => w.NumerFaktury == "KOR 1/03/2026");
+            Assert.Equal((-200m, -46m), (korekta.Korekta68Netto, korekta.Korekta69Vat));
+            Assert.Equal(800m, korekta.Kwota("K_19"));
+            Assert.False(korekta.GetFlag("K_27"));
+
+            JpkV7M3ExportService.ComputeDeklaracja(wiersze, false, 3, null, out var wynik);
+            Assert.Equal(-200m, wynik.Pozycje.Single(p => p.Key == "P_68").Value);
+            Assert.Equal(-46m, wynik.Pozycje.Single(p => p.Key == "P_69").Value);
+        }
+
+        [Fact]
+        public void Nadwyzka_podatku_naliczonego_idzie_do_P_53_a_P_51_zostaje_zerem()
+        {
+            using var dane = new DaneVat();
+            dane.Dokument(TypyDokumentowEnum.FVSprzedaz, "FV 9/03/2026", new DateTime(2026, 3, 2), "Odbiorca", "5260000001", ("23%", 100m));
+            dane.Dokument(TypyDokumentowEnum.FVZakup, "FZ 9/03/2026", new DateTime(2026, 3, 3), "Dostawca", "5270000002", ("23%", 1000m));
+
+            var xml = JpkV7M3ExportService.BuildDocument(JpkV7M3RowBuilder.Build(dane.Dokumenty(), false), dane.Podatnik(), 2026, 3, 1, "1471", false, false, null, null, out _).Root;
+            var dekl = xml.Element(TnsM + "Deklaracja");
+            Assert.Equal(23m, Pole(dekl, TnsM, "P_38"));
+            Assert.Equal(230m, Pole(dekl, TnsM, "P_48"));
+            Assert.Equal(0m, Pole(dekl, TnsM, "P_51"));
+            Assert.Equal(207m, Pole(dekl, TnsM, "P_53"));
+        }
+
+        [Fact]
         public void JpkV7K_deklaracja_VAT7K_tylko_w_ostatnim_miesiacu_kwartalu()
         {
             using var dane = Dane();

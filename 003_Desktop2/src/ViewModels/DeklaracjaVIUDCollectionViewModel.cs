@@ -1,7 +1,6 @@
 using DevExpress.Mvvm.POCO;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
-using Desktop2.EditViewModelInterfaces;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
 

@@ -1,9 +1,7 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Types;
 using Desktop2.Common.ViewModel;
-using Desktop2.EditViewModelInterfaces;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Share;
 using FakturaData;

@@ -17,7 +17,6 @@ using Desktop2.Common;
 using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Common.ViewModel;
-using Desktop2.Common.Services;
 using DevExpress.Xpf.Printing;
 using Desktop2.Helpers;
 using Desktop2.NewDokumentKasowy;

@@ -1,6 +1,4 @@
 using Desktop2.Common.ViewModel;
-using Desktop2.Common.Enums;
-using Desktop2.Common.Messages;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Fiscal;
 using Desktop2.Printers;

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Windows;
 using Desktop2.Common.ViewModel;
 using Desktop2.Common.Utils;
-using Desktop2.Common.Utils.FiscalPrinters;
 using Desktop2.Controllers;
 using Desktop2.Drukowanie;
 using Desktop2.FakturaDBContextDataModel;

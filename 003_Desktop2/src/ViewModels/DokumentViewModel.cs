@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Desktop2.Common.DataModel;
-using Desktop2.Common.UI;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Properties;

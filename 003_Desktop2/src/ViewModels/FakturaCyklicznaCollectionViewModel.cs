@@ -1,10 +1,8 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Mvvm.Xpf;
 using Desktop2.Common;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
-using Desktop2.Common.Xpf;
 using Desktop2.Excel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.KodyCN;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Desktop2.Common.Helpers6.POSService;
 using Desktop2.Common.ViewModel;
 using Desktop2.DocumentNotesDataModel;
 using Desktop2.Helpers;
@@ -14,7 +13,6 @@ using Desktop2.Helpers.Sms;
 using Desktop2.Properties;
 using Desktop2.Views;
 using FakturaData;
-using DevExpress.Mvvm.Native;
 using FakturaModel.Model;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Views.Buffera;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Mvvm.Native;
 using Desktop2.Helpers;
 using Desktop2.Integrations.FiscalPrinter;
 using Desktop2.Properties;

@@ -1,7 +1,6 @@
 using System.Linq;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
-using Desktop2.Common.CodeGeneratorsHelper;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;

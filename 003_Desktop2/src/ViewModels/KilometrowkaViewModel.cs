@@ -9,7 +9,6 @@ using System.Linq;
 using System;
 using FakturaData;
 using System.Collections.Generic;
-using Desktop2.Common.Configuration;
 using Microsoft.EntityFrameworkCore;
 using System.Globalization;
 using System.ComponentModel;

@@ -20,7 +20,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using FakturaData;
 using Microsoft.Win32;
-using Desktop2.Common.UI;
 
 namespace Desktop2.ViewModels {
     public partial class KotrahentCollectionViewModel : CollectionViewModel<Kotrahent, Int32, IFakturaDBContextUnitOfWork> {

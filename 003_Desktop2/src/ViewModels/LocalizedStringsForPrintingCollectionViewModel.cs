@@ -1,6 +1,5 @@
 using Desktop2.Common;
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Services.Dialogs;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;

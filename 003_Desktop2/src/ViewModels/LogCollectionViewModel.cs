@@ -1,6 +1,5 @@
 using Desktop2.Common;
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Services.Dialogs;
 using Desktop2.Common.ViewModel;
 using DevExpress.Xpf.Grid;
 using DevExpress.Mvvm;

@@ -4,7 +4,6 @@ using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Common.DataModel;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.POCO;
 using System.Linq.Expressions;
 

@@ -1,5 +1,4 @@
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Threading;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.FakturaDBContextDataModel.Providers;

@@ -6,7 +6,6 @@ using Desktop2.Helpers;
 using Desktop2.Properties;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.POCO;
 using FakturaData;
 using System;

@@ -1,5 +1,4 @@
 using Desktop2.Common.DataModel;
-using Desktop2.Common.Repository;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using DevExpress.Mvvm.POCO;

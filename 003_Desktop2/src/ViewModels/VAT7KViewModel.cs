@@ -3,7 +3,6 @@ using DevExpress.Mvvm;
 using DevExpress.Xpf.Printing;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Reports;
-using DevExpress.Mvvm.ObjectFilters;
 using DevExpress.Mvvm.DataAnnotations;
 using FakturaData;
 using DevExpress.Mvvm.UI;

@@ -5,7 +5,6 @@ using DevExpress.XtraReports.UI;
 using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Common;
-using Desktop2.Common.Logging;
 using Desktop2.Models;
 using Desktop2.Common.ViewModel;
 using System;

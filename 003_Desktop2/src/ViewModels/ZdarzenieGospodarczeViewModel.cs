@@ -1,7 +1,6 @@
 using Desktop2.FakturaDBContextDataModel;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.POCO;
 using Desktop2.Common.ViewModel;
 using FakturaData;

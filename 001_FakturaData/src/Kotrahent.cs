@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace FakturaData
 {
-    public class Kotrahent
+    public class Kotrahent : IDataErrorInfo
     {
         public Kotrahent()
         {
             Dokumenty = new HashSet<Dokument>();
+            PoziomCenowyID = 1; // nowy kontrahent dostaje poziom 1 (Cena A, FakturaDbBootstrap)
         }
 
         public int KotrahentID { get; set; }
@@ -66,5 +68,37 @@ namespace FakturaData
         public int? OpiekunID { get; set; }
         public virtual Uzytkownik Opiekun { get; set; }
         public virtual ICollection<Dokument> Dokumenty { get; set; }
+
+        #region IDataErrorInfo Members
+
+        public string Error
+        {
+            get
+            {
+                if (this["Name"] != null)
+                {
+                    return "Correct values";
+                }
+
+                return null;
+            }
+        }
+
+        public string this[string columnName]
+        {
+            get
+            {
+                if (columnName == "Name")
+                {
+                    if (string.IsNullOrWhiteSpace(Name))
+                    {
+                        return "Proszę podać nazwę kontrahenta.";
+                    }
+                }
+                return null;
+            }
+        }
+
+        #endregion
     }
 }

@@ -206,7 +206,7 @@ namespace Desktop2.Exporting
         private static bool IsAccountingDocument(Dokument dokument)
         {
             var kategoria = dokument?.TypDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum;
-            return kategoria == KategorieDokumentowEnum.WydaniaZewnetrzne || kategoria == KategorieDokumentowEnum.PrzyjeciaZewnetrzne;
+            return kategoria == KategorieDokumentowEnum.DokumentySprzedazowe || kategoria == KategorieDokumentowEnum.DokumentyZakupowe;
         }
 
         private static string BuildRewizorInfoRecord(Podatnik? taxpayer)
@@ -219,11 +219,11 @@ namespace Desktop2.Exporting
                 "0,1250",
                 Quote("Faktura 2026 Dalnemex"),
                 Quote(string.Empty),
-                Quote(Escape(taxpayer?.Name)),
-                Quote(Escape(taxpayer?.Name)),
+                Quote(taxpayer?.Name),
+                Quote(taxpayer?.Name),
                 Quote(taxpayer?.City),
                 Quote(taxpayer?.Code),
-                Quote(Escape(taxpayer?.Adress)),
+                Quote(taxpayer?.Adress),
                 Quote(taxpayer?.NIP),
                 Quote("m12"),
                 Quote("m13"),
@@ -275,7 +275,7 @@ namespace Desktop2.Exporting
                 Quote(fullName),
                 Quote(kontrahent?.City),
                 Quote(kontrahent?.Code),
-                Quote(Escape(kontrahent?.Adress)),
+                Quote(kontrahent?.Adress),
                 Quote(kontrahent?.NIP),
                 Quote(mnemonik == "FZ" ? "Zakup" : "Sprzedaż"),
                 Quote(mnemonik == "FZ" ? "Zakup od kontrahenta" : "Sprzedaż dla klienta"),
@@ -284,7 +284,7 @@ namespace Desktop2.Exporting
                 FormatDateTime(issueDate),
                 string.Empty,
                 (dokument.PozycjeDokumentu?.Count ?? 0).ToString(CultureInfo.InvariantCulture),
-                dokument.SposobSprzedazy == SposobSprzedazy.NaRaty ? "1" : "0",
+                false ? "1" : "0",
                 string.Empty,
                 FormatDecimal(netto),
                 string.Empty,
@@ -307,8 +307,8 @@ namespace Desktop2.Exporting
                 "0",
                 "1",
                 "0",
-                Quote(Escape(dokument.WystawcaDokumentu)),
-                Quote(Escape(dokument.OdbiorcaDokumentu)),
+                Quote(dokument.WystawcaDokumentu),
+                Quote(dokument.OdbiorcaDokumentu),
                 string.Empty,
                 FormatDecimal(0),
                 string.Empty,
@@ -413,7 +413,7 @@ namespace Desktop2.Exporting
                 Quote(TrimToLength(kontrahent?.Name, 255)),
                 Quote(kontrahent?.City),
                 Quote(kontrahent?.Code),
-                Quote(Escape(kontrahent?.Adress)),
+                Quote(kontrahent?.Adress),
                 Quote(kontrahent?.NIP),
                 Quote(kontrahent?.Regon),
                 Quote(kontrahent?.Phone),
@@ -446,7 +446,7 @@ namespace Desktop2.Exporting
         {
             var kategoria = dokument.TypDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum;
             // Only receipts become "FZ". Every other accepted category is written as "FS".
-            return kategoria == KategorieDokumentowEnum.PrzyjeciaZewnetrzne ? "FZ" : "FS";
+            return kategoria == KategorieDokumentowEnum.DokumentyZakupowe ? "FZ" : "FS";
         }
 
         private static string BuildRewizorKSeFRecord(Dokument dokument)
@@ -497,7 +497,7 @@ namespace Desktop2.Exporting
         {
             var kontrahent = dokument.Kotrahent;
             var typDokumentu = dokument.TypDokumentu;
-            var isPurchase = typDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum == KategorieDokumentowEnum.PrzyjeciaZewnetrzne;
+            var isPurchase = typDokumentu?.KategoriaDokumentow?.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe;
             // Operation and side codes are swapped between purchase and sale. A document that is
             // not a receipt counts as a sale.
             var operacja = isPurchase ? "W" : "P";
@@ -522,7 +522,7 @@ namespace Desktop2.Exporting
                 Quote(isPurchase ? FormatDate(paymentDate) : string.Empty),
                 Quote(FormatDate(issueDate)),
                 Quote(FormatDate(dokument.DataWystawienia)),
-                Quote(Escape(dokument.NumerDokumentu)),
+                Quote(dokument.NumerDokumentu),
                 Quote(label),
                 Quote(cashPayment),
                 Quote(delayDays.ToString(CultureInfo.InvariantCulture)),
@@ -550,8 +550,8 @@ namespace Desktop2.Exporting
                 Quote(TrimToLength(kontrahent?.Name, 50)),
                 Quote(string.Empty),
                 Quote(string.Empty),
-                Quote(Escape(street)),
-                Quote(Escape(houseNumber)),
+                Quote(street),
+                Quote(houseNumber),
                 Quote(kontrahent?.Code),
                 Quote(kontrahent?.City),
                 Quote(string.Empty),
@@ -748,12 +748,12 @@ namespace Desktop2.Exporting
         }
 
         /// <summary>
-        /// Escapes before cutting, so doubled quotes count toward the length limit.
+        /// Cuts the plain text; callers pass the result to Quote, which escapes.
         /// </summary>
         private static string TrimToLength(string? value, int length)
         {
-            var escaped = Escape(value);
-            return escaped.Length <= length ? escaped : escaped[..length];
+            var text = value ?? string.Empty;
+            return text.Length <= length ? text : text[..length];
         }
 
         /// <summary>

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Desktop2.ViewModels;

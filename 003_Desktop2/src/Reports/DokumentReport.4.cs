@@ -2,14 +2,9 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using Desktop2.Helpers;
-using Desktop2.Models;
 using Desktop2.Properties;
-using Desktop2.Reports.Controls;
-using Desktop2.Service;
-using Desktop2.Service.KSeF;
 using Desktop2.ViewModels;
 using FakturaData;
-using FakturaData.FiscalPrinter;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
@@ -137,7 +132,7 @@ namespace Desktop2.Reports
             var topOffset = 0f;
             XRPanel panel = Helpers.Printing.CreatePanel("TekstyNadTabela", false, GetTextsTopByStyle(), this);
             var tableBounds = GetTableBoundsByStyle();
-            panel.LeftF = tableBounds.LeftF;
+            panel.LeftF = tableBounds.left;
 
             var top = 0f;
             if (dok.TypDokumentu.TypyDokumentowEnum != TypyDokumentowEnum.Oferta)
@@ -168,7 +163,7 @@ namespace Desktop2.Reports
                         // before parsing.
                         var dataZak = System.DateTime.Parse(dok.DataZakonczenia.ToString());
                         string dataTag = $"{GetLocalizedString("Data zakończenia usługi:")} ";
-						if ((dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Zamowienie) || (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieWgOferty))
+						if ((dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta))
                         {
                             dataTag = $"{GetLocalizedString("Data zamówienia:")} ";
                             // For orders the label shows the order date, or falls back to the
@@ -203,7 +198,7 @@ namespace Desktop2.Reports
 
                 if (dok.DodatkowyTekst != null)
                     topOffset = Helpers.Printing.CreateLabel(this, panel.Controls, dok.DodatkowyTekst, Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 9), "dodatkowyTekst", false, top: topOffset).BottomF;
-                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Korekta)
+                if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                 {
                     // Assumes a correction always has OryginalnyDokument loaded. A null reference
                     // here throws while the report is being built.
@@ -479,8 +474,8 @@ namespace Desktop2.Reports
             var tableBounds = GetTableBoundsByStyle();
             // Position and width are reapplied at print time from the current style bounds,
             // overriding what AdjustSize produced.
-            table1.LocationF = new DevExpress.Utils.PointFloat(tableBounds.LeftF, 0);
-            table1.WidthF = tableBounds.RightF - tableBounds.LeftF;
+            table1.LocationF = new DevExpress.Utils.PointFloat(tableBounds.left, 0);
+            table1.WidthF = tableBounds.right - tableBounds.left;
 
             foreach (XRTableRow row in table1.Rows)
             {

@@ -3,7 +3,6 @@ using DevExpress.Mvvm.POCO;
 using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.Share;
 using FakturaData;
 using Desktop2.Properties;
 

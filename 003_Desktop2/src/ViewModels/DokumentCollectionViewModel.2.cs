@@ -1,7 +1,5 @@
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.Fiscal;
-using Desktop2.Printers;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm;
 using FakturaData;
@@ -417,11 +415,11 @@ namespace Desktop2.ViewModels
                 // missing column, selects Produkt.
                 if (wartosc == 2)
                 {
-                    return SposobSprzedazy.Default;
+                    return SposobSprzedazy.brutto;
                 }
                 else
                 {
-                    return SposobSprzedazy.Produkt;
+                    return SposobSprzedazy.netto;
                 }
             }
 
@@ -553,7 +551,7 @@ namespace Desktop2.ViewModels
                     // For Produkt the cena_netto column holds the net price. Otherwise the same
                     // column is read as the gross price and the net price is derived from it at
                     // the row's VAT rate.
-                    if (sposob == SposobSprzedazy.Produkt)
+                    if (sposob == SposobSprzedazy.netto)
                     {
                         pozycja.CenaNetto = GetCurrencyData(oRow, "cena_netto");
                         pozycja.CenaBrutto = Calculations.WyliczBrutto(pozycja.CenaNetto, pozycja.StawkaVAT.Wartosc);

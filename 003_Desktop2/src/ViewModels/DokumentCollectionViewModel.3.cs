@@ -2,14 +2,9 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using FakturaData;
 using Desktop2.Common.ViewModel;
-using Desktop2.Models;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Interfaces;
-using Desktop2.Services;
 using Desktop2.Views;
-using Mindscape.Raygun4Net;
-using Mindscape.Raygun4Net.Builders;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,17 +34,17 @@ namespace Desktop2.ViewModels
 
         public virtual void NewSprzedaz()
         {
-            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.Sprzedaz);
+            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.DokumentySprzedazowe);
 
         }
         public virtual void NewZakup()
         {
-            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.Zakup);
+            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.DokumentyZakupowe);
         }
 
         public virtual void NewZamowienie()
         {
-            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.Zamówienia);
+            StartNowyDokumentDomyslnyTyp(GetDocumentServiceForNewDoc(), KategorieDokumentowEnum.DokumentyZamowienia);
         }
 
         public ICommand ChangeKategoriaCommand
@@ -74,7 +69,7 @@ namespace Desktop2.ViewModels
         private void SprzedazCheck()
         {
             //Ustawiam widoczne wszystkie kategorie sprzedaży
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Sprzedaz;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
 
             // Expects a filter whose DisplayName equals the resource string. If there is none,
             // FirstOrDefault returns null and .Expression throws.
@@ -95,7 +90,7 @@ namespace Desktop2.ViewModels
         {
             //Ustawiam widoczne wszystkie kategorie zakupu
 
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Zakup;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentyZakupowe;
 
             FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
 
@@ -114,7 +109,7 @@ namespace Desktop2.ViewModels
         {
             //Ustawiam widoczne wszystkie kategorie zamówień
 
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.Zamówienia;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentyZamowienia;
 
             FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
         }
@@ -141,15 +136,15 @@ namespace Desktop2.ViewModels
                     // not alter this filter.
                     FilterExpression = new FilterExpressionInfo<Dokument>("TreeMulti", x => typy.Contains(x.TypDokumentu.TypyDokumentowEnum)).Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamówienia)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
                 }
@@ -186,15 +181,15 @@ namespace Desktop2.ViewModels
                     FilterExpression = new FilterExpressionInfo<Dokument>("Tree", x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == katnum)
                         .Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
                 }
-                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamówienia)
+                else if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
                 }
@@ -317,7 +312,7 @@ namespace Desktop2.ViewModels
         {
             var unitofwork = CreateUnitOfWork();
             // Looked up by enum, not by a stored id. If no such row exists, this throws.
-            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajePrzelewowEnum.ZwyklyKrajowy).FirstOrDefault().RodzajPrzelewuID;      // id numer powinien być stały
+            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly).FirstOrDefault().RodzajPrzelewuID;      // id numer powinien być stały
 
             przelew.NazwaOdbiorcy = SelectedEntity.Podatnik.Name;
             przelew.AdresOdbiorcy = SelectedEntity.Podatnik.Adress + ", " + SelectedEntity.Podatnik.Code + " " + SelectedEntity.Podatnik.City;
@@ -436,7 +431,7 @@ namespace Desktop2.ViewModels
 
             // Opened by id after SaveChanges, so the saved document's key is used.
             GetDocumentManagerService()
-                .ShowExistingEntityDocument(this, newentity.DokumentID);
+                .ShowExistingEntityDocument<Dokument, int>(this, newentity.DokumentID);
         }
     }
 }

@@ -89,14 +89,14 @@ namespace Desktop2.ViewModels
             if (SelectedEntity == null) return;
             // The permission check comes before the unit of work is created, so nothing is built
             // when the user may not issue corrections.
-            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FakturaKorygujaca))
+            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FKorekta))
             {
                 MessageBoxService.ShowMessage(Resources.Msg_BrakUprawnienDokumentyGrupy);
                 return;
             }
             IFakturaDBContextUnitOfWork uow = CreateUnitOfWork();
             Dokument korekta = uow.Dokumenty.Create(true);
-            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujaca).FirstOrDefault().TypDokumentuID;
+            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta).FirstOrDefault().TypDokumentuID;
             korekta.DataWystawienia = SelectedEntity.DataWystawienia;
             korekta.KotrahentID = SelectedEntity.KotrahentID;
             korekta.MagazynID = SelectedEntity.MagazynID;
@@ -110,7 +110,7 @@ namespace Desktop2.ViewModels
             // Numbering uses the original's issue date, not today, so the correction is numbered
             // in the original's period. The year, month and sequence values come back through the
             // ref parameters and are stored with the number.
-            korekta.NumerDokumentu = Calculations.CalculateDokumentNumber(SelectedEntity.DataWystawienia, korekta.TypDokumentuID, TypyDokumentowEnum.FakturaKorygujaca,
+            korekta.NumerDokumentu = Calculations.CalculateDokumentNumber(SelectedEntity.DataWystawienia, korekta.TypDokumentuID, TypyDokumentowEnum.FKorekta,
                 ref NumerRoku, ref NumerMiesiaca, ref NumerAsInt, null);
             korekta.NumerAsInt = NumerAsInt;
             korekta.NumerMiesiaca = NumerMiesiaca;
@@ -162,14 +162,14 @@ namespace Desktop2.ViewModels
         public void ZrobKorekteZerujaca()
         {
             if (SelectedEntity == null) return;
-            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FakturaKorygujaca))
+            if (!SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FKorekta))
             {
                 MessageBoxService.ShowMessage(Resources.Msg_BrakUprawnienDokumentyGrupy);
                 return;
             }
             IFakturaDBContextUnitOfWork uow = CreateUnitOfWork();
             Dokument korekta = uow.Dokumenty.Create(true);
-            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujaca).FirstOrDefault().TypDokumentuID;
+            korekta.TypDokumentuID = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta).FirstOrDefault().TypDokumentuID;
             korekta.DataWystawienia = SelectedEntity.DataWystawienia;
             korekta.KotrahentID = SelectedEntity.KotrahentID;
             korekta.MagazynID = SelectedEntity.MagazynID;
@@ -180,7 +180,7 @@ namespace Desktop2.ViewModels
             int NumerRoku = 0;
             int NumerAsInt = 0;
             korekta.NumerDokumentu = Calculations.CalculateDokumentNumber(SelectedEntity.DataWystawienia, korekta.TypDokumentuID,
-                TypyDokumentowEnum.FakturaKorygujaca, ref NumerRoku, ref NumerMiesiaca, ref NumerAsInt, null);
+                TypyDokumentowEnum.FKorekta, ref NumerRoku, ref NumerMiesiaca, ref NumerAsInt, null);
             korekta.NumerAsInt = NumerAsInt;
             korekta.NumerMiesiaca = NumerMiesiaca;
             korekta.NumerRoku = NumerRoku;
@@ -233,7 +233,8 @@ namespace Desktop2.ViewModels
         /// Dla faktura->korekta, ustawiam w korekcie nr zamowienia na faktura.numer. 
         /// Dla faktura->faktura ustawiłoby nr zamowienia na nr nowej faktury - nie to 
         /// </param>        
-        void KonwertujDokument(TypyDokumentowEnum typDocelowy, bool ustawNrZamowienia, bool resetRozliczenia, string dopisekDoUwag, decimal? kwotaZaliczki = null)
+        void KonwertujDokument(TypyDokumentowEnum typDocelowy, bool ustawNrZamowienia = false, bool resetRozliczenia = true, string dopisekDoUwag = null, decimal? stawkaStalaVATZaliczki = null,
+            bool zapewnijNrOferty = false, bool klonzInfoOZap = false, string doklejTytul = null)
         {
             if (!SesjaUzytkownika.MoznaWystawic(typDocelowy))
             {
@@ -251,7 +252,7 @@ namespace Desktop2.ViewModels
             nowyDokument.WersjaJezykowaID = SelectedEntity.WersjaJezykowaID;
             // Only when requested, the source document's number becomes the new document's order
             // number.
-            if (ustawNrZamowienia)
+            if (ustawNrZamowienia || zapewnijNrOferty)
                 nowyDokument.NrZamowienia = SelectedEntity.NumerDokumentu;
             int NumerMiesiaca = 0, NumerRoku = 0, NumerAsInt = 0;
             // Unlike the corrections, a converted document is numbered and dated with the current
@@ -280,7 +281,7 @@ namespace Desktop2.ViewModels
             nowyDokument.WartoscBrutto = nowyDokument.PozycjeDokumentu.Sum(x => x.WartoscBrutto);
             // With resetRozliczenia the new document is fully unpaid. For example, WartoscBrutto
             // 500 gives Zaplacono 0 and Pozostalo 500.
-            if (resetRozliczenia)
+            if (resetRozliczenia && !klonzInfoOZap)
             {
                 nowyDokument.Zaplacono = 0;
                 nowyDokument.Pozostalo = nowyDokument.WartoscBrutto;
@@ -293,12 +294,13 @@ namespace Desktop2.ViewModels
                 // and Pozostalo 500.
                 nowyDokument.Zaplacono = SelectedEntity.Zaplacono;
                 nowyDokument.Pozostalo = SelectedEntity.Pozostalo;
-                if (kwotaZaliczki != null)
-                    nowyDokument.Zaplacono = (decimal)kwotaZaliczki;
+                if (stawkaStalaVATZaliczki != null)
+                    nowyDokument.Zaplacono = (decimal)stawkaStalaVATZaliczki;
             }
             nowyDokument.Uwagi = SelectedEntity.Uwagi;
             // The addition goes on a new line after the copied notes. If the copied notes are null
             // or empty, it becomes the whole text.
+            dopisekDoUwag = dopisekDoUwag ?? doklejTytul;
             if (!string.IsNullOrEmpty(dopisekDoUwag))
                 nowyDokument.Uwagi = string.IsNullOrEmpty(nowyDokument.Uwagi) ? dopisekDoUwag : nowyDokument.Uwagi + Environment.NewLine + dopisekDoUwag;
             nowyDokument.FormaPlatnosciID = SelectedEntity.FormaPlatnosciID;
@@ -340,33 +342,33 @@ namespace Desktop2.ViewModels
 
         // Widocznosci RibbonPageGroup
 
-        public bool WidocznoscParagonNaFakture => TypAktywnejListy() == TypyDokumentowEnum.WydrukParagon;
+        public bool WidocznoscParagonNaFakture => TypAktywnejListy() == TypyDokumentowEnum.Paragon;
 
-        public bool WidocznoscProformaNaFakture => TypAktywnejListy() == TypyDokumentowEnum.FakturaProforma;
+        public bool WidocznoscProformaNaFakture => TypAktywnejListy() == TypyDokumentowEnum.FVProforma;
 
         public bool WidocznoscOfertaKonwersje => TypAktywnejListy() == TypyDokumentowEnum.Oferta;
 
         public bool WidocznoscZamowienie => IsTypZamowienie(TypAktywnejListy());
 
-        public bool WidocznoscZamowienieFakturaZakupu => TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupuNaPodstawieZamowienia;
+        public bool WidocznoscZamowienieFakturaZakupu => TypAktywnejListy() == TypyDokumentowEnum.ZamowienieDlaDostawcy;
 
         /// <summary>
         /// This is an order type other than the purchase invoice based on an order, which has its
         /// own group above.
         /// </summary>
-        public bool WidocznoscZamowieniePozostale => IsTypZamowienie(TypAktywnejListy()) && !(TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupuNaPodstawieZamowienia);
+        public bool WidocznoscZamowieniePozostale => IsTypZamowienie(TypAktywnejListy()) && !(TypAktywnejListy() == TypyDokumentowEnum.ZamowienieDlaDostawcy);
 
-        public bool WidocznoscNotaKorygujaca => TypAktywnejListy() == TypyDokumentowEnum.Faktura || TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupu;
+        public bool WidocznoscNotaKorygujaca => TypAktywnejListy() == TypyDokumentowEnum.FVSprzedaz || TypAktywnejListy() == TypyDokumentowEnum.FVZakup;
 
         /// <summary>
         /// This is the only visibility flag that is true when the list type is null, because null
         /// is not equal to FakturaZakupu.
         /// </summary>
-        public bool DostepneWezwania => TypAktywnejListy() != TypyDokumentowEnum.FakturaZakupu;
+        public bool DostepneWezwania => TypAktywnejListy() != TypyDokumentowEnum.FVZakup;
 
-        public bool WidocznoscDrukujWZKP => TypAktywnejListy() == TypyDokumentowEnum.Faktura;
+        public bool WidocznoscDrukujWZKP => TypAktywnejListy() == TypyDokumentowEnum.FVSprzedaz;
 
-        public bool WidocznoscDrukujPZ => TypAktywnejListy() == TypyDokumentowEnum.FakturaZakupu;
+        public bool WidocznoscDrukujPZ => TypAktywnejListy() == TypyDokumentowEnum.FVZakup;
 
         // Widocznosci menu Filtr po dacie itd
         
@@ -416,7 +418,7 @@ namespace Desktop2.ViewModels
 
         static bool IsTypZamowienie(TypyDokumentowEnum? t)
         {
-            return t == TypyDokumentowEnum.ZamowienieKlienta || t == TypyDokumentowEnum.FakturaZakupuNaPodstawieZamowienia || t == TypyDokumentowEnum.ZamowienieOdbiorcyOdbiorca;
+            return t == TypyDokumentowEnum.ZamowienieOdKlienta || t == TypyDokumentowEnum.ZamowienieDlaDostawcy;
         }
 
         /// <summary>

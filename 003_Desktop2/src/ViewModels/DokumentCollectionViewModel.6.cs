@@ -15,22 +15,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.EntityFrameworkCore;
 using System.Globalization;
-using Desktop2.ViewModels.Common;
 using System.Windows;
 using FakturaData;
-using Desktop2.Services;
-using Desktop2.Views.MsgInformation;
-using Desktop2.Views.FWSubskrypcja;
 using Desktop2.Views.Common;
-using Desktop2.Views.Towary;
 using DevExpress.XtraPrinting;
 using Desktop2.Importing;
-using Desktop2.Views.Messages;
 using System.Collections.Concurrent;
-using Desktop2.Models;
 using DevExpress.Xpf.Grid;
-using Desktop2.Windows;
-using Association = FakturaData.Association;
 
 namespace Desktop2.ViewModels
 {
@@ -226,7 +217,7 @@ namespace Desktop2.ViewModels
 
         public void ProformaFakturaVAT()
         {
-            if (TypZaznaczonegoDokumentu() != TypyDokumentowEnum.ProFormaVAT)
+            if (TypZaznaczonegoDokumentu() != TypyDokumentowEnum.FVProforma)
             {
                 return;
             }
@@ -234,7 +225,7 @@ namespace Desktop2.ViewModels
            // The user's answer is passed as the second argument of the conversion. Yes and No both
            // lead to a conversion; the answer only changes that argument.
            bool tak = MessageBoxService.ShowMessage(Desktop2.Properties.Resources.DokumentCollection_UstawNrProformyJakoZamowienia, Desktop2.Properties.Resources.DokumentCollection_KonwersjaTytul, MessageButton.YesNo, MessageIcon.Question) == MessageResult.Yes;
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, tak);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, tak);
 
         }
         #endregion
@@ -255,7 +246,7 @@ namespace Desktop2.ViewModels
             {
                 return;
             }
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, true, zapewnijNrOferty: true);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, true, zapewnijNrOferty: true);
         }
         #endregion
 
@@ -276,7 +267,7 @@ namespace Desktop2.ViewModels
             {
                 return;
             }
-            KonwertujDokument(TypyDokumentowEnum.ProFormaVAT, klonzInfoOZap: true);
+            KonwertujDokument(TypyDokumentowEnum.FVProforma, klonzInfoOZap: true);
         }
         #endregion
 
@@ -300,7 +291,7 @@ namespace Desktop2.ViewModels
 
             // The title gets the receipt number appended. A null number leaves the text ending in
             // "nr: ".
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, true, zapewnijNrOferty: true, doklejTytul: "FP - Faktura do Paragonu nr: " + this.SelectedEntity.NumerDokumentu);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, true, zapewnijNrOferty: true, doklejTytul: "FP - Faktura do Paragonu nr: " + this.SelectedEntity.NumerDokumentu);
         }
         #endregion
 
@@ -318,7 +309,7 @@ namespace Desktop2.ViewModels
         {
             var typ = TypZaznaczonegoDokumentu();
             // Both orders and WZ documents may be converted. Any other type does nothing.
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }                    
@@ -340,12 +331,12 @@ namespace Desktop2.ViewModels
         public void ZamowienieProForma()
         {
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.ProFormaVAT, true);
+            KonwertujDokument(TypyDokumentowEnum.FVProforma, true);
         }
         #endregion
 
@@ -362,12 +353,12 @@ namespace Desktop2.ViewModels
         public void ZamowienieFakturaVAT()
         {
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.FakturaVAT, true, zapewnijNrOferty: true);
+            KonwertujDokument(TypyDokumentowEnum.FVSprzedaz, true, zapewnijNrOferty: true);
         }
         #endregion
 
@@ -386,12 +377,12 @@ namespace Desktop2.ViewModels
         {
             var typ = TypZaznaczonegoDokumentu();
             // Only a Przyjecie document is converted to a purchase invoice.
-            if (typ != TypyDokumentowEnum.Przyjecie)
+            if (typ != TypyDokumentowEnum.PZ)
             {
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.FakturaVATZakupu, true);
+            KonwertujDokument(TypyDokumentowEnum.FVZakup, true);
         }
 
 
@@ -418,7 +409,7 @@ namespace Desktop2.ViewModels
         
 
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.WZ)
+            if (typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.WZ)
             {
                 return;
             }
@@ -431,7 +422,7 @@ namespace Desktop2.ViewModels
                 return;
             }
 
-            KonwertujDokument(TypyDokumentowEnum.FakturaZaliczkowa, true, false, null, stawkaStalaVATZaliczki: kVM.Kwota);
+            KonwertujDokument(TypyDokumentowEnum.Fzaliczkowa, true, false, null, stawkaStalaVATZaliczki: kVM.Kwota);
 
         }
 
@@ -480,8 +471,8 @@ namespace Desktop2.ViewModels
                     // The stored document and the row in the list are both updated, so the grid
                     // shows the new mark even before Refresh reloads it. Documents that no longer
                     // exist are skipped.
-                    dok.Oznaczenie = czytag2;
-                    sel.Oznaczenie = czytag2;
+                    dok.Oznaczenie = czytag2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    sel.Oznaczenie = czytag2.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             // All marked documents are saved together in one call.
@@ -520,7 +511,7 @@ namespace Desktop2.ViewModels
             }
 
             var typ = TypZaznaczonegoDokumentu();
-            if (typ != TypyDokumentowEnum.WZ && typ != TypyDokumentowEnum.Zamowienie && typ != TypyDokumentowEnum.Przyjecie)
+            if (typ != TypyDokumentowEnum.WZ && typ != TypyDokumentowEnum.ZamowienieOdKlienta && typ != TypyDokumentowEnum.PZ)
             {
                 return;
             }
@@ -574,7 +565,7 @@ namespace Desktop2.ViewModels
             {
                 UICommand yesCommand = new UICommand()
                 {
-                    Caption = "Szukaj".CaptionAkceptacji(),
+                    Caption = AkceleratorHelper.CaptionAkceptacji("Szukaj"),
                     IsCancel = false,
                     IsDefault = true,
                     Command = new DelegateCommand<CancelEventArgs>((x) => { }, (x) => true)
@@ -667,7 +658,7 @@ namespace Desktop2.ViewModels
 
 
 
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Sprzedaz)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
             {
                 // When the category is Sprzedaz, Zakup or Zamowienie, the base expression is reset
                 // from the named filter on each search, so criteria from an earlier search are
@@ -675,12 +666,12 @@ namespace Desktop2.ViewModels
                 FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Sprzedaz).FirstOrDefault().Expression;
             }
             //jeżeli kryterium jest przyjęcie wtedy ustaw na domyślne filtrowanie równe przyjęcie
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zakup)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
             {
                 FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zakup).FirstOrDefault().Expression;
             }
             //jeżeli kryterium jest zamówienie wtedy ustaw na domyślne filtrowanie równe zamówienia
-            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.Zamowienie)
+            if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
             {
                 FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
             }
@@ -695,7 +686,7 @@ namespace Desktop2.ViewModels
             var czyWiele = FilterExpression;
             for (var iter = 0; iter < przeszukiwania.Count; iter++)
             {
-                czyWiele = Expression.Lambda<Func<Dokument, bool>>(Expression.AndAlso(new SwapVisitor((czyWiele).Parameters[0], przeszukiwania[iter].Parameters[0]).Visit((czyWiele).Body), przeszukiwania[iter].Body), przeszukiwania[iter].Parameters);
+                czyWiele = System.Linq.Expressions.Expression.Lambda<Func<Dokument, bool>>(System.Linq.Expressions.Expression.AndAlso(new SwapVisitor((czyWiele).Parameters[0], przeszukiwania[iter].Parameters[0]).Visit((czyWiele).Body), przeszukiwania[iter].Body), przeszukiwania[iter].Parameters);
             }
 
             FilterExpression = czyWiele;

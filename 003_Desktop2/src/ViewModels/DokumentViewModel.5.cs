@@ -17,7 +17,6 @@ using System.IO;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Messages;
 using Desktop2.Preview;
 using Desktop2.Common.Utils;
 using Desktop2.Integrations.FiscalPrinter;
@@ -28,10 +27,7 @@ using Desktop2.Views.Common;
 using Desktop2.Views.Printing;
 using Desktop2.Common;
 using FakturaData;
-using FakturaData.ConnectivityExtension;
-using Desktop2.Commands;
 using Desktop2.ViewModels;
-using Desktop2.Views.Lists;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
@@ -128,7 +124,7 @@ namespace Desktop2.ViewModels
                 if (typ == null) return;
 
                 // warunek 3: paragon fiskalny TYLKO dla typu dokumentu ParagonFiskalny.
-                if (typ.TypyDokumentowEnum != TypyDokumentowEnum.ParagonFiskalny) return;
+                if (typ.TypyDokumentowEnum != TypyDokumentowEnum.Paragon) return;
 
                 // A null receipt is logged as skipped and nothing is sent to the printer.
                 var paragon = FiskalneParagony.ZDokumentu(Entity);
@@ -255,11 +251,11 @@ namespace Desktop2.ViewModels
             dokumentMag.KotrahentID = Entity.KotrahentID ?? 1;
             dokumentMag.PodatnikID = Entity.PodatnikID ?? 0;
 
-            TypyDokumentowEnum targetType1 = TypyDokumentowEnum.WydanieZewnetrzneWZ;
+            TypyDokumentowEnum targetType1 = TypyDokumentowEnum.WZ;
             // Purchase-category documents produce a PZ and all others a WZ.
-            if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.Zakupowe)
+            if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
-                targetType1 = TypyDokumentowEnum.PrzyjecieMagazynowePZ;
+                targetType1 = TypyDokumentowEnum.PZ;
             }
 
             // If no type has the target enum, the document is saved without a type or number.
@@ -271,7 +267,7 @@ namespace Desktop2.ViewModels
                 // The number is computed from the source document's issue date, while the new
                 // document's DataWystawienia is DateTime.Now.
                 dokumentMag.NumerDokumentu = Calculations.CalculateDokumentNumber(Entity.DataWystawienia, dokumentMag.TypDokumentuID, targetType1,
-                    out rok, out miesiac, out numerint);
+                    ref rok, ref miesiac, ref numerint);
                 dokumentMag.NumerAsInt = numerint;
                 dokumentMag.NumerMiesiaca = miesiac;
                 dokumentMag.NumerRoku = rok;
@@ -546,7 +542,7 @@ namespace Desktop2.ViewModels
                 {
                     // Failed validation cancels closing the dialog, so the entered data stays for
                     // correction.
-                    if (!SendMailViewModel.Weryfikuj(MessageBoxService, Resources.DokumentView_WysylanieDokumentowMailem))
+                    if (!SendMailViewModel.Weryfikuj(SendMailViewModel, MessageBoxService, Resources.DokumentView_WysylanieDokumentowMailem))
                         if (x != null) x.Cancel = true;
                 }, (x) => true),
                 IsCancel = false, IsDefault = true

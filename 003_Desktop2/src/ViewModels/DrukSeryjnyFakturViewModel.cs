@@ -426,7 +426,7 @@ namespace Desktop2.ViewModels
 
             if (firma == null)
             {
-                firma = unitOfWork.Kotrahenci.Create(isTracking: true);
+                firma = unitOfWork.Kotrahenci.Create(add: true);
                 firma.Name = poz.NazwaFirmy ?? "";
                 firma.Adress = poz.Adres ?? "";
                 string kodMiasto = (poz.KodMiejscowosc ?? "").Trim();
@@ -462,7 +462,7 @@ namespace Desktop2.ViewModels
             dok.MagazynID = Towar.AktywnyMagazynID ?? unitOfWork.Magazyny.FirstOrDefault().MagazynID;
             dok.WalutaID = unitOfWork.Waluty.Where(x => x.Name == "PLN").FirstOrDefault().WalutaID;
             dok.WersjaJezykowaID = unitOfWork.WersjeJezykowe.FirstOrDefault().WersjaJezykowaID;
-            dok.SposobSprzedazy = SposobLiczenia == 0 ? SposobSprzedazy.Netto : SposobSprzedazy.Brutto;
+            dok.SposobSprzedazy = SposobLiczenia == 0 ? SposobSprzedazy.netto : SposobSprzedazy.brutto;
             dok.PodatnikID = 1;
 
             // Numer z domyślnej numeracji dla typu dokumentu i daty dokumentu.

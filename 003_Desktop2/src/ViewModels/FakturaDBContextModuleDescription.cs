@@ -2,21 +2,11 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Desktop2.Common.ViewModel;
-using Desktop2.DocumentNotesDataModel;
 using Desktop2.Helpers;
-using Desktop2.Helpers.BL;
-using Desktop2.Helpers.BL.Microinvest;
-using Desktop2.Helpers.Export;
-using Desktop2.Helpers.Mail;
-using Desktop2.Helpers.MobiPos;
-using Desktop2.Helpers.Sms;
 using Desktop2.Properties;
 using Desktop2.Views;
 using FakturaData;
-using FakturaModel.Model;
 using Desktop2.FakturaDBContextDataModel;
-using Desktop2.Views.Buffera;
-using Desktop2.Views.BLView;
 
 namespace Desktop2.ViewModels
 {
@@ -26,7 +16,7 @@ namespace Desktop2.ViewModels
         /// The base class gets only the group's name. The full group, including its image, is kept
         /// in ModuleGroup1.
         /// </summary>
-        public FakturaDBContextModuleDescription(string title, string documentType, Group group, string itemImage, bool isRestricted, Func<FakturaDBContextModuleDescription, object> peekCollectionViewModelFactory = null, object entity = null)
+        public FakturaDBContextModuleDescription(string title, string documentType, Group group, string itemImage = null, bool isRestricted = false, Func<FakturaDBContextModuleDescription, object> peekCollectionViewModelFactory = null, object entity = null)
             : base(title, documentType, @group.Name, itemImage, isRestricted, peekCollectionViewModelFactory, entity)
         {
             ModuleGroup1 = @group;

@@ -1,4 +1,3 @@
-using Bukimedia.PrestaSharp.Exceptions;
 using DevExpress.Data;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
@@ -7,41 +6,13 @@ using Desktop2;
 using Desktop2.Common;
 using Desktop2.Common.Utils;
 using Desktop2.Common.ViewModel;
-using Desktop2.Controls;
-using Desktop2.Data;
-using Desktop2.Enums;
-using Desktop2.Extensions;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
 using Desktop2.Integrations.Mobilna;
-using Desktop2.Integrations.Symfonia;
-using Desktop2.Integrations.Optima.Optima;
-using Desktop2.Integrations.Sfera;
-using Desktop2.Integrations.Sfera2025;
-using Desktop2.Integrations.Wapro;
-using Desktop2.Licensing;
-using Desktop2.Processors;
 using Desktop2.Properties;
 using Desktop2.Reports;
-using Desktop2.Reports.Controls;
 using Desktop2.Views;
 using FakturaData;
-using FakturaData.Converters;
-using FakturaData.KsefCommon;
-using FakturaData.KsefV2;
-using FakturaData.Models;
-using FakturaData.PrestaShop;
-using FakturaData.KsefV2.Schema;
-using FakturaData.Models.Mapping;
-using FakturaData.Models.Wrappers;
-using FakturaData.PrestaShop.V16;
-using FakturaData.PrestaShop.V17;
-using FakturaData.PrestaShop.V17.Model;
-using FakturaData.Producers;
-using FakturaData.Resources;
-using FakturaData.Services;
-using FakturaData.Utils;
-using FakturaData.Wrappers.ApiWFirma;
 using RestSharp;
 using System;
 using System.Collections.Generic;
@@ -349,7 +320,7 @@ namespace Desktop2.ViewModels
                                 }
                         }));
                         },
-                    komunikat: (komunikat) =>
+                    krok: (komunikat) =>
                     {
                     Application.Current?.Dispatcher.BeginInvoke(new Action(() =>
                     {
@@ -358,7 +329,7 @@ namespace Desktop2.ViewModels
                     },
                     dolaczLogi: PomocTechnicznaViewModel.DolaczLogi);
 
-                if (wynik.Wyslano)
+                if (wynik.Ok)
                     {
                     PomocTechnicznaViewModel.PostepProcent = 100;
                     PomocTechnicznaViewModel.Status = "Gotowy";
@@ -368,8 +339,8 @@ namespace Desktop2.ViewModels
                     return true;
                     }
 
-                PomocTechnicznaViewModel.Status = "Blad: " + wynik.Komunikat;
-                MessageBoxService.ShowMessage(string.Format(Desktop2.Properties.Resources.FakturaDBContext_NieMoznaWyslacZgloszenia, wynik.Komunikat), Desktop2.Properties.Resources.FakturaDBContext_ZgloszenieUwagiLubPropozycjiZmian, MessageButton.OK, MessageIcon.Error);
+                PomocTechnicznaViewModel.Status = "Blad: " + wynik.Blad;
+                MessageBoxService.ShowMessage(string.Format(Desktop2.Properties.Resources.FakturaDBContext_NieMoznaWyslacZgloszenia, wynik.Blad), Desktop2.Properties.Resources.FakturaDBContext_ZgloszenieUwagiLubPropozycjiZmian, MessageButton.OK, MessageIcon.Error);
                 return false;
                 }
             finally

@@ -12,26 +12,14 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.LayoutControl;
 using DevExpress.XtraReports.UI;
 using DevExpress.Xpf.Docking;
-using MySql;
 using Desktop2.Common.ViewModel;
 using Desktop2.Exporting;
-using Desktop2.Exporting.Udostepnianie;
 using Desktop2.Helpers;
-using Desktop2.Helpers.Mail;
-using Desktop2.Helpers.Export;
-using Desktop2.Helpers.MobiPos;
-using Desktop2.Helpers.Sms;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.ViewModels;
-using Desktop2.Dialogs;
-using Desktop2.Views.APIAnalytics;
 using FakturaData;
-using FakturaModel.Model;
 using DevExpress.XtraPrinting;
-using Desktop2.Helpers.BL;
 using Microsoft.Win32;
-using Desktop2.DocumentNotesDataModel;
-using Desktop2.Helpers.Import;
 using Desktop2.Importing;
 using System.Windows;
 using System.Windows.Threading;
@@ -311,18 +299,18 @@ namespace Desktop2.ViewModels
         private static int ResolveCyklicznyTypDokumentuId(IFakturaDBContextUnitOfWork unitOfWork, string rodzaj)
         {
             string r = (rodzaj ?? string.Empty).Trim().ToUpperInvariant();
-            TypyDokumentowEnum typ = TypyDokumentowEnum.SprzedazParagon;
+            TypyDokumentowEnum typ = TypyDokumentowEnum.Paragon;
             if (r.Contains("PROFORMA"))
             {
-                typ = TypyDokumentowEnum.FakturaPro;
+                typ = TypyDokumentowEnum.FVProforma;
             }
             else if (r.Contains("ZALICZK"))
             {
-                typ = TypyDokumentowEnum.FakturaZal;
+                typ = TypyDokumentowEnum.Fzaliczkowa;
             }
             else if (r.Contains("KOŃCOWA") || r.Contains("KONCOWA"))
             {
-                typ = TypyDokumentowEnum.FakturaKon;
+                typ = TypyDokumentowEnum.Fkoncowa;
             }
             TypDokumentu found = unitOfWork.TypyDokumentow.Where(x => (int)x.TypyDokumentowEnum == (int)typ).FirstOrDefault();
             if (found == null)
@@ -343,23 +331,23 @@ namespace Desktop2.ViewModels
             string value = (coIleWystaw ?? string.Empty).Trim().ToUpperInvariant();
             if (value.Contains("TYDZ"))
             {
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Tygodniowy).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.tydzien).FirstOrDefault();
             }
             if (value.Contains("ROK"))
             {
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Roczny).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.rok).FirstOrDefault();
             }
             if (value.Contains("KWARTA"))
             {
                 // A quarter is the monthly interval row with IloscDni 3. A month is the one with
                 // IloscDni 1. Null if no such row exists.
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Miesieczny && x.IloscDni == 3).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.miesiac && x.IloscDni == 3).FirstOrDefault();
             }
             if (value.Contains("MIES"))
             {
-                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Miesieczny && x.IloscDni == 1).FirstOrDefault();
+                return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.miesiac && x.IloscDni == 1).FirstOrDefault();
             }
-            return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwaluEnum.Dzienny).FirstOrDefault();
+            return unitOfWork.Interwaly.Where(x => (int)x.TypInterwalu == (int)TypInterwalu.dzien).FirstOrDefault();
         }
 
         private int ImportCykliczneFromMdb(string cyklicznePath, IFakturaDBContextUnitOfWork unitOfWork)
@@ -388,7 +376,6 @@ namespace Desktop2.ViewModels
                 // the first form.
                 wzorzec.FormaPlatnosci = unitOfWork.FormyPlatnosci.Where(x => x.Name == SafeString(row, "Platnosc")).FirstOrDefault() ?? formaDomyslna;
                 wzorzec.Interwal = ResolveInterwal(unitOfWork, SafeString(row, "CoIleWystaw")) ?? interwalDomyslny;
-                wzorzec.SposobSprzedazy = SposobSprzedazy.W;
                 wzorzec.DataWystawieniaOD = ParseDateOrDefault(row, "DataOd", DateTime.Today);
                 DateTime dataDo = ParseDateOrDefault(row, "DataDo", DateTime.MinValue);
                 // A missing end date comes back as MinValue, which means no end date.
@@ -509,10 +496,9 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly List<TypyDokumentowEnum> TypyZakupoweAnaliz = new List<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.ZakupFaktura,
-            TypyDokumentowEnum.ZakupKorekta,
-            TypyDokumentowEnum.ZakupWNT,
-            TypyDokumentowEnum.ZakupImport
+            TypyDokumentowEnum.FVZakup,
+            TypyDokumentowEnum.FKorekta,
+            TypyDokumentowEnum.FWNT,
         };
 
         /// <summary>
@@ -520,13 +506,13 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly List<TypyDokumentowEnum> TypySprzedazoweAnaliz = new List<TypyDokumentowEnum>
         {
-            TypyDokumentowEnum.SprzedazParagon,
-            TypyDokumentowEnum.SprzedazKorekta,
-            TypyDokumentowEnum.SprzedazWDT,
-            TypyDokumentowEnum.SprzedazEksport,
-            TypyDokumentowEnum.SprzedazMarza,
-            TypyDokumentowEnum.SprzedazFaktura,
-            TypyDokumentowEnum.SprzedazRachunek
+            TypyDokumentowEnum.Paragon,
+            TypyDokumentowEnum.FKorekta,
+            TypyDokumentowEnum.FWDT,
+            TypyDokumentowEnum.Feksportowa,
+            TypyDokumentowEnum.Fmarza,
+            TypyDokumentowEnum.FVSprzedaz,
+            TypyDokumentowEnum.Rachunek
         };
     }
 }

@@ -427,7 +427,7 @@ namespace Desktop2.ViewModels {
         /// Requires a selected partner and a meeting type of Telefon in the database.
         /// </summary>
         private void InitTel(KotrahentKontakt kontakt) {
-            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypySpotkaniaEnum.Telefon).FirstOrDefault().TypSpotkaniaID;
+            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypSpotkaniaEnum.Telefoniczny).FirstOrDefault().TypSpotkaniaID;
             kontakt.KotrahentID = this.SelectedEntity.KotrahentID;
             kontakt.DataKontaktu = DateTime.Now;
         }
@@ -438,7 +438,7 @@ namespace Desktop2.ViewModels {
             documentManagerService.ShowNewEntityDocument(vm, this.InitMail, "");
         }
         private void InitMail(KotrahentKontakt kontakt) {
-            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypySpotkaniaEnum.Email).FirstOrDefault().TypSpotkaniaID;
+            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypSpotkaniaEnum.Mailowy).FirstOrDefault().TypSpotkaniaID;
             kontakt.KotrahentID = this.SelectedEntity.KotrahentID;
             kontakt.DataKontaktu = DateTime.Now;
         }
@@ -448,7 +448,7 @@ namespace Desktop2.ViewModels {
             documentManagerService.ShowNewEntityDocument(vm, this.InitList, "");
         }
         private void InitList(KotrahentKontakt kontakt) {
-            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypySpotkaniaEnum.List).FirstOrDefault().TypSpotkaniaID;
+            kontakt.TypSpotkaniaID = CreateUnitOfWork().TypySpotkania.Where(x => x.TypSpotkaniaEnum == TypSpotkaniaEnum.List).FirstOrDefault().TypSpotkaniaID;
             kontakt.KotrahentID = this.SelectedEntity.KotrahentID;
             kontakt.DataKontaktu = DateTime.Now;
         }
@@ -638,7 +638,7 @@ namespace Desktop2.ViewModels {
         private void InitZwykly(PrzelewUS przelew) {
             var UnitOfWork = CreateUnitOfWork();
             var Podatnik = UnitOfWork.Podatnicy.FirstOrDefault();
-            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajePrzelewowEnum.Zwykly).FirstOrDefault().RodzajPrzelewuID;
+            przelew.RodzajPrzelewuID = CreateUnitOfWork().RodzajePrzelewow.Where(x => x.RodzajPrzelewuEnum == RodzajPrzelewuEnum.Zwykly).FirstOrDefault().RodzajPrzelewuID;
             przelew.NazwaOdbiorcy = Podatnik.Name;
             przelew.AdresOdbiorcy = Podatnik.Adress + ", " + Podatnik.Code + " " + Podatnik.City;
             // The default bank account is preferred, then any account. With no account at all, the
@@ -672,8 +672,8 @@ namespace Desktop2.ViewModels {
         /// </summary>
         public void WystawFakture() {
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedaży).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaSprzedaży).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).FirstOrDefault();
                 }
             }
             WystawDokument();
@@ -689,8 +689,8 @@ namespace Desktop2.ViewModels {
 
         public void WystawFaktureProForma() {
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaProFormaSprzedaży).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FakturaProFormaSprzedaży).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVProforma).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVProforma).FirstOrDefault();
                 }
             }
             WystawDokument();
@@ -706,8 +706,8 @@ namespace Desktop2.ViewModels {
 
         public void WystawRachunek() {
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.RachunekSprzedaży).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.RachunekSprzedaży).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.Rachunek).FirstOrDefault();
                 }
             }
             WystawDokument();
@@ -741,10 +741,10 @@ namespace Desktop2.ViewModels {
         public void WystawZamowienie() {
             // Only the order path sets GlobalVar.KategoriaDok. The other Wystaw methods leave
             // whatever value it already has.
-            GlobalVar.KategoriaDok = KategorieDokumentowEnum.PrzeznaczoneDlaKontrahenta;
+            GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentyZamowienia;
             using (FakturaDBContext db = new FakturaDBContext()) {
-                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamówienieOdKlienta).FirstOrDefault() != null) {
-                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamówienieOdKlienta).FirstOrDefault();
+                if (db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta).FirstOrDefault() != null) {
+                    typ = db.TypyDokumentow.Where(x => x.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta).FirstOrDefault();
                 }
             }
             WystawDokument();

@@ -179,9 +179,9 @@ namespace Desktop2.ViewModels
                 email = Helpers.EmailService.AdresDlaDokumentu(Entity.Dokument);
 
             var szablon = SzablonEmailService.PrzygotujProsty(
-                SzablonEmailTyp.NotaKorygujaca,
+                SzablonEmailTyp.NotyKsiegowe,
                 "Nota korygująca", Entity.NumerNoty, Entity.Datawystawienia, null, null,
-                Entity.Dokument?.Podatnik);
+                Entity.Dokument?.Podatnik, null);
 
             await WysylkaMailHelper.WyslijRaportMailem(
                 DialogServiceSendMail, MessageBoxService, "Wysyłanie noty korygującej",

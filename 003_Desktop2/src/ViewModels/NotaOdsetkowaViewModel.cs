@@ -5,7 +5,6 @@ using Desktop2.Common.DataModel;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Helpers;
-using Desktop2.Interfaces;
 using Desktop2.Reports.NotaOdsetkowa;
 using FakturaData;
 using System;
@@ -227,13 +226,14 @@ namespace Desktop2.ViewModels
                 ? Entity.Pozycje.Sum(p => p.Odsetki)
                 : 0m;
             var szablon = SzablonEmailService.PrzygotujProsty(
-                FakturaData.SzablonEmailTyp.NotaOdsetkowa,
+                FakturaData.SzablonEmailTyp.NotyOdsetkowe,
                 "Nota odsetkowa",
                 Entity.NumerNotyOdsetkowej,
                 Entity.DataWystawienia,
-                podatnik: Entity.Podatnik,
-                kontoTekst: FakturaData.KontoBankoweFormat.Opisz(Entity.KontoBankowe),
-                sumaOdsetek: sumaOdsetek);
+                terminPlatnosci: null,
+                firma: Entity.Podatnik,
+                kontoOpis: FakturaData.KontoBankoweFormat.Opisz(Entity.KontoBankowe),
+                kwota: sumaOdsetek);
             // The report is built only when the factory is called. If no debtor is set, the
             // recipient address is null.
             await WysylkaMailHelper.WyslijRaportMailem(

@@ -5,7 +5,6 @@ using DevExpress.XtraReports.UI;
 using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using Desktop2.Common;
-using Desktop2.Models;
 using Desktop2.Common.ViewModel;
 using System;
 using System.Collections.Generic;
@@ -83,7 +82,7 @@ namespace Desktop2.ViewModels
             KopiujDoSchowkaCommand = _kopiujDoSchowkaCommand;
             UsunZaznaczoneCommand = _usunZaznaczoneCommand;
             PrzenumerujLpCommand = _przenumerujLpCommand;
-            Dok4KPiRCollectionViewModel = Dok4KPiRCollectionViewModel.Create();
+            Dok4KPiRCollectionViewModel = Dok4KPiRCollectionViewModel.Create(unitOfWorkFactory);
             UstawLata();
             OdswiezStatusMiesiaca();
         }
@@ -212,6 +211,17 @@ namespace Desktop2.ViewModels
             // reference, triggers the import.
             if (Dok4KPiRDialogService.ShowDialog(new List<UICommand> { okCommand, cancelCommand }, "Wstaw dokumenty", Dok4KPiRCollectionViewModel) == okCommand)
             {
+                WstawDokumenty(Dok4KPiRCollectionViewModel.SelectedEntities);
+            }
+        }
+
+        /// <summary>
+        /// Books the chosen documents, skipping those already in the book, with the purchase column
+        /// and net/gross choice of the document picker.
+        /// </summary>
+        internal void WstawDokumenty(IEnumerable<Dokument> wybrane)
+        {
+            {
                 var unitOfWork = CreateUnitOfWork();
                 var typKsiegowania = Dok4KPiRCollectionViewModel.TypKsiegowania;
                 var isVatExempt = Dok4KPiRCollectionViewModel.IsVatExempt;
@@ -227,7 +237,7 @@ namespace Desktop2.ViewModels
                 // max for 2024 is 12, so three 2024 invoices get 13, 14 and 15.
                 var maxLpByYear = new Dictionary<int, int>();
 
-                foreach (var dokument in Dok4KPiRCollectionViewModel.SelectedEntities)
+                foreach (var dokument in wybrane)
                 {
                     if (existingIds.Contains(dokument.DokumentID))
                     {
@@ -262,13 +272,13 @@ namespace Desktop2.ViewModels
                     entity.OpisZdarzenia = dokument.TypDokumentu.Name;
                     // Mode 1 is KupnoSprzedaz; any other value is PzpKzp. The same value picks the
                     // purchase column below.
-                    entity.TypKsiegowania = typKsiegowania == 1 ? TypKsiegowania.KupnoSprzedaz : TypKsiegowania.PzpKzp;
+                    entity.TypKsiegowania = typKsiegowania == 1 ? TypKsiegowania.Przychodu : TypKsiegowania.Koszta;
 
                     var kategoriaKpir = dokument.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum;
                     // An advance-correction invoice takes its category from its source document:
                     // the linked original, else the document of the first position that has an
                     // original position. With no usable source it is booked as a sale.
-                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaKorygujacaZaliczki)
+                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
                     {
                         var zrodlo = dokument.OryginalnyDokument;
                         if (zrodlo == null && dokument.PozycjeDokumentu != null)
@@ -279,26 +289,26 @@ namespace Desktop2.ViewModels
                                 .FirstOrDefault(d => d != null);
                         }
 
-                        kategoriaKpir = zrodlo?.TypDokumentu?.KategoriaDokumentow != null ? zrodlo.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum : KategorieDokumentowEnum.Sprzedazy;
-                        if (zrodlo?.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupuZaliczka)
+                        kategoriaKpir = zrodlo?.TypDokumentu?.KategoriaDokumentow != null ? zrodlo.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum : KategorieDokumentowEnum.DokumentySprzedazowe;
+                        if (zrodlo?.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup)
                         {
-                            kategoriaKpir = KategorieDokumentowEnum.Zakupu;
+                            kategoriaKpir = KategorieDokumentowEnum.DokumentyZakupowe;
                         }
                     }
 
                     // A purchase advance invoice is always booked as a purchase, whatever its
                     // document category says.
-                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FakturaZakupuZaliczka)
+                    if (dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVZakup)
                     {
-                        kategoriaKpir = KategorieDokumentowEnum.Zakupu;
+                        kategoriaKpir = KategorieDokumentowEnum.DokumentyZakupowe;
                     }
 
                     // Categories other than sale and purchase leave all amount columns unset.
-                    if (kategoriaKpir == KategorieDokumentowEnum.Sprzedazy)
+                    if (kategoriaKpir == KategorieDokumentowEnum.DokumentySprzedazowe)
                     {
                         entity.WartSprzedanychTowarow = kwota;
                     }
-                    else if (kategoriaKpir == KategorieDokumentowEnum.Zakupu)
+                    else if (kategoriaKpir == KategorieDokumentowEnum.DokumentyZakupowe)
                     {
                         if (typKsiegowania == 1)
                         {

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows;
 using DevExpress.Xpf.Core;
@@ -46,8 +49,8 @@ internal static class StoreIntegrationAdapterFactory
             // Enum values not listed here fall through to Unknown.
             switch (zrodlo.Value)
             {
-                case ZrodloDanychEnum.PrestaSklep:
-                case ZrodloDanychEnum.PrestShop_INT:
+                case ZrodloDanychEnum.PrestaShop:
+                case ZrodloDanychEnum.PretaShop:
                     return StorePlatformType.PrestaShop;
                 case ZrodloDanychEnum.WooCommerce:
                     return StorePlatformType.WooCommerce;

@@ -1548,6 +1548,30 @@ namespace Desktop2.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("C:\\DALNEMEX\\KSEF2027")]
+        public string KSeFKatalog {
+            get {
+                return ((string)(this["KSeFKatalog"]));
+            }
+            set {
+                this["KSeFKatalog"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://updates.example/pliki/ksef2027/")]
+        public string KSeFKlientUrl {
+            get {
+                return ((string)(this["KSeFKlientUrl"]));
+            }
+            set {
+                this["KSeFKlientUrl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string KSeFSyncOknoRozmiar {
             get {

@@ -24,9 +24,10 @@ namespace Desktop2.Integrations.KSeF
     /// </summary>
     public class KSeFClientService
     {
-        private const string KSeFBasePath = @"C:\DALNEMEX\KSEF2027";
-        private const string VersionUrl = "https://updates.example/pliki/ksef2027/version.json";
-        private const string ClientExeUrl = "https://updates.example/pliki/ksef2027/KSeF_Client.exe";
+        private static string KSeFBasePath => KSeFConfig.BasePath;
+        // Adres aktualizacji klienta z ustawienia KSeFKlientUrl.
+        private static string VersionUrl => Desktop2.Properties.Settings.Default.KSeFKlientUrl + "version.json";
+        private static string ClientExeUrl => Desktop2.Properties.Settings.Default.KSeFKlientUrl + "KSeF_Client.exe";
         private const string ClientMutexName = @"Global\KSeF_Client_2027_SingleInstance";
         private const double BusyLockStaleMinutes = 5.0; // jak dlugo uznajemy busy.lock za "stary" (proces padl)
 

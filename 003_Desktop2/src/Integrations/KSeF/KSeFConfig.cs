@@ -13,14 +13,15 @@ namespace Desktop2.Integrations.KSeF
     public static class KSeFConfig
     {
         /// <summary>
-        /// Base path used by KSeF_Client.exe for KSeF 2.0.
+        /// Base path used by KSeF_Client.exe for KSeF 2.0 (setting KSeFKatalog, default
+        /// C:\DALNEMEX\KSEF2027).
         /// </summary>
-        public const string BasePath = @"C:\DALNEMEX\KSEF2027";
+        public static string BasePath => Desktop2.Properties.Settings.Default.KSeFKatalog;
 
         /// <summary>
         /// INI file with KSeF client settings.
         /// </summary>
-        public const string ConfigIniPath = @"C:\DALNEMEX\KSEF2027\ksef_config.ini";
+        public static string ConfigIniPath => Path.Combine(BasePath, "ksef_config.ini");
 
         private const string RegistryRoot = @"Software\VB and VBA Program Settings\DALNEMEX_KSEF2027";
 
@@ -51,6 +52,7 @@ namespace Desktop2.Integrations.KSeF
         /// </summary>
         public static bool IsKSeFModeEnabled()
         {
+            if (!OperatingSystem.IsWindows()) return ReadIni("Konfiguracja", "TrybKSeF", "0") == "1";
             try
             {
                 using var key = Registry.CurrentUser.OpenSubKey(RegistryRoot + @"\Konfiguracja");
@@ -67,6 +69,7 @@ namespace Desktop2.Integrations.KSeF
         /// </summary>
         public static bool CzyWyciszKomunikaty()
         {
+            if (!OperatingSystem.IsWindows()) return ReadIni("Konfiguracja", "WyciszKomunikaty", "1") == "1";
             try
             {
                 using var key = Registry.CurrentUser.OpenSubKey(RegistryRoot + @"\Konfiguracja");
@@ -90,6 +93,7 @@ namespace Desktop2.Integrations.KSeF
 
         private static string ReadFiltrowanie(string name, string defaultValue)
         {
+            if (!OperatingSystem.IsWindows()) return ReadIni("Filtrowanie", name, defaultValue);
             try
             {
                 using var key = Registry.CurrentUser.OpenSubKey(RegistryRoot + @"\Filtrowanie");
@@ -119,6 +123,7 @@ namespace Desktop2.Integrations.KSeF
         {
             try
             {
+                if (!OperatingSystem.IsWindows()) return IniBezWindows.Czytaj(ConfigIniPath, section, key, defaultValue);
                 var sb = new StringBuilder(512);
                 GetPrivateProfileString(section, key, defaultValue, sb, sb.Capacity, ConfigIniPath);
                 return sb.ToString();
@@ -197,6 +202,7 @@ namespace Desktop2.Integrations.KSeF
             try
             {
                 var section = profiles ? GetConfigSection(nip) : "KSeF";
+                if (!OperatingSystem.IsWindows()) { IniBezWindows.Zapisz(ConfigIniPath, section, "LastHwmDate_Subject2", ""); return; }
                 WritePrivateProfileString(section, "LastHwmDate_Subject2", "", ConfigIniPath);
             }
             catch
@@ -223,6 +229,56 @@ namespace Desktop2.Integrations.KSeF
             if (content.IndexOf('\n') >= 0)
                 content = content.Replace("\r\n", "\n").Replace("\n", "\r\n");
             File.WriteAllText(path, content, SignalEncoding);
+        }
+
+        /// <summary>
+        /// Odczyt i zapis pliku INI tam, gdzie nie ma kernel32 ani rejestru (poza Windows):
+        /// klucze rejestru klienta (Konfiguracja, Filtrowanie) są wtedy sekcjami ksef_config.ini.
+        /// </summary>
+        private static class IniBezWindows
+        {
+            public static string Czytaj(string plik, string sekcja, string klucz, string domyslna)
+            {
+                if (!File.Exists(plik)) return domyslna;
+                string biezaca = null;
+                foreach (var linia in File.ReadAllLines(plik, SignalEncoding))
+                {
+                    var l = linia.Trim();
+                    if (l.StartsWith("[") && l.EndsWith("]")) { biezaca = l.Substring(1, l.Length - 2); continue; }
+                    int rowna = l.IndexOf('=');
+                    if (rowna > 0 && string.Equals(biezaca, sekcja, StringComparison.OrdinalIgnoreCase)
+                        && string.Equals(l.Substring(0, rowna).Trim(), klucz, StringComparison.OrdinalIgnoreCase))
+                        return l.Substring(rowna + 1).Trim();
+                }
+                return domyslna;
+            }
+
+            public static void Zapisz(string plik, string sekcja, string klucz, string wartosc)
+            {
+                var linie = File.Exists(plik) ? new System.Collections.Generic.List<string>(File.ReadAllLines(plik, SignalEncoding)) : new System.Collections.Generic.List<string>();
+                int poczatek = linie.FindIndex(l => string.Equals(l.Trim(), "[" + sekcja + "]", StringComparison.OrdinalIgnoreCase));
+                if (poczatek < 0)
+                {
+                    linie.Add("[" + sekcja + "]");
+                    linie.Add(klucz + "=" + wartosc);
+                }
+                else
+                {
+                    int i = poczatek + 1;
+                    for (; i < linie.Count && !linie[i].TrimStart().StartsWith("["); i++)
+                    {
+                        int rowna = linie[i].IndexOf('=');
+                        if (rowna > 0 && string.Equals(linie[i].Substring(0, rowna).Trim(), klucz, StringComparison.OrdinalIgnoreCase))
+                        {
+                            linie[i] = klucz + "=" + wartosc;
+                            i = -1;
+                            break;
+                        }
+                    }
+                    if (i >= 0) linie.Insert(i, klucz + "=" + wartosc);
+                }
+                File.WriteAllLines(plik, linie, SignalEncoding);
+            }
         }
     }
 }

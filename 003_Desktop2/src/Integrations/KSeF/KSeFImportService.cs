@@ -1,3 +1,4 @@
+using DevExpress.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -33,11 +33,11 @@ namespace Desktop2.Integrations.KSeF
             {
                 lock (_lock)
                 {
-                    if (!Directory.Exists("C:\\DALNEMEX\\KSEF2027"))
-                        Directory.CreateDirectory("C:\\DALNEMEX\\KSEF2027");
+                    if (!Directory.Exists(KSeFConfig.BasePath))
+                        Directory.CreateDirectory(KSeFConfig.BasePath);
                     // Lines end in CRLF. Any exception here is swallowed, so a failed log write
                     // never reaches the caller.
-                    File.AppendAllText(Path.Combine("C:\\DALNEMEX\\KSEF2027", fileName), line + "\r\n", KSeFConfig.SignalEncoding);
+                    File.AppendAllText(Path.Combine(KSeFConfig.BasePath, fileName), line + "\r\n", KSeFConfig.SignalEncoding);
                 }
             }
             catch

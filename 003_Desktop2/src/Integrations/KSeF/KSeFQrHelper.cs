@@ -20,7 +20,7 @@ namespace Desktop2.Integrations.KSeF
             // Nazwa pliku QR: numer KSeF z /, \ i : zastapionymi przez _
             string safeName = numerKSeF.Trim().Replace("/", "_").Replace("\\", "_").Replace(":", "_");
 
-            string basePath = "C:\\DALNEMEX\\KSEF2027";
+            string basePath = KSeFConfig.BasePath;
             // Example: " A/B:C " gives qrcodes\A_B_C.jpg. Only the exact name is checked, with no
             // wildcard search.
             string sciezka = Path.Combine(basePath, "qrcodes", safeName + ".jpg");
@@ -43,8 +43,8 @@ namespace Desktop2.Integrations.KSeF
 
             // Global info is tried before global archive. With several matching files, the one
             // returned depends on directory listing order.
-            string found = FindFirst(Path.Combine("C:\\DALNEMEX\\KSEF2027", "out", "info"), searchPattern)
-                ?? FindFirst(Path.Combine("C:\\DALNEMEX\\KSEF2027", "out", "archive"), searchPattern);
+            string found = FindFirst(Path.Combine(KSeFConfig.BasePath, "out", "info"), searchPattern)
+                ?? FindFirst(Path.Combine(KSeFConfig.BasePath, "out", "archive"), searchPattern);
 
             if (found == null)
             {

@@ -41,7 +41,7 @@ namespace Desktop2.Integrations.KSeF
 
                 // Both the per-company and the global sync state files are removed.
                 TryDelete(Path.Combine(inFolder, "ksef_sync.dat"));
-                TryDelete(Path.Combine("C:\\DALNEMEX\\KSEF2027", "ksef_sync.dat"));
+                TryDelete(Path.Combine(KSeFConfig.BasePath, "ksef_sync.dat"));
                 KSeFConfig.ClearHwmCursor(effectiveNip, !string.IsNullOrEmpty(effectiveNip));
 
                 // The marker is written last, so a failure earlier leaves the old value and the

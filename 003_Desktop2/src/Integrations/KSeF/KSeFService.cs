@@ -39,7 +39,7 @@ namespace Desktop2.Integrations.KSeF
 
         public string Environment => KSeFConfig.GetEnvironment();
 
-        public string BasePath => "C:\\DALNEMEX\\KSEF2027";
+        public string BasePath => KSeFConfig.BasePath;
 
         /// <summary>
         /// NIP firmy z bazy, pamietany przez 60 sekund.

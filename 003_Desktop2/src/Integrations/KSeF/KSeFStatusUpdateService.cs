@@ -472,7 +472,7 @@ namespace Desktop2.Integrations.KSeF
         {
             // The old list is removed first, so with no DELETED rows no file remains. Rows are
             // written oldest update first.
-            string signalFile = Path.Combine(Path.Combine(@"C:\DALNEMEX\KSEF2027", "signal"), "deleted_list.txt");
+            string signalFile = Path.Combine(Path.Combine(KSeFConfig.BasePath, "signal"), "deleted_list.txt");
             try { if (File.Exists(signalFile)) File.Delete(signalFile); } catch { }
 
             List<KSeFInvoice> deleted;
@@ -504,7 +504,7 @@ namespace Desktop2.Integrations.KSeF
         /// </summary>
         public static void ExportDeletedToSignal(IEnumerable<string> ksefNumbers)
         {
-            string signalFile = Path.Combine(Path.Combine(@"C:\DALNEMEX\KSEF2027", "signal"), "deleted_list.txt");
+            string signalFile = Path.Combine(Path.Combine(KSeFConfig.BasePath, "signal"), "deleted_list.txt");
             try { if (File.Exists(signalFile)) File.Delete(signalFile); } catch { }
             // A null sequence is treated as empty. The old file is still deleted.
             var lines = ksefNumbers?

@@ -169,7 +169,7 @@ namespace Desktop2.Integrations.KSeF
             string qrRegenFileName = null;
             // The QR regeneration list is passed by file name only when it exists in the fixed
             // signal folder. Otherwise the command carries no QR_REGEN_FILE.
-            string signalFile = Path.Combine("C:\\DALNEMEX\\KSEF2027", "signal", "qr_regen_list.txt");
+            string signalFile = Path.Combine(KSeFConfig.BasePath, "signal", "qr_regen_list.txt");
             if (File.Exists(signalFile)) qrRegenFileName = "qr_regen_list.txt";
             _client.WriteSyncCommand(_nip, qrRegenFileName);
             KSeFLog.Sync("SYNC: ksef.cmd zapisany | wyeksportowano=" + result.Exported + (qrRegenFileName != null ? " | QR_REGEN_FILE=" + qrRegenFileName : ""));

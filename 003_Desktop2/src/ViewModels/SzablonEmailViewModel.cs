@@ -4,7 +4,6 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm.DataAnnotations;
 using FakturaData;
-using Desktop2.Controls;
 using Desktop2.Properties;
 using Desktop2.Common.ViewModel;
 using Desktop2.FakturaDBContextDataModel;

@@ -1,5 +1,4 @@
 using FakturaData;
-using Desktop2.ViewModels.SettingsPanel;
 using Desktop2.Views.Common;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;

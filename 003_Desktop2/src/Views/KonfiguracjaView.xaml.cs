@@ -1,3 +1,4 @@
+using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Accordion;
 using DevExpress.Xpf.Ribbon;

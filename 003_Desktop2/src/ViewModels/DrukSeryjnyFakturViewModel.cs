@@ -426,7 +426,7 @@ namespace Desktop2.ViewModels
 
             if (firma == null)
             {
-                firma = unitOfWork.Kotrahenci.Create(add: true);
+                firma = unitOfWork.Kotrahenci.Create(true);
                 firma.Name = poz.NazwaFirmy ?? "";
                 firma.Adress = poz.Adres ?? "";
                 string kodMiasto = (poz.KodMiejscowosc ?? "").Trim();

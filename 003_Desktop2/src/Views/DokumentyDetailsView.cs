@@ -3,7 +3,6 @@ using DevExpress.Xpf.Grid;
 using FakturaData;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using Desktop2.Repositories;
 using DevExpress.Xpf.Core;
 
 

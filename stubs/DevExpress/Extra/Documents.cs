@@ -11,3 +11,18 @@ namespace DevExpress.Mvvm {
         }
     }
 }
+
+namespace DevExpress.XtraReports.UI {
+    /// <summary>
+    /// The end-user report designer opened on one report. The stand-in has no designer window:
+    /// showing it leaves the report as it was.
+    /// </summary>
+    public class ReportDesignTool : System.IDisposable {
+        public ReportDesignTool(XtraReport report) {
+            Report = report;
+        }
+        public XtraReport Report { get; }
+        public void ShowRibbonDesignerDialog() { }
+        public void Dispose() { }
+    }
+}

@@ -103,7 +103,7 @@ namespace Desktop2.Views.Printing
 
             // Refresh only when the designer reports a change and style 8 is still shown.
             if (CustomTemplateDesigner.Edytuj(this) && AktualnyStyl() == 8)
-                podglad.Odswiez(zachowajPozycje: false);
+                podglad.Odswiez(zapiszStyl: false);
         }
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)

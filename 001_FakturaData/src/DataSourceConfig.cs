@@ -1,5 +1,6 @@
 using System;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 
 namespace FakturaData
 {
@@ -58,6 +59,10 @@ namespace FakturaData
                     opcje.UseSqlite(string.IsNullOrEmpty(connectionString) ? ConnectionStringProvider.Get() : connectionString);
                     break;
             }
+            // Desktop2's repositories create entities with CreateProxy and read navigations lazily;
+            // a navigation not loaded before its context is disposed reads as null.
+            opcje.UseLazyLoadingProxies()
+                .ConfigureWarnings(w => w.Ignore(CoreEventId.LazyLoadOnDisposedContextWarning));
         }
 
         /// <summary>

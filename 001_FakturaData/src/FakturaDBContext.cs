@@ -169,6 +169,9 @@ namespace FakturaData
                 var encja = (System.ComponentModel.IDataErrorInfo)wpis.Entity;
                 if (encja.Error == null)
                     continue;
+                // Klucz obcy ustawiony przez nawigację do nowej encji ma do zapisu wartość tymczasową.
+                if (wpis.Properties.Any(p => p.IsTemporary && encja[p.Metadata.Name] != null))
+                    continue;
                 bledy.AddRange(wpis.Properties.Select(p => encja[p.Metadata.Name]).Where(b => b != null));
                 if (bledy.Count == 0)
                     bledy.Add(encja.Error);

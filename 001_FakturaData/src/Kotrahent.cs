@@ -9,6 +9,7 @@ namespace FakturaData
         public Kotrahent()
         {
             Dokumenty = new HashSet<Dokument>();
+            PoziomCenowyID = 1; // nowy kontrahent dostaje poziom cen A (pierwszy z poziomów)
         }
 
         public int KotrahentID { get; set; }

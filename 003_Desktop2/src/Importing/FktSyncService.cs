@@ -81,7 +81,7 @@ namespace Desktop2.Importing
                 if (plikiFkt.Length == 0 && doUsuniecia.Count == 0) return 0;
 
                 splash = plikiFkt.Length >= ProgSplashOd || doUsuniecia.Count >= ProgSplashOd;
-                if (splash) DXSplashScreen.Show<ProgressSplash>();
+                if (splash) PokazEkranPostepu();
 
                 if (doUsuniecia.Count > 0)
                 {
@@ -127,6 +127,9 @@ namespace Desktop2.Importing
                 if (splash) { try { DXSplashScreen.Close(); } catch { } }
             }
         }
+
+        // Osobna metoda: typ okna postepu jest potrzebny dopiero, gdy ekran sie pokazuje.
+        private static void PokazEkranPostepu() => DXSplashScreen.Show<ProgressSplash>();
 
         /// <summary>
         /// ZAPISZ dokumentu w trybie FKT: jesli plik juz powiazany (SciezkaPlikuFkt) - nadpisuje go;

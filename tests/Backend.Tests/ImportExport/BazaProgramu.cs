@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using Backend.Tests.FakturaDataTests;
+using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
+using Microsoft.EntityFrameworkCore;
 
 namespace Backend.Tests.ImportExport
 {
@@ -31,7 +33,27 @@ namespace Backend.Tests.ImportExport
             FakturaDBContext.EnsureProfileUprawnien(ctx);
         }
 
-        public IFakturaDBContextUnitOfWork JednostkaPracy() => UnitOfWorkSource.GetUnitOfWorkFactory().CreateUnitOfWork();
+        /// <summary>
+        /// Jednostka pracy programu nad tą bazą, z leniwie ładowanymi nawigacjami (repozytoria tworzą
+        /// encje jako proxy, a importery czytają nawigacje bez Include).
+        /// </summary>
+        public IFakturaDBContextUnitOfWork JednostkaPracy() => new FakturaDBContextUnitOfWork(() =>
+        {
+            var opcje = new DbContextOptionsBuilder<FakturaDBContext>();
+            DataSourceConfig.ConfigureProvider(opcje, DatabaseProvider.Sqlite, ConnectionStringProvider.Get(), null);
+            opcje.UseLazyLoadingProxies();
+            return new FakturaDBContext(opcje.Options);
+        });
+
+        /// <summary>Fabryka jednostek pracy dla modeli widoku tworzonych przez ViewModelSource.</summary>
+        public IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> Fabryka() => new FabrykaBazy(this);
+
+        private sealed class FabrykaBazy : IUnitOfWorkFactory<IFakturaDBContextUnitOfWork>
+        {
+            private readonly BazaProgramu baza;
+            public FabrykaBazy(BazaProgramu baza) { this.baza = baza; }
+            public IFakturaDBContextUnitOfWork CreateUnitOfWork() => baza.JednostkaPracy();
+        }
 
         /// <summary>Podatnik (dane firmy) - wymagany przez dokumenty.</summary>
         public Podatnik DodajPodatnika(FakturaDBContext ctx)

@@ -4,7 +4,6 @@ using Backend.Tests.FakturaDataTests;
 using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
-using Microsoft.EntityFrameworkCore;
 
 namespace Backend.Tests.ImportExport
 {
@@ -33,27 +32,11 @@ namespace Backend.Tests.ImportExport
             FakturaDBContext.EnsureProfileUprawnien(ctx);
         }
 
-        /// <summary>
-        /// Jednostka pracy programu nad tą bazą, z leniwie ładowanymi nawigacjami (repozytoria tworzą
-        /// encje jako proxy, a importery czytają nawigacje bez Include).
-        /// </summary>
-        public IFakturaDBContextUnitOfWork JednostkaPracy() => new FakturaDBContextUnitOfWork(() =>
-        {
-            var opcje = new DbContextOptionsBuilder<FakturaDBContext>();
-            DataSourceConfig.ConfigureProvider(opcje, DatabaseProvider.Sqlite, ConnectionStringProvider.Get(), null);
-            opcje.UseLazyLoadingProxies();
-            return new FakturaDBContext(opcje.Options);
-        });
+        /// <summary>Jednostka pracy programu (UnitOfWorkSource) nad tą bazą.</summary>
+        public IFakturaDBContextUnitOfWork JednostkaPracy() => UnitOfWorkSource.GetUnitOfWorkFactory().CreateUnitOfWork();
 
-        /// <summary>Fabryka jednostek pracy dla modeli widoku tworzonych przez ViewModelSource.</summary>
-        public IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> Fabryka() => new FabrykaBazy(this);
-
-        private sealed class FabrykaBazy : IUnitOfWorkFactory<IFakturaDBContextUnitOfWork>
-        {
-            private readonly BazaProgramu baza;
-            public FabrykaBazy(BazaProgramu baza) { this.baza = baza; }
-            public IFakturaDBContextUnitOfWork CreateUnitOfWork() => baza.JednostkaPracy();
-        }
+        /// <summary>Fabryka jednostek pracy programu, jaką dostają modele widoku.</summary>
+        public IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> Fabryka() => UnitOfWorkSource.GetUnitOfWorkFactory();
 
         /// <summary>Podatnik (dane firmy) - wymagany przez dokumenty.</summary>
         public Podatnik DodajPodatnika(FakturaDBContext ctx)

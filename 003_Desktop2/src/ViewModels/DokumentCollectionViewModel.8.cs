@@ -312,7 +312,7 @@ namespace Desktop2.ViewModels
         {
             // The folder sync runs first and synchronously, so the export below reads data after
             // it completes.
-            FktSyncService.SyncFolderIfFktMode(CreateUnitOfWork(), synchronous: true);
+            FktSyncService.SyncFolderIfFktMode(CreateUnitOfWork(), wymus: true);
             HashSet<int> ksefSelectedIds = null;
             if (KSeFSelectedOnly)
             {

@@ -89,6 +89,101 @@ namespace Desktop2.ViewModels
         }
 
         /// <summary>
+        /// Dane firmy (podatnika) z tabeli podatnika w Faktury.mdb: uzupełnia pierwszego
+        /// podatnika albo go tworzy. Kolumny jak w tabeli kontrahentów.
+        /// </summary>
+        public void ImportDanePodatnika(string sciezka)
+        {
+            DataTable tabela = GetDataFromMDBTable(sciezka, "podatnik");
+            if (tabela.Rows.Count == 0)
+                tabela = GetDataFromMDBTable(sciezka, "firma");
+            if (tabela.Rows.Count == 0)
+                return;
+            DataRow wiersz = tabela.Rows[0];
+            string nazwa = GetStringData(wiersz, "nazwa").Trim();
+            if (nazwa.Length == 0)
+                return;
+            IFakturaDBContextUnitOfWork uow = CreateUnitOfWork();
+            Podatnik podatnik = uow.Podatnicy.FirstOrDefault();
+            if (podatnik == null)
+            {
+                podatnik = uow.Podatnicy.Create();
+                uow.Podatnicy.Add(podatnik);
+            }
+            podatnik.Name = nazwa;
+            podatnik.Adress = GetStringData(wiersz, "adres");
+            podatnik.Code = GetStringData(wiersz, "kod");
+            podatnik.City = GetStringData(wiersz, "miesc");
+            podatnik.NIP = GetStringData(wiersz, "nip");
+            podatnik.Regon = GetStringData(wiersz, "regon");
+            podatnik.Phone = GetStringData(wiersz, "tel");
+            podatnik.Email = GetStringData(wiersz, "email");
+            if (string.IsNullOrWhiteSpace(podatnik.MiejscowoscWystawiania))
+                podatnik.MiejscowoscWystawiania = podatnik.City;
+            uow.SaveChanges();
+        }
+
+        /// <summary>
+        /// Dokumenty magazynowe WZ i PZ z tabeli faktur w Faktury.mdb (rodzaj WZ/PZ), z pozycjami
+        /// z tabeli towarów. Dokument o numerze i typie już istniejącym jest pomijany. Zwraca
+        /// liczbę zaimportowanych dokumentów.
+        /// </summary>
+        public int ImportWzPzFromFakturyFile(string sciezka)
+        {
+            DataTable faktury = GetDataFromMDBTable(sciezka, "faktury");
+            DataTable kontrahenci = GetDataFromMDBTable(sciezka, "kontrahenci");
+            DataTable towary = GetDataFromMDBTable(sciezka, "towary");
+            IFakturaDBContextUnitOfWork uow = CreateUnitOfWork();
+            Podatnik podatnik = uow.Podatnicy.FirstOrDefault();
+            Magazyn magazyn = uow.Magazyny.FirstOrDefault();
+            int zaimportowane = 0;
+            foreach (DataRow wiersz in faktury.Rows)
+            {
+                TypyDokumentowEnum? typ = LegacyTypDokumentu.Rozpoznaj(GetStringData(wiersz, "rodzaj").Trim());
+                string numer = GetStringData(wiersz, "numer").Trim();
+                if ((typ != TypyDokumentowEnum.WZ && typ != TypyDokumentowEnum.PZ) || numer.Length == 0)
+                    continue;
+                int typId = GetTypDokumentuIdByEnum(typ.Value);
+                if (typId <= 0 || uow.DokumentyMag.Any(x => x.TypDokumentuID == typId && x.NumerDokumentu == numer))
+                    continue;
+
+                DokumentMag dok = uow.DokumentyMag.Create(true);
+                dok.NumerDokumentu = numer;
+                dok.TypDokumentuID = typId;
+                dok.DataWystawienia = GetDateData(wiersz, "data_wyst") ?? DateTime.Now;
+                dok.MiejsceWystawienia = GetStringData(wiersz, "miejsce");
+                if (podatnik != null)
+                    dok.PodatnikID = podatnik.PodatnikID;
+                if (magazyn != null)
+                {
+                    if (typ == TypyDokumentowEnum.WZ)
+                        dok.MagazynZrodlowyID = magazyn.MagazynID;
+                    else
+                        dok.MagazynDocelowyID = magazyn.MagazynID;
+                }
+                int index = GetIntData(wiersz, "poz_id");
+                if (index < 0)
+                    index = GetIntData(wiersz, "id");
+                dok.Kotrahent = GetKotrahent(index, uow, 1, kontrahenci);
+                foreach (PozycjaDokumentu p in CreatePozycje(index, uow, towary, GetsposobLiczenia(GetIntData(wiersz, "sposob_liczenia"))))
+                {
+                    PozycjaDokumentuMag pm = uow.PozycjeDokumentuMag.Create(true);
+                    pm.Towar = p.Towar;
+                    pm.Ilosc = p.Ilosc;
+                    pm.JM = p.JednostkaMiary?.Name;
+                    pm.StawkaVATNazwa = p.StawkaVAT?.Name;
+                    pm.StawkaVATWartosc = p.StawkaVAT?.Wartosc ?? 0;
+                    pm.CenaNettoA = p.CenaNetto;
+                    dok.PozycjeDokumentuMag.Add(pm);
+                    uow.PozycjeDokumentu.Detach(p);
+                }
+                zaimportowane++;
+            }
+            uow.SaveChanges();
+            return zaimportowane;
+        }
+
+        /// <summary>
         /// Klucze importu (BuildDokumentImportKey) wszystkich dokumentów w bazie.
         /// </summary>
         private static HashSet<string> BuildExistingDokumentKeys(IFakturaDBContextUnitOfWork uow)

@@ -89,7 +89,7 @@ namespace Desktop2.ViewModels
             PrzywrocZaznaczenieZSettings();
 
             // Automatyczna synchronizacja folderu FKT z poziomu listy dokumentów
-            try { FktSyncService.SyncFolderIfFktMode(CreateUnitOfWork(), silent: false); }
+            try { FktSyncService.SyncFolderIfFktMode(CreateUnitOfWork()); }
             catch { /* ignorujemy */ }
         }
 

@@ -634,7 +634,7 @@ namespace Desktop2.ViewModels
 
             if (result)
             {
-                Update();
+                UpdateTitle();
             }
             return result;
         }

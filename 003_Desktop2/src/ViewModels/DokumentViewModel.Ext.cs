@@ -431,7 +431,7 @@ namespace Desktop2.ViewModels
                 ApplyCommercialInvoiceLanguage(Entity.TypDokumentu.TypyDokumentowEnum);
                 ApplyDokumentTypeViewState(Entity.TypDokumentu, IsNew());
                 RefreshDokumentNaglowek();
-                Update();
+                UpdateTitle();
                 RefreshBankAccountState();
                 this.RaisePropertyChanged(x => x.Entity);
             }
@@ -471,7 +471,7 @@ namespace Desktop2.ViewModels
             Entity.NumerRoku = numerRoku;
 
             CurrentNumber = numerAsInt;
-            Update();
+            UpdateTitle();
             this.RaisePropertyChanged(x => x.Entity);
         }
 

@@ -45,6 +45,10 @@ namespace FakturaData
                     ctx.PoziomyCenowe.Add(new PoziomCenowy { Name = poziom });
             if (!ctx.Magazyny.Any())
                 ctx.Magazyny.Add(new Magazyn { Name = "Magazyn główny" });
+            // Rodzaje przelewów (zwykły, do US, do ZUS): nowy przelew dostaje rodzaj wg RodzajPrzelewuEnum.
+            if (!ctx.RodzajePrzelewow.Any())
+                foreach (RodzajPrzelewuEnum rodzaj in System.Enum.GetValues(typeof(RodzajPrzelewuEnum)))
+                    ctx.RodzajePrzelewow.Add(new RodzajPrzelewu { Name = rodzaj.ToString(), RodzajPrzelewuEnum = rodzaj });
             ctx.SaveChanges();
             FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
         }

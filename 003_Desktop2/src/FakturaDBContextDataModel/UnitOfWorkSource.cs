@@ -1,6 +1,7 @@
 using Desktop2.Common.DataModel;
 using FakturaData;
 using DevExpress.Mvvm;
+using Microsoft.EntityFrameworkCore;
 
 namespace Desktop2.FakturaDBContextDataModel {
     public static class UnitOfWorkSource {
@@ -23,8 +24,9 @@ namespace Desktop2.FakturaDBContextDataModel {
 
             IFakturaDBContextUnitOfWork IUnitOfWorkFactory<IFakturaDBContextUnitOfWork>.CreateUnitOfWork() {
                 // Each call builds a new unit of work and hands it a delegate rather than a
-                // context, so the database context is created by the unit of work, not here.
-                return new FakturaDBContextUnitOfWork(() => new FakturaDBContext());
+                // context, so the database context is created by the unit of work, not here. The
+                // context loads navigation properties lazily (the repositories create proxies).
+                return new FakturaDBContextUnitOfWork(() => new FakturaDBContext(new DbContextOptionsBuilder<FakturaDBContext>().UseLazyLoadingProxies().Options));
             }
         }
 

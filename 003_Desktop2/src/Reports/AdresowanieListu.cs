@@ -1,5 +1,6 @@
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -46,7 +47,7 @@ namespace Desktop2.Reports
             BeforePrint += (s, e) =>
             {
                 wiersz = 0;
-                var czcionka = new Font("Tahoma", Rozmiar > 0 ? Rozmiar : 10);
+                var czcionka = new DXFont("Tahoma", Rozmiar > 0 ? Rozmiar : 10);
                 foreach (XRControl linia in adres.Controls)
                     linia.Font = czcionka;
                 adres.LocationFloat = new PointFloat(PozycjaX * 10, PozycjaY * 10);

@@ -1,5 +1,6 @@
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -39,7 +40,7 @@ namespace Desktop2.Reports
                 detal.Controls.Add(new XRLabel
                 {
                     Text = wiersze[i],
-                    Font = new Font("Arial", i == 0 ? 12 : 9, i == 0 ? FontStyle.Bold : FontStyle.Regular),
+                    Font = new DXFont("Arial", i == 0 ? 12 : 9, i == 0 ? FontStyle.Bold : FontStyle.Regular),
                     LocationFloat = new PointFloat(0, i * 28),
                     SizeF = new SizeF(780, 26)
                 });
@@ -67,7 +68,7 @@ namespace Desktop2.Reports
             var tabela = new XRTable
             {
                 SizeF = new SizeF(780, 25),
-                Font = new Font("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
+                Font = new DXFont("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
                 Borders = BorderSide.All
             };
             tabela.Rows.Add(new XRTableRow());

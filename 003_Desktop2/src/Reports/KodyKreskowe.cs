@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -57,10 +58,10 @@ namespace Desktop2.Reports
             detal.Controls.Add(nowaStrona);
 
             etykieta = new XRPanel { CanGrow = false, Borders = BorderSide.None };
-            nazwa = new XRLabel { Text = "[Name]", Font = new Font("Arial", 8), LocationFloat = new PointFloat(0, 0) };
+            nazwa = new XRLabel { Text = "[Name]", Font = new DXFont("Arial", 8), LocationFloat = new PointFloat(0, 0) };
             kod = new XRBarCode { Symbology = new EAN13Generator(), ShowText = true, AutoModule = true };
             kod.ExpressionBindings.Add(new ExpressionBinding("BeforePrint", "Text", "[KodEAN]"));
-            cena = new XRLabel { Text = "[CenaBruttoA!0.00] zł", Font = new Font("Arial", 8, FontStyle.Bold) };
+            cena = new XRLabel { Text = "[CenaBruttoA!0.00] zł", Font = new DXFont("Arial", 8, FontStyle.Bold) };
             etykieta.Controls.AddRange(new XRControl[] { nazwa, kod, cena });
             detal.Controls.Add(etykieta);
 

@@ -1,5 +1,6 @@
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -30,7 +31,7 @@ namespace Desktop2.Reports
             var detal = new DetailBand { HeightF = 25F };
             Bands.AddRange(new Band[] { naglowek, detal });
 
-            naglowek.Controls.Add(new XRLabel { Text = "[TytulRaportu]", Font = new Font("Arial", 14, FontStyle.Bold), LocationFloat = new PointFloat(0, 0), SizeF = new SizeF(1070, 35) });
+            naglowek.Controls.Add(new XRLabel { Text = "[TytulRaportu]", Font = new DXFont("Arial", 14, FontStyle.Bold), LocationFloat = new PointFloat(0, 0), SizeF = new SizeF(1070, 35) });
             var tNaglowek = Tabela(40, true);
             var tDetal = Tabela(0, false);
             for (int i = 0; i < Pola.Length; i++)
@@ -50,7 +51,7 @@ namespace Desktop2.Reports
             {
                 LocationFloat = new PointFloat(0, y),
                 SizeF = new SizeF(1070, 25),
-                Font = new Font("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
+                Font = new DXFont("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
                 Borders = BorderSide.All
             };
             tabela.Rows.Add(new XRTableRow());

@@ -1,5 +1,6 @@
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -51,7 +52,7 @@ namespace Desktop2.Reports
                 detal.Controls.Add(new XRLabel
                 {
                     Text = "POLECENIE PRZELEWU / WPŁATA — ZUS (" + odcinki[o] + ")",
-                    Font = new Font("Arial", 9, FontStyle.Bold),
+                    Font = new DXFont("Arial", 9, FontStyle.Bold),
                     LocationFloat = new PointFloat(0, y),
                     SizeF = new SizeF(1900, 60)
                 });
@@ -60,7 +61,7 @@ namespace Desktop2.Reports
                     detal.Controls.Add(new XRLabel
                     {
                         Text = Pola[i, 0] + ": " + Pola[i, 1],
-                        Font = new Font("Arial", 8),
+                        Font = new DXFont("Arial", 8),
                         Borders = BorderSide.Bottom,
                         LocationFloat = new PointFloat(0, y + 80 + i * 85),
                         SizeF = new SizeF(1900, 75)

@@ -1,5 +1,6 @@
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -36,9 +37,9 @@ namespace Desktop2.Reports
             var stopka = new ReportFooterBand { HeightF = 60F };
             Bands.AddRange(new Band[] { naglowek, detal, stopka });
 
-            naglowek.Controls.Add(new XRLabel { Text = "RAPORT KASOWY", Font = new Font("Arial", 14, FontStyle.Bold), LocationFloat = new PointFloat(0, 0), SizeF = new SizeF(727, 35) });
-            podtytul = new XRLabel { Font = new Font("Arial", 10), LocationFloat = new PointFloat(0, 40), SizeF = new SizeF(727, 25) };
-            saldoPoprzednie = new XRLabel { Font = new Font("Arial", 9), LocationFloat = new PointFloat(0, 70), SizeF = new SizeF(727, 25) };
+            naglowek.Controls.Add(new XRLabel { Text = "RAPORT KASOWY", Font = new DXFont("Arial", 14, FontStyle.Bold), LocationFloat = new PointFloat(0, 0), SizeF = new SizeF(727, 35) });
+            podtytul = new XRLabel { Font = new DXFont("Arial", 10), LocationFloat = new PointFloat(0, 40), SizeF = new SizeF(727, 25) };
+            saldoPoprzednie = new XRLabel { Font = new DXFont("Arial", 9), LocationFloat = new PointFloat(0, 70), SizeF = new SizeF(727, 25) };
             naglowek.Controls.Add(podtytul);
             naglowek.Controls.Add(saldoPoprzednie);
             naglowek.Controls.Add(Tabela(110, true, "Data", "Numer", "Tytułem", "Przychód", "Rozchód"));
@@ -54,7 +55,7 @@ namespace Desktop2.Reports
                 w.Cells[i].Summary = new XRSummary { Running = SummaryRunning.Report, FormatString = "{0:0.00}" };
             }
             stopka.Controls.Add(sumy);
-            aktualneSaldo = new XRLabel { Font = new Font("Arial", 9, FontStyle.Bold), LocationFloat = new PointFloat(0, 30), SizeF = new SizeF(727, 25) };
+            aktualneSaldo = new XRLabel { Font = new DXFont("Arial", 9, FontStyle.Bold), LocationFloat = new PointFloat(0, 30), SizeF = new SizeF(727, 25) };
             stopka.Controls.Add(aktualneSaldo);
 
             BeforePrint += (s, e) =>
@@ -71,7 +72,7 @@ namespace Desktop2.Reports
             {
                 LocationFloat = new PointFloat(0, y),
                 SizeF = new SizeF(727, 25),
-                Font = new Font("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
+                Font = new DXFont("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
                 Borders = BorderSide.All
             };
             var wiersz = new XRTableRow();

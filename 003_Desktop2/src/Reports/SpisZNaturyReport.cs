@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.Drawing;
 using DevExpress.Drawing.Printing;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
@@ -59,12 +60,12 @@ namespace Desktop2.Reports
             var stopka = new ReportFooterBand { HeightF = 80F };
             Bands.AddRange(new Band[] { naglowek, naglowekStrony, detal, stopka });
 
-            naglowek.Controls.Add(new XRLabel { Text = tytul, Font = new Font("Arial", 14, FontStyle.Bold), LocationFloat = new PointFloat(0, 0), SizeF = new SizeF(780, 35) });
-            naglowek.Controls.Add(new XRLabel { Text = "Data spisu: ....................   Osoba odpowiedzialna: ....................", Font = new Font("Arial", 9), LocationFloat = new PointFloat(0, 50), SizeF = new SizeF(780, 25) });
+            naglowek.Controls.Add(new XRLabel { Text = tytul, Font = new DXFont("Arial", 14, FontStyle.Bold), LocationFloat = new PointFloat(0, 0), SizeF = new SizeF(780, 35) });
+            naglowek.Controls.Add(new XRLabel { Text = "Data spisu: ....................   Osoba odpowiedzialna: ....................", Font = new DXFont("Arial", 9), LocationFloat = new PointFloat(0, 50), SizeF = new SizeF(780, 25) });
             if (naglowkiKolumn)
                 naglowekStrony.Controls.Add(Tabela(naglowki, true));
             detal.Controls.Add(Tabela(pola, false));
-            stopka.Controls.Add(new XRLabel { Text = "Podpisy członków komisji: ....................   ....................", Font = new Font("Arial", 9), LocationFloat = new PointFloat(0, 40), SizeF = new SizeF(780, 25) });
+            stopka.Controls.Add(new XRLabel { Text = "Podpisy członków komisji: ....................   ....................", Font = new DXFont("Arial", 9), LocationFloat = new PointFloat(0, 40), SizeF = new SizeF(780, 25) });
         }
 
         private static XRTable Tabela(string[] teksty, bool pogrubiona)
@@ -72,7 +73,7 @@ namespace Desktop2.Reports
             var tabela = new XRTable
             {
                 SizeF = new SizeF(780, 25),
-                Font = new Font("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
+                Font = new DXFont("Arial", 8, pogrubiona ? FontStyle.Bold : FontStyle.Regular),
                 Borders = BorderSide.All
             };
             var wiersz = new XRTableRow();

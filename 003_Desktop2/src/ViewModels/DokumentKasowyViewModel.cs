@@ -276,7 +276,7 @@ namespace Desktop2.ViewModels
             {
                 var id = Entity.KotrahentID;
 
-                this.DlaEdytora().ShowExistingEntityDocument<Kotrahent, int>(this, id);
+                this.DlaEdytora().ShowExistingEntityDocument<Kotrahent, int>(this, id.Value);
             }
         }
 

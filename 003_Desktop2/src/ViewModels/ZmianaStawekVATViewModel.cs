@@ -164,9 +164,9 @@ namespace Desktop2.ViewModels
             }
             else
             {
-                // Gross stays the same and the rate's percent of gross is taken off, e.g. 200 at 8
-                // gives 184.
-                towarZmiana.BieNetto = towarZmiana.ActBrutto - (towarZmiana.ActBrutto * Convert.ToDecimal(docelowaStawka.Wartosc / 100d));
+                // Gross stays the same and net is gross divided by one plus the rate, as the change
+                // itself computes it, e.g. 216 at 8 gives 200.
+                towarZmiana.BieNetto = towarZmiana.ActBrutto / (1 + Convert.ToDecimal(docelowaStawka.Wartosc / 100d));
                 towarZmiana.BieBrutto = towarZmiana.ActBrutto;
             }
         }

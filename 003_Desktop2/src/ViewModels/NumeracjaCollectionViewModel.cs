@@ -23,7 +23,7 @@ namespace Desktop2.ViewModels
             get
             {
                 if (_LookUpTypyNumeracji == null)
-                    _LookUpTypyNumeracji = LookUpEntitiesViewModel<TypNumeracji, TypNumeracji, int, IFakturaDBContextUnitOfWork>.Create(unitOfWorkFactory, (x) => x.TypyNumeracji);
+                    _LookUpTypyNumeracji = LookUpEntitiesViewModel<TypNumeracji, TypNumeracji, int, IFakturaDBContextUnitOfWork>.Create(UnitOfWorkFactory, (x) => x.TypyNumeracji);
 
                 return _LookUpTypyNumeracji;
             }

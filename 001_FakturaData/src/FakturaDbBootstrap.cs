@@ -49,6 +49,10 @@ namespace FakturaData
             if (!ctx.RodzajePrzelewow.Any())
                 foreach (RodzajPrzelewuEnum rodzaj in System.Enum.GetValues(typeof(RodzajPrzelewuEnum)))
                     ctx.RodzajePrzelewow.Add(new RodzajPrzelewu { Name = rodzaj.ToString(), RodzajPrzelewuEnum = rodzaj });
+            // Typy kontaktów z kontrahentem (telefoniczny, mailowy, list ...), wg TypSpotkaniaEnum.
+            if (!ctx.TypySpotkania.Any())
+                foreach (TypSpotkaniaEnum typ in System.Enum.GetValues(typeof(TypSpotkaniaEnum)))
+                    ctx.TypySpotkania.Add(new TypSpotkania { Name = typ.ToString(), TypSpotkaniaEnum = typ });
             ctx.SaveChanges();
             FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
         }

@@ -345,10 +345,10 @@ namespace Desktop2.ViewModels
 
             }
 
-            // Kasa goes into exactly one of Przychod and Rozchod, chosen by document type. The
-            // other side is set to zero.
+            // Kasa goes into exactly one of Przychod and Rozchod, chosen by document type: KP and
+            // BW are inflows, as in the cash list. The other side is set to zero.
             var Typ = this.Entity.TypDokumentu.TypyDokumentowEnum;
-            if (Typ == TypyDokumentowEnum.KP)
+            if (Typ == TypyDokumentowEnum.KP || Typ == TypyDokumentowEnum.BW)
             {
                 Entity.Przychod = Entity.Kasa;
                 Entity.Rozchod = 0m;

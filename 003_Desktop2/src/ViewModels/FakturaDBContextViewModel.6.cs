@@ -423,7 +423,7 @@ namespace Desktop2.ViewModels {
 
                 var unitOfWork = CreateUnitOfWork();
                 // The folder sync runs before the KSeF sync, and conflicts are shown to the user.
-                Importing.FktSyncService.SyncFolderIfFktMode(unitOfWork, showConflictMessage: true);
+                Importing.FktSyncService.SyncFolderIfFktMode(unitOfWork, true);
 
                 // The taxpayer comes from a separate unit of work and may be null. The same
                 // instance is captured for every export call.

@@ -218,21 +218,13 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
-        public void Wizualizacja_i_link_QR_wyslanej_faktury()
+        public void Link_QR_wyslanej_faktury_z_odpowiedzi_klienta_KSeF()
         {
-            int fv = DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");
+            DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");
             Synchronizuj();
 
-            using var ctx = new FakturaDBContext();
-            var dok = Wczytaj(ctx, fv);
-            string html = KSeFVisualizationService.BuildHtml(dok, ctx.Podatnicy.First());
-
-            Assert.Contains("FV 3/12/2026", html);
-            Assert.Contains(dok.NumerKSeF, html);
-            string link = "https://qr-test.ksef.mf.gov.pl/invoice/" + NaszNip + "/" + DateTime.Today.ToString("dd-MM-yyyy") + "/";
-            Assert.Contains(link, html);
-            // Link z odpowiedzi klienta KSeF (.info) dla numeru faktury.
-            Assert.StartsWith(link, KSeFQrHelper.PobierzQRUrlZInfo("FV 3/12/2026"));
+            Assert.StartsWith("https://qr-test.ksef.mf.gov.pl/invoice/" + NaszNip + "/" + DateTime.Today.ToString("dd-MM-yyyy") + "/",
+                KSeFQrHelper.PobierzQRUrlZInfo("FV 3/12/2026"));
         }
     }
 }

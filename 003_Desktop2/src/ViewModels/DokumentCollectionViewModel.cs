@@ -369,8 +369,8 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly IEnumerable<FilterExpressionInfo<Dokument>> filtersTime = new[]
   {
-    new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Dziś, (Expression<Func<Dokument, bool>>)(_ => _.DataRejestracji == DateTime.Now || _.DataRejestracji == DateTime.Now)),
-    new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Wczoraj, (Expression<Func<Dokument, bool>>)(_ => _.DataRejestracji == DateTime.Today.AddDays(-1))),
+    new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Dziś, (Expression<Func<Dokument, bool>>)(_ => _.DataRejestracji >= DateTime.Today && _.DataRejestracji < DateTime.Today.AddDays(1))),
+    new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Wczoraj, (Expression<Func<Dokument, bool>>)(_ => _.DataRejestracji >= DateTime.Today.AddDays(-1) && _.DataRejestracji < DateTime.Today)),
     new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Week, (Expression<Func<Dokument, bool>>) (_ => (_.DataRejestracji >=  startOfWeek) && (_.DataRejestracji <= endOfWeek))),
     new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Month, (Expression<Func<Dokument, bool>>) (_ => (_.DataRejestracji >=  new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1)) && (_.DataRejestracji <= new DateTime(DateTime.Now.Year, DateTime.Now.Month, System.DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month))))),
     new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Time_Year, (Expression<Func<Dokument, bool>>)(_ => _.DataRejestracji.Value.Year == DateTime.Now.Year)),
@@ -392,12 +392,14 @@ namespace Desktop2.ViewModels
         /// Pozostałe is defined by exclusion, so a new document type must be added to its list or
         /// it will show up under Pozostałe. Wszystkie reads GlobalVar.KategoriaDok at query time
         /// and also drops category 0. Its third argument, though, is taken once at class load.
+        /// Sprzedaż, Zakup and Zamówienia (Custom) list the category GlobalVar.KategoriaDok holds
+        /// when the query runs; their callers set it just before.
         /// </summary>
         static readonly IEnumerable<FilterExpressionInfo<Dokument>> filters = new[]
         {
-            new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Sprzedaz, null, "Sprzedaz", CriteriaOperatorType.Custom),
-        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Zakup, null, "", CriteriaOperatorType.Custom),
-        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Zamowienia, null, "", CriteriaOperatorType.Custom),
+            new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Sprzedaz, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategoriaDok), "Sprzedaz", CriteriaOperatorType.Custom),
+        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Zakup, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategoriaDok), "", CriteriaOperatorType.Custom),
+        new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Zamowienia, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategoriaDok), "", CriteriaOperatorType.Custom),
         new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_Wszystkie, (Expression<Func<Dokument, bool>>)(x => x.KategoriaDokumentu != (int?)GlobalVar.KategoriaDok && x.KategoriaDokumentu != 0), GlobalVar.KategoriaDok.ToString() ?? ""),
         new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturyZaliczkowe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa && x.KategoriaDokumentu == (int?)KategorieDokumentowEnum.DokumentySprzedazowe), "" ),
         new FilterExpressionInfo<Dokument>(Properties.Resources.DokumentCollection_FakturyKoncowe, (Expression<Func<Dokument, bool>>)(x => x.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fkoncowa), "" ),

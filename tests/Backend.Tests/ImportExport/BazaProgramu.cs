@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Backend.Tests.FakturaDataTests;
+using Desktop2.Common.DataModel;
 using Desktop2.FakturaDBContextDataModel;
 using FakturaData;
 
@@ -31,7 +32,11 @@ namespace Backend.Tests.ImportExport
             FakturaDBContext.EnsureProfileUprawnien(ctx);
         }
 
+        /// <summary>Jednostka pracy programu (UnitOfWorkSource) nad tą bazą.</summary>
         public IFakturaDBContextUnitOfWork JednostkaPracy() => UnitOfWorkSource.GetUnitOfWorkFactory().CreateUnitOfWork();
+
+        /// <summary>Fabryka jednostek pracy programu, jaką dostają modele widoku.</summary>
+        public IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> Fabryka() => UnitOfWorkSource.GetUnitOfWorkFactory();
 
         /// <summary>Podatnik (dane firmy) - wymagany przez dokumenty.</summary>
         public Podatnik DodajPodatnika(FakturaDBContext ctx)

@@ -86,6 +86,12 @@ namespace Backend.Tests.Start
             lic = LicenseService.Instance.CheckLicense();
             Assert.Equal("5260250274", lic.NIP);
             Assert.False(lic.IsActive);
+
+            // Główne okno: model widoku z pozycjami nawigacji edycji PRO.
+            var glowny = Desktop2.ViewModels.FakturaDBContextViewModel.Create();
+            Assert.True(Desktop2.GlobalVar.PRO);
+            Assert.Contains(glowny.Modules, m => m.DocumentType == "DokumentCollectionView" && !m.UkryjWNawigacji);
+            Assert.Contains(glowny.Modules, m => m.DocumentType == "KPiRCollectionView");
         }
 
         [Fact]

@@ -30,6 +30,9 @@ namespace Backend.Tests.Start
                 .First(a => a.Key == "WpfRuntime").Value;
             AssemblyLoadContext.Default.Resolving += Wczytaj;
             Kontekst.Resolving += Wczytaj;
+            // The pack:// scheme of resource addresses, which a WPF application registers when it starts.
+            if (!UriParser.IsKnownScheme("pack"))
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
         }
 
         private static Assembly Wczytaj(AssemblyLoadContext kontekst, AssemblyName nazwa)

@@ -5,7 +5,6 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Charts;
 using DevExpress.Xpf.Grid;
 using Desktop2.Helpers;
-using Desktop2.Services;
 using Microsoft.Win32;
 
 namespace Desktop2.Views;

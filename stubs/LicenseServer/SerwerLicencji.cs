@@ -2,8 +2,8 @@
 // vendor's host). It is not the vendor's server and grants no licence: it ALWAYS refuses.
 // HttpListener on 127.0.0.1, speaking the protocol of Desktop2's LicenseService: POST of JSON
 // {"nip","email","produkt"} to licencja/rejestracja or licencja/sprawdz, answer JSON with the
-// licence state. A registered NIP gets the demo period (31 days counted from its first
-// registration here), then "Deactive"; an unknown NIP on licencja/sprawdz gets 404.
+// licence state: always "Deactive" (no licence, no demo period); an unknown NIP on licencja/sprawdz
+// gets 404.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,7 +18,6 @@ namespace LicenseServer
 {
     public sealed class SerwerLicencji : IDisposable
     {
-        public const int DniDemo = 31;
 
         private readonly HttpListener _listener = new HttpListener();
         private readonly ConcurrentDictionary<string, DateTime> _rejestracje;
@@ -114,15 +113,14 @@ namespace LicenseServer
                 return;
             }
 
-            // Odmowa: nigdy „Active”; okres próbny od pierwszej rejestracji, potem „Deactive”.
-            int pozostalo = DniDemo - (int)(_dzis() - pierwsza).TotalDays;
+            // Odmowa: zawsze „Deactive”, bez okresu próbnego.
             Odpowiedz(ctx, 200, new
             {
-                status = pozostalo > 0 ? "Demo" : "Deactive",
+                status = "Deactive",
                 nip,
                 email,
                 produktKategoria = produkt,
-                dniDoKoncaDemo = pozostalo > 0 ? pozostalo : 0
+                dniDoKoncaDemo = 0
             });
         }
 

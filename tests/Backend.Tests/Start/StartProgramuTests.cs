@@ -74,12 +74,12 @@ namespace Backend.Tests.Start
             Assert.False(lic.IsActive);
             Assert.True(string.IsNullOrEmpty(lic.NIP));
 
-            // Rejestracja: serwer odmawia licencji, program działa jako demo.
+            // Rejestracja: serwer odmawia licencji.
             LicenseInfo zarejestrowana = LicenseService.Instance.RegisterOnline("5260250274", "biuro@firma.pl");
             Assert.NotNull(zarejestrowana);
             Assert.False(zarejestrowana.IsActive);
-            Assert.True(zarejestrowana.IsDemo);
-            Assert.Equal(SerwerLicencji.DniDemo, zarejestrowana.DniDoKoncaDemo);
+            Assert.False(zarejestrowana.IsDemo);
+            Assert.Equal(0, zarejestrowana.DniDoKoncaDemo);
             Assert.Equal(DateTime.Today, serwer.DataRejestracji("5260250274"));
 
             // Następny start: NIP zapamiętany, licencja sprawdzona na serwerze — nadal nieaktywna.
@@ -112,19 +112,6 @@ namespace Backend.Tests.Start
             Assert.True(File.Exists(Path.Combine(AppDataPaths.LicenseFolder, "licencja.dat")));
             Assert.True(File.Exists(Path.Combine(staraLicencja, "licencja.dat")));
             Assert.DoesNotContain(log, k => k.StartsWith("BLAD"));
-        }
-
-        [Fact]
-        public void Po_okresie_probnym_serwer_daje_licencje_wygasla()
-        {
-            using var serwer = new SerwerLicencji(new System.Collections.Generic.Dictionary<string, DateTime> { ["5260250274"] = DateTime.Today.AddDays(-40) });
-            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = serwer.Adres;
-
-            LicenseInfo lic = LicenseService.Instance.RegisterOnline("5260250274", "biuro@firma.pl");
-
-            Assert.True(lic.IsExpired);
-            Assert.False(lic.IsActive);
-            Assert.Equal(0, lic.DniDoKoncaDemo);
         }
 
         [Fact]

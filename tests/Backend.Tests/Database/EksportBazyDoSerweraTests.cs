@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Backend.Tests.FakturaDataTests;
+using Backend.Tests.Start;
 using Desktop2.Helpers;
 using FakturaData;
 using Microsoft.EntityFrameworkCore;
@@ -9,6 +10,7 @@ using Xunit;
 
 namespace Backend.Tests.Database
 {
+    [Collection(StanGlobalny.Nazwa)]
     public class EksportBazyDoSerweraTests
     {
         private sealed class Postep : IProgress<(string Tabela, int Numer, int Razem)>

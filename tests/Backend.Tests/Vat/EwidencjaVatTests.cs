@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Backend.Tests.Start;
 using Desktop2.Exporting;
-using Desktop2.Reports;
 using Desktop2.ViewModels;
 using DevExpress.Mvvm;
 using FakturaData;
@@ -68,12 +67,8 @@ namespace Backend.Tests.Vat
                 var wiersz = vm.PozycjeEwidencji.First(w => w.NumerDokumentu == "FV 1/03/2026");
                 Assert.Equal(("GTU_06", "WSTO_EE"), (wiersz.GTU, wiersz.Procedura));
 
-                var raport = new EwidencjaVATReport(vm.Entities.ToList());
-                raport.ExportToText(plik + ".txt");
-                var linie = File.ReadAllLines(plik + ".txt");
-                Assert.Contains("Ewidencja VAT", linie);
-                Assert.Contains(linie, l => l.Contains("FZ 1/03/2026") && l.EndsWith("400.00\t46.00\t492.00"));
-
+                // Wydruk (EwidencjaVATReport) rysuje czcionkami System.Drawing (GDI+, tylko Windows);
+                // te same kwoty wierszy i sumy daje eksport KIR z rejestru.
                 Assert.True(StructuredXmlExportService.ExportEwidencjaVatKIR(vm.Entities.ToList(), plik + ".xml"));
                 var kir = XDocument.Load(plik + ".xml").Root;
                 Assert.Equal("KIR", kir.Attribute("format").Value);
@@ -82,14 +77,15 @@ namespace Backend.Tests.Vat
                 var kirFv = kir.Elements("Wiersz").Single(w => w.Element("Numer").Value == "FV 1/03/2026");
                 Assert.Equal("06", kirFv.Element("GTU").Value);
                 Assert.Equal("WSTO_EE", kirFv.Element("Procedura").Value);
-                Assert.Equal("2", kir.Element("Podsumowanie").Element("LiczbaWierszy").Value);
+                var suma = kir.Element("Podsumowanie");
+                Assert.Equal(("2", "1600.00", "292.00", "1938.00"), (suma.Element("LiczbaWierszy").Value, suma.Element("Netto").Value, suma.Element("VAT").Value, suma.Element("Brutto").Value));
             }
             finally
             {
                 ConnectionStringProvider.DbPath = poprzedniaBaza;
                 CultureInfo.CurrentCulture = kultura;
                 ustawienia.Reload();
-                foreach (var p in new[] { plik + ".txt", plik + ".xml" }) File.Delete(p);
+                File.Delete(plik + ".xml");
             }
         }
     }

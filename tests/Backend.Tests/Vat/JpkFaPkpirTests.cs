@@ -41,6 +41,24 @@ namespace Backend.Tests.Vat
             Assert.Equal(new[] { "23", "zw", "8" }, xml.Elements(Fa + "FakturaWiersz").Select(w => w.Element(Fa + "P_12").Value));
             Assert.Equal("3", xml.Element(Fa + "FakturaWierszCtrl").Element(Fa + "LiczbaWierszyFaktur").Value);
             Assert.Equal("160.00", xml.Element(Fa + "FakturaWierszCtrl").Element(Fa + "WartoscWierszyFaktur").Value);
+
+            // Ten sam wybór jako XML KIR (lista dokumentów: KIR → zaznaczone).
+            string plik = Path.Combine(Path.GetTempPath(), "kir-" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                Assert.True(StructuredXmlExportService.ExportDokumentyKIR(wybrane, plik));
+                var kir = XDocument.Load(plik).Root;
+                Assert.Equal("KIR", kir.Attribute("format").Value);
+                Assert.Equal(new[] { "FV 10/2026", "FV 11/2026" }, kir.Elements("Dokument").Select(d => d.Element("Numer").Value));
+                var kirPierwszy = kir.Elements("Dokument").First();
+                Assert.Equal(("Odbiorca", "150.00", "23.00", "173.00"), (kirPierwszy.Element("Kontrahent").Element("Nazwa").Value,
+                    kirPierwszy.Element("Netto").Value, kirPierwszy.Element("VAT").Value, kirPierwszy.Element("Brutto").Value));
+                Assert.Equal(new[] { "23%", "zw." }, kirPierwszy.Element("Pozycje").Elements("Pozycja").Select(p => p.Element("Stawka").Value));
+            }
+            finally
+            {
+                File.Delete(plik);
+            }
         }
 
         [Fact]

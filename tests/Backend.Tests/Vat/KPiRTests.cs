@@ -37,6 +37,7 @@ namespace Backend.Tests.Vat
             dane.Dokument(TypyDokumentowEnum.FVSprzedaz, "FV 2/02", new DateTime(2026, 2, 20), "Odbiorca", "5260000001", ("8%", 200m));
             var ustawienia = Desktop2.Properties.Settings.Default;
             var kultura = CultureInfo.CurrentCulture;
+            string poprzedniaBaza = ConnectionStringProvider.DbPath;
             string plik = Path.Combine(Path.GetTempPath(), "kpir-" + Guid.NewGuid().ToString("N") + ".txt");
             try
             {
@@ -99,10 +100,24 @@ namespace Backend.Tests.Vat
                 Assert.Contains(linie, l => l.StartsWith("1\t20.02.2026\tFV 2/02\tOdbiorca") && l.Contains("\t200.00\t0.00\t200.00\t"));
                 Assert.Contains(linie, l => l.StartsWith("3\t09.03.2026\tFZ 1/03\tDostawca") && l.Contains("\t300.00\t"));
                 Assert.Contains(linie, l => l.StartsWith("\t\t\t\t\tRazem\t700.00\t0.00\t700.00\t300.00\t0.00\t0.00\t0.00\t0.00\t0.00"));
+
+                // Sumowanie księgi za marzec i narastająco od stycznia (okno „Sumowanie” widoku KPiR) i jego wydruk.
+                ConnectionStringProvider.DbPath = dane.Baza.Sciezka;
+                var sumowanie = new SumowanieKPiRViewModel(2026, 3);
+                sumowanie.Przelicz();
+                Assert.Equal(("01.03.2026 - 31.03.2026", "01.01.2026 - 31.03.2026"), (sumowanie.NaglowekZakres, sumowanie.NaglowekNarastajaco));
+                Assert.Equal(new[] { 500m, 0m, 500m, 300m, 0m, 0m, 0m, 0m }, sumowanie.Wiersze.Select(w => w.KwotaZakres));
+                Assert.Equal(new[] { 700m, 0m, 700m, 300m, 0m, 0m, 0m, 0m }, sumowanie.Wiersze.Select(w => w.KwotaNarastajaco));
+                new SumowanieKPiRReport(sumowanie).ExportToText(plik);
+                linie = File.ReadAllLines(plik);
+                Assert.Contains("Sumowanie Księgi", linie);
+                Assert.Contains("za okres: 01.03.2026 - 31.03.2026", linie);
+                Assert.Contains(linie, l => l.StartsWith("Razem przychód\t") && l.Contains("500.00") && l.EndsWith("700.00"));
             }
             finally
             {
                 CultureInfo.CurrentCulture = kultura;
+                ConnectionStringProvider.DbPath = poprzedniaBaza;
                 ustawienia.Reload();
                 File.Delete(plik);
             }

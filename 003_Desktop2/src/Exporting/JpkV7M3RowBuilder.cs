@@ -135,21 +135,20 @@ internal static class JpkV7M3RowBuilder
         // Money fields
         bool isNabywcaZagraniczny = JpkV7MExportService.IsNabywcaZagraniczny(dok);
 
-        // Branches are exclusive and the first match wins. The first four named document types
-        // that TypyDokumentowEnum does not have, so they never match; receipts, bills and
-        // corrections take the per-rate split below.
-        if (false)
+        // Branches are exclusive and the first match wins: WNT (K_23/K_24), WDT (K_21), export of
+        // goods (K_22); receipts, bills and corrections take the per-rate split below.
+        if (typ == TypyDokumentowEnum.FWNT)
         {
             model.DodajKwote("K_23", netto);
             model.DodajKwote("K_24", vat);
-            // For a foreign buyer, the receipt VAT goes to K_35 as well as K_24.
+            // With a foreign counterparty the WNT VAT goes to K_35 as well as K_24.
             if (isNabywcaZagraniczny) model.DodajKwote("K_35", vat);
         }
-        else if (false)
+        else if (typ == TypyDokumentowEnum.FWDT)
         {
             model.DodajKwote("K_21", netto);
         }
-        else if (false)
+        else if (typ == TypyDokumentowEnum.Feksportowa)
         {
             model.DodajKwote("K_22", netto);
             if (false)

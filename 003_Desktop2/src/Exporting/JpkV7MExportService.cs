@@ -134,7 +134,7 @@ internal static class JpkV7MExportService
         TypyDokumentowEnum.Fmarza or
         TypyDokumentowEnum.FWDT or
         TypyDokumentowEnum.CommercialInvoice or
-        TypyDokumentowEnum.FRR or
+        TypyDokumentowEnum.Feksportowa or
         TypyDokumentowEnum.Fkoncowa;
 
     private static bool IsZakup(TypyDokumentowEnum typ) =>
@@ -580,18 +580,18 @@ internal static class JpkV7MExportService
 
             // The type checks run before the note check, so a typed document with a reverse-charge
             // note still goes to its type's fields.
-            if (typ == TypyDokumentowEnum.FWDT)
+            if (typ == TypyDokumentowEnum.FWNT)
             {
                 s.NettoWnt += netto;
                 s.VatWnt += vat;
 
                 if (isZagraniczny) s.VatWntTransport += vat;
             }
-            else if (typ == TypyDokumentowEnum.CommercialInvoice)
+            else if (typ == TypyDokumentowEnum.FWDT)
             {
                 s.NettoWdt += netto;
             }
-            else if (typ == TypyDokumentowEnum.FRR)
+            else if (typ == TypyDokumentowEnum.Feksportowa)
             {
                 s.NettoEksport += netto;
                 if (false)
@@ -795,16 +795,16 @@ internal static class JpkV7MExportService
             wiersz.Add(new XElement(Tns + "KorektaPodstawyOpodt", "1"));
 
         // Kwoty K_10-K_36
-        if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FWDT)
+        if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FWNT)
         {
             wiersz.Add(Kv("K_23", grupy.Netto));
             wiersz.Add(Kv("K_24", grupy.Vat));
         }
-        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.CommercialInvoice)
+        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FWDT)
         {
             wiersz.Add(Kv("K_21", grupy.Netto));
         }
-        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.FRR)
+        else if (dok.TypDokumentu?.TypyDokumentowEnum == TypyDokumentowEnum.Feksportowa)
         {
             wiersz.Add(Kv("K_22", grupy.Netto));
         }

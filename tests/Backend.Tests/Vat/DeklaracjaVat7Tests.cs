@@ -18,8 +18,8 @@ namespace Backend.Tests.Vat
             using var dane = new DaneVat();
             dane.Dokument(TypyDokumentowEnum.FVSprzedaz, "FV 2/03/2026", new DateTime(2026, 3, 12), "Odbiorca", "5260000001", ("23%", 2000m), ("5%", 100m));
             dane.Dokument(TypyDokumentowEnum.FVZakup, "FZ 9/2026", new DateTime(2026, 3, 15), "Dostawca", "5270000002", ("23%", 500m));
-            var wiersze = JpkV7M3RowBuilder.Build(dane.Dokumenty(), false);
-            JpkV7M3ExportService.ComputeDeklaracja(wiersze, false, 3, null, out var wynik);
+            // Jak polecenie VAT-7 menu głównego: deklaracja liczona z dokumentów miesiąca.
+            JpkV7MExportService.ComputeDeklaracja(dane.Dokumenty(), 2026, 3, 1, null, out var wynik);
 
             string poprzedniaBaza = ConnectionStringProvider.DbPath;
             string plik = Path.Combine(Path.GetTempPath(), "vat7-" + Guid.NewGuid().ToString("N") + ".txt");

@@ -111,6 +111,30 @@ namespace Backend.Tests.Vat
         }
 
         [Fact]
+        public void WDT_idzie_do_K_21_eksport_do_K_22_a_faktura_RR_do_zakupow()
+        {
+            using var dane = new DaneVat();
+            dane.Dokument(TypyDokumentowEnum.FWDT, "WDT 1/03/2026", new DateTime(2026, 3, 4), "Kunde GmbH", "DE123456789", ("0%", 1000m));
+            dane.Dokument(TypyDokumentowEnum.Feksportowa, "EXP 1/03/2026", new DateTime(2026, 3, 6), "Client Ltd", "GB123456789", ("0%", 300m));
+            dane.Dokument(TypyDokumentowEnum.FRR, "RR 1/03/2026", new DateTime(2026, 3, 8), "Rolnik", "5270000003", ("8%", 50m));
+
+            var wiersze = JpkV7M3RowBuilder.Build(dane.Dokumenty(), false);
+            var wdt = wiersze.Single(w => w.NumerFaktury == "WDT 1/03/2026");
+            Assert.Equal((1000m, 0m, 0m), (wdt.Kwota("K_21"), wdt.Kwota("K_11"), wdt.Kwota("K_23")));
+            Assert.Equal(300m, wiersze.Single(w => w.NumerFaktury == "EXP 1/03/2026").Kwota("K_22"));
+            var rr = wiersze.Single(w => w.NumerFaktury == "RR 1/03/2026");
+            Assert.Equal((true, "VAT_RR", 50m), (rr.IsZakup, rr.DokumentZakupu, rr.Kwota("K_42")));
+            JpkV7M3ExportService.ComputeDeklaracja(wiersze, false, 3, null, out var wynik);
+            // Podgląd VAT-7 z menu głównego liczy te same pola wprost z dokumentów.
+            JpkV7MExportService.ComputeDeklaracja(dane.Dokumenty(), 2026, 3, 1, null, out var wynikMenu);
+            foreach (var d in new[] { wynik, wynikMenu })
+            {
+                var pola = d.Pozycje.ToDictionary(p => p.Key, p => p.Value);
+                Assert.Equal((1000m, 300m, 0m, 0m, 50m), (pola["P_21"], pola["P_22"], pola["P_11"], pola["P_23"], pola["P_42"]));
+            }
+        }
+
+        [Fact]
         public void JpkV7K_deklaracja_VAT7K_tylko_w_ostatnim_miesiacu_kwartalu()
         {
             using var dane = Dane();

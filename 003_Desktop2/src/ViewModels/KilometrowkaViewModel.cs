@@ -220,17 +220,17 @@ namespace Desktop2.ViewModels
                 ostatniStanWydatkow += wydatki;
                 km.NWydatki = ostatniStanWydatkow;
 
-                // Cumulative expenses cap what may be booked. Example: January costs 100 and
-                // expenses 150 give cumulative 100 ≤ 150, so 100 is booked. February costs 100 and
-                // expenses 0 give 200 > 150, so 150 − 100 = 50 is booked and the booked total
-                // reaches 150.
+                // The lower of the cumulative costs and expenses may be booked; each month books
+                // what it adds to the booked total. Example: January costs 100 and expenses 150
+                // give cumulative 100 ≤ 150, so 100 is booked. February costs 100 and expenses 0
+                // give 200 > 150, so 150 − 100 = 50 is booked and the booked total reaches 150.
                 if (ostatniStanKosztow > ostatniStanWydatkow)
                 {
                     km.Ksiegowanie = ostatniStanWydatkow - sumaKsiegowania;
                 }
                 else
                 {
-                    km.Ksiegowanie = koszty;
+                    km.Ksiegowanie = ostatniStanKosztow - sumaKsiegowania;
                 }
 
                 // Booked total so far. The next capped month is measured against it.

@@ -76,7 +76,8 @@ namespace Backend.Tests.Vat
             var luty = lista.KilometryC[1];
             Assert.StartsWith("styczeń 2025", styczen.Miesiac);
             Assert.Equal((100, 89m, 50m, 50m), (styczen.KM, styczen.Koszty, styczen.Wydatki, styczen.Ksiegowanie));
-            Assert.Equal((150, 133.50m, 250m, 44.50m), (luty.NKM, luty.NKoszty, luty.NWydatki, luty.Ksiegowanie));
+            // Niewykorzystany w styczniu limit (89 - 50) przechodzi na luty: razem zaksięgowane 133,50 = min(133,50; 250).
+            Assert.Equal((150, 133.50m, 250m, 83.50m), (luty.NKM, luty.NKoszty, luty.NWydatki, luty.Ksiegowanie));
             Assert.Equal(12, lista.KilometryC.Count);
         }
     }

@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using Backend.Tests.Start;
+using Desktop2.ViewModels;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Documents
+{
+    /// <summary>
+    /// Dokument z dokumentu, z listy dokumentów jak w programie: faktura z proformy, oferty,
+    /// zamówienia i paragonu, korekta, korekta zerująca i klon.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class KonwersjaDokumentowTests : IDisposable
+    {
+        private readonly DaneDokumentow dane = new DaneDokumentow();
+
+        public void Dispose() => dane.Dispose();
+
+        private static string Numer(string symbol, int nr) => $"{symbol} {nr}/{DateTime.Now.Year}";
+
+        [Fact]
+        public void Proforma_oferta_zamowienie_i_paragon_staja_sie_fakturami_z_kolejnymi_numerami()
+        {
+            dane.Dodaj(TypyDokumentowEnum.FVProforma, "PRO 1", "Alfa", (100m, 23, 2m));
+            dane.Dodaj(TypyDokumentowEnum.Oferta, "OF 1", "Beta", (50m, 8, 1m));
+            dane.Dodaj(TypyDokumentowEnum.ZamowienieOdKlienta, "ZO 1", "Gamma", (10m, 5, 3m));
+            dane.Dodaj(TypyDokumentowEnum.Paragon, "PAR 1", "Delta", (20m, 23, 1m));
+
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "PRO 1").ProformaFakturaVAT();
+            dane.Lista(KategorieDokumentowEnum.DokumentyZamowienia, "OF 1").OfertaFakturaVAT();
+            dane.Lista(KategorieDokumentowEnum.DokumentyZamowienia, "ZO 1").ZamowienieFakturaVAT();
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "PAR 1").ParagonFakturaVAT();
+
+            using var ctx = dane.Baza.Kontekst();
+            var faktury = ctx.Dokumenty.Where(d => d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).OrderBy(d => d.NumerAsInt).ToList();
+            Assert.Equal(new[] { Numer("FV", 1), Numer("FV", 2), Numer("FV", 3), Numer("FV", 4) }, faktury.Select(f => f.NumerDokumentu));
+            Assert.Equal(new[] { "PRO 1", "OF 1", "ZO 1", "PAR 1" }, faktury.Select(f => f.NrZamowienia));
+            Assert.Equal(new[] { "Alfa", "Beta", "Gamma", "Delta" }, faktury.Select(f => f.Kotrahent.Name));
+            Assert.Equal(new[] { 246m, 54m, 31.5m, 24.6m }, faktury.Select(f => f.WartoscBrutto));
+            Assert.All(faktury, f => Assert.Equal(f.WartoscBrutto, f.Pozostalo));
+            Assert.Equal(2, faktury[0].PozycjeDokumentu.Single().Ilosc);
+            Assert.EndsWith("PAR 1", faktury[3].Uwagi);
+            Assert.Equal(5, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).NumeracjaOD);
+            Assert.Contains(string.Format(Desktop2.Properties.Resources.DokumentCollection_UtworzonoNowyDokument, faktury[0].TypDokumentu.Name, Numer("FV", 1)), dane.Komunikaty.Pokazane);
+        }
+
+        [Fact]
+        public void Korekta_korekta_zerujaca_i_klon_faktury()
+        {
+            int fv = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 9/2026", "Alfa", (100m, 23, 2m), (10m, 8, 1m));
+
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "FV 9/2026").ZrobKorekte();
+            int korektaId = (int)dane.Edytory.Ostatni<DaneDokumentow.Edytor>().Parameter;
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "FV 9/2026").ZrobKorekteZerujaca();
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "FV 9/2026").KlonujCommand.Execute(null);
+            int klonId = (int)dane.Edytory.Ostatni<DaneDokumentow.Edytor>().Parameter;
+
+            using var ctx = dane.Baza.Kontekst();
+            var oryginal = ctx.Dokumenty.Find(fv);
+            var korekty = ctx.Dokumenty.Where(d => d.OryginalnyDokumentID == fv).OrderBy(d => d.NumerAsInt).ToList();
+            Assert.Equal(korektaId, korekty[0].DokumentID);
+            Assert.Equal(new[] { Numer("FK", 1), Numer("FK", 2) }, korekty.Select(k => k.NumerDokumentu));
+            Assert.All(korekty, k => Assert.Equal(TypyDokumentowEnum.FKorekta, k.TypDokumentu.TypyDokumentowEnum));
+            Assert.Equal(256.8m, korekty[0].WartoscBrutto);
+            Assert.Equal(oryginal.PozycjeDokumentu.Select(p => p.PozycjaDokumentuID).OrderBy(x => x),
+                korekty[0].PozycjeDokumentu.Select(p => p.OryginalnaPozycjaID.Value).OrderBy(x => x));
+            Assert.Equal(0m, korekty[1].WartoscBrutto);
+            Assert.All(korekty[1].PozycjeDokumentu, p => Assert.Equal((0m, 0m), (p.Ilosc, p.WartoscBrutto)));
+            Assert.Contains(Desktop2.Properties.Resources.DokumentCollection_KorektaZerujacaUtworzona, dane.Komunikaty.Pokazane);
+
+            var klon = ctx.Dokumenty.Find(klonId);
+            Assert.Equal(Numer("FV", 1), klon.NumerDokumentu);
+            Assert.Equal(oryginal.KotrahentID, klon.KotrahentID);
+            Assert.Equal((256.8m, 256.8m), (klon.WartoscBrutto, klon.Pozostalo));
+            Assert.Equal(2, klon.PozycjeDokumentu.Count);
+            Assert.Equal(2, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).NumeracjaOD);
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using Backend.Tests.Start;
+using Desktop2.ViewModels;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Documents
+{
+    /// <summary>
+    /// Filtry listy dokumentów: węzeł drzewa (typ dokumentu, rejestr płatności) i opcja
+    /// „gotówkowe”, nałożone na siebie.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class FiltrowanieDokumentowTests : IDisposable
+    {
+        private readonly DaneDokumentow dane = new DaneDokumentow();
+
+        public void Dispose() => dane.Dispose();
+
+        [Fact]
+        public void Wezel_typu_rejestr_platnosci_i_forma_platnosci_zawezaja_liste()
+        {
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 1", "Alfa", (100m, 23, 1m));
+            int zaplacona = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 2", "Beta", (10m, 23, 1m));
+            int przelew = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 3", "Gamma", (20m, 23, 1m));
+            dane.Dodaj(TypyDokumentowEnum.FVProforma, "PF 1", "Alfa", (30m, 23, 1m));
+            using (var ctx = dane.Baza.Kontekst())
+            {
+                var d = ctx.Dokumenty.Find(zaplacona);
+                d.Zaplacono = d.WartoscBrutto;
+                d.Pozostalo = 0m;
+                ctx.Dokumenty.Find(przelew).FormaPlatnosciID = ctx.FormyPlatnosci.Single(f => f.Name == "Przelew").FormaPlatnosciID;
+                ctx.SaveChanges();
+            }
+            var lista = dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "FV 1");
+            string[] Numery() => lista.Entities.Select(x => x.NumerDokumentu).OrderBy(x => x).ToArray();
+            Assert.Equal(new[] { "FV 1", "FV 2", "FV 3", "PF 1" }, Numery());
+
+            var drzewo = lista.TreeNodes.SelectMany(w => w.Children ?? Enumerable.Empty<DokumentTreeNode>()).ToList();
+            lista.OnTreeNodeSelected(drzewo.First(w => w.TypEnum == TypyDokumentowEnum.FVProforma));
+            Assert.Equal(new[] { "PF 1" }, Numery());
+
+            lista.OnTreeNodeSelected(drzewo.First(w => w.FilterRozliczone == false));
+            Assert.Equal(new[] { "FV 1", "FV 3", "PF 1" }, Numery());
+
+            Desktop2.Properties.Settings.Default.Gotowkowe = true;
+            lista.FiltryChangeCommand.Execute(null);
+            Assert.Equal(new[] { "FV 1", "PF 1" }, Numery());
+
+            lista.OnTreeNodeSelected(drzewo.First(w => w.FilterRozliczone == true));
+            Assert.Equal(new[] { "FV 2" }, Numery());
+        }
+    }
+}

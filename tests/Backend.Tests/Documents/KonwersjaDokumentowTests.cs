@@ -16,7 +16,11 @@ namespace Backend.Tests.Documents
     {
         private readonly DaneDokumentow dane = new DaneDokumentow();
 
-        public void Dispose() => dane.Dispose();
+        public void Dispose()
+        {
+            Desktop2.Helpers.SesjaUzytkownika.TrybBezLogowania();
+            dane.Dispose();
+        }
 
         private static string Numer(string symbol, int nr) => $"{symbol} {nr}/{DateTime.Now.Year}";
 
@@ -76,6 +80,30 @@ namespace Backend.Tests.Documents
             Assert.Equal((256.8m, 256.8m), (klon.WartoscBrutto, klon.Pozostalo));
             Assert.Equal(2, klon.PozycjeDokumentu.Count);
             Assert.Equal(2, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).NumeracjaOD);
+        }
+
+        [Fact]
+        public void Bez_prawa_wystawiania_faktur_nie_powstaje_ani_faktura_ani_korekta()
+        {
+            dane.Dodaj(TypyDokumentowEnum.ZamowienieOdKlienta, "ZO 1", "Gamma", (10m, 5, 3m));
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 9/2026", "Alfa", (100m, 23, 1m));
+            using (var ctx = dane.Baza.Kontekst())
+            {
+                var profil = new FakturaData.Profil { Name = "Magazynier" };
+                ctx.Profile.Add(profil);
+                ctx.ProfilGrupyDokumentow.Add(new ProfilGrupaDokumentu { Profil = profil, Grupa = GrupaDokumentow.Faktury, Wystawianie = false, Edycja = true });
+                ctx.Uzytkownicy.Add(new Uzytkownik { Name = "jan", Profil = profil });
+                ctx.SaveChanges();
+                Desktop2.Helpers.SesjaUzytkownika.Zaloguj(ctx.Uzytkownicy.Single(u => u.Name == "jan"));
+            }
+
+            dane.Lista(KategorieDokumentowEnum.DokumentyZamowienia, "ZO 1").ZamowienieFakturaVAT();
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "FV 9/2026").ZrobKorekte();
+
+            Assert.Equal(2, dane.Komunikaty.Pokazane.Count(k => k == Desktop2.Properties.Resources.Msg_BrakUprawnienDokumentyGrupy));
+            using var ctx2 = dane.Baza.Kontekst();
+            Assert.Equal(2, ctx2.Dokumenty.Count());
+            Assert.Equal(new[] { 1, 1 }, ctx2.Numeracje.Where(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz || n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta).Select(n => n.NumeracjaOD));
         }
     }
 }

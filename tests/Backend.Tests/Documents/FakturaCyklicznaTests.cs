@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using Backend.Tests.Start;
+using Desktop2.ViewModels;
+using FakturaData;
+using Microsoft.EntityFrameworkCore;
+using Xunit;
+
+namespace Backend.Tests.Documents
+{
+    /// <summary>
+    /// Faktura cykliczna: z listy wzorców wystawiane są zaległe faktury, jedna na każdego
+    /// kontrahenta wzorca i każdy okres, z pozycjami wzorca i kolejnymi numerami.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class FakturaCyklicznaTests : IDisposable
+    {
+        private readonly BazaDokumentow baza = new BazaDokumentow();
+
+        public void Dispose() => baza.Dispose();
+
+        [Fact]
+        public void Wzorzec_miesieczny_wystawia_fakture_kazdemu_kontrahentowi_za_kazdy_okres()
+        {
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                var fv = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
+                ctx.Numeracje.Add(new Numeracja { TypDokumentu = fv, NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "roczna", Format = "NR/SYMBOL/ROK" } });
+                int poziom = ctx.PoziomyCenowe.First().PoziomCenowyID;
+                var wzorzec = new FakturaCykliczna
+                {
+                    TypDokumentu = fv,
+                    DataWystawieniaOD = new DateTime(2025, 1, 10),
+                    DataWystawieniaDO = new DateTime(2025, 3, 10),
+                    DataDostawyOffsetDni = 2,
+                    Interwal = new Interwal { Name = "co miesiąc", IloscDni = 1, TypInterwalu = TypInterwalu.miesiac },
+                    FormaPlatnosciID = ctx.FormyPlatnosci.First().FormaPlatnosciID,
+                };
+                wzorzec.Kotrahenci.Add(new Kotrahent { Name = "Najemca A", PoziomCenowyID = poziom });
+                wzorzec.Kotrahenci.Add(new Kotrahent { Name = "Najemca B", PoziomCenowyID = poziom });
+                wzorzec.PozycjeDokumentu.Add(new PozycjaDokumentu
+                {
+                    Ilosc = 1, CenaNetto = 1000m, CenaBrutto = 1230m, WartoscNetto = 1000m, KwotaVAT = 230m, WartoscBrutto = 1230m,
+                    JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID,
+                    StawkaVATID = ctx.StawkiVAT.First().StawkaVATID,
+                });
+                ctx.FakturyCykliczne.Add(wzorzec);
+                ctx.SaveChanges();
+            }
+
+            var lista = FakturaCyklicznaCollectionViewModel.Create(baza);
+            lista.SelectedEntity = lista.Entities.Single();
+            Assert.True(lista.WystawCommand.CanExecute(null));
+            lista.WystawCommand.Execute(null);
+
+            using (var ctx = baza.Kontekst())
+            {
+                var faktury = ctx.Dokumenty.Include(d => d.Kotrahent).Include(d => d.PozycjeDokumentu)
+                    .OrderBy(d => d.NumerAsInt).ToList();
+                Assert.Equal(4, faktury.Count);
+                Assert.Equal(new[] { "1/FV/2025", "2/FV/2025", "3/FV/2025", "4/FV/2025" }, faktury.Select(d => d.NumerDokumentu));
+                Assert.Equal(new[] { new DateTime(2025, 2, 10), new DateTime(2025, 3, 10) }, faktury.Select(d => d.DataWystawienia).Distinct());
+                Assert.All(faktury, d => Assert.Equal(d.DataWystawienia.AddDays(2), d.DataZakonczenia));
+                Assert.Equal(new[] { "Najemca A", "Najemca B" }, faktury.Where(d => d.DataWystawienia.Month == 2).Select(d => d.Kotrahent.Name).OrderBy(n => n));
+                Assert.All(faktury, d => Assert.Equal(1230m, d.PozycjeDokumentu.Single().WartoscBrutto));
+                Assert.All(faktury, d => Assert.Equal(1230m, d.Pozostalo));
+                Assert.Equal(5, ctx.Numeracje.Single().NumeracjaOD);
+            }
+        }
+    }
+}

@@ -368,6 +368,8 @@ namespace Desktop2.ViewModels
         public KursyWalutViewModel()
         {
             DialogCommands = new System.Collections.Generic.List<DevExpress.Mvvm.UICommand>();
+            // OK przyjmuje kurs (dokument przelicza wartości / dopisuje informację o kursie).
+            DialogCommands.Add(new DevExpress.Mvvm.UICommand() { Caption = "OK", Command = new DevExpress.Mvvm.DelegateCommand<CancelEventArgs>(OnRegisterCommandExecute), IsDefault = true, Id = MessageBoxResult.OK });
             CancelUICommand = new DevExpress.Mvvm.UICommand()
             {
                 Caption = "Zamknij",

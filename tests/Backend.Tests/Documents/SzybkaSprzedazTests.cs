@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Backend.Tests.Integrations;
+using Backend.Tests.Start;
+using Backend.Tests.Vat;
+using Desktop2.Helpers;
+using Desktop2.Integrations.FiscalPrinter;
+using Desktop2.ViewModels;
+using DevExpress.Mvvm;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Documents
+{
+    /// <summary>
+    /// Szybka sprzedaż (okno kasowe) jak otwiera ją program: towary wyszukane po kodzie i nazwie
+    /// dodane klawiszem F4, w rozliczeniu Enter drukuje paragon na drukarce fiskalnej (emulator
+    /// Posnet podpięty jako aktywna drukarka); potem pytanie o zapis dokumentu.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class SzybkaSprzedazTests : IDisposable
+    {
+        private readonly BazaDokumentow baza = new BazaDokumentow();
+        private readonly UstawieniaTestowe ustawienia = new UstawieniaTestowe();
+        private readonly List<string> komunikaty = new List<string>();
+        private readonly List<string> komunikatyDrukarki = new List<string>();
+
+        public SzybkaSprzedazTests()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            ustawienia.Ustaw("FiskalLogWlaczony", false).Ustaw("FiskalMaxDlugoscNazwy", 0).Ustaw("FiskalKodKasjera", "K1")
+                .Ustaw("TypDokumentuSprzedaz", 0).Ustaw("CenyPoziomSprzedaz", 0).Ustaw("MagazynDokument", 0)
+                .Ustaw("WalutaDokument", 0).Ustaw("WersjaJezykowaDokument", 0).Ustaw("SposobPlatnosciDokument", 0);
+            Komunikaty.PrzechwycDoTestu(komunikaty);
+            FiskalneKomunikaty.PrzechwycDoTestu(komunikatyDrukarki);
+        }
+
+        public void Dispose()
+        {
+            Komunikaty.KoniecPrzechwytywania();
+            FiskalneKomunikaty.KoniecPrzechwytywania();
+            FiscalPrinterManager.Instance.SetPrinter(null);
+            Desktop2.GlobalVar.CzySzybkarozliczenie = false;
+            ustawienia.Dispose();
+            baza.Dispose();
+        }
+
+        [Fact]
+        public void Paragon_z_okna_kasowego_drukowany_na_emulatorze_drukarki_fiskalnej()
+        {
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Sklep Sp. z o.o.", NIP = "5250001009" });
+                var format = new TypNumeracji { Name = "roczna", Format = "SYMBOL NR/ROK" };
+                foreach (var typ in new[] { TypyDokumentowEnum.Paragon, TypyDokumentowEnum.FVSprzedaz })
+                    ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = format, TypDokumentu = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == typ) });
+                int szt = ctx.JednostkiMiary.First().JednostkaMiaryID;
+                ctx.Towary.Add(new Towar { Name = "Chleb", Symbol = "CH1", StawkaVATID = ctx.StawkiVAT.Single(s => s.Wartosc == 23).StawkaVATID, JednostkaMiaryID = szt, CenaNettoA = 10m, CenaBruttoA = 12.30m });
+                ctx.Towary.Add(new Towar { Name = "Masło", Symbol = "MA1", StawkaVATID = ctx.StawkiVAT.Single(s => s.Wartosc == 8).StawkaVATID, JednostkaMiaryID = szt, CenaNettoA = 5m, CenaBruttoA = 5.40m });
+                ctx.Towary.Add(new Towar { Name = "Dostawa", Symbol = "CH2", TypTowaruEnum = TypTowaruEnum.Usluga, StawkaVATID = ctx.StawkiVAT.First().StawkaVATID, JednostkaMiaryID = szt, CenaNettoA = 20m, CenaBruttoA = 24.60m });
+                ctx.SaveChanges();
+            }
+            var emulator = new EmulatorPosnet();
+            FiscalPrinterManager.Instance.SetPrinter(new PosnetFiscalPrinterService(emulator));
+            Assert.True(FiscalPrinterManager.Instance.Current.Connect("COM3", 9600));
+
+            // Jak FakturaDBContextViewModel.SzybkaSprzedaz: model na nowej jednostce pracy.
+            var kasa = new SzybkaSprzedazViewModel(baza.CreateUnitOfWork());
+            Assert.StartsWith("Paragon nr: PAR 1/", kasa.NazwaNumer);
+
+            // Usługi nie są sprzedawane w kasie: kod „CH” znajduje tylko chleb.
+            kasa.KodKreskowy = "ch";
+            kasa.KodChange();
+            Assert.Equal(new[] { "Chleb" }, kasa.Towary.Select(t => t.Name));
+            kasa.F4Press();
+            kasa.Nazwa = "mas";
+            kasa.NazwaChange();
+            kasa.F4Press();
+            kasa.F4Press();
+            Assert.Equal(new[] { 12.30m, 5.40m, 5.40m }, kasa.Pozycje.Select(p => p.WartoscBrutto));
+
+            Desktop2.GlobalVar.CzySzybkarozliczenie = true;
+            kasa.EnterPressCommand.Execute(null);
+
+            Assert.Empty(komunikatyDrukarki);
+            Assert.Equal(0, emulator.LiczbaZlychSum);
+            var linie = emulator.Komendy.Where(k => k.StartsWith("trline")).ToList();
+            Assert.Equal(3, linie.Count);
+            Assert.Contains("naChleb\til1.000", linie[0]);
+            Assert.Contains("pr12.30\twa12.30", linie[0]);
+            Assert.Contains("naMasło\til1.000", linie[2]);
+            Assert.StartsWith("trend\tto23.10", emulator.Komendy.Last());
+            // Pytanie o zapis: w trybie przechwytywania odpowiedź „nie” - dokument nie zapisany.
+            Assert.StartsWith("PYTANIE: ", Assert.Single(komunikaty));
+            using (var ctx = baza.Kontekst())
+                Assert.Empty(ctx.Dokumenty);
+        }
+    }
+}

@@ -97,7 +97,7 @@ public class FakturaCyklicznaCollectionViewModel : CollectionViewModel<FakturaCy
             dok.WartoscBrutto = dok.PozycjeDokumentu.Sum(x => x.WartoscBrutto);
             dok.FormaPlatnosciID = SelectedEntity.FormaPlatnosciID;
 
-            if (dok.WystawcaDokumentu != null)
+            if (SelectedEntity.OdbiorcaDokumentu != null)
                 dok.WystawcaDokumentu = SelectedEntity.OdbiorcaDokumentu.Name ?? " " + SelectedEntity.OdbiorcaDokumentu.Nazwisko;
 
             dok.UstawKontoZeSlownika(SelectedEntity.KontoBankowe);

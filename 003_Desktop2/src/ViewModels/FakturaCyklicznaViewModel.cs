@@ -156,7 +156,7 @@ namespace Desktop2.ViewModels
                 dok.WartoscBrutto = dok.PozycjeDokumentu.Sum(x => x.WartoscBrutto);
                 dok.FormaPlatnosciID = Entity.FormaPlatnosciID;
 
-                if (dok.WystawcaDokumentu != null)
+                if (Entity.OdbiorcaDokumentu != null)
                 {
                     dok.WystawcaDokumentu = Entity.OdbiorcaDokumentu.Name != null ? Entity.OdbiorcaDokumentu.Name : " " + Entity.OdbiorcaDokumentu.Nazwisko;
                 }

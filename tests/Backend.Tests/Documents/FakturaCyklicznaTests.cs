@@ -19,8 +19,8 @@ namespace Backend.Tests.Documents
 
         public void Dispose() => baza.Dispose();
 
-        [Fact]
-        public void Wzorzec_miesieczny_wystawia_fakture_kazdemu_kontrahentowi_za_kazdy_okres()
+        /// <summary>Wzorzec miesięczny od 10.01.2025 do 10.03.2025 dla dwóch najemców, jedna pozycja 1000 + 23% VAT.</summary>
+        private int DodajWzorzec(OdbiorcaDokumentu wystawca = null)
         {
             using (var ctx = baza.Kontekst())
             {
@@ -45,9 +45,17 @@ namespace Backend.Tests.Documents
                     JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID,
                     StawkaVATID = ctx.StawkiVAT.First().StawkaVATID,
                 });
+                wzorzec.OdbiorcaDokumentu = wystawca;
                 ctx.FakturyCykliczne.Add(wzorzec);
                 ctx.SaveChanges();
+                return wzorzec.FakturaCyklicznaID;
             }
+        }
+
+        [Fact]
+        public void Wzorzec_miesieczny_wystawia_fakture_kazdemu_kontrahentowi_za_kazdy_okres()
+        {
+            DodajWzorzec();
 
             var lista = FakturaCyklicznaCollectionViewModel.Create(baza);
             lista.SelectedEntity = lista.Entities.Single();
@@ -66,6 +74,26 @@ namespace Backend.Tests.Documents
                 Assert.All(faktury, d => Assert.Equal(1230m, d.PozycjeDokumentu.Single().WartoscBrutto));
                 Assert.All(faktury, d => Assert.Equal(1230m, d.Pozostalo));
                 Assert.Equal(5, ctx.Numeracje.Single().NumeracjaOD);
+            }
+        }
+
+        [Fact]
+        public void Z_edytora_wzorca_wystawca_z_wzorca_i_ponowne_wystawienie_bez_duplikatow()
+        {
+            int id = DodajWzorzec(new OdbiorcaDokumentu { Name = "Jan", Nazwisko = "Kowalski" });
+
+            var edytor = FakturaCyklicznaViewModel.Create(baza);
+            ((DevExpress.Mvvm.ISupportParameter)edytor).Parameter = id;
+            Assert.True(edytor.WystawCommand.CanExecute(null));
+            edytor.WystawCommand.Execute(null);
+            edytor.WystawCommand.Execute(null);
+
+            using (var ctx = baza.Kontekst())
+            {
+                var faktury = ctx.Dokumenty.ToList();
+                Assert.Equal(4, faktury.Count);
+                Assert.All(faktury, d => Assert.Equal("Jan", d.WystawcaDokumentu));
+                Assert.All(faktury, d => Assert.Equal(id, d.FakturaCyklicznaID));
             }
         }
     }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Backend.Tests.Integrations;
 using Backend.Tests.Start;
 using Backend.Tests.Vat;
+using Desktop2.Reports;
 using Desktop2.ViewModels;
+using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.Mvvm;
 using FakturaData;
 using Xunit;
@@ -13,23 +16,25 @@ namespace Backend.Tests.Documents
 {
     /// <summary>
     /// Nota korygująca do faktury zakupu: numer z licznika w ustawieniach wg formatu, licznik
-    /// rośnie po zapisie, numer zajęty nie jest zapisywany. (Wydruk noty, NotaKorygujacaMain,
-    /// tworzy czcionki System.Drawing, które na Linuksie nie działają.)
+    /// rośnie po zapisie, numer zajęty nie jest zapisywany; wydruk (oryginał i kopia) z treścią
+    /// przed i po korekcie.
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class NotaKorygujacaTests : IDisposable
     {
         private readonly BazaDokumentow baza = new BazaDokumentow();
         private readonly UstawieniaTestowe ustawienia = new UstawieniaTestowe { ZapisywanePrzezProgram = true };
+        private readonly string plik = Path.Combine(Path.GetTempPath(), "nota-kor-" + Guid.NewGuid().ToString("N") + ".txt");
 
         public void Dispose()
         {
             ustawienia.Dispose();
             baza.Dispose();
+            File.Delete(plik);
         }
 
         [Fact]
-        public void Nota_do_faktury_numerowana_z_licznika_a_numer_zajety_odrzucony()
+        public void Nota_do_faktury_numerowana_z_licznika_zapisana_i_wydrukowana()
         {
             ustawienia.Ustaw("NotaKorygujacaNumer", 7).Ustaw("FormatNumeracjiNotaKor", "N/RR");
             int dokumentId;
@@ -83,7 +88,17 @@ namespace Backend.Tests.Documents
             Assert.Equal(8, Desktop2.Properties.Settings.Default.NotaKorygujacaNumer);
 
             var zapisana = baza.CreateUnitOfWork().NotyKorygujace.Single();
-            Assert.Equal(("FZ 15/2026", "Nabywca: Nabywca Sp. z o.o., ul. Polna 1"), (zapisana.Dokument.NumerDokumentu, zapisana.TrescPoKorekcie));
+            var wydruk = new NotaKorygujacaMain();
+            ((ObjectDataSource)wydruk.DataSource).DataSource = zapisana;
+            wydruk.ExportToText(plik);
+            string tekst = File.ReadAllText(plik);
+            Assert.Contains("Nota korygująca Nota/7/" + rok, tekst);
+            Assert.Contains("Nota korygująca - oryginał", tekst);
+            Assert.Contains("Nota korygująca - kopia", tekst);
+            Assert.Contains("Faktura numer: FZ 15/2026", tekst);
+            Assert.Contains("ul. Polna 10", tekst);
+            Assert.Contains("Nabywca Sp. z o.o., ul. Polna 1", tekst);
+            Assert.Contains("Dostawca SA", tekst);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Desktop2.ViewModels
         /// Marker identyfikujący wirtualne wpisy terminów podatkowych —
         /// nie trafiają do bazy, pojawiają się tylko w widoku kalendarza.
         /// </summary>
-        private const string MarkerTerminu = "TERMIN_PODATKOWY";
+        private const int MarkerTerminu = -1;
 
         public static AppointmentCollectionViewModel Create(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
         {

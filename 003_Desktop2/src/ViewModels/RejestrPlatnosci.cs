@@ -28,8 +28,8 @@ namespace Desktop2.ViewModels
         /// </summary>
         private static readonly IEnumerable<FilterExpressionInfo<Dokument>> filters = new[]
         {
-            new FilterExpressionInfo<Dokument>("Dokumenty sprzedażowe", x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategorieDokumentowEnum.DokumentySprzedazowe),
-            new FilterExpressionInfo<Dokument>("Dokumenty zakupowe", x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategorieDokumentowEnum.DokumentyZakupowe),
+            new FilterExpressionInfo<Dokument>("Dokumenty sprzedażowe", x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentySprzedazowe),
+            new FilterExpressionInfo<Dokument>("Dokumenty zakupowe", x => x.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe),
             new FilterExpressionInfo<Dokument>("Wszystkie", x => true),
 
         };

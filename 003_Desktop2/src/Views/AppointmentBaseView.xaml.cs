@@ -16,7 +16,7 @@ namespace Desktop2.Views
     /// <summary>
     /// Returning itself lets this converter be written inline as a markup extension in XAML.
     /// </summary>
-    public class Converter : MarkupExtension, IEventArgsConverter
+    public class Converter : Desktop2.Converter
     {
         public override object ProvideValue(IServiceProvider serviceProvider)
         {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
 using FakturaData;
-using FakturaData.DataLayer;
 
 namespace Desktop2.Views
 {

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Backend.Tests.Start;
+using Desktop2.ViewModels;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Goods
+{
+    /// <summary>
+    /// Nowy towar z listy towarów: cena netto A i stawka VAT dają brutto, marża daje cenę B.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class TowarNowyTests : IDisposable
+    {
+        private readonly ProgramTestowy program = new ProgramTestowy(new Dictionary<string, Func<object>>
+        {
+            ["TowarView"] = () => TowarViewModel.Create()
+        });
+
+        public void Dispose() => program.Dispose();
+
+        [Fact]
+        public void Nowy_towar_z_cena_VAT_i_marza_zapisany()
+        {
+            var lista = program.Przygotuj(TowarCollectionViewModel.Create());
+            lista.New();
+            var edytor = program.Dokumenty.Ostatni<TowarViewModel>();
+
+            edytor.Entity.Name = "Śruba M8";
+            edytor.Entity.Symbol = "SR8";
+            edytor.Entity.JednostkaMiaryID = edytor.LookUpJednostkiMiary.Entities.Single(x => x.Name == "szt.").JednostkaMiaryID;
+            edytor.Entity.StawkaVATID = edytor.LookUpStawkiVAT.Entities.Single(x => x.Name == "23%").StawkaVATID;
+            edytor.Entity.CenaNettoA = 100m;
+            edytor.CalculateBruttoCommand.Execute("A");
+            Assert.Equal(123m, edytor.Entity.CenaBruttoA);
+
+            edytor.Marza = 25;
+            edytor.MarzaChange();
+            Assert.Equal(125m, edytor.Entity.CenaNettoB);
+            Assert.Equal(153.75m, edytor.Entity.CenaBruttoB);
+            edytor.Save();
+
+            using var ctx = program.Kontekst();
+            var towar = ctx.Towary.Single();
+            Assert.Equal("Śruba M8", towar.Name);
+            Assert.Equal(123m, towar.CenaBruttoA);
+            Assert.Equal(125m, towar.CenaNettoB);
+            Assert.Equal("23%", towar.StawkaVAT.Name);
+        }
+    }
+}

@@ -302,16 +302,16 @@ namespace Desktop2.ViewModels
 					case TypyDokumentowEnum.MM:
 						// Numbers are counted per document type and year, and also per month when
 						// ResetujMiesiecznie is set. Max over no rows gives null.
-						maxNumberOrNull = context.DokumentyMag.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => d.NumerAsInt);
+						maxNumberOrNull = context.DokumentyMag.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
 						break;
 					case TypyDokumentowEnum.KP:
 					case TypyDokumentowEnum.KW:
 					case TypyDokumentowEnum.BP:
 					case TypyDokumentowEnum.BW:
-						maxNumberOrNull = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => d.NumerAsInt);
+						maxNumberOrNull = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
 						break;
 					default:
-						maxNumberOrNull = context.Dokumenty.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => d.NumerAsInt);
+						maxNumberOrNull = context.Dokumenty.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
 						break;
 				}
 				long msMax = swStep.ElapsedMilliseconds; swStep.Restart();

@@ -68,12 +68,12 @@ namespace Desktop2.ViewModels
 
         public void WZNaFakture()
         {
-            KonwertujMagNaFakture(TypyDokumentowEnum.WZ, KategorieDokumentowEnum.DokumentySprzedazowe);
+            KonwertujMagNaFakture(TypyDokumentowEnum.FVSprzedaz, KategorieDokumentowEnum.DokumentySprzedazowe);
         }
 
         public void PZNaFakture()
         {
-            KonwertujMagNaFakture(TypyDokumentowEnum.PZ, KategorieDokumentowEnum.DokumentyZakupowe);
+            KonwertujMagNaFakture(TypyDokumentowEnum.FVZakup, KategorieDokumentowEnum.DokumentyZakupowe);
         }
 
         private void KonwertujMagNaFakture(TypyDokumentowEnum typDocelowy, KategorieDokumentowEnum kategoria)

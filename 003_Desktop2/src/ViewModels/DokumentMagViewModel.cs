@@ -311,7 +311,7 @@ namespace Desktop2.ViewModels
                 int LastValue = 1;
                 bool resetMies = numeracja.ResetujMiesiecznie;
 
-                int? LastValueNull = localbase.DokumentyMag.Where(x => x.TypDokumentu.TypyDokumentowEnum == dokumentMag && x.NumerRoku == RokDok).Where(d => !resetMies || d.NumerMiesiaca == MiesiacDok).Max(d => d.NumerAsInt);
+                int? LastValueNull = localbase.DokumentyMag.Where(x => x.TypDokumentu.TypyDokumentowEnum == dokumentMag && x.NumerRoku == RokDok).Where(d => !resetMies || d.NumerMiesiaca == MiesiacDok).Max(d => (int?)d.NumerAsInt);
                 if (LastValueNull != null)
                 {
                     LastValue = (int)LastValueNull + 1;

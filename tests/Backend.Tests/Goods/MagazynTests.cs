@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Backend.Tests.Start;
+using Desktop2.Common.ViewModel;
+using Desktop2.Reports;
+using Desktop2.ViewModels;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Goods
+{
+    /// <summary>
+    /// Dokumenty magazynowe (edytor dokumentu i pozycji jak w programie): pozycje PZ/WZ/MM/RW/PW zmieniają
+    /// stany, WZ zamieniona na fakturę, spis z natury ze stanami towarów.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class MagazynTests : IDisposable
+    {
+        private readonly ProgramTestowy program = new ProgramTestowy(new Dictionary<string, Func<object>>
+        {
+            ["DokumentMagView"] = () => DokumentMagViewModel.Create(),
+            ["PozycjaDokumentuMagView"] = () => PozycjaDokumentuMagViewModel.Create(),
+            ["DokumentView"] = () => new Otwarty()
+        });
+        private readonly int towar, kontrahent, glowny, drugi;
+        private readonly DokumentMagCollectionViewModel lista;
+
+        public MagazynTests()
+        {
+            using (var ctx = program.Kontekst())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Firma Testowa", NIP = "1234563218" });
+                var t = new Towar
+                {
+                    Name = "Śruba M8", Symbol = "SR8", CenaNettoA = 2.50m, EwidencjaStanu = true,
+                    JednostkaMiaryID = ctx.JednostkiMiary.Single(x => x.Name == "szt.").JednostkaMiaryID,
+                    StawkaVATID = ctx.StawkiVAT.Single(x => x.Name == "23%").StawkaVATID
+                };
+                var k = new Kotrahent { Name = "Hurtownia", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
+                var m = new Magazyn { Name = "Magazyn 2" };
+                var numeracja = new TypNumeracji { Name = "FV", Format = "FV/NR/ROK" };
+                ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = numeracja, TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID });
+                ctx.AddRange(t, k, m);
+                ctx.SaveChanges();
+                (towar, kontrahent, glowny, drugi) = (t.TowarID, k.KotrahentID, ctx.Magazyny.Single(x => x.Name != "Magazyn 2").MagazynID, m.MagazynID);
+            }
+            lista = program.Przygotuj(DokumentMagCollectionViewModel.Create());
+        }
+
+        public void Dispose() => program.Dispose();
+
+        /// <summary>Edytor otwartego dokumentu: zapamiętuje klucz, z którym go otwarto.</summary>
+        private sealed class Otwarty : DevExpress.Mvvm.ISupportServices, DevExpress.Mvvm.ISupportParentViewModel, DevExpress.Mvvm.ISupportParameter, DevExpress.Mvvm.IDocumentContent
+        {
+            public DevExpress.Mvvm.IServiceContainer ServiceContainer { get; } = new DevExpress.Mvvm.ServiceContainer(null);
+            public object ParentViewModel { get; set; }
+            public object Parameter { get; set; }
+            public DevExpress.Mvvm.IDocumentOwner DocumentOwner { get; set; }
+            public object Title => null;
+            public void OnClose(System.ComponentModel.CancelEventArgs e) { }
+            public void OnDestroy() { }
+        }
+
+        /// <summary>
+        /// Nowy dokument danego typu z jedną pozycją towaru; typ nadaje inicjalizator, jak w
+        /// poleceniach NewWZ/NewPZ/NewMM/NewRW/NewPW menu.
+        /// </summary>
+        private void Dokument(TypyDokumentowEnum typ, decimal ilosc, int? doMagazynu = null)
+        {
+            int typID;
+            using (var ctx = program.Kontekst())
+                typID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == typ).TypDokumentuID;
+            program.Dokumenty.ShowNewEntityDocument<DokumentMag>(lista, d => d.TypDokumentuID = typID);
+            var dok = program.Dokumenty.Ostatni<DokumentMagViewModel>();
+            dok.Entity.NumerDokumentu = typ + " " + ilosc;
+            dok.Entity.KotrahentID = kontrahent;
+            if (doMagazynu != null)
+            {
+                dok.Entity.MagazynZrodlowyID = glowny;
+                dok.Entity.MagazynDocelowyID = doMagazynu.Value;
+            }
+            dok.Save();
+            Assert.False(dok.IsNew());
+
+            dok.DokumentMagPozycjeDokumentuMagDetails.New();
+            var poz = program.Dokumenty.Ostatni<PozycjaDokumentuMagViewModel>();
+            poz.Entity.TowarID = towar;
+            poz.Entity.Ilosc = ilosc;
+            poz.Save();
+        }
+
+        private decimal Stan(int magazyn)
+        {
+            using var ctx = program.Kontekst();
+            return ctx.StanyMagazynowe.Where(x => x.TowarID == towar && x.MagazynID == magazyn).Select(x => x.Ilosc).SingleOrDefault();
+        }
+
+        [Fact]
+        public void Dokumenty_zmieniaja_stany_WZ_na_fakture_i_spis_z_natury()
+        {
+            Dokument(TypyDokumentowEnum.PZ, 10);
+            Assert.Equal(10, Stan(glowny));
+            Dokument(TypyDokumentowEnum.WZ, 4);
+            Assert.Equal(6, Stan(glowny));
+            Dokument(TypyDokumentowEnum.WZ, 100);
+            Assert.Equal(Desktop2.Properties.Resources.PozycjaDokumentuMag_BrakWystarczajacejIlosci, program.Komunikaty.Pokazane.Last());
+            Assert.Equal(6, Stan(glowny));
+            Dokument(TypyDokumentowEnum.MM, 2, drugi);
+            Assert.Equal(4, Stan(glowny));
+            Assert.Equal(2, Stan(drugi));
+            Dokument(TypyDokumentowEnum.RW, 1);
+            Dokument(TypyDokumentowEnum.PW, 5);
+            Assert.Equal(8, Stan(glowny));
+
+            // WZ na fakturę sprzedaży: pozycja z ceną A towaru i stawką 23%.
+            lista.Refresh();
+            lista.SelectedEntity = lista.Entities.Single(x => x.NumerDokumentu == "WZ 4");
+            Assert.True(lista.WidocznoscWZnaFakture);
+            lista.WZNaFakture();
+            int faktura = (int)program.Dokumenty.Ostatni<Otwarty>().Parameter;
+            using (var ctx = program.Kontekst())
+            {
+                var dokument = ctx.Dokumenty.Single(x => x.DokumentID == faktura);
+                Assert.Equal(TypyDokumentowEnum.FVSprzedaz, dokument.TypDokumentu.TypyDokumentowEnum);
+                Assert.Equal(kontrahent, dokument.KotrahentID);
+                Assert.Equal("FV/1/" + DateTime.Now.Year, dokument.NumerDokumentu);
+                var pozycja = dokument.PozycjeDokumentu.Single();
+                Assert.Equal(4, pozycja.Ilosc);
+                Assert.Equal(10.00m, pozycja.WartoscNetto);
+                // Brutto z zaokrąglonej ceny brutto: 2,50 × 1,23 = 3,075 → 3,08; × 4 = 12,32.
+                Assert.Equal(12.32m, pozycja.WartoscBrutto);
+                Assert.Equal(12.32m, dokument.WartoscBrutto);
+            }
+
+            // Spis z natury z listy towarów (DrukujStany): stan ze wszystkich magazynów.
+            var towary = program.Przygotuj(TowarCollectionViewModel.Create());
+            var spis = new SpisZNaturyReport();
+            ((DevExpress.DataAccess.ObjectBinding.ObjectDataSource)spis.DataSource).DataSource = towary;
+            spis.CreateDocument();
+            string[] linie = spis.Pages.SelectMany(p => p.Lines).ToArray();
+            Assert.Contains(linie, x => x.Contains("Śruba M8") && x.Contains("SR8") && x.Contains("\t10\t") && x.Contains(25m.ToString("0.00")));
+        }
+    }
+}

@@ -200,9 +200,10 @@ namespace Desktop2.ViewModels
             {
                 if (DataOd != null && DataDo != null)
                 {
-                    // Both bounds are inclusive and compare full DateTime values. The lambda reads
-                    // DataOd and DataDo each time it runs, not when it is built.
-                    var expressionInfo = new FilterExpressionInfo<DokumentKasowy>("Nazwa", x => x.DataWystawienia <= DataDo && x.DataWystawienia >= DataOd);
+                    // Both bounds are inclusive; the end bound compares the date only, so the
+                    // documents of the whole last day count. The lambda reads DataOd and DataDo
+                    // each time it runs, not when it is built.
+                    var expressionInfo = new FilterExpressionInfo<DokumentKasowy>("Nazwa", x => x.DataWystawienia.Date <= DataDo && x.DataWystawienia >= DataOd);
                     filters.Add(expressionInfo.Expression);
                 }
             }

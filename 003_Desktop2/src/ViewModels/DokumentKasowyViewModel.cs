@@ -150,7 +150,7 @@ namespace Desktop2.ViewModels
                 int? newMax = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum ==typ
                                                                 && d.NumerRoku == rok)
                                                             .Where(d=> !resetMies || d.NumerMiesiaca == mies)
-                                                            .Max(d=>d.NumerAsInt);
+                                                            .Max(d=>(int?)d.NumerAsInt);
 
                 // Max over no rows gives null, so the candidate stays 1.
                 if (newMax != null)

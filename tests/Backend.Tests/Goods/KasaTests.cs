@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Backend.Tests.Start;
+using Desktop2.ViewModels;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Goods
+{
+    /// <summary>
+    /// Kasa i bank: dokumenty KP/KW/BW/BP wystawione z listy dokumentów kasowych i raport
+    /// kasowy ze stanem początkowym kasy (w okresie: stan początkowy + dokumenty sprzed okresu).
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class KasaTests : IDisposable
+    {
+        private readonly ProgramTestowy program = new ProgramTestowy(new Dictionary<string, Func<object>>
+        {
+            ["DokumentKasowyView"] = () => DokumentKasowyViewModel.Create()
+        });
+        private readonly Desktop2.Properties.Settings ustawienia = Desktop2.Properties.Settings.Default;
+        private readonly (int typ, string rodzaj, bool okres) poprzednie;
+        private readonly int kontrahent;
+
+        public KasaTests()
+        {
+            poprzednie = (ustawienia.TypDokKasowy, ustawienia.FilterRodzajKasa, ustawienia.FilterOkresKasa);
+            ustawienia.FilterRodzajKasa = "";
+            ustawienia.FilterOkresKasa = false;
+            using var ctx = program.Kontekst();
+            ctx.Podatnicy.Add(new Podatnik { Name = "Firma Testowa", StanPoczatkowyKasy = 1000m });
+            var k = new Kotrahent { Name = "Jan Kowalski", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
+            ctx.Kotrahenci.Add(k);
+            foreach (var typ in new[] { TypyDokumentowEnum.KP, TypyDokumentowEnum.KW, TypyDokumentowEnum.BW, TypyDokumentowEnum.BP })
+                ctx.Numeracje.Add(new Numeracja
+                {
+                    NumeracjaOD = 1,
+                    TypNumeracji = new TypNumeracji { Name = typ.ToString(), Format = typ + "/NR/ROK" },
+                    TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == typ).TypDokumentuID
+                });
+            ctx.SaveChanges();
+            kontrahent = k.KotrahentID;
+        }
+
+        public void Dispose()
+        {
+            (ustawienia.TypDokKasowy, ustawienia.FilterRodzajKasa, ustawienia.FilterOkresKasa) = poprzednie;
+            program.Dispose();
+        }
+
+        private DokumentKasowy Wystaw(Action polecenie, decimal kwota, DateTime? data = null)
+        {
+            polecenie();
+            var edytor = program.Dokumenty.Ostatni<DokumentKasowyViewModel>();
+            edytor.Entity.KotrahentID = kontrahent;
+            edytor.Entity.Kasa = kwota;
+            if (data != null)
+                edytor.Entity.DataWystawienia = data.Value;
+            edytor.Save();
+            Assert.False(edytor.IsNew());
+            return edytor.Entity;
+        }
+
+        [Fact]
+        public void KP_KW_BW_BP_i_raport_kasowy_ze_stanem_poczatkowym()
+        {
+            var lista = program.Przygotuj(DokumentKasowyCollectionViewModel.Create());
+            var kp = Wystaw(lista.NowaWplataKP, 100m);
+            Assert.Equal("KP/1/" + DateTime.Now.Year, kp.NumerDokumentu);
+            Assert.Equal((100m, 0m), (kp.Przychod, kp.Rozchod));
+            var kw = Wystaw(lista.NowaWyplataKW, 30m);
+            Assert.Equal((0m, 30m), (kw.Przychod, kw.Rozchod));
+            Wystaw(lista.NowaBW, 50m);
+            Wystaw(lista.NowaBP, 20m);
+            var stary = Wystaw(lista.NowaWplataKP, 200m, DateTime.Today.AddMonths(-2));
+            Assert.Equal("KP/2/" + DateTime.Now.Year, stary.NumerDokumentu);
+
+            // Bez okresu: wszystkie dokumenty, saldo poprzednie = stan początkowy kasy.
+            lista.Refresh();
+            Assert.Equal(350m.ToString("c2"), lista.Wplaty);
+            Assert.Equal(50m.ToString("c2"), lista.Wyplaty);
+            Assert.Equal(1000m.ToString("c2"), lista.SaldoPoprzednie);
+            Assert.Equal(1300m.ToString("c2"), lista.Saldo);
+            var dzis = lista.RaportyKasowe.First();
+            Assert.Equal("RK/001/" + DateTime.Today.Year, dzis.NumerRaportu);
+            Assert.Equal((150m, 50m, 100m), (dzis.Wplaty, dzis.Wyplaty, dzis.Saldo));
+            Assert.Equal(2, lista.RaportyKasowe.Count);
+
+            // Okres od miesiąca temu do dziś: KP sprzed okresu przechodzi do salda poprzedniego.
+            lista.UseDateRange = true;
+            Assert.Equal(150m.ToString("c2"), lista.Wplaty);
+            Assert.Equal(1200m.ToString("c2"), lista.SaldoPoprzednie);
+            Assert.Equal(1300m.ToString("c2"), lista.Saldo);
+        }
+    }
+}

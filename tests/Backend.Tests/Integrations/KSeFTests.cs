@@ -39,6 +39,7 @@ namespace Backend.Tests.Integrations
             using var ctx = new FakturaDBContext();
             ctx.Podatnicy.Add(new Podatnik { Name = "Nasza Firma Sp. z o.o.", NIP = NaszNip, Adress = "ul. Główna 1", Code = "00-950", City = "Warszawa" });
             ctx.SaveChanges();
+            KSeFService.Instance.InvalidateNipCache();
         }
 
         public void Dispose()
@@ -116,14 +117,14 @@ namespace Backend.Tests.Integrations
             Assert.True(start.Success, start.ErrorMessage);
             Assert.Equal(1, start.Exported);
             Assert.Equal("SYNC", File.ReadAllLines(Path.Combine(Katalog, "signal", "ksef.cmd"))[0]);
-            var xml = XDocument.Load(Path.Combine(Katalog, "out", nazwaFv + ".xml"));
+            var xml = XDocument.Load(Path.Combine(KSeFService.Instance.OutPath, nazwaFv + ".xml"));
             XNamespace fa = xml.Root.Name.Namespace;
             Assert.Equal("FA (3)", (string)xml.Root.Element(fa + "Naglowek").Element(fa + "KodFormularza").Attribute("kodSystemowy"));
             Assert.Equal("FV 1/12/2026", (string)xml.Root.Element(fa + "Fa").Element(fa + "P_2"));
             Assert.Equal(NaszNip, (string)xml.Root.Element(fa + "Podmiot1").Element(fa + "DaneIdentyfikacyjne").Element(fa + "NIP"));
             Assert.Equal("7740001454", (string)xml.Root.Element(fa + "Podmiot2").Element(fa + "DaneIdentyfikacyjne").Element(fa + "NIP"));
             Assert.Equal("246.00", (string)xml.Root.Element(fa + "Fa").Element(fa + "P_15"));
-            Assert.False(File.Exists(Path.Combine(Katalog, "out", nazwaWz + ".xml")));
+            Assert.False(File.Exists(Path.Combine(KSeFService.Instance.OutPath, nazwaWz + ".xml")));
 
             Assert.True(klient.Obsluz());
             KSeFSyncStatusResult status;
@@ -141,8 +142,8 @@ namespace Backend.Tests.Integrations
                 Assert.Null(Wczytaj(ctx, wz).NumerKSeF);
             }
             // Plik odpowiedzi przeniesiony do archiwum, razem z przyjętym XML (UPO).
-            Assert.True(File.Exists(Path.Combine(Katalog, "out", "archive", nazwaFv + ".info")));
-            Assert.True(File.Exists(Path.Combine(Katalog, "out", "archive", nazwaFv + ".xml")));
+            Assert.True(File.Exists(Path.Combine(KSeFService.Instance.OutArchivePath, nazwaFv + ".info")));
+            Assert.True(File.Exists(Path.Combine(KSeFService.Instance.OutArchivePath, nazwaFv + ".xml")));
         }
 
         [Fact]
@@ -151,8 +152,8 @@ namespace Backend.Tests.Integrations
             int fv = DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 2/12/2026", "7740001454");
             using (var ctx = new FakturaDBContext())
             {
-                // Faktura bez NIP sprzedawcy nie przejdzie weryfikacji.
-                ctx.Podatnicy.First().NIP = "";
+                // Faktura z niepełnym NIP sprzedawcy nie przejdzie weryfikacji.
+                ctx.Podatnicy.First().NIP = "52602509";
                 ctx.SaveChanges();
             }
 
@@ -202,10 +203,10 @@ namespace Backend.Tests.Integrations
                 Assert.Equal(246m, zakup.WartoscBrutto);
                 Assert.Single(zakup.PozycjeDokumentu);
             }
-            Assert.True(File.Exists(Path.Combine(Katalog, "in", "archive", numerKSeF + ".xml")));
+            Assert.True(File.Exists(Path.Combine(KSeFService.Instance.InArchivePath, numerKSeF + ".xml")));
 
             // Ponowne pobranie (kursor zerowany jak po "Zaimportuj") zastępuje dokument.
-            KSeFConfig.ClearHwmCursor("", false);
+            KSeFConfig.ClearHwmCursor(NaszNip, Desktop2.Helpers.FeatureGate.ProfileFirm);
             (_, status) = Synchronizuj();
 
             Assert.Equal((1, 0, 1), (status.ImportResult.Downloaded, status.ImportResult.Imported, status.ImportResult.Reimported));

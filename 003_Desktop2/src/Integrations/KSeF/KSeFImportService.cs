@@ -116,7 +116,8 @@ namespace Desktop2.Integrations.KSeF
                             if (old != null)
                             {
                                 // The removal and the add are committed by the same SaveChanges
-                                // below.
+                                // below. The old items go with the document.
+                                ctx.PozycjeDokumentu.RemoveRange(ctx.PozycjeDokumentu.Where(p => p.DokumentID == old.DokumentID));
                                 ctx.Dokumenty.Remove(old);
                                 Importing.FktSyncService.UsunFktJesliTrybFkt(old);
                                 LogImport($"Duplikat usuniety — reimport: {ksefNumber}");
@@ -995,8 +996,8 @@ namespace Desktop2.Integrations.KSeF
 
         private static Dokument? CreateDokumentFromParsed(FakturaData.FakturaDBContext ctx, KSeFParsedInvoice parsed, string ksefRefNumber)
         {
-            var typDok = ctx.TypyDokumentow.FirstOrDefault(t => t.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FVSprzedaz);
-            // The FV type is looked up by enum. Without a row, the ID falls back to 2.
+            var typDok = ctx.TypyDokumentow.FirstOrDefault(t => t.TypyDokumentowEnum == FakturaData.TypyDokumentowEnum.FVZakup);
+            // The purchase invoice type is looked up by enum. Without a row, the ID falls back to 2.
             int typDokumentuID = typDok?.TypDokumentuID ?? 2;
 
             var doc = new Dokument

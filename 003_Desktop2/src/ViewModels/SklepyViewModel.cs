@@ -244,6 +244,9 @@ namespace Desktop2.ViewModels
             towar.Name = prodName;
             towar.Symbol = prod.reference;
             towar.CenaNettoA = prod.price;
+            // Domyślna jednostka miary, jak przy towarach z pozycji zamówienia.
+            using (FakturaDBContext context = new FakturaDBContext())
+                towar.JednostkaMiaryID = (context.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? context.JednostkiMiary.FirstOrDefault())?.JednostkaMiaryID;
 
             Dictionary<string, string> parametry = new Dictionary<string, string>();
             parametry.Add("id_tax_rules_group", prod.id_tax_rules_group.ToString());
@@ -310,7 +313,7 @@ namespace Desktop2.ViewModels
                     Name = item.Name,
                     Symbol = string.IsNullOrWhiteSpace(item.Symbol) ? item.ExternalId : item.Symbol,
                     CenaNettoA = nettoA,
-                    CenaBruttoA = Calculations.WyliczBrutto(nettoA, Convert.ToDouble((stawka?.Wartosc ?? 23) / 100.0)),
+                    CenaBruttoA = Calculations.WyliczBrutto(nettoA, Convert.ToDouble(stawka?.Wartosc ?? 23)),
                     JednostkaMiaryID = jednostka?.JednostkaMiaryID ?? 1,
                     StawkaVATID = stawka?.StawkaVATID
                 };
@@ -353,7 +356,7 @@ namespace Desktop2.ViewModels
                         TowarID = towar.TowarID,
                         StawkaVATID = towar.StawkaVATID ?? 1,
                         CenaNetto = itemSource.UnitNetPrice,
-                        CenaBrutto = Calculations.WyliczBrutto(itemSource.UnitNetPrice, vatRate / 100),
+                        CenaBrutto = Calculations.WyliczBrutto(itemSource.UnitNetPrice, vatRate),
                         Ilosc = quantity,
                         WartoscNetto = itemSource.UnitNetPrice * quantity,
                         KwotaVAT = itemSource.UnitNetPrice * quantity * Convert.ToDecimal(vatRate / 100),
@@ -383,7 +386,7 @@ namespace Desktop2.ViewModels
                 itemDocument.TowarID = towar.TowarID;
                 itemDocument.StawkaVATID = towar.StawkaVATID ?? 1;
                 itemDocument.CenaNetto = item.product_price;
-                itemDocument.CenaBrutto = Calculations.WyliczBrutto(towar.CenaNettoA, vatRate / 100);
+                itemDocument.CenaBrutto = Calculations.WyliczBrutto(towar.CenaNettoA, vatRate);
                 itemDocument.Ilosc = (decimal)item.product_quantity;
                 itemDocument.WartoscNetto = itemDocument.CenaNetto * itemDocument.Ilosc;
                 itemDocument.KwotaVAT = itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100);

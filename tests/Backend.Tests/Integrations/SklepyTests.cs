@@ -1,8 +1,12 @@
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Xml.Linq;
 using Backend.Tests.Start;
 using Desktop2.Integrations.Stores;
+using Desktop2.ViewModels;
+using DevExpress.Mvvm;
+using DevExpress.Mvvm.POCO;
 using FakturaData;
 using SklepyApi;
 using Xunit;
@@ -165,6 +169,54 @@ namespace Backend.Tests.Integrations
 
             Assert.Equal(serwer.AccessToken, pol.KluczAPI);
             Assert.Equal(serwer.RefreshToken, Desktop2.Properties.Settings.Default.AllegroRefreshToken);
+        }
+
+        [Fact]
+        public void PrestaShop_towar_z_programu_do_sklepu_i_ze_sklepu_do_kartoteki()
+        {
+            using var serwer = new PrestaShopSerwis("KLUCZ");
+            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
+            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
+            var pol = new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } };
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.PolaczeniaSklepow.Add(pol);
+                ctx.SaveChanges();
+            }
+            var vm = ViewModelSource.Create(() => new SklepyViewModel());
+            var okno = new KomunikatyTestowe();
+            ((ISupportServices)vm).ServiceContainer.RegisterService(okno);
+            vm.PolaczenieID = pol.PolaczenieSklepuID;
+
+            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
+            vm.WstawTowary();
+
+            Assert.Equal(Desktop2.Properties.Resources.Sklepy_EksportTowarowZakonczony, okno.Tresci.Single());
+            var produkt = serwer.Wszystkie("products").Single();
+            Assert.Equal("KUB-1", (string)produkt.Element("reference"));
+            Assert.Equal("1", (string)produkt.Element("id_tax_rules_group"));
+
+            vm.PobierzTowary();
+            var towar = Assert.Single(vm.TowarySklep);
+            Assert.Equal(("Kubek biały", "KUB-1", 20m, IdStawki("23%")), (towar.Name, towar.Symbol, towar.CenaNettoA, towar.StawkaVATID));
+            vm.SelectedTowarySklep.Add(towar);
+            vm.DoProgramu();
+
+            using (var ctx = new FakturaDBContext())
+                Assert.Equal(24.60m, ctx.Towary.Single(t => t.Symbol == "KUB-1").CenaBruttoA);
+        }
+
+        [Fact]
+        public void Pozycja_dokumentu_z_zamowienia_sklepu_ma_cene_brutto_ze_stawki_towaru()
+        {
+            var vm = ViewModelSource.Create(() => new SklepyViewModel());
+            var zam = new Zamowienie { NumerZam = "1011", ImportedItems = new() { new ImportedStoreOrderItem { Name = "Kubek", Symbol = "KUB-1", Quantity = 2, UnitNetPrice = 100m, VatRate = 23m } } };
+
+            var poz = Assert.Single(vm.GenerujPozycje(zam));
+
+            Assert.Equal((123m, 200m, 46m, 246m), (poz.CenaBrutto, poz.WartoscNetto, poz.KwotaVAT, poz.WartoscBrutto));
+            using var ctx = new FakturaDBContext();
+            Assert.Equal(123m, ctx.Towary.Single(t => t.Symbol == "KUB-1").CenaBruttoA);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Desktop2.ViewModels
             if (string.IsNullOrWhiteSpace(name)) name = "Pozycja importowana";
             var existing = unitOfWork.Towary.FirstOrDefault(x => x.Name == name);
             if (existing != null) return existing;
-            var t = unitOfWork.Towary.Create(true);
+            var t = unitOfWork.Towary.Create(false);
             t.Name = name;
             t.isTowar = true;
             t.TypTowaruEnum = FakturaData.TypTowaruEnum.Towar;
@@ -46,7 +46,7 @@ namespace Desktop2.ViewModels
             var existing = unitOfWork.JednostkiMiary.FirstOrDefault(x => x.Name == jm);
             if (existing != null) return existing;
 
-            var created = unitOfWork.JednostkiMiary.Create(true);
+            var created = unitOfWork.JednostkiMiary.Create(false);
             created.Name = jm;
             unitOfWork.JednostkiMiary.Add(created);
             unitOfWork.SaveChanges();
@@ -70,7 +70,7 @@ namespace Desktop2.ViewModels
                 if (found != null) return found;
             }
 
-            var createdStawka = unitOfWork.StawkiVAT.Create(true);
+            var createdStawka = unitOfWork.StawkiVAT.Create(false);
             createdStawka.RodzajStawkiVATID = 1;
             if (raw == "zw" || raw == "np" || raw == "oo")
             {
@@ -132,7 +132,7 @@ namespace Desktop2.ViewModels
                         continue;
                     }
                     var isSales = src.Typ == Desktop2.Helpers.JpkV7TypWiersza.Sprzedaz;
-                    var dokument = unitOfWork.Dokumenty.Create(true);
+                    var dokument = unitOfWork.Dokumenty.Create(false);
                     dokument.NumerDokumentu = src.NumerDokumentu.Trim();
                     dokument.TypDokumentuID = isSales ? typDokumentuId : typDokumentuZakupuId;
                     dokument.DataWystawienia = src.DataWystawienia ?? DateTime.Now;
@@ -179,7 +179,7 @@ namespace Desktop2.ViewModels
                         var vat = Math.Round(stawkaGroup.Vat, 2);
                         var bruttoPozycji = netto + vat;
 
-                        var pozycja = unitOfWork.PozycjeDokumentu.Create(true);
+                        var pozycja = unitOfWork.PozycjeDokumentu.Create(false);
                         pozycja.TowarID = towar.TowarID;
                         if (jm != null) pozycja.JednostkaMiaryID = jm.JednostkaMiaryID;
                         if (stawkaVat != null) pozycja.StawkaVATID = stawkaVat.StawkaVATID;
@@ -190,7 +190,6 @@ namespace Desktop2.ViewModels
                         pozycja.WartoscBrutto = bruttoPozycji;
                         pozycja.KwotaVAT = vat;
 
-                        unitOfWork.PozycjeDokumentu.Add(pozycja);
                         dokument.PozycjeDokumentu.Add(pozycja);
                         brutto += bruttoPozycji;
                     }
@@ -285,7 +284,7 @@ namespace Desktop2.ViewModels
                 return GetOrCreateUnknownKotrahent(unitOfWork);
             }
 
-            var created = unitOfWork.Kotrahenci.Create(true);
+            var created = unitOfWork.Kotrahenci.Create(false);
             created.Name = string.IsNullOrWhiteSpace(name) ? nip : name;
             created.NIP = nip;
             if (defaultForma != null) created.FormaPlatnosciID = defaultForma.FormaPlatnosciID;
@@ -302,7 +301,7 @@ namespace Desktop2.ViewModels
             var existing = unitOfWork.Towary.FirstOrDefault(x => x.Name == name);
             if (existing != null) return existing;
 
-            var t = unitOfWork.Towary.Create(true);
+            var t = unitOfWork.Towary.Create(false);
             t.Name = name;
             t.isTowar = true;
             t.TypTowaruEnum = FakturaData.TypTowaruEnum.Towar;
@@ -320,14 +319,14 @@ namespace Desktop2.ViewModels
         {
             if (!unitOfWork.JednostkiMiary.Any())
             {
-                var jm = unitOfWork.JednostkiMiary.Create(true);
+                var jm = unitOfWork.JednostkiMiary.Create(false);
                 jm.Name = "szt.";
                 unitOfWork.JednostkiMiary.Add(jm);
             }
 
             if (!unitOfWork.StawkiVAT.Any())
             {
-                var vat = unitOfWork.StawkiVAT.Create(true);
+                var vat = unitOfWork.StawkiVAT.Create(false);
                 vat.Name = "23%";
                 vat.Wartosc = 23;
                 vat.RodzajStawkiVATID = 1;
@@ -336,7 +335,7 @@ namespace Desktop2.ViewModels
 
             if (!unitOfWork.FormyPlatnosci.Any())
             {
-                var forma = unitOfWork.FormyPlatnosci.Create(true);
+                var forma = unitOfWork.FormyPlatnosci.Create(false);
                 forma.Name = "Przelew";
                 unitOfWork.FormyPlatnosci.Add(forma);
             }
@@ -352,7 +351,7 @@ namespace Desktop2.ViewModels
             var existing = unitOfWork.FormyPlatnosci.FirstOrDefault(x => x.Name == name);
             if (existing != null) return existing;
 
-            var forma = unitOfWork.FormyPlatnosci.Create(true);
+            var forma = unitOfWork.FormyPlatnosci.Create(false);
             forma.Name = name.Trim();
             unitOfWork.FormyPlatnosci.Add(forma);
             unitOfWork.SaveChanges();
@@ -367,7 +366,7 @@ namespace Desktop2.ViewModels
             var existing = unitOfWork.Waluty.FirstOrDefault(x => x.Name == symbol);
             if (existing != null) return existing;
 
-            var waluta = unitOfWork.Waluty.Create(true);
+            var waluta = unitOfWork.Waluty.Create(false);
             waluta.Name = symbol.Trim().ToUpperInvariant();
             waluta.CultureInfo = "pl-PL";
             unitOfWork.Waluty.Add(waluta);
@@ -391,7 +390,7 @@ namespace Desktop2.ViewModels
             var existing = unitOfWork.Kotrahenci.FirstOrDefault(x => x.Name == name && x.NIP == nip);
             if (existing != null) return existing;
 
-            var kontrahent = unitOfWork.Kotrahenci.Create(true);
+            var kontrahent = unitOfWork.Kotrahenci.Create(false);
             kontrahent.Name = name.Trim();
             kontrahent.NIP = nip?.Trim();
             kontrahent.City = city?.Trim();
@@ -419,7 +418,7 @@ namespace Desktop2.ViewModels
             var existing = unitOfWork.Towary.FirstOrDefault(x => x.Name == name || (!string.IsNullOrEmpty(symbol) && x.Symbol == symbol));
             if (existing != null) return existing;
 
-            var towar = unitOfWork.Towary.Create(true);
+            var towar = unitOfWork.Towary.Create(false);
             towar.Name = name.Trim();
             towar.Symbol = symbol?.Trim();
             towar.isTowar = true;
@@ -430,11 +429,11 @@ namespace Desktop2.ViewModels
 
             var stawkaName = GetDokumentRecordValue(record, "stawkavat", "vat", "vatrate");
             if (string.IsNullOrWhiteSpace(stawkaName)) stawkaName = "23%";
-            var stawka = unitOfWork.StawkiVAT.FirstOrDefault(x => x.Name == stawkaName);
+            var stawka = unitOfWork.StawkiVAT.FirstOrDefault(x => x.Name == stawkaName || x.Name == stawkaName + "%");
             if (stawka == null)
             {
                 var wartosc = Importing.ManualImportParsers.ParseDecimal(stawkaName.Replace("%", string.Empty)) ?? 23m;
-                stawka = unitOfWork.StawkiVAT.Create(true);
+                stawka = unitOfWork.StawkiVAT.Create(false);
                 stawka.Name = stawkaName.Contains("%") ? stawkaName : stawkaName + "%";
                 stawka.Wartosc = Convert.ToDouble(wartosc);
                 stawka.RodzajStawkiVATID = 1;

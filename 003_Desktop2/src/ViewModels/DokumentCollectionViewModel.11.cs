@@ -134,7 +134,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                 continue;
             }
 
-            var dokument = uow.Dokumenty.Create(true);
+            var dokument = uow.Dokumenty.Create(false);
             dokument.NumerDokumentu = numerDokumentu.Trim();
             dokument.TypDokumentuID = ResolveManualTypDokumentuId(GetDokumentRecordValue(firstRecord, "rodzaj", "typ", "doctype", "type", "col2"));
             dokument.DataWystawienia = ManualImportParsers.ParseDate(
@@ -179,7 +179,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                 // A missing quantity means one unit, and a missing net price means zero.
                 var ilosc = ManualImportParsers.ParseDecimal(GetDokumentRecordValue(towarRecord, "ilosc", "quantity", "qty")) ?? 1m;
                 var cenaNetto = ManualImportParsers.ParseDecimal(GetDokumentRecordValue(towarRecord, "cenanetto", "netprice", "price")) ?? 0m;
-                var cenaBrutto = ManualImportParsers.ParseDecimal(GetDokumentRecordValue(towarRecord, "cenabrutto", "grossprice")) ?? cenaNetto;
+                var cenaBrutto = ManualImportParsers.ParseDecimal(GetDokumentRecordValue(towarRecord, "cenabrutto", "grossprice")) ?? 0m;
                 // A missing or unparsable rate falls back to 23. The "%" is stripped so that "8%"
                 // parses as 8.
                 var stawkaVatValue = ManualImportParsers.ParseDecimal((GetDokumentRecordValue(towarRecord, "stawkavat", "vat", "vatrate") ?? "23").Replace("%", string.Empty)) ?? 23m;
@@ -201,7 +201,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                 // 30.00, 36.90 and 6.90.
                 var kwotaVatPozycji = Math.Round(wartoscBruttoPozycji - wartoscNetto, 2);
 
-                var pozycja = uow.PozycjeDokumentu.Create(true);
+                var pozycja = uow.PozycjeDokumentu.Create(false);
                 pozycja.TowarID = towar.TowarID;
                 if (jm != null)
                     pozycja.JednostkaMiaryID = jm.JednostkaMiaryID;
@@ -213,7 +213,6 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                 pozycja.WartoscNetto = wartoscNetto;
                 pozycja.WartoscBrutto = wartoscBruttoPozycji;
                 pozycja.KwotaVAT = kwotaVatPozycji;
-                uow.PozycjeDokumentu.Add(pozycja);
                 dokument.PozycjeDokumentu.Add(pozycja);
                 wartoscBrutto += wartoscBruttoPozycji;
             }

@@ -26,7 +26,7 @@ namespace Desktop2.ViewModels
             var numer = (dokument?.NumerDokumentu ?? string.Empty).Trim().ToUpperInvariant();
             var data = (dokument?.DataWystawienia ?? DateTime.MinValue).Date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             var typId = (dokument?.TypDokumentuID ?? 0).ToString(System.Globalization.CultureInfo.InvariantCulture);
-            var kontrahentId = (dokument?.KotrahentID ?? 0).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            var kontrahentId = (dokument?.KotrahentID ?? dokument?.Kotrahent?.KotrahentID ?? 0).ToString(System.Globalization.CultureInfo.InvariantCulture);
             var brutto = (dokument?.WartoscBrutto ?? 0m).ToString("0.####", System.Globalization.CultureInfo.InvariantCulture);
 
             return $"{typId}|{numer}|{data}|{kontrahentId}|{brutto}";

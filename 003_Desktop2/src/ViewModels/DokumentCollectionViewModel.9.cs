@@ -394,7 +394,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                     continue;
                 }
 
-                Dokument dokument = uow.Dokumenty.Create();
+                Dokument dokument = uow.Dokumenty.Create(false);
                 dokument.NumerDokumentu = src.NumerDokumentu.Trim();
                 dokument.TypDokumentuID = typDokumentuId;
                 // When the issue date is missing, the current time is used.
@@ -466,7 +466,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                     // VAT is the difference, so net + VAT always equals the stored gross exactly.
                     decimal kwotaVat = Math.Round(wartoscBrutto - wartoscNetto, 2);
 
-                    FakturaData.PozycjaDokumentu poz = uow.PozycjeDokumentu.Create();
+                    FakturaData.PozycjaDokumentu poz = uow.PozycjeDokumentu.Create(false);
                     poz.TowarID = towar.TowarID;
                     if (jm != null) poz.JednostkaMiaryID = jm.JednostkaMiaryID;
                     if (stawka != null) poz.StawkaVATID = stawka.StawkaVATID;
@@ -476,7 +476,6 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
                     poz.WartoscNetto = wartoscNetto;
                     poz.WartoscBrutto = wartoscBrutto;
                     poz.KwotaVAT = kwotaVat;
-                    uow.PozycjeDokumentu.Add(poz);
                     dokument.PozycjeDokumentu.Add(poz);
 
                     sumaBrutto += wartoscBrutto;
@@ -545,7 +544,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
         // Rozbij P_3B na ulica + "kod miejscowosc"
         Desktop2.Helpers.JpkFaAdres adres = Desktop2.Helpers.ImportJpkFaService.RozbijAdresP3B(src.NabywcaAdres);
 
-        FakturaData.Kotrahent nowy = unitOfWork.Kotrahenci.Create(true);
+        FakturaData.Kotrahent nowy = unitOfWork.Kotrahenci.Create(false);
         // When there is no name, the NIP is used as the name.
         nowy.Name = string.IsNullOrWhiteSpace(nazwa) ? nip : nazwa;
         nowy.NIP = nip;

@@ -597,7 +597,7 @@ namespace Desktop2.ViewModels
         id,
         na
       }, Properties.Resources.DokumentCollection_ImportListyFirm, this.DokumentyImportViewModel) == id)
-                this.ImportDokumentow();
+                this.ImportDokumentyByOption(this.DokumentyImportViewModel.CurrentOption, this.DokumentyImportViewModel.ImportSupplementaryFiles);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Desktop2.ViewModels
                     List<string> listaStatusy = Properties.Settings.Default.ProfilesStatusy.Split(';').ToList();
 
                     string nazwa = SelectedProfile.Nazwa;
-                    int index = listaNazw.FindIndex(x => x.StartsWith(nazwa));
+                    int index = listaNazw.FindIndex(x => x == nazwa);
                     int indexStartowy = 0;
                     // When the matched profile is the first entry, the rebuild starts from the
                     // second entry instead.

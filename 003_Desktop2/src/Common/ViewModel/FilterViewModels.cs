@@ -38,6 +38,7 @@ namespace Desktop2.Common.ViewModel {
             Messenger.Default.Register<string>(this, "ShowJednostki", x => ShowByType("JednostkaMiaryCollectionView"));
             Messenger.Default.Register<string>(this, "ShowListaKont", x => ShowByType("KontoBankoweCollectionView"));
             Messenger.Default.Register<string>(this, "ShowFormyPlatnosci", x => ShowByType("FormaPlatnosciCollectionView"));
+            Messenger.Default.Register<string>(this, "ShowUzytkownicy", x => ShowByType("UzytkownikCollectionView"));
             Messenger.Default.Register<string>(this, "ShowWaluty", x => ShowByType("WalutaCollectionView"));
             Messenger.Default.Register<string>(this, "ShowStawki", x => ShowByType("StawkaVATCollectionView"));
             Messenger.Default.Register<string>(this, "ShowTerminyZaplaty", x => ShowByType("TerminZaplatyCollectionView"));

@@ -125,6 +125,19 @@ namespace Backend.Tests.ImportExport
             Assert.All(ctx.Towary.Where(t => t.Name == "Kabel" || t.Name == "Wtyczka"), t => Assert.Equal(stawka.StawkaVATID, t.StawkaVATID));
         }
 
+        /// <summary>Okno importu bez okna: operator wczytuje plik i naciska Importuj.</summary>
+        private sealed class OknoImportu : IDialogService
+        {
+            private readonly Action<object> importuj;
+            public OknoImportu(Action<object> importuj) { this.importuj = importuj; }
+
+            public UICommand ShowDialog(IEnumerable<UICommand> dialogCommands, string title, object viewModel)
+            {
+                importuj(viewModel);
+                return null;
+            }
+        }
+
         private const string JpkFa =
             "<tns:JPK xmlns:tns=\"http://jpk.mf.gov.pl/wzor/2022/02/17/02171/\">" +
             "<tns:Naglowek><tns:KodFormularza kodSystemowy=\"JPK_FA (4)\" wersjaSchemy=\"1-0\">JPK_FA</tns:KodFormularza><tns:WariantFormularza>4</tns:WariantFormularza></tns:Naglowek>" +
@@ -149,13 +162,22 @@ namespace Backend.Tests.ImportExport
                 "<DowodZakupu>FZ 3/2026</DowodZakupu><DataZakupu>2026-03-02</DataZakupu><K_42>100.00</K_42><K_43>8.00</K_43></ZakupWiersz>" +
                 "</Ewidencja></JPK>");
 
-            // Okno importu JPK_FA: sprawdzenie wariantu, wczytanie, import zaznaczonych faktur.
-            Assert.Null(ImportJpkFaService.SprawdzWariant(fa));
-            var raportFa = Lista().ImportJpkFaDokumenty(ImportJpkFaService.Parsuj(fa));
-            var raportV7 = Lista().ImportJpkV7Dokumenty(ImportJpkV7Service.Parsuj(v7));
+            // Menu Import: okna JPK_FA i JPK_V7M wczytują plik i przekazują wiersze do importu programu.
+            var glowny = FakturaDBContextViewModel.Create();
+            JpkFaImportResult wynikFa = null;
+            JpkV7ImportResult wynikV7 = null;
+            ((ISupportServices)glowny).ServiceContainer.RegisterService("ImportJpkFaDialogService", new OknoImportu(vm =>
+            {
+                Assert.Null(ImportJpkFaService.SprawdzWariant(fa));
+                wynikFa = ((ImportJpkFaViewModel)vm).ImportExecutor(ImportJpkFaService.Parsuj(fa));
+            }));
+            ((ISupportServices)glowny).ServiceContainer.RegisterService("ImportJpkV7DialogService", new OknoImportu(vm =>
+                wynikV7 = ((ImportJpkV7ViewModel)vm).ImportExecutor(ImportJpkV7Service.Parsuj(v7))));
+            glowny.ImportDaneKsiegoweFa4();
+            glowny.ImportDaneKsiegoweJpkVat7m();
 
-            Assert.Equal(1, raportFa.ImportedCount);
-            Assert.Equal(2, raportV7.ImportedCount);
+            Assert.Equal((1, 1), (wynikFa.Imported, wynikFa.Total));
+            Assert.Equal((2, 2), (wynikV7.Imported, wynikV7.Total));
             using var ctx = new FakturaDBContext();
             var fv = Dokument(ctx, "FV 7/2026");
             Assert.Equal(TypyDokumentowEnum.FVSprzedaz, fv.TypDokumentu.TypyDokumentowEnum);

@@ -63,9 +63,6 @@ namespace Backend.Tests.ImportExport
         [Fact]
         public void Kroki_kreatora_otwieraja_swoje_ekrany_w_glownym_oknie()
         {
-            // Jak po starcie aplikacji WPF: adresy obrazów modułów w schemacie pack://.
-            if (!UriParser.IsKnownScheme("pack"))
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
             var glowny = FakturaDBContextViewModel.Create();
             var ekrany = new Dictionary<string, string>();
 

@@ -178,5 +178,67 @@ namespace Backend.Tests.ImportExport
             Assert.False(Vb6LegacyDetector.IsLegacyFvatInstalled());
             Assert.False(Vb6LegacyDetector.IsImportCompleted());
         }
+
+        /// <summary>Okno kreatora importu bez okna: operator wybiera moduły i naciska Importuj.</summary>
+        private sealed class OknoKreatoraImportu : DevExpress.Mvvm.IDialogService
+        {
+            private readonly Action<Desktop2.ViewModels.ImportWizardViewModel> importuj;
+            public OknoKreatoraImportu(Action<Desktop2.ViewModels.ImportWizardViewModel> importuj) { this.importuj = importuj; }
+
+            public DevExpress.Mvvm.UICommand ShowDialog(IEnumerable<DevExpress.Mvvm.UICommand> dialogCommands, string title, object viewModel)
+            {
+                importuj((Desktop2.ViewModels.ImportWizardViewModel)viewModel);
+                return null;
+            }
+        }
+
+        private static void Kopiuj(string z, string doKatalogu)
+        {
+            Directory.CreateDirectory(doKatalogu);
+            foreach (var plik in Directory.GetFiles(z)) File.Copy(plik, Path.Combine(doKatalogu, Path.GetFileName(plik)));
+            foreach (var kat in Directory.GetDirectories(z)) Kopiuj(kat, Path.Combine(doKatalogu, Path.GetFileName(kat)));
+        }
+
+        [Fact]
+        public void Kreator_importu_wykrywa_instalacje_w_folderze_programu_i_importuje_jej_dane()
+        {
+            // Instalacja starego programu tam, gdzie kreator jej szuka (Program Files\DALNEMEX), z bazami
+            // Access w folderze danych.
+            string dalnemex = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "DALNEMEX");
+            string instalacja = Path.Combine(dalnemex, "Faktura VAT 2019 PRO");
+            try
+            {
+                Kopiuj(katalog, instalacja);
+                File.WriteAllText(Path.Combine(instalacja, "FVAT2019PRO.exe"), "");
+                foreach (var mdb in new[] { "Firmy.mdb", "Cennik.mdb", "Faktury.mdb" })
+                    File.WriteAllText(Path.Combine(instalacja, "Dane", mdb), "");
+
+                var glowny = Desktop2.ViewModels.FakturaDBContextViewModel.Create();
+                Desktop2.ViewModels.ImportRunResult wynik = null;
+                string wykryta = null;
+                ((DevExpress.Mvvm.ISupportServices)glowny).ServiceContainer.RegisterService("ImportWizardDialogService", new OknoKreatoraImportu(m =>
+                {
+                    wykryta = m.SelectedVersion.DisplayName;
+                    // Bez sterownika Access (poza Windows): moduły czytane tylko z baz .mdb wyłączone.
+                    m.Kontrahenci = m.Cennik = m.DanePodatnika = m.Pozostale = m.UstawieniaKSeF = false;
+                    wynik = m.ImportExecutor(m, System.Threading.CancellationToken.None, null).GetAwaiter().GetResult();
+                }));
+
+                glowny.ImportLegacyWizard();
+
+                Assert.Equal("Faktura VAT 2019 PRO", wykryta);
+                Assert.Empty(wynik.Errors);
+                // Faktury z plików .fkt, przelewy (KP/KW) i numeracja z kontami.
+                Assert.Equal(3, wynik.ImportedModules);
+                using var ctx = new FakturaDBContext();
+                Assert.Equal(2, ctx.Dokumenty.Count());
+                Assert.Equal(2, ctx.PrzelewyUS.Count());
+                Assert.Contains(ctx.KontaBankowe, k => k.NazwaBanku == "mBank");
+            }
+            finally
+            {
+                if (Directory.Exists(dalnemex)) Directory.Delete(dalnemex, true);
+            }
+        }
     }
 }

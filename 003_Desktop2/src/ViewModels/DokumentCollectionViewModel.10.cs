@@ -363,7 +363,7 @@ namespace Desktop2.ViewModels
             if (string.IsNullOrWhiteSpace(symbol))
                 return unitOfWork.Waluty.FirstOrDefault() ?? null!;
 
-            var existing = unitOfWork.Waluty.FirstOrDefault(x => x.Name == symbol);
+            var existing = unitOfWork.Waluty.FirstOrDefault(x => x.Name == symbol.Trim().ToUpperInvariant());
             if (existing != null) return existing;
 
             var waluta = unitOfWork.Waluty.Create(false);

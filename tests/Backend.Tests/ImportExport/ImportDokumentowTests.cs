@@ -111,18 +111,20 @@ namespace Backend.Tests.ImportExport
         }
 
         [Fact]
-        public void Stawka_bez_znaku_procentu_w_pliku_nie_dubluje_stawki_VAT()
+        public void Stawka_i_waluta_zapisane_w_pliku_inaczej_niz_w_bazie_nie_dubluja_slownikow()
         {
             string csv = Plik("towary.csv",
-                "Numer;Towar;Ilość;Cena netto;Stawka VAT\r\n" +
-                "FV 5/2026;Kabel;1;10,00;23\r\n" +
-                "FV 6/2026;Wtyczka;1;5,00;23\r\n");
+                "Numer;Towar;Ilość;Cena netto;Stawka VAT;Waluta\r\n" +
+                "FV 5/2026;Kabel;1;10,00;23;eur\r\n" +
+                "FV 6/2026;Wtyczka;1;5,00;23;eur\r\n");
 
             ImportujRekordy(Lista(), ManualImportParsers.ParseDelimitedFile(csv, NaglowkiDomyslne()), csv);
 
             using var ctx = new FakturaDBContext();
             var stawka = Assert.Single(ctx.StawkiVAT.Where(s => s.Name == "23%"));
             Assert.All(ctx.Towary.Where(t => t.Name == "Kabel" || t.Name == "Wtyczka"), t => Assert.Equal(stawka.StawkaVATID, t.StawkaVATID));
+            var euro = Assert.Single(ctx.Waluty.Where(w => w.Name == "EUR"));
+            Assert.All(ctx.Dokumenty.ToList(), d => Assert.Equal(euro.WalutaID, d.WalutaID));
         }
 
         /// <summary>Okno importu bez okna: operator wczytuje plik i naciska Importuj.</summary>

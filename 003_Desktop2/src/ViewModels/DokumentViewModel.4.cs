@@ -565,7 +565,7 @@ namespace Desktop2.ViewModels
                             kotrahent.Regon = RegonFirmy;
                             kotrahent.Phone = TelefonFirmy;
                             kotrahent.Faks = FaksFirmy;
-                            kotrahent.PoziomCenowyID = 0;
+                            kotrahent.PoziomCenowyID = 1;
                             // The new buyer is flagged as outside the company list when automatic
                             // adding is turned off.
                             kotrahent.SpozaListyFirm = !Settings.Default.AutoDodajFirmyDoBazy;

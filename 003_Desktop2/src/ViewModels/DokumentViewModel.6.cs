@@ -518,7 +518,7 @@ namespace Desktop2.ViewModels
             if (poz.PozycjaDokumentuID != 0 || Entity.PozycjeDokumentu.Contains(poz))
                 return;
 
-            string nazwa = (poz.NazwaNaFakturze ?? "").Trim();
+            string nazwa = (poz.NazwaPozycji ?? "").Trim();
             // A row with neither a name nor a towar is an untouched placeholder. It is removed
             // from the grid and never reaches the entity.
             if (string.IsNullOrEmpty(nazwa) && poz.TowarID == 0)
@@ -645,7 +645,7 @@ namespace Desktop2.ViewModels
             if (poz == null)
                 return;
 
-            string nazwa = (poz.NazwaNaFakturze ?? "").Trim();
+            string nazwa = (poz.NazwaPozycji ?? "").Trim();
             Towar match = string.IsNullOrEmpty(nazwa)
                 ? null
                 : UnitOfWork.Towary.FirstOrDefault(x => x.Name == nazwa);

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Backend.Tests.Start;
+using Backend.Tests.Vat;
+using Desktop2;
+using Desktop2.ViewModels;
+using DevExpress.Mvvm;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Documents
+{
+    /// <summary>
+    /// Wystawienie faktury sprzedaży tak, jak robi to program: lista dokumentów otwiera edytor
+    /// (DokumentViewModel), pozycje wpisane w siatce pozycji, zapis nadaje numer z Numeracji.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class WystawianieDokumentuTests : IDisposable
+    {
+        private readonly BazaDokumentow baza = new BazaDokumentow();
+        private readonly Desktop2.Properties.Settings ustawienia = Desktop2.Properties.Settings.Default;
+        private readonly KomunikatyVat komunikaty = new KomunikatyVat();
+        private readonly DokumentyTestowe dokumenty;
+
+        public WystawianieDokumentuTests()
+        {
+            ustawienia.FilterTime = Desktop2.Properties.Resources.DokumentCollection_Time_Year;
+            ustawienia.TypDokumentuSprzedaz = 0;
+            ustawienia.WeryfikacjaNIP = true;
+            Desktop2.GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
+            dokumenty = new DokumentyTestowe(new Dictionary<string, Func<object>>
+            {
+                ["DokumentView"] = () => Uslugi(DokumentViewModel.Create(baza)),
+                ["PodatnikView"] = () => Uslugi(PodatnikViewModel.Create(baza)),
+            });
+        }
+
+        public void Dispose()
+        {
+            ustawienia.Reload();
+            baza.Dispose();
+        }
+
+        private T Uslugi<T>(T model)
+        {
+            var kontener = ((ISupportServices)model).ServiceContainer;
+            kontener.RegisterService(komunikaty);
+            kontener.RegisterService(dokumenty);
+            return model;
+        }
+
+        private void Podatnik()
+        {
+            using var ctx = baza.Kontekst();
+            ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", Adress = "ul. Długa 1", Code = "00-001", City = "Warszawa", NIP = "5260250274", MiejscowoscWystawiania = "Warszawa" });
+            var format = new TypNumeracji { Name = "roczna", Format = "SYMBOL NR/ROK" };
+            ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 7, TypNumeracji = format, TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID });
+            ctx.SaveChanges();
+        }
+
+        private DokumentCollectionViewModel Lista() => Uslugi(DokumentCollectionViewModel.Create(baza));
+
+        /// <summary>Wiersz wpisany w siatce pozycji: siatka dodaje go do Pozycje, po zatwierdzeniu widok woła DodajPozycjeZNowegoWiersza.</summary>
+        private void Pozycja(DokumentViewModel faktura, string nazwa, decimal ilosc, decimal cenaNetto, string stawka)
+        {
+            using var ctx = baza.Kontekst();
+            var wiersz = new PozycjaDokumentu { NazwaPozycji = nazwa, Ilosc = ilosc, CenaNetto = cenaNetto, StawkaVATID = ctx.StawkiVAT.Single(s => s.Name == stawka).StawkaVATID };
+            faktura.Pozycje.Add(wiersz);
+            faktura.DodajPozycjeZNowegoWiersza(wiersz);
+        }
+
+        [Fact]
+        public void Faktura_z_dwiema_pozycjami_dostaje_numer_sumy_nowego_kontrahenta_i_wpis_w_logu()
+        {
+            Podatnik();
+            Lista().New();
+            var faktura = dokumenty.Ostatni<DokumentViewModel>();
+            Assert.Equal(TypyDokumentowEnum.FVSprzedaz, faktura.Entity.TypDokumentu.TypyDokumentowEnum);
+            Assert.Equal($"FV 7/{DateTime.Now.Year}", faktura.Entity.NumerDokumentu);
+
+            // Sprzedaż od cen netto: w siatce wpisuje się cenę netto.
+            faktura.Entity.SposobSprzedazy = SposobSprzedazy.netto;
+            faktura.ChangeSposobSprzedazyCommand.Execute(null);
+            Pozycja(faktura, "Usługa projektowa", 2m, 100m, "23%");
+            Pozycja(faktura, "Książka", 1m, 50m, "5%");
+            faktura.NazwaFirmy = "Nowy Klient Sp. z o.o.";
+            faktura.Adresfirmy = "ul. Krótka 2";
+            faktura.KodFirmy = "30-001";
+            faktura.MiejscowoscFirmy = "Kraków";
+            faktura.NIPFirmy = "7740001454";
+            faktura.Save();
+
+            Assert.Empty(komunikaty.Pokazane);
+            using var ctx = baza.Kontekst();
+            var zapisana = ctx.Dokumenty.Single();
+            Assert.Equal($"FV 7/{DateTime.Now.Year}", zapisana.NumerDokumentu);
+            Assert.Equal(298.5m, zapisana.WartoscBrutto);
+            Assert.Equal(new[] { ("Książka", 52.5m), ("Usługa projektowa", 246m) },
+                zapisana.PozycjeDokumentu.OrderBy(p => p.NazwaPozycji).Select(p => (p.NazwaPozycji, p.WartoscBrutto)));
+            Assert.Equal(new[] { "Książka", "Usługa projektowa" }, ctx.Towary.Select(t => t.Name).OrderBy(x => x));
+            Assert.Equal(new[] { ("23%", 46m), ("5%", 2.5m) }, faktura.StawkiVAT.OrderBy(s => s.StawkaVAT).Select(s => (s.StawkaVAT, s.KwotaVAT)));
+            Assert.Equal("Nowy Klient Sp. z o.o.", ctx.Kotrahenci.Single(k => k.KotrahentID == zapisana.KotrahentID).Name);
+            Assert.Equal(8, ctx.Numeracje.Single().NumeracjaOD);
+            Assert.Contains(ctx.Logi, l => l.TypZdarzeniaEnum == TypZdarzeniaEnum.NowyDokument && l.Name.EndsWith(zapisana.NumerDokumentu));
+        }
+
+        [Fact]
+        public void Bez_danych_podatnika_zapis_jest_odrzucony()
+        {
+            Podatnik();
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Podatnicy.RemoveRange(ctx.Podatnicy);
+                ctx.SaveChanges();
+            }
+            Lista().New();
+            var faktura = dokumenty.Ostatni<DokumentViewModel>();
+            Pozycja(faktura, "Usługa", 1m, 10m, "23%");
+            faktura.Save();
+
+            Assert.Contains(Desktop2.Properties.Resources.DokumentView_BrakDanychPlatnikaCzyChceszJeTerazWprowadzic, komunikaty.Pokazane);
+            // Na „Tak” otwiera się edytor nowego podatnika; dokument i tak nie jest zapisany.
+            Assert.True(dokumenty.Ostatni<PodatnikViewModel>().IsNew());
+            using var ctx2 = baza.Kontekst();
+            Assert.Empty(ctx2.Dokumenty);
+        }
+    }
+}

@@ -158,7 +158,7 @@ namespace FakturaData
         }
 
         /// <summary>
-        /// Nowym dokumentom dopisuje użytkownika i sposób liczenia VAT.
+        /// Nowym dokumentom dopisuje użytkownika, datę rejestracji (wg niej filtruje lista dokumentów) i sposób liczenia VAT.
         /// </summary>
         public override int SaveChanges(bool acceptAllChangesOnSuccess)
         {
@@ -183,6 +183,7 @@ namespace FakturaData
             {
                 if (wpis.Entity.UzytkownikID == null)
                     wpis.Entity.UzytkownikID = AktualnyUzytkownikProvider?.Invoke();
+                wpis.Entity.DataRejestracji ??= DateTime.Now;
                 if (ZrodloMetodyVat != null)
                     wpis.Entity.VatSumaCzastkowych = ZrodloMetodyVat();
             }

@@ -37,6 +37,8 @@ namespace Backend.Tests.Documents
             dane.Lista(KategorieDokumentowEnum.DokumentyZamowienia, "ZO 1").ZamowienieFakturaVAT();
             dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "PAR 1").ParagonFakturaVAT();
 
+            // Nowa faktura jest na liście dokumentów sprzedaży (zarejestrowana dziś).
+            Assert.NotNull(dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, Numer("FV", 1)).SelectedEntity);
             using var ctx = dane.Baza.Kontekst();
             var faktury = ctx.Dokumenty.Where(d => d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).OrderBy(d => d.NumerAsInt).ToList();
             Assert.Equal(new[] { Numer("FV", 1), Numer("FV", 2), Numer("FV", 3), Numer("FV", 4) }, faktury.Select(f => f.NumerDokumentu));

@@ -25,6 +25,8 @@ namespace Backend.Tests.Documents
 
         public WystawianieDokumentuTests()
         {
+            // Listy z poprzednich testów (inne pliki bazy) nie słuchają już komunikatów.
+            Messenger.Default = new Messenger();
             ustawienia.FilterTime = Desktop2.Properties.Resources.DokumentCollection_Time_Year;
             ustawienia.TypDokumentuSprzedaz = 0;
             ustawienia.WeryfikacjaNIP = true;
@@ -56,6 +58,7 @@ namespace Backend.Tests.Documents
             ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", Adress = "ul. Długa 1", Code = "00-001", City = "Warszawa", NIP = "5260250274", MiejscowoscWystawiania = "Warszawa" });
             var format = new TypNumeracji { Name = "roczna", Format = "SYMBOL NR/ROK" };
             ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 7, TypNumeracji = format, TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID });
+            ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = format, TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta).TypDokumentuID });
             ctx.SaveChanges();
         }
 
@@ -101,7 +104,7 @@ namespace Backend.Tests.Documents
             Assert.Equal(new[] { "Książka", "Usługa projektowa" }, ctx.Towary.Select(t => t.Name).OrderBy(x => x));
             Assert.Equal(new[] { ("23%", 46m), ("5%", 2.5m) }, faktura.StawkiVAT.OrderBy(s => s.StawkaVAT).Select(s => (s.StawkaVAT, s.KwotaVAT)));
             Assert.Equal("Nowy Klient Sp. z o.o.", ctx.Kotrahenci.Single(k => k.KotrahentID == zapisana.KotrahentID).Name);
-            Assert.Equal(8, ctx.Numeracje.Single().NumeracjaOD);
+            Assert.Equal(8, ctx.Numeracje.Single(n => n.NumeracjaOD > 1).NumeracjaOD);
             Assert.Contains(ctx.Logi, l => l.TypZdarzeniaEnum == TypZdarzeniaEnum.NowyDokument && l.Name.EndsWith(zapisana.NumerDokumentu));
         }
 
@@ -124,6 +127,80 @@ namespace Backend.Tests.Documents
             Assert.True(dokumenty.Ostatni<PodatnikViewModel>().IsNew());
             using var ctx2 = baza.Kontekst();
             Assert.Empty(ctx2.Dokumenty);
+        }
+
+        private void Nabywca(DokumentViewModel dokument, string nazwa)
+        {
+            dokument.NazwaFirmy = nazwa;
+            dokument.Adresfirmy = "ul. Krótka 2";
+            dokument.KodFirmy = "30-001";
+            dokument.MiejscowoscFirmy = "Kraków";
+            dokument.NIPFirmy = "7740001454";
+        }
+
+        [Fact]
+        public void Faktura_zakupu_z_numerem_dostawcy_i_zamowienie_ze_zmienionym_statusem()
+        {
+            Podatnik();
+            var zakupy = Lista();
+            zakupy.ZakupCheckCommand.Execute(null);
+            zakupy.FiltryChangeCommand.Execute(null);
+            zakupy.New();
+            var zakup = dokumenty.Ostatni<DokumentViewModel>();
+            Assert.Equal(TypyDokumentowEnum.FVZakup, zakup.Entity.TypDokumentu.TypyDokumentowEnum);
+            // Dokument zakupu nie dostaje numeru z numeracji: wpisuje się numer dostawcy.
+            Assert.Equal("", zakup.Entity.NumerDokumentu);
+            zakup.Entity.NumerDokumentu = "FS/123/2026";
+            zakup.Entity.SposobSprzedazy = SposobSprzedazy.netto;
+            Pozycja(zakup, "Papier", 10m, 20m, "23%");
+            Nabywca(zakup, "Hurtownia Papieru");
+            zakup.Save();
+
+            var zamowienia = Lista();
+            zamowienia.ZamowieniaCheckCommand.Execute(null);
+            zamowienia.FiltryChangeCommand.Execute(null);
+            zamowienia.New();
+            var zamowienie = dokumenty.Ostatni<DokumentViewModel>();
+            Assert.Equal(TypyDokumentowEnum.ZamowienieOdKlienta, zamowienie.Entity.TypDokumentu.TypyDokumentowEnum);
+            Assert.Equal($"ZO 1/{DateTime.Now.Year}", zamowienie.Entity.NumerDokumentu);
+            Pozycja(zamowienie, "Usługa", 1m, 10m, "23%");
+            Nabywca(zamowienie, "Klient");
+            zamowienie.Save();
+
+            Assert.Empty(komunikaty.Pokazane);
+            zamowienia.FiltryChangeCommand.Execute(null);
+            zamowienia.SelectedEntity = zamowienia.Entities.Single();
+            zamowienia.ZmienStatusZamowienia("2");
+
+            zakupy.ZakupCheckCommand.Execute(null);
+            zakupy.FiltryChangeCommand.Execute(null);
+            Assert.Equal(new[] { "FS/123/2026" }, zakupy.Entities.Select(d => d.NumerDokumentu));
+            using var ctx = baza.Kontekst();
+            Assert.Equal(246m, ctx.Dokumenty.Single(d => d.NumerDokumentu == "FS/123/2026").WartoscBrutto);
+            var zapisane = ctx.Dokumenty.Single(d => d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta);
+            Assert.Equal(1, zapisane.StatusZamowienia);
+        }
+
+        [Fact]
+        public void Faktura_gotowkowa_rozliczona_automatycznie_przy_zapisie()
+        {
+            Podatnik();
+            ustawienia.AutoRozlRodzaje = DokumentTypy.NazwaTypu(TypyDokumentowEnum.FVSprzedaz) + ";" + DokumentTypy.NazwaTypu(TypyDokumentowEnum.Paragon);
+            ustawienia.AutoRozlPlatnosci = "Gotówka";
+            ustawienia.AutoRozlKomunikat = true;
+            Lista().New();
+            var faktura = dokumenty.Ostatni<DokumentViewModel>();
+            using (var ctx = baza.Kontekst())
+                faktura.Entity.FormaPlatnosciID = ctx.FormyPlatnosci.Single(f => f.Name == "Gotówka").FormaPlatnosciID;
+            faktura.Entity.SposobSprzedazy = SposobSprzedazy.netto;
+            Pozycja(faktura, "Usługa", 1m, 100m, "23%");
+            Nabywca(faktura, "Klient");
+            faktura.Save();
+
+            Assert.Contains(Desktop2.Properties.Resources.DokumentExt_AutoRozliczeniePytanie, komunikaty.Pokazane);
+            using var ctx2 = baza.Kontekst();
+            var d = ctx2.Dokumenty.Single();
+            Assert.Equal((123m, 0m, d.DataWystawienia), (d.Zaplacono, d.Pozostalo, d.DataZaplaty.Value));
         }
     }
 }

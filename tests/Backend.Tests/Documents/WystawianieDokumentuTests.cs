@@ -27,6 +27,9 @@ namespace Backend.Tests.Documents
         {
             // Listy z poprzednich testów (inne pliki bazy) nie słuchają już komunikatów.
             Messenger.Default = new Messenger();
+            // Zapis dokumentu pyta KSeFService.Instance, który przy pierwszym użyciu zapamiętuje
+            // katalog KSeF: ten sam katalog co w KSeFTests, żeby kolejność testów nie miała znaczenia.
+            ustawienia.KSeFKatalog = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fd-ksef-" + Environment.ProcessId);
             ustawienia.FilterTime = Desktop2.Properties.Resources.DokumentCollection_Time_Year;
             ustawienia.TypDokumentuSprzedaz = 0;
             ustawienia.WeryfikacjaNIP = true;
@@ -40,6 +43,10 @@ namespace Backend.Tests.Documents
 
         public void Dispose()
         {
+            // Zamknięcie edytorów zwalnia zarezerwowane przez nie numery (rezerwacje są wspólne dla procesu).
+            foreach (var dokument in dokumenty.Documents)
+                if (dokument.Content is IDocumentContent tresc)
+                    dokumenty.Close(tresc, true);
             ustawienia.Reload();
             baza.Dispose();
         }
@@ -201,6 +208,27 @@ namespace Backend.Tests.Documents
             using var ctx2 = baza.Kontekst();
             var d = ctx2.Dokumenty.Single();
             Assert.Equal((123m, 0m, d.DataWystawienia), (d.Zaplacono, d.Pozostalo, d.DataZaplaty.Value));
+        }
+
+        [Fact]
+        public void Druga_faktura_dla_tego_samego_NIP_uzywa_kontrahenta_i_kolejnego_numeru()
+        {
+            Podatnik();
+            foreach (var nip in new[] { "7740001454", "774-000-14-54" })
+            {
+                Lista().New();
+                var faktura = dokumenty.Ostatni<DokumentViewModel>();
+                faktura.Entity.SposobSprzedazy = SposobSprzedazy.netto;
+                Pozycja(faktura, "Usługa", 1m, 10m, "23%");
+                Nabywca(faktura, "Klient");
+                faktura.NIPFirmy = nip;
+                faktura.Save();
+            }
+
+            Assert.Empty(komunikaty.Pokazane);
+            using var ctx = baza.Kontekst();
+            Assert.Single(ctx.Kotrahenci);
+            Assert.Equal(new[] { $"FV 7/{DateTime.Now.Year}", $"FV 8/{DateTime.Now.Year}" }, ctx.Dokumenty.OrderBy(d => d.DokumentID).Select(d => d.NumerDokumentu));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Backend.Tests.Integrations
     public sealed class KSeFTests : IDisposable
     {
         // Jeden katalog na proces: KSeFService.Instance zapamiętuje ścieżki przy pierwszym użyciu.
-        private static readonly string Katalog = Path.Combine(Path.GetTempPath(), "fd-ksef-" + Process.GetCurrentProcess().Id);
+        internal static readonly string Katalog = Path.Combine(Path.GetTempPath(), "fd-ksef-" + Process.GetCurrentProcess().Id);
         private const string NaszNip = "5260250995";
 
         private readonly BazaProgramu baza;

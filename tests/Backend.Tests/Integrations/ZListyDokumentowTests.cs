@@ -87,7 +87,7 @@ namespace Backend.Tests.Integrations
         public void Testowe_numery_KSeF_czyszczone_poza_srodowiskiem_PROD()
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);   // jak App przy starcie
-            string katalog = Path.Combine(Path.GetTempPath(), "fd-ksef-czysc-" + Guid.NewGuid().ToString("N"));
+            string katalog = KSeFTests.Katalog;   // KSeFService.Instance zapamiętuje ścieżki przy pierwszym użyciu
             Directory.CreateDirectory(katalog);
             ustawienia.Ustaw("KSeFKatalog", katalog);
             komunikaty.Odpowiedz = MessageResult.Yes;

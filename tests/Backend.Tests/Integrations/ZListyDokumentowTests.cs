@@ -110,5 +110,43 @@ namespace Backend.Tests.Integrations
                 Directory.Delete(katalog, true);
             }
         }
+
+        [Fact]
+        public void Regeneracja_KSeF_przywraca_fakture_zakupu_z_archiwum_i_reimportuje_ja()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);   // jak App przy starcie
+            string katalog = KSeFTests.Katalog;   // KSeFService.Instance zapamiętuje ścieżki przy pierwszym użyciu
+            ustawienia.Ustaw("KSeFKatalog", katalog);
+            komunikaty.Odpowiedz = MessageResult.Yes;
+            // Faktura dostawcy (FA(3) jak generuje ją program) leży w archiwum pobranych z KSeF.
+            var fvDostawcy = new Dokument
+            {
+                NumerDokumentu = "FS 77/2026", DataWystawienia = DateTime.Today, WartoscBrutto = 123m,
+                TypDokumentu = new TypDokumentu { TypyDokumentowEnum = TypyDokumentowEnum.FVSprzedaz, Name = "Faktura VAT" },
+                Kotrahent = new Kotrahent { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" }, NIPNabywcy = "5250001009"
+            };
+            fvDostawcy.PozycjeDokumentu.Add(new PozycjaDokumentu { NazwaPozycji = "Papier", Ilosc = 1, CenaNetto = 100m, CenaBrutto = 123m, WartoscNetto = 100m, KwotaVAT = 23m, WartoscBrutto = 123m, JM = "szt", StawkaVATNazwa = "23%", StawkaVATWartosc = 23 });
+            string xml = Desktop2.Integrations.KSeF.KSeFXmlGenerator.GenerateXml(fvDostawcy, new Podatnik { Name = "Dostawca Sp. z o.o.", NIP = "1132853869", Adress = "Polna 5", Code = "61-001", City = "Poznań" });
+            string archiwum = Path.Combine(new Desktop2.Integrations.KSeF.KSeFClientService().GetInPath(Desktop2.Helpers.FeatureGate.ProfileFirm ? "5250001009" : null), "archive");
+            Directory.CreateDirectory(archiwum);
+            const string numer = "5250001009-20261113-0A1B2C3D4E5F-7A";
+            File.WriteAllText(Path.Combine(archiwum, numer + ".xml"), xml);
+            try
+            {
+                lista.SelectedEntities.Add(lista.SelectedEntity);
+                lista.KSeFRegenerujCommand.Execute(null);
+
+                Assert.Equal(string.Format(Desktop2.Properties.Resources.DokumentCollection_KSeFRegenPodsumowanie, 1, 0, 1, 0), komunikaty.Tresci.Last());
+                using var ctx = baza.Kontekst();
+                var zakup = ctx.Dokumenty.Single(d => d.NumerKSeF == numer);
+                Assert.Equal("FS 77/2026", zakup.NumerDokumentu);
+                Assert.Equal(TypyDokumentowEnum.FVZakup, zakup.TypDokumentu.TypyDokumentowEnum);
+                Assert.Equal("1132853869", zakup.Kotrahent.NIP);
+            }
+            finally
+            {
+                Directory.Delete(katalog, true);
+            }
+        }
     }
 }

@@ -41,6 +41,7 @@ namespace Backend.Tests.Goods
                 var m = new Magazyn { Name = "Magazyn 2" };
                 var numeracja = new TypNumeracji { Name = "FV", Format = "FV/NR/ROK" };
                 ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = numeracja, TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID });
+                ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "WZ", Format = "WZ/NR/ROK" }, TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.WZ).TypDokumentuID });
                 ctx.AddRange(t, k, m);
                 ctx.SaveChanges();
                 (towar, kontrahent, glowny, drugi) = (t.TowarID, k.KotrahentID, ctx.Magazyny.Single(x => x.Name != "Magazyn 2").MagazynID, m.MagazynID);
@@ -48,7 +49,11 @@ namespace Backend.Tests.Goods
             lista = program.Przygotuj(DokumentMagCollectionViewModel.Create());
         }
 
-        public void Dispose() => program.Dispose();
+        public void Dispose()
+        {
+            Desktop2.Properties.Settings.Default.Reload();
+            program.Dispose();
+        }
 
         /// <summary>Edytor otwartego dokumentu: zapamiętuje klucz, z którym go otwarto.</summary>
         private sealed class Otwarty : DevExpress.Mvvm.ISupportServices, DevExpress.Mvvm.ISupportParentViewModel, DevExpress.Mvvm.ISupportParameter, DevExpress.Mvvm.IDocumentContent
@@ -140,6 +145,40 @@ namespace Backend.Tests.Goods
             spis.CreateDocument();
             string[] linie = spis.Pages.SelectMany(p => p.Lines).ToArray();
             Assert.Contains(linie, x => x.Contains("Śruba M8") && x.Contains("SR8") && x.Contains("\t10\t") && x.Contains(25m.ToString("0.00")));
+        }
+
+        [Fact]
+        public void Faktura_sprzedazy_z_listy_dokumentow_na_WZ()
+        {
+            int faktura;
+            using (var ctx = program.Kontekst())
+            {
+                var fv = new Dokument
+                {
+                    NumerDokumentu = "FV/7", DataWystawienia = DateTime.Today, DataRejestracji = DateTime.Now,
+                    TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID,
+                    KotrahentID = kontrahent, MagazynID = glowny, PodatnikID = ctx.Podatnicy.Single().PodatnikID
+                };
+                var t = ctx.Towary.Find(towar);
+                fv.PozycjeDokumentu.Add(new PozycjaDokumentu { TowarID = towar, Ilosc = 3, CenaNetto = 2.50m, JednostkaMiaryID = t.JednostkaMiaryID.Value, StawkaVATID = t.StawkaVATID.Value });
+                ctx.Dokumenty.Add(fv);
+                ctx.SaveChanges();
+                faktura = fv.DokumentID;
+            }
+            Desktop2.Properties.Settings.Default.FilterTime = Desktop2.Properties.Resources.DokumentCollection_Time_Year;
+            Desktop2.GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
+            var dokumenty = program.Przygotuj(DokumentCollectionViewModel.Create(program.Fabryka));
+            dokumenty.SelectedEntity = dokumenty.Entities.Single(x => x.DokumentID == faktura);
+
+            dokumenty.WystawWZPZCommand.Execute(null);
+
+            // WZ otwarta w edytorze dokumentu magazynowego; numer wg daty faktury.
+            var wz = program.Dokumenty.Ostatni<DokumentMagViewModel>().Entity;
+            Assert.Equal(TypyDokumentowEnum.WZ, wz.TypDokumentu.TypyDokumentowEnum);
+            Assert.Equal("WZ/1/" + DateTime.Today.Year, wz.NumerDokumentu);
+            Assert.Equal((kontrahent, glowny), (wz.KotrahentID, wz.MagazynZrodlowyID));
+            var pozycja = wz.PozycjeDokumentuMag.Single();
+            Assert.Equal((towar, 3m), (pozycja.TowarID, pozycja.Ilosc));
         }
     }
 }

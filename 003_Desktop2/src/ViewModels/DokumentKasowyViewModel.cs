@@ -316,7 +316,7 @@ namespace Desktop2.ViewModels
         {
             if (Entity == null) return false;
             // Either a selected contractor or a typed name is enough to pass.
-            if (Entity.KotrahentID <= 0 && string.IsNullOrWhiteSpace(NazwaFirmy))
+            if ((Entity.KotrahentID ?? 0) <= 0 && string.IsNullOrWhiteSpace(NazwaFirmy))
             {
                 return WeryfikacjaBlad("Brak wype\u0142nionego pola: Kontrahent", $"KotrahentID");
             }

@@ -19,7 +19,7 @@ namespace Backend.Tests.Goods
     [Collection(StanGlobalny.Nazwa)]
     public sealed class PrzelewyTests : IDisposable
     {
-        private const string Mikrorachunek = "78101000712222123456321800";
+        private const string Mikrorachunek = "88101000712222123456321800";
         private readonly ProgramTestowy program = new ProgramTestowy(new Dictionary<string, Func<object>>
         {
             ["PrzelewUSView"] = () => new EdytorPrzelewu()

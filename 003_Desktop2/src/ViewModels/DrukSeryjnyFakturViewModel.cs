@@ -454,7 +454,8 @@ namespace Desktop2.ViewModels
             DateTime data = TrybDaty == 0 ? DataWystawienia : DataWystawienia.AddDays(indeks);
 
             // 3) nagłówek dokumentu
-            var dok = unitOfWork.Dokumenty.Create(true) as Dokument;
+            // Dodawany do jednostki pracy dopiero przy zapisie: pominięty wiersz nie zostawia w niej dokumentu.
+            var dok = unitOfWork.Dokumenty.Create(false) as Dokument;
             dok.DataWystawienia = data;
             dok.DataZakonczenia = data;
             dok.KotrahentID = firma.KotrahentID;

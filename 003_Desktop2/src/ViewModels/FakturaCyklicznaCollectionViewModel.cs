@@ -175,8 +175,9 @@ public class FakturaCyklicznaCollectionViewModel : CollectionViewModel<FakturaCy
         {
             case TypInterwalu.dzien:
                 // The first date is lastdate + (IloscDni - 1) days, for example Jan 1 with
-                // IloscDni 7 gives Jan 7, then Jan 14.
-                for (var date = lastdate.AddDays(SelectedEntity.Interwal.IloscDni - 1); date <= stopdate; date = date.AddDays(SelectedEntity.Interwal.IloscDni))
+                // IloscDni 7 gives Jan 7, then Jan 14. Resuming after the newest invoice adds the
+                // whole interval, so its day is not issued again.
+                for (var date = lastdate.AddDays(SelectedEntity.Interwal.IloscDni - (SelectedEntity.Dokumenty.Count > 0 ? 0 : 1)); date <= stopdate; date = date.AddDays(SelectedEntity.Interwal.IloscDni))
                 {
                     WystawDokument(date);
                 }

@@ -211,7 +211,8 @@ namespace Desktop2.ViewModels
            
             if (Entity.Interwal.TypInterwalu == TypInterwalu.dzien)
             {
-                for (DateTime c = ostatnio.AddDays(Entity.Interwal.IloscDni - 1); c <= koniec; c = c.AddDays(Entity.Interwal.IloscDni))
+                // Po ostatnio wystawionej fakturze cały interwał, żeby jej dnia nie wystawić ponownie.
+                for (DateTime c = ostatnio.AddDays(Entity.Interwal.IloscDni - (Entity.Dokumenty.Count > 0 ? 0 : 1)); c <= koniec; c = c.AddDays(Entity.Interwal.IloscDni))
                 {
                     WystawDokument(c);
                 }

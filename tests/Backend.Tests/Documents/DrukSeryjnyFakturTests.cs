@@ -98,5 +98,41 @@ namespace Backend.Tests.Documents
                 Assert.Equal(3, ctx.Numeracje.Single().NumeracjaOD);
             }
         }
+
+        [Fact]
+        public void Wiersz_z_nieznanymi_kodami_pominiety_bez_dokumentu_a_kolejny_wystawiony()
+        {
+            int fvId;
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                var fv = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
+                ctx.Numeracje.Add(new Numeracja { TypDokumentu = fv, NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "roczna", Format = "NR/SYMBOL/ROK" } });
+                ctx.Towary.Add(new Towar { Name = "Abonament", Symbol = "ABO", StawkaVATID = ctx.StawkiVAT.Single(s => s.Wartosc == 23).StawkaVATID, JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID, CenaNettoA = 100m, CenaBruttoA = 123m });
+                ctx.SaveChanges();
+                fvId = fv.TypDokumentuID;
+            }
+            var model = ViewModelSource.Create(() => new DrukSeryjnyFakturViewModel());
+            var komunikaty = new KomunikatyVat();
+            ((ISupportServices)model).ServiceContainer.RegisterService(komunikaty);
+            model.Pozycje.Add(new DrukSeryjnyPozycja { NazwaFirmy = "Bez Towaru", NIP = "1111111111", KodyTowarow = "XXX", Ilosci = "1" });
+            model.Pozycje.Add(new DrukSeryjnyPozycja { NazwaFirmy = "Z Towarem", NIP = "2222222222", KodyTowarow = "ABO", Ilosci = "1" });
+            model.TypDokumentuID = fvId;
+            model.DataWystawienia = new DateTime(2026, 5, 4);
+
+            model.WprowadzDoEwidencji();
+
+            string raport = Assert.Single(komunikaty.Pokazane);
+            Assert.StartsWith(string.Format(Desktop2.Properties.Resources.DrukSeryjnyFaktur_RaportWystawiono, 1), raport);
+            Assert.Contains("Bez Towaru: nieznany kod towaru 'XXX'.", raport);
+            Assert.Contains("Bez Towaru: żaden kod towaru nie pasuje - dokument pominięty.", raport);
+            using (var ctx = baza.Kontekst())
+            {
+                var faktura = ctx.Dokumenty.Include(d => d.Kotrahent).Single();
+                Assert.Equal(("1/FV/2026", "Z Towarem"), (faktura.NumerDokumentu, faktura.Kotrahent.Name));
+                // Firma spoza kartoteki jest dopisywana, zanim okaże się, że wiersz nie ma towarów.
+                Assert.Equal(2, ctx.Kotrahenci.Count());
+            }
+        }
     }
 }

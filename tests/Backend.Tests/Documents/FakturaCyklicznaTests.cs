@@ -96,5 +96,32 @@ namespace Backend.Tests.Documents
                 Assert.All(faktury, d => Assert.Equal(id, d.FakturaCyklicznaID));
             }
         }
+
+        [Fact]
+        public void Wzorzec_codzienny_wystawiony_ponownie_nie_powtarza_ostatniego_dnia()
+        {
+            DodajWzorzec();
+            using (var ctx = baza.Kontekst())
+            {
+                var wzorzec = ctx.FakturyCykliczne.Include(f => f.Interwal).Single();
+                wzorzec.Interwal.TypInterwalu = TypInterwalu.dzien;
+                wzorzec.DataWystawieniaOD = DateTime.Today.AddDays(-2);
+                wzorzec.DataWystawieniaDO = null;
+                ctx.SaveChanges();
+            }
+
+            var lista = FakturaCyklicznaCollectionViewModel.Create(baza);
+            lista.SelectedEntity = lista.Entities.Single();
+            lista.WystawCommand.Execute(null);
+            lista.WystawCommand.Execute(null);
+
+            using (var ctx = baza.Kontekst())
+            {
+                // Od dnia początkowego do dziś, każdy dzień raz, dla obu najemców.
+                var dni = ctx.Dokumenty.Select(d => d.DataWystawienia).ToList();
+                Assert.Equal(6, dni.Count);
+                Assert.Equal(new[] { DateTime.Today.AddDays(-2), DateTime.Today.AddDays(-1), DateTime.Today }, dni.Distinct().OrderBy(d => d));
+            }
+        }
     }
 }

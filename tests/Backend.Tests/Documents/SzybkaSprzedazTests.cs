@@ -47,8 +47,7 @@ namespace Backend.Tests.Documents
             baza.Dispose();
         }
 
-        [Fact]
-        public void Paragon_z_okna_kasowego_drukowany_na_emulatorze_drukarki_fiskalnej()
+        private void DodajDane()
         {
             using (var ctx = baza.Kontekst())
             {
@@ -62,6 +61,12 @@ namespace Backend.Tests.Documents
                 ctx.Towary.Add(new Towar { Name = "Dostawa", Symbol = "CH2", TypTowaruEnum = TypTowaruEnum.Usluga, StawkaVATID = ctx.StawkiVAT.First().StawkaVATID, JednostkaMiaryID = szt, CenaNettoA = 20m, CenaBruttoA = 24.60m });
                 ctx.SaveChanges();
             }
+        }
+
+        [Fact]
+        public void Paragon_z_okna_kasowego_drukowany_na_emulatorze_drukarki_fiskalnej()
+        {
+            DodajDane();
             var emulator = new EmulatorPosnet();
             FiscalPrinterManager.Instance.SetPrinter(new PosnetFiscalPrinterService(emulator));
             Assert.True(FiscalPrinterManager.Instance.Current.Connect("COM3", 9600));
@@ -94,6 +99,30 @@ namespace Backend.Tests.Documents
             Assert.StartsWith("trend\tto23.10", emulator.Komendy.Last());
             // Pytanie o zapis: w trybie przechwytywania odpowiedź „nie” - dokument nie zapisany.
             Assert.StartsWith("PYTANIE: ", Assert.Single(komunikaty));
+            using (var ctx = baza.Kontekst())
+                Assert.Empty(ctx.Dokumenty);
+        }
+
+        [Fact]
+        public void Bez_drukarki_szuflada_ostrzega_a_paragon_proponuje_wydruk_systemowy()
+        {
+            DodajDane();
+            var kasa = new SzybkaSprzedazViewModel(baza.CreateUnitOfWork());
+            kasa.KodKreskowy = "CH1";
+            kasa.KodChange();
+            kasa.F4Press();
+            // F3 poza rozliczeniem zmienia paragon na fakturę z numerem faktury.
+            kasa.F3PressCommand.Execute(null);
+            Assert.Contains(" nr: FV 1/", kasa.NazwaNumer);
+
+            kasa.F2PressCommand.Execute(null);
+            Desktop2.GlobalVar.CzySzybkarozliczenie = true;
+            kasa.EnterPressCommand.Execute(null);
+
+            Assert.Equal(3, komunikaty.Count);
+            Assert.Equal("OSTRZEZENIE: " + Desktop2.Properties.Resources.SzybkaSprzedaz_SzufladaBrakDrukarki, komunikaty[0]);
+            Assert.StartsWith("PYTANIE: " + Desktop2.Properties.Resources.SzybkaSprzedaz_DrukarkaFiskalnaNiePodlaczona.Split('{')[0], komunikaty[1]);
+            Assert.StartsWith("PYTANIE: ", komunikaty[2]);
             using (var ctx = baza.Kontekst())
                 Assert.Empty(ctx.Dokumenty);
         }

@@ -510,6 +510,7 @@ namespace Desktop2.ViewModels
 
                 var pozycja = unitOfWork.PozycjeDokumentu.Create(true);
                 pozycja.TowarID = towar.TowarID;
+                pozycja.NazwaPozycji = towar.Name;
                 // A missing unit or VAT rate on the product is stored as 0.
                 pozycja.JednostkaMiaryID = towar.JednostkaMiaryID ?? 0;
                 pozycja.StawkaVATID = towar.StawkaVATID ?? 0;

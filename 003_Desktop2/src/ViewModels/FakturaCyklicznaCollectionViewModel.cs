@@ -87,6 +87,7 @@ public class FakturaCyklicznaCollectionViewModel : CollectionViewModel<FakturaCy
                 newPoz.Rabat = poz.Rabat;
                 newPoz.StawkaVATID = poz.StawkaVATID;
                 newPoz.TowarID = poz.TowarID;
+                newPoz.NazwaPozycji = poz.NazwaPozycji;
                 newPoz.Uwagi = poz.Uwagi;
                 newPoz.WartoscBrutto = poz.WartoscBrutto;
                 newPoz.WartoscNetto = poz.WartoscNetto;

@@ -143,6 +143,7 @@ namespace Desktop2.ViewModels
                     Pozycja.Rabat = item.Rabat;
                     Pozycja.StawkaVATID = item.StawkaVATID;
                     Pozycja.TowarID = item.TowarID;
+                    Pozycja.NazwaPozycji = item.NazwaPozycji;
                     Pozycja.Uwagi = item.Uwagi;
                     Pozycja.WartoscBrutto = item.WartoscBrutto;
                     Pozycja.WartoscNetto = item.WartoscNetto;

@@ -418,6 +418,7 @@ namespace Desktop2.ViewModels
                 {
                     var pozycja = _unifOfWork.PozycjeDokumentu.Create();
                     pozycja.TowarID = SelectedTowar.TowarID;
+                    pozycja.NazwaPozycji = SelectedTowar.Name;
                     pozycja.JednostkaMiaryID = SelectedTowar.JednostkaMiaryID.GetValueOrDefault();
                     ApplyTowarPriceLevel(pozycja, SelectedTowar);
                     pozycja.Ilosc = 1;

@@ -92,6 +92,7 @@ namespace Backend.Tests.Documents
                 // 2 × 100 netto + 3 × 10 netto = 230 netto, VAT 23% = 52,90.
                 Assert.Equal(282.90m, faktury[1].WartoscBrutto);
                 Assert.Equal(282.90m, faktury[1].Pozostalo);
+                Assert.Equal(new[] { "Abonament", "Serwis" }, faktury[1].PozycjeDokumentu.Select(p => p.NazwaPozycji).OrderBy(n => n));
                 var nowa = faktury[1].Kotrahent;
                 Assert.Equal(("00-950", "Warszawa", "nowa@firma.pl"), (nowa.Code, nowa.City, nowa.Email));
                 Assert.Equal(2, ctx.Kotrahenci.Count());

@@ -41,7 +41,7 @@ namespace Backend.Tests.Documents
                 wzorzec.Kotrahenci.Add(new Kotrahent { Name = "Najemca B", PoziomCenowyID = poziom });
                 wzorzec.PozycjeDokumentu.Add(new PozycjaDokumentu
                 {
-                    Ilosc = 1, CenaNetto = 1000m, CenaBrutto = 1230m, WartoscNetto = 1000m, KwotaVAT = 230m, WartoscBrutto = 1230m,
+                    NazwaPozycji = "Najem lokalu", Ilosc = 1, CenaNetto = 1000m, CenaBrutto = 1230m, WartoscNetto = 1000m, KwotaVAT = 230m, WartoscBrutto = 1230m,
                     JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID,
                     StawkaVATID = ctx.StawkiVAT.First().StawkaVATID,
                 });
@@ -71,7 +71,7 @@ namespace Backend.Tests.Documents
                 Assert.Equal(new[] { new DateTime(2025, 2, 10), new DateTime(2025, 3, 10) }, faktury.Select(d => d.DataWystawienia).Distinct());
                 Assert.All(faktury, d => Assert.Equal(d.DataWystawienia.AddDays(2), d.DataZakonczenia));
                 Assert.Equal(new[] { "Najemca A", "Najemca B" }, faktury.Where(d => d.DataWystawienia.Month == 2).Select(d => d.Kotrahent.Name).OrderBy(n => n));
-                Assert.All(faktury, d => Assert.Equal(1230m, d.PozycjeDokumentu.Single().WartoscBrutto));
+                Assert.All(faktury, d => Assert.Equal((1230m, "Najem lokalu"), (d.PozycjeDokumentu.Single().WartoscBrutto, d.PozycjeDokumentu.Single().NazwaPozycji)));
                 Assert.All(faktury, d => Assert.Equal(1230m, d.Pozostalo));
                 Assert.Equal(5, ctx.Numeracje.Single().NumeracjaOD);
             }

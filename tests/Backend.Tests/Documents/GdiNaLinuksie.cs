@@ -22,6 +22,14 @@ namespace Backend.Tests.Documents
         [DllImport("libc", EntryPoint = "setenv")]
         private static extern int UstawZmienna(string nazwa, string wartosc, int nadpisz);
 
+        [DllImport("libc", EntryPoint = "kill")]
+        private static extern int Zakoncz(int pid, int sygnal);
+
+        private static int? PidBlokady(string plik)
+        {
+            try { return int.Parse(File.ReadAllText(plik).Trim()); } catch { return null; }
+        }
+
         [ModuleInitializer]
         internal static void Wlacz()
         {
@@ -29,13 +37,15 @@ namespace Backend.Tests.Documents
             AppContext.SetSwitch("System.Drawing.EnableUnixSupport", true);
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) || !File.Exists("/usr/bin/Xvfb")) return;
 
-            Process xvfb = null;
-            string gniazdo = "/tmp/.X11-unix/X" + Ekran.Substring(1);
-            if (!File.Exists(gniazdo))
+            // Xvfb zapisuje swój pid w pliku blokady ekranu; blokadę po martwym procesie usuwa sam.
+            string blokada = "/tmp/.X" + Ekran.Substring(1) + "-lock";
+            if (PidBlokady(blokada) is not int pid || !Directory.Exists("/proc/" + pid))
             {
-                xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", Ekran + " -nolisten tcp") { UseShellExecute = false, RedirectStandardError = true });
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { xvfb.Kill(); } catch { } };
-                for (int i = 0; i < 50 && !File.Exists(gniazdo); i++) Thread.Sleep(100);
+                var xvfb = Process.Start(new ProcessStartInfo("/usr/bin/Xvfb", Ekran + " -nolisten tcp") { UseShellExecute = false, RedirectStandardError = true });
+                // SIGTERM: Xvfb sprząta wtedy blokadę i gniazdo.
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => Zakoncz(xvfb.Id, 15);
+                for (int i = 0; i < 50 && PidBlokady(blokada) != xvfb.Id; i++) Thread.Sleep(100);
+                Thread.Sleep(200);
             }
             // libgdiplus czyta DISPLAY ze środowiska procesu (getenv), nie z kopii .NET.
             UstawZmienna("DISPLAY", Ekran, 1);

@@ -85,6 +85,7 @@ namespace Backend.Tests.Documents
             kasa.F4Press();
             kasa.F4Press();
             Assert.Equal(new[] { 12.30m, 5.40m, 5.40m }, kasa.Pozycje.Select(p => p.WartoscBrutto));
+            Assert.Equal(new[] { "Chleb", "Masło", "Masło" }, kasa.Pozycje.Select(p => p.NazwaPozycji));
 
             Desktop2.GlobalVar.CzySzybkarozliczenie = true;
             kasa.EnterPressCommand.Execute(null);

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 
-namespace Backend.Tests.Documents
+namespace Backend.Tests.Start
 {
     /// <summary>
     /// Test helper: wydruki programu (DokumentReport, style wydruku, noty) tworzą czcionki

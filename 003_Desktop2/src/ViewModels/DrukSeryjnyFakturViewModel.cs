@@ -454,7 +454,8 @@ namespace Desktop2.ViewModels
             DateTime data = TrybDaty == 0 ? DataWystawienia : DataWystawienia.AddDays(indeks);
 
             // 3) nagłówek dokumentu
-            var dok = unitOfWork.Dokumenty.Create(true) as Dokument;
+            // Dodawany do jednostki pracy dopiero przy zapisie: pominięty wiersz nie zostawia w niej dokumentu.
+            var dok = unitOfWork.Dokumenty.Create(false) as Dokument;
             dok.DataWystawienia = data;
             dok.DataZakonczenia = data;
             dok.KotrahentID = firma.KotrahentID;
@@ -509,6 +510,7 @@ namespace Desktop2.ViewModels
 
                 var pozycja = unitOfWork.PozycjeDokumentu.Create(true);
                 pozycja.TowarID = towar.TowarID;
+                pozycja.NazwaPozycji = towar.Name;
                 // A missing unit or VAT rate on the product is stored as 0.
                 pozycja.JednostkaMiaryID = towar.JednostkaMiaryID ?? 0;
                 pozycja.StawkaVATID = towar.StawkaVATID ?? 0;

@@ -143,6 +143,7 @@ namespace Desktop2.ViewModels
                     Pozycja.Rabat = item.Rabat;
                     Pozycja.StawkaVATID = item.StawkaVATID;
                     Pozycja.TowarID = item.TowarID;
+                    Pozycja.NazwaPozycji = item.NazwaPozycji;
                     Pozycja.Uwagi = item.Uwagi;
                     Pozycja.WartoscBrutto = item.WartoscBrutto;
                     Pozycja.WartoscNetto = item.WartoscNetto;
@@ -211,7 +212,8 @@ namespace Desktop2.ViewModels
            
             if (Entity.Interwal.TypInterwalu == TypInterwalu.dzien)
             {
-                for (DateTime c = ostatnio.AddDays(Entity.Interwal.IloscDni - 1); c <= koniec; c = c.AddDays(Entity.Interwal.IloscDni))
+                // Po ostatnio wystawionej fakturze cały interwał, żeby jej dnia nie wystawić ponownie.
+                for (DateTime c = ostatnio.AddDays(Entity.Interwal.IloscDni - (Entity.Dokumenty.Count > 0 ? 0 : 1)); c <= koniec; c = c.AddDays(Entity.Interwal.IloscDni))
                 {
                     WystawDokument(c);
                 }

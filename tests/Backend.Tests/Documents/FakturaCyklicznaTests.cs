@@ -41,7 +41,7 @@ namespace Backend.Tests.Documents
                 wzorzec.Kotrahenci.Add(new Kotrahent { Name = "Najemca B", PoziomCenowyID = poziom });
                 wzorzec.PozycjeDokumentu.Add(new PozycjaDokumentu
                 {
-                    Ilosc = 1, CenaNetto = 1000m, CenaBrutto = 1230m, WartoscNetto = 1000m, KwotaVAT = 230m, WartoscBrutto = 1230m,
+                    NazwaPozycji = "Najem lokalu", Ilosc = 1, CenaNetto = 1000m, CenaBrutto = 1230m, WartoscNetto = 1000m, KwotaVAT = 230m, WartoscBrutto = 1230m,
                     JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID,
                     StawkaVATID = ctx.StawkiVAT.First().StawkaVATID,
                 });
@@ -71,7 +71,7 @@ namespace Backend.Tests.Documents
                 Assert.Equal(new[] { new DateTime(2025, 2, 10), new DateTime(2025, 3, 10) }, faktury.Select(d => d.DataWystawienia).Distinct());
                 Assert.All(faktury, d => Assert.Equal(d.DataWystawienia.AddDays(2), d.DataZakonczenia));
                 Assert.Equal(new[] { "Najemca A", "Najemca B" }, faktury.Where(d => d.DataWystawienia.Month == 2).Select(d => d.Kotrahent.Name).OrderBy(n => n));
-                Assert.All(faktury, d => Assert.Equal(1230m, d.PozycjeDokumentu.Single().WartoscBrutto));
+                Assert.All(faktury, d => Assert.Equal((1230m, "Najem lokalu"), (d.PozycjeDokumentu.Single().WartoscBrutto, d.PozycjeDokumentu.Single().NazwaPozycji)));
                 Assert.All(faktury, d => Assert.Equal(1230m, d.Pozostalo));
                 Assert.Equal(5, ctx.Numeracje.Single().NumeracjaOD);
             }
@@ -94,6 +94,33 @@ namespace Backend.Tests.Documents
                 Assert.Equal(4, faktury.Count);
                 Assert.All(faktury, d => Assert.Equal("Jan", d.WystawcaDokumentu));
                 Assert.All(faktury, d => Assert.Equal(id, d.FakturaCyklicznaID));
+            }
+        }
+
+        [Fact]
+        public void Wzorzec_codzienny_wystawiony_ponownie_nie_powtarza_ostatniego_dnia()
+        {
+            DodajWzorzec();
+            using (var ctx = baza.Kontekst())
+            {
+                var wzorzec = ctx.FakturyCykliczne.Include(f => f.Interwal).Single();
+                wzorzec.Interwal.TypInterwalu = TypInterwalu.dzien;
+                wzorzec.DataWystawieniaOD = DateTime.Today.AddDays(-2);
+                wzorzec.DataWystawieniaDO = null;
+                ctx.SaveChanges();
+            }
+
+            var lista = FakturaCyklicznaCollectionViewModel.Create(baza);
+            lista.SelectedEntity = lista.Entities.Single();
+            lista.WystawCommand.Execute(null);
+            lista.WystawCommand.Execute(null);
+
+            using (var ctx = baza.Kontekst())
+            {
+                // Od dnia początkowego do dziś, każdy dzień raz, dla obu najemców.
+                var dni = ctx.Dokumenty.Select(d => d.DataWystawienia).ToList();
+                Assert.Equal(6, dni.Count);
+                Assert.Equal(new[] { DateTime.Today.AddDays(-2), DateTime.Today.AddDays(-1), DateTime.Today }, dni.Distinct().OrderBy(d => d));
             }
         }
     }

@@ -329,7 +329,7 @@ namespace Desktop2.ViewModels
                 Format = numeracja.TypNumeracji.Format;
                 if (numeracja.TypNumeracji.isShortYear)
                 {
-                    RokDok = Convert.ToInt16(Entity.DataWystawienia.Year.ToString("yy"));
+                    RokDok = Convert.ToInt16(Entity.DataWystawienia.ToString("yy"));
                 }
                 // The caller stores these as NumerRoku and NumerMiesiaca, which later numbering
                 // runs filter on.

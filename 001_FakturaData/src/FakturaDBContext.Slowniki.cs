@@ -101,6 +101,17 @@ namespace FakturaData
                 });
             }
             ctx.SaveChanges();
+
+            // Numeracja każdego typu (od 1, wzorzec bazowy NR/ROK); użytkownik zmienia ją w kreatorze.
+            TypNumeracji bazowy = null;
+            foreach (var typDokumentu in ctx.TypyDokumentow.ToList())
+            {
+                if (ctx.Numeracje.Any(x => x.TypDokumentuID == typDokumentu.TypDokumentuID))
+                    continue;
+                bazowy ??= ctx.TypyNumeracji.FirstOrDefault(x => x.Format == "NR/ROK") ?? new TypNumeracji { Name = "NR/ROK", Format = "NR/ROK" };
+                ctx.Numeracje.Add(new Numeracja { TypDokumentuID = typDokumentu.TypDokumentuID, TypNumeracji = bazowy, NumeracjaOD = 1 });
+            }
+            ctx.SaveChanges();
         }
 
         private static KategorieDokumentowEnum KategoriaTypu(TypyDokumentowEnum typ)

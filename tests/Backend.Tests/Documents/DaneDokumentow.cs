@@ -33,6 +33,7 @@ namespace Backend.Tests.Documents
             });
             using var ctx = Baza.Kontekst();
             ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", Adress = "ul. Długa 1", Code = "00-001", City = "Warszawa", NIP = "5260250274", MiejscowoscWystawiania = "Warszawa" });
+            ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
             var format = new TypNumeracji { Name = "roczna", Format = "SYMBOL NR/ROK" };
             foreach (var typ in ctx.TypyDokumentow.ToList())
                 ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = format, TypDokumentuID = typ.TypDokumentuID });

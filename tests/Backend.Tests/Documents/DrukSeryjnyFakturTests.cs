@@ -47,6 +47,7 @@ namespace Backend.Tests.Documents
             using (var ctx = baza.Kontekst())
             {
                 ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
                 var fv = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
                 ctx.Numeracje.Add(new Numeracja { TypDokumentu = fv, NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "roczna", Format = "NR/SYMBOL/ROK" } });
                 ctx.Kotrahenci.Add(new Kotrahent { Name = "Stały Klient SA", NIP = "7740001454", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID });
@@ -107,6 +108,7 @@ namespace Backend.Tests.Documents
             using (var ctx = baza.Kontekst())
             {
                 ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
                 var fv = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
                 ctx.Numeracje.Add(new Numeracja { TypDokumentu = fv, NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "roczna", Format = "NR/SYMBOL/ROK" } });
                 ctx.Towary.Add(new Towar { Name = "Abonament", Symbol = "ABO", StawkaVATID = ctx.StawkiVAT.Single(s => s.Wartosc == 23).StawkaVATID, JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID, CenaNettoA = 100m, CenaBruttoA = 123m });

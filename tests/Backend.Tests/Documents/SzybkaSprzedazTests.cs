@@ -52,6 +52,7 @@ namespace Backend.Tests.Documents
             using (var ctx = baza.Kontekst())
             {
                 ctx.Podatnicy.Add(new Podatnik { Name = "Sklep Sp. z o.o.", NIP = "5250001009" });
+                ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
                 var format = new TypNumeracji { Name = "roczna", Format = "SYMBOL NR/ROK" };
                 foreach (var typ in new[] { TypyDokumentowEnum.Paragon, TypyDokumentowEnum.FVSprzedaz })
                     ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = format, TypDokumentu = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == typ) });

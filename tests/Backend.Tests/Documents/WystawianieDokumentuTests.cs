@@ -63,6 +63,7 @@ namespace Backend.Tests.Documents
         {
             using var ctx = baza.Kontekst();
             ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", Adress = "ul. Długa 1", Code = "00-001", City = "Warszawa", NIP = "5260250274", MiejscowoscWystawiania = "Warszawa" });
+            ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
             var format = new TypNumeracji { Name = "roczna", Format = "SYMBOL NR/ROK" };
             ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 7, TypNumeracji = format, TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID });
             ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = format, TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieOdKlienta).TypDokumentuID });

@@ -30,6 +30,7 @@ namespace Backend.Tests.Goods
             ustawienia.FilterOkresKasa = false;
             using var ctx = program.Kontekst();
             ctx.Podatnicy.Add(new Podatnik { Name = "Firma Testowa", StanPoczatkowyKasy = 1000m });
+            ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
             var k = new Kotrahent { Name = "Jan Kowalski", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
             ctx.Kotrahenci.Add(k);
             foreach (var typ in new[] { TypyDokumentowEnum.KP, TypyDokumentowEnum.KW, TypyDokumentowEnum.BW, TypyDokumentowEnum.BP })

@@ -40,6 +40,7 @@ namespace Backend.Tests.Goods
                 var k = new Kotrahent { Name = "Hurtownia", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
                 var m = new Magazyn { Name = "Magazyn 2" };
                 var numeracja = new TypNumeracji { Name = "FV", Format = "FV/NR/ROK" };
+                ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
                 ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = numeracja, TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID });
                 ctx.Numeracje.Add(new Numeracja { NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "WZ", Format = "WZ/NR/ROK" }, TypDokumentuID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.WZ).TypDokumentuID });
                 ctx.AddRange(t, k, m);

@@ -65,6 +65,7 @@ namespace Backend.Tests.Goods
             using (var ctx = program.Kontekst())
             {
                 ctx.Podatnicy.Add(new Podatnik { Name = "Firma Testowa" });
+                ctx.Numeracje.RemoveRange(ctx.Numeracje); // w miejsce domyślnej numeracji NR/ROK
                 ctx.Numeracje.Add(new Numeracja
                 {
                     NumeracjaOD = 1, TypNumeracji = new TypNumeracji { Name = "KP", Format = "KP/NR/ROK" },

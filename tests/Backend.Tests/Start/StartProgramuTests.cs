@@ -67,6 +67,7 @@ namespace Backend.Tests.Start
                 Assert.True(ctx.TypyDokumentow.Any());
                 Assert.True(ctx.FormyPlatnosci.Any());
                 Assert.True(ctx.Profile.Any(p => p.CzyAdministrator));
+                Assert.Equal(ctx.TypyDokumentow.Count(), ctx.Numeracje.Count());
             }
 
             // Pierwsze uruchomienie: bez NIP program pokazuje rejestrację.

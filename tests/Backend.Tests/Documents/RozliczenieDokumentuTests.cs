@@ -35,7 +35,7 @@ namespace Backend.Tests.Documents
             Assert.Equal($"KP 1/{DateTime.Now.Year}", kp.NumerDokumentu);
             Assert.Equal(246m, kp.Kasa);
             Assert.Equal(ctx.Dokumenty.Find(fv).KotrahentID, kp.KotrahentID);
-            Assert.Contains("FV 3/2026", kp.Tytulem);
+            Assert.Equal("Faktura nr FV 3/2026 z dnia " + DateTime.Today.ToString("d"), kp.Tytulem);
             Assert.Equal(2, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.KP).NumeracjaOD);
 
             var kw = ctx.DokumentyKasowe.Single(d => d.DokumentKasowyID != kpId);

@@ -155,6 +155,45 @@ namespace FakturaData
         }
 
         /// <summary>
+        /// Słowniki przelewu do urzędu skarbowego i do ZUS: typy identyfikatora, lata (od pięciu
+        /// lat wstecz do następnego), okresy (rok, półrocza, kwartały, miesiące), symbole
+        /// formularzy i typy wpłaty ZUS.
+        /// </summary>
+        public static void EnsureSlownikiPrzelewow(FakturaDBContext ctx)
+        {
+            foreach (var (symbol, opis) in new[] { ("N", "NIP"), ("R", "REGON"), ("P", "PESEL"), ("1", "dowód osobisty"), ("2", "paszport"), ("3", "inny dokument tożsamości") })
+                if (!ctx.TypyIdentyfikatora.Any(x => x.Symbol == symbol))
+                    ctx.TypyIdentyfikatora.Add(new TypIdentyfikatora { Symbol = symbol, Opis = opis, FullName = symbol + " - " + opis });
+
+            for (int rok = DateTime.Today.Year - 5; rok <= DateTime.Today.Year + 1; rok++)
+            {
+                string nazwa = rok.ToString();
+                if (!ctx.NumeryRokow.Any(x => x.Name == nazwa))
+                    ctx.NumeryRokow.Add(new NumerRoku { Name = nazwa, Symbol = (rok % 100).ToString("00") });
+            }
+
+            foreach (var (symbol, opis, ile) in new[] { ("R", "rok", 0), ("P", "półrocze", 2), ("K", "kwartał", 4), ("M", "miesiąc", 12) })
+                for (int i = ile == 0 ? 0 : 1; i <= ile; i++)
+                {
+                    string numer = ile == 0 ? "" : i.ToString("00");
+                    if (!ctx.IdentyfikatoryOkresu.Any(x => x.Symbol == symbol && x.Numer == numer))
+                        ctx.IdentyfikatoryOkresu.Add(new IdentyfikatorOkresu { Symbol = symbol, Numer = numer, Opis = opis, FullName = (symbol + " " + numer).Trim() + " - " + opis });
+                }
+
+            foreach (var (symbol, opis) in new[] { ("VAT7", "VAT-7"), ("VAT7K", "VAT-7K"), ("VAT8", "VAT-8"), ("VAT9M", "VAT-9M"), ("VAT12", "VAT-12"),
+                ("PIT4R", "PIT-4R"), ("PIT8AR", "PIT-8AR"), ("PIT28", "PIT-28"), ("PIT36", "PIT-36"), ("PIT36L", "PIT-36L"), ("PIT37", "PIT-37"), ("PIT38", "PIT-38"),
+                ("CIT8", "CIT-8"), ("PCC3", "PCC-3"), ("SD3", "SD-3") })
+                if (!ctx.SymboleFormularza.Any(x => x.Symbol == symbol))
+                    ctx.SymboleFormularza.Add(new SymbolFormularza { Symbol = symbol, Opis = opis, FullName = symbol + " - " + opis });
+
+            foreach (var (symbol, nazwa) in new[] { ("S", "składka za jeden miesiąc"), ("M", "składka dłuższa niż miesiąc"), ("U", "układ ratalny"),
+                ("T", "odroczenie terminu płatności"), ("D", "opłata dodatkowa"), ("E", "egzekucja"), ("A", "koszty upomnienia") })
+                if (!ctx.TypyWplatyZUS.Any(x => x.Symbol == symbol))
+                    ctx.TypyWplatyZUS.Add(new TypWplatyZUS { Symbol = symbol, FullName = nazwa });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
         /// Źródło danych sklepu dla każdej wartości ZrodloDanychEnum.
         /// </summary>
         public static void EnsureZrodlaDanychWspierane(FakturaDBContext ctx)

@@ -55,6 +55,7 @@ namespace FakturaData
                     ctx.TypySpotkania.Add(new TypSpotkania { Name = typ.ToString(), TypSpotkaniaEnum = typ });
             ctx.SaveChanges();
             FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
+            FakturaDBContext.EnsureSlownikiPrzelewow(ctx);
         }
 
         /// <summary>

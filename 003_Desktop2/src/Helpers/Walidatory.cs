@@ -84,9 +84,8 @@ public static class Walidatory
             suma += c[i] * wagi[i];
         }
 
-        // A remainder of 10 folds to check digit 0 through the final % 10. For example, 131 % 11 =
-        // 10, which requires the last digit to be 0.
-        return suma % 11 % 10 == c[9];
+        // A remainder of 10 gives no check digit: such a NIP is invalid (e.g. 1234567890).
+        return suma % 11 == c[9];
     }
 
     // --- REGON: 7/9/14 cyfr, wagi 2,3,4,5,6,7 (+8,9 dla dluzszych); reszta-mod-11 -> kontrolna.
@@ -124,7 +123,7 @@ public static class Walidatory
             suma += wagi[i] * c[i];
         }
 
-        // As in Nip, a mod-11 remainder of 10 is accepted only with a check digit of 0.
+        // A mod-11 remainder of 10 is accepted only with a check digit of 0.
         return suma % 11 % 10 == c[c.Length - 1];
     }
 

@@ -41,7 +41,9 @@ namespace Desktop2.ViewModels
         protected DokumentKasowyCollectionViewModel(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
             : base(unitOfWorkFactory ?? UnitOfWorkSource.GetUnitOfWorkFactory(), x => x.DokumentyKasowe)
         {
-            // Runs before the filters are initialised, so this first summary is unfiltered.
+            // The filters are set here, after the base constructors have set the repository, so
+            // the list loads once, already filtered.
+            InicjujFiltry();
             AktualizujPodsumowanie(Entities);
         }
 
@@ -238,19 +240,10 @@ namespace Desktop2.ViewModels
             AktualizujPodsumowanie(Entities);
         }
 
-        protected override void OnInitializeInRuntime()
+        private void InicjujFiltry()
         {
-            base.OnInitializeInRuntime();
-
-            // An empty stored value falls back to "Wszystkie". Going through the setter saves the
-            // setting and applies the filter.
-            if (Settings.Default.FilterRodzajKasa == "")
-                SelectedRodzaj = "Wszystkie";
-            else
-                SelectedRodzaj = Settings.Default.FilterRodzajKasa;
-
-            // Backing fields are written directly so that one FiltryChange at the end recomputes
-            // everything. This also keeps UseDateRange from being saved back to settings.
+            // Backing fields are written directly so that the one FiltryChange at the end
+            // recomputes everything. This also keeps UseDateRange from being saved back to settings.
             if (DataOd == null)
                 _DataOd = DateTime.Today.AddMonths(-1);
             if (DataDo == null)
@@ -258,7 +251,13 @@ namespace Desktop2.ViewModels
 
             _UseDateRange = Settings.Default.FilterOkresKasa;
             this.RaisePropertyChanged(x => x.UseDateRange);
-            FiltryChange();
+
+            // An empty stored value falls back to "Wszystkie". Going through the setter saves the
+            // setting and applies the filter (FiltryChange).
+            if (Settings.Default.FilterRodzajKasa == "")
+                SelectedRodzaj = "Wszystkie";
+            else
+                SelectedRodzaj = Settings.Default.FilterRodzajKasa;
         }
 
         public virtual void DrukujRaport()
@@ -684,14 +683,11 @@ namespace Desktop2.ViewModels
                 };
 
                 unitOfWork.DokumentyKasowe.Add(wpisKP);
+                // Saved one by one: the next KP's number is read from the saved ones.
+                unitOfWork.SaveChanges();
                 istniejaceTytuly.Add(tytulem);
                 dodano++;
             }
-
-            // All new entries are saved in one call at the end. Nothing is stored if the loop
-            // throws first.
-            if (dodano > 0)
-                unitOfWork.SaveChanges();
 
             Komunikaty.Informacja(
                 dodano > 0 ? string.Format(Resources.DokumentKasowyCollection_UtworzonoWpisyKP, dodano) : Resources.DokumentKasowyCollection_BrakNowychGotowkowych,

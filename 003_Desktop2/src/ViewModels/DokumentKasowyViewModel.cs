@@ -199,8 +199,7 @@ namespace Desktop2.ViewModels
 
         /// <summary>
         /// The type comes from the user setting when it is non-zero, otherwise from the first
-        /// cash-category type. The Calculations overload hands back the sequence number through
-        /// maxCurrentNumber.
+        /// cash-category type.
         /// </summary>
         protected override DokumentKasowy CreateEntity()
         {
@@ -214,7 +213,24 @@ namespace Desktop2.ViewModels
             {
                 e.TypDokumentuID = UnitOfWork.TypyDokumentow.Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyKasowe).FirstOrDefault().TypDokumentuID;
             }
+            return e;
+        }
 
+        /// <summary>
+        /// A new document is numbered after its initializer ran, because the initializer may set
+        /// another type than the setting's (New KW/BP/BW from the menu): each type has its own
+        /// sequence. The Calculations overload hands back the sequence number through
+        /// maxCurrentNumber.
+        /// </summary>
+        protected override void OnParameterChanged(object parameter)
+        {
+            base.OnParameterChanged(parameter);
+            if (parameter is Action<DokumentKasowy> && Entity != null)
+                Numeruj(Entity);
+        }
+
+        void Numeruj(DokumentKasowy e)
+        {
             var typd = UnitOfWork.TypyDokumentow.Where(x=> x.TypDokumentuID == e.TypDokumentuID).FirstOrDefault();
             int mies=0, rok=0;
             int maxCurrentNumber = 0;
@@ -227,7 +243,6 @@ namespace Desktop2.ViewModels
             e.NumerMiesiaca = mies;
             e.NumerRoku = rok;
             CurrentNumber = maxCurrentNumber;
-            return e;
         }
 
 

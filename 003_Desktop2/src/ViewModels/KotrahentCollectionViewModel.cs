@@ -1046,7 +1046,9 @@ namespace Desktop2.ViewModels {
                         continue;
                     }
 
-                    var firma = uow.Kotrahenci.Create(isNew: true);
+                    // Added once, at the end of the record: the saves of a new group or form below
+                    // must not write it half-built.
+                    var firma = uow.Kotrahenci.Create(isNew: false);
                     firma.Name = name;
                     firma.Symbol = NormalizeNullable(GetFirmRecordValue(record, "symbol", "kodfirmy", "code", "skrot"));
                     firma.Adress = NormalizeNullable(GetFirmRecordValue(record, "adres", "adresfirmy", "address", "ulica", "col2"));

@@ -1593,7 +1593,9 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
 
                 // Group 0 is passed, so only existing products without a group can be matched
                 // here.
-                Towar towar = FindExistingTowarForImport(unitOfWork, nazwa, symbol, 0) ?? unitOfWork.Towary.Create(true);
+                // A new product is added once, at the end of the record: the saves of a new unit,
+                // rate, group or warehouse below must not write it half-built.
+                Towar towar = FindExistingTowarForImport(unitOfWork, nazwa, symbol, 0) ?? unitOfWork.Towary.Create(false);
                 bool isNew = towar.TowarID == 0;
                 if (!string.IsNullOrWhiteSpace(nazwa))
                 {
@@ -1706,7 +1708,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
                         unitOfWork.Magazyny.Add(magazyn);
                         unitOfWork.SaveChanges();
                     }
-                    StanMagazynowy? stan = towar.StanyMagazynowe.FirstOrDefault(x => x.MagazynID == magazyn.MagazynID) ?? unitOfWork.StanyMagazynowe.Create(true);
+                    StanMagazynowy? stan = towar.StanyMagazynowe.FirstOrDefault(x => x.MagazynID == magazyn.MagazynID) ?? unitOfWork.StanyMagazynowe.Create(false);
                     stan.MagazynID = magazyn.MagazynID;
                     stan.Ilosc = ilosc.Value;
                     if (stan.StanMagazynowyID == 0 && !towar.StanyMagazynowe.Contains(stan))

@@ -111,8 +111,8 @@ namespace Desktop2.Views
             // For months 3 to 5 the range runs from day 1 of month 3 to day 31 of month 5.
             // DaysInMonth also gives the right last day of February in leap years.
             var dataOd = new DateTime(rok, okno.MiesiacOd, 1);
-            // The upper bound is midnight at the start of the last day, and the issue date is
-            // compared inclusively against that instant.
+            // The upper bound is the last day; documents of the whole day count (before the
+            // next midnight).
             var dataDo = new DateTime(rok, okno.MiesiacDo, DateTime.DaysInMonth(rok, okno.MiesiacDo));
 
             var dc = Desktop2.FakturaDBContextDataModel.UnitOfWorkSource.GetUnitOfWorkFactory().CreateUnitOfWork();
@@ -130,7 +130,7 @@ namespace Desktop2.Views
                 .Include(d => d.MagazynZrodlowy)
                 .Include(d => d.MagazynDocelowy)
                 .Include(d => d.PozycjeDokumentuMag.Select(pz => pz.Towar.JednostkaMiary))
-                .Where(d => d.DataWystawienia >= dataOd && d.DataWystawienia <= dataDo)
+                .Where(d => d.DataWystawienia >= dataOd && d.DataWystawienia < dataDo.AddDays(1))
                 .ToList();
 
             // Type filtering runs in memory after loading. Only PZ, WZ, RW and MM documents go

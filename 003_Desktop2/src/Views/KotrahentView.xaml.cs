@@ -104,7 +104,7 @@ namespace Desktop2.Views
             NipSuma = 0;
             for (int i = 0; i < 9; i++)
                 NipSuma += (Nip[i] * NipWaga[i]);
-            if ((NipSuma % 11 % 10).Equals(Nip[Nip.Length - 1]) == false)
+            if ((NipSuma % 11).Equals(Nip[Nip.Length - 1]) == false)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Information;

@@ -9,8 +9,9 @@ using Xunit;
 namespace Backend.Tests.Goods
 {
     /// <summary>
-    /// Kasa i bank: dokumenty KP/KW/BW/BP wystawione z listy dokumentów kasowych i raport
-    /// kasowy ze stanem początkowym kasy (w okresie: stan początkowy + dokumenty sprzed okresu).
+    /// Kasa i bank: dokumenty KP/KW/BW/BP wystawione z menu głównego i z listy dokumentów
+    /// kasowych (każdy typ ma własną numerację) i raport kasowy ze stanem początkowym kasy (w
+    /// okresie: stan początkowy + dokumenty sprzed okresu).
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class KasaTests : IDisposable
@@ -46,6 +47,9 @@ namespace Backend.Tests.Goods
 
         public void Dispose()
         {
+            // Listy, z których menu otwiera nowe dokumenty kasowe, słuchają komunikatów o zapisie.
+            foreach (var d in program.Dokumenty.Documents)
+                DevExpress.Mvvm.Messenger.Default.Unregister(((DevExpress.Mvvm.ISupportParentViewModel)d.Content).ParentViewModel);
             (ustawienia.TypDokKasowy, ustawienia.FilterRodzajKasa, ustawienia.FilterOkresKasa) = poprzednie;
             program.Dispose();
         }
@@ -64,16 +68,22 @@ namespace Backend.Tests.Goods
         }
 
         [Fact]
-        public void KP_KW_BW_BP_i_raport_kasowy_ze_stanem_poczatkowym()
+        public void KP_KW_BW_BP_z_menu_numerowane_wg_typu_i_raport_kasowy_ze_stanem_poczatkowym()
         {
-            var lista = program.Przygotuj(DokumentKasowyCollectionViewModel.Create());
-            var kp = Wystaw(lista.NowaWplataKP, 100m);
-            Assert.Equal("KP/1/" + DateTime.Now.Year, kp.NumerDokumentu);
+            // Menu główne: każde polecenie tworzy listę dokumentów kasowych (także gdy są już
+            // dokumenty) i dokument z typem z polecenia, numerowany w numeracji tego typu.
+            var glowny = program.Przygotuj(FakturaDBContextViewModel.Create());
+            var kp = Wystaw(glowny.NewKP, 100m);
+            var kw = Wystaw(glowny.NewKW, 30m);
+            var bw = Wystaw(glowny.NewBW, 50m);
+            var bp = Wystaw(glowny.NewBP, 20m);
+            Assert.Equal(new[] { "KP", "KW", "BW", "BP" }.Select(t => t + "/1/" + DateTime.Now.Year), new[] { kp, kw, bw, bp }.Select(x => x.NumerDokumentu));
             Assert.Equal((100m, 0m), (kp.Przychod, kp.Rozchod));
-            var kw = Wystaw(lista.NowaWyplataKW, 30m);
             Assert.Equal((0m, 30m), (kw.Przychod, kw.Rozchod));
-            Wystaw(lista.NowaBW, 50m);
-            Wystaw(lista.NowaBP, 20m);
+
+            // Lista kasy otwarta przy istniejących dokumentach; jej nowy KP ma kolejny numer KP.
+            var lista = program.Przygotuj(DokumentKasowyCollectionViewModel.Create());
+            Assert.Equal(4, lista.Entities.Count);
             var stary = Wystaw(lista.NowaWplataKP, 200m, DateTime.Today.AddMonths(-2));
             Assert.Equal("KP/2/" + DateTime.Now.Year, stary.NumerDokumentu);
 

@@ -36,11 +36,6 @@ namespace Backend.Tests.Goods
                     MikrorachunekPodatkowy = Mikrorachunek, NRS = "44600000011234563218000000"
                 });
                 ctx.KontaBankowe.Add(new KontoBankowe { NumerKonta = "61109010140000071219812874", Domyslne = true });
-                ctx.TypyIdentyfikatora.Add(new TypIdentyfikatora { Symbol = "N", Opis = "NIP" });
-                ctx.NumeryRokow.Add(new NumerRoku { Name = "2025", Symbol = "25" });
-                ctx.IdentyfikatoryOkresu.Add(new IdentyfikatorOkresu { Symbol = "M", Numer = "03" });
-                ctx.SymboleFormularza.Add(new SymbolFormularza { Symbol = "VAT7" });
-                ctx.TypyWplatyZUS.Add(new TypWplatyZUS { Symbol = "S", FullName = "składka za jeden miesiąc" });
                 ctx.SaveChanges();
             }
             lista = program.Przygotuj(PrzelewUSCollectionViewModel.Create());
@@ -88,13 +83,13 @@ namespace Backend.Tests.Goods
             Assert.Equal(Mikrorachunek, us.Entity.NumerRachunkuUS);
             us.Entity.NazwaPodatnika = "Firma Testowa";
             us.Entity.Identyfikator = "1234563218";
+            // Słowniki formularza przelewu są w nowej bazie od startu.
             using (var ctx = program.Kontekst())
             {
-                us.Entity.TypIdentyfikatoraID = ctx.TypyIdentyfikatora.Single().TypIdentyfikatoraID;
-                us.Entity.NumerRokuID = ctx.NumeryRokow.Single().NumerRokuID;
-                us.Entity.IdentyfikatorOkresuID = ctx.IdentyfikatoryOkresu.Single().IdentyfikatorOkresuID;
-                us.Entity.SymbolFormularzaID = ctx.SymboleFormularza.Single().SymbolFormularzaID;
-                us.Entity.TypWplatyZUSID = ctx.TypyWplatyZUS.Single().TypWplatyZUSID;
+                us.Entity.TypIdentyfikatoraID = ctx.TypyIdentyfikatora.Single(x => x.Symbol == "N").TypIdentyfikatoraID;
+                us.Entity.NumerRokuID = ctx.NumeryRokow.Single(x => x.Name == DateTime.Today.Year.ToString()).NumerRokuID;
+                us.Entity.IdentyfikatorOkresuID = ctx.IdentyfikatoryOkresu.Single(x => x.Symbol == "M" && x.Numer == "03").IdentyfikatorOkresuID;
+                us.Entity.SymbolFormularzaID = ctx.SymboleFormularza.Single(x => x.Symbol == "VAT7").SymbolFormularzaID;
             }
             us.Entity.NazwaIAdresUS = "Urząd Skarbowy Warszawa-Śródmieście";
             us.Entity.Kwota = 1234.56m;
@@ -117,7 +112,7 @@ namespace Backend.Tests.Goods
             zus.Entity.ZUSDeklaracja = "032025";
             zus.Entity.Kwota = 1600.27m;
             using (var ctx = program.Kontekst())
-                zus.Entity.TypWplatyZUSID = ctx.TypyWplatyZUS.Single().TypWplatyZUSID;
+                zus.Entity.TypWplatyZUSID = ctx.TypyWplatyZUS.Single(x => x.Symbol == "S").TypWplatyZUSID;
             zus.Save();
 
             lista.Refresh();
@@ -127,7 +122,8 @@ namespace Backend.Tests.Goods
             // System.Drawing, których na Linuksie nie ma; sprawdzane są dane, które na nie trafiają.
             PrzelewUS przelewUS = Zapisany(RodzajPrzelewuEnum.US);
             Assert.Equal(Mikrorachunek, przelewUS.NumerRachunkuUS);
-            Assert.Equal("VAT7", przelewUS.SymbolFormularza.Symbol);
+            Assert.Equal(("VAT7", "N", "M", "03"), (przelewUS.SymbolFormularza.Symbol, przelewUS.TypIdentyfikatora.Symbol, przelewUS.IdentyfikatorOkresu.Symbol, przelewUS.IdentyfikatorOkresu.Numer));
+            Assert.Equal((DateTime.Today.Year % 100).ToString("00"), przelewUS.NumerRoku.Symbol);
             Assert.Equal(1234.56m, przelewUS.Kwota);
 
             PrzelewUS przelewZwykly = Zapisany(RodzajPrzelewuEnum.Zwykly);

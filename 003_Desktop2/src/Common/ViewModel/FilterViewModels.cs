@@ -84,6 +84,7 @@ namespace Desktop2.Common.ViewModel {
             Messenger.Default.Register<string>(this, "ShowStatystyki", x => ShowByType("StatystykiView"));
             Messenger.Default.Register<string>(this, "ShowAnalizaZysku", x => ShowByType("AnalizaZyskuView"));
             Messenger.Default.Register<string>(this, "ShowStanyMagazynowe", x => ShowByType("StanMagazynowyCollectionView"));
+            Messenger.Default.Register<string>(this, "ShowSpisZNatury", x => { var towary = Desktop2.ViewModels.TowarCollectionViewModel.Create(); towary.SpisZNatury(); Messenger.Default.Unregister(towary); });
             Messenger.Default.Register<string>(this, "ShowPrzychodyZaplaty", x => ShowByType("PrzychodyZaplatyView"));
             Messenger.Default.Register<string>(this, "ShowDruczekNadania", x => ShowByType("DruczekNadaniaView"));
             Messenger.Default.Register<string>(this, "ShowKsiazkaNadawcza", x => ShowByType("KsiazkaNadawczaView"));

@@ -49,6 +49,8 @@ namespace Backend.Tests.Goods
                 }
                 Dokument(TypyDokumentowEnum.PZ, "PZ 1/03/2025", 10, new DateTime(2025, 3, 3));
                 Dokument(TypyDokumentowEnum.WZ, "WZ 1/03/2025", 4, new DateTime(2025, 3, 10));
+                // Ostatni dzień okresu, po południu.
+                Dokument(TypyDokumentowEnum.WZ, "WZ 2/03/2025", 2, new DateTime(2025, 3, 31, 15, 30, 0));
                 Dokument(TypyDokumentowEnum.RW, "RW 1/03/2025", 1, new DateTime(2025, 3, 12));
                 Dokument(TypyDokumentowEnum.MM, "MM 1/03/2025", 2, new DateTime(2025, 3, 20), drugi);
                 Dokument(TypyDokumentowEnum.PW, "PW 1/03/2025", 5, new DateTime(2025, 3, 21));
@@ -67,7 +69,7 @@ namespace Backend.Tests.Goods
                 .Include(d => d.MagazynZrodlowy)
                 .Include(d => d.MagazynDocelowy)
                 .Include(d => d.PozycjeDokumentuMag.Select(pz => pz.Towar.JednostkaMiary))
-                .Where(d => d.DataWystawienia >= dataOd && d.DataWystawienia <= dataDo)
+                .Where(d => d.DataWystawienia >= dataOd && d.DataWystawienia < dataDo.AddDays(1))
                 .ToList()
                 .Where(d => d.TypDokumentu != null && (
                     d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PZ ||
@@ -91,7 +93,8 @@ namespace Backend.Tests.Goods
             Assert.Equal("SR8", wiersz.Element(Tns + "KodTowaruPZ").Value);
             Assert.Equal("szt.", wiersz.Element(Tns + "JednostkaMiaryPZ").Value);
 
-            Assert.Equal("10.00", jpk.Element(Tns + "WZ").Element(Tns + "WZCtrl").Element(Tns + "SumaWZ").Value);
+            XElement wzCtrl = jpk.Element(Tns + "WZ").Element(Tns + "WZCtrl");
+            Assert.Equal(("2", "15.00"), (wzCtrl.Element(Tns + "LiczbaWZ").Value, wzCtrl.Element(Tns + "SumaWZ").Value));
             Assert.Equal("2.50", jpk.Element(Tns + "RW").Element(Tns + "RWCtrl").Element(Tns + "SumaRW").Value);
             XElement mm = jpk.Element(Tns + "MM").Element(Tns + "MMWartosc");
             Assert.Equal("Magazyn główny", mm.Element(Tns + "SkadMM").Value);

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Backend.Tests.Start;
+using Desktop2.Importing;
 using Desktop2.ViewModels;
 using FakturaData;
 using Xunit;
@@ -77,6 +80,59 @@ namespace Backend.Tests.Goods
             zmiana.Delete();
             using (var ctx = program.Kontekst())
                 Assert.Empty(ctx.Kotrahenci);
+        }
+
+        [Fact]
+        public void Import_CSV_z_nowa_grupa_forma_i_terminem_zapisuje_kazda_firme_raz()
+        {
+            string plik = Path.Combine(Path.GetTempPath(), "firmy-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(plik, "nazwa;nip;grupa;formaplatnosci;termin\r\nAlfa;;Hurtownie;Barter;45\r\nBeta;;Hurtownie;Barter;45\r\n");
+            try
+            {
+                // Ciąg dalszy importu CSV z listy firm po wyborze pliku w oknie Windows.
+                var lista = program.Przygotuj(KotrahentCollectionViewModel.Create());
+                var naglowki = (string[])typeof(KotrahentCollectionViewModel).GetField("ManualFirmDefaultHeaders", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                var raport = (ManualImportReport)typeof(KotrahentCollectionViewModel).GetMethod("ImportFirmRecords", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(lista, new object[] { ManualImportParsers.ParseDelimitedFile(plik, naglowki), "firmy.csv" });
+
+                Assert.Empty(raport.Errors);
+                Assert.Equal(2, raport.ImportedCount);
+                using var ctx = program.Kontekst();
+                Assert.Equal(new[] { "Alfa", "Beta" }, ctx.Kotrahenci.OrderBy(x => x.Name).Select(x => x.Name));
+                Assert.All(ctx.Kotrahenci.ToList(), k => Assert.Equal(("Hurtownie", "Barter", 45), (k.KotrahentGrupa.Name, k.FormaPlatnosci.Name, k.TerminZaplaty.IloscDni)));
+            }
+            finally
+            {
+                File.Delete(plik);
+            }
+        }
+
+        [Fact]
+        public void NIP_z_reszta_10_odrzucony_REGON_z_reszta_10_i_cyfra_0_przyjety()
+        {
+            var ustawienia = Desktop2.Properties.Settings.Default;
+            bool weryfikacja = ustawienia.WeryfikacjaNIP;
+            ustawienia.WeryfikacjaNIP = true;
+            try
+            {
+                var lista = program.Przygotuj(KotrahentCollectionViewModel.Create());
+                lista.New();
+                var edytor = program.Dokumenty.Ostatni<KotrahentViewModel>();
+                edytor.Entity.Name = "Alfa Sp. z o.o.";
+                edytor.Entity.NIP = "1234567890";
+                edytor.Entity.Regon = "123456160";
+                edytor.Save();
+                Assert.True(edytor.IsNew());
+                Assert.Equal(Desktop2.Properties.Resources.Kotrahent_NiepoprawnyNip, program.Komunikaty.Pokazane.Last());
+
+                edytor.Entity.NIP = "5260250274";
+                edytor.Save();
+                Assert.False(edytor.IsNew());
+            }
+            finally
+            {
+                ustawienia.WeryfikacjaNIP = weryfikacja;
+            }
         }
     }
 }

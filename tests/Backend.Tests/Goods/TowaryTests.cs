@@ -1,6 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Backend.Tests.Start;
+using Desktop2.Importing;
 using Desktop2.ViewModels;
 using FakturaData;
 using Xunit;
@@ -8,7 +11,8 @@ using Xunit;
 namespace Backend.Tests.Goods
 {
     /// <summary>
-    /// Towary i usługi: grupowa zmiana stawek VAT (podgląd nowych cen w oknie zmiany stawek).
+    /// Towary i usługi: grupowa zmiana stawek VAT (podgląd nowych cen w oknie zmiany stawek),
+    /// import cennika z CSV i spis z natury z menu.
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class TowaryTests : IDisposable
@@ -50,6 +54,44 @@ namespace Backend.Tests.Goods
             chleb = Assert.Single(zmiana.TowaryZmiana);
             Assert.Equal(123m, chleb.BieBrutto);
             Assert.Equal(113.89m, Math.Round(chleb.BieNetto, 2));
+        }
+
+        [Fact]
+        public void Import_cennika_CSV_z_nowa_jednostka_grupa_i_magazynem_zapisuje_kazdy_towar_raz()
+        {
+            string plik = Path.Combine(Path.GetTempPath(), "cennik-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(plik, "nazwa;symbol;jednostka;stawkavat;cenanettoa;grupa;magazyn;ilosc\r\n" +
+                "Śruba;SR1;paleta;7%;2,50;Złącza;Magazyn 2;10\r\nNakrętka;NK1;paleta;7%;1,00;Złącza;Magazyn 2;5\r\n");
+            try
+            {
+                // Ciąg dalszy importu cennika z CSV po wyborze pliku w oknie Windows.
+                var lista = program.Przygotuj(TowarCollectionViewModel.Create());
+                var naglowki = (string[])typeof(TowarCollectionViewModel).GetField("ManualTowarDefaultHeaders", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                var raport = (ManualImportReport)typeof(TowarCollectionViewModel).GetMethod("ImportTowaryRecords", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(lista, new object[] { ManualImportParsers.ParseDelimitedFile(plik, naglowki), "cennik.csv" });
+
+                Assert.Empty(raport.Errors);
+                Assert.Equal(2, raport.ImportedCount);
+                using var ctx = program.Kontekst();
+                var sruba = ctx.Towary.Single(x => x.Symbol == "SR1");
+                Assert.Equal(("paleta", "7%", "Złącza"), (sruba.JednostkaMiary.Name, sruba.StawkaVAT.Name, sruba.GrupaTowarow.Name));
+                Assert.Equal(("Magazyn 2", 10m), (sruba.StanyMagazynowe.Single().Magazyn.Name, sruba.StanyMagazynowe.Single().Ilosc));
+                Assert.Equal(5, ctx.Towary.Count());
+            }
+            finally
+            {
+                File.Delete(plik);
+            }
+        }
+
+        [Fact]
+        public void Menu_Spis_z_natury_prowadzi_do_wydruku_stanow_cennika()
+        {
+            var glowny = program.Przygotuj(FakturaDBContextViewModel.Create());
+            // Wydruk spisu buduje cennik; jego podgląd ma za właściciela okno główne programu
+            // (Application.Current), którego na Linuksie nie ma, i tu kończy się wyjątkiem.
+            var wyjatek = Assert.Throws<NullReferenceException>(() => glowny.SpisZNatury());
+            Assert.Contains("TowarCollectionViewModel.SpisZNatury", wyjatek.StackTrace);
         }
     }
 }

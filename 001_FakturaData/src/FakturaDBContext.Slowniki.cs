@@ -138,6 +138,28 @@ namespace FakturaData
         }
 
         /// <summary>
+        /// Typ wezwania do zapłaty dla każdej wartości TypWezwaniaEnum, z domyślną treścią
+        /// (znaczniki $... wypełnia wydruk wezwania).
+        /// </summary>
+        public static void EnsureTypyWezwania(FakturaDBContext ctx)
+        {
+            const string dane = " kwoty $KWOTA zł z tytułu faktury nr $NUMER_FAKTURY z dnia $Z_DNIA, płatnej do $TERMIN_PLATNOSCI.";
+            var typy = new (TypWezwaniaEnum typ, string nazwa, string tekst)[]
+            {
+                (TypWezwaniaEnum.Przypomnienie, "Przypomnienie o płatności", "Uprzejmie przypominamy o zapłacie" + dane +
+                    " Prosimy o wpłatę na konto $KONTO do $DATA_PLATNOSCI. Jeżeli należność została już uregulowana, prosimy uznać to pismo za nieaktualne."),
+                (TypWezwaniaEnum.Wezwanie, "Wezwanie do zapłaty", "Wzywamy do zapłaty" + dane +
+                    " Należność prosimy wpłacić na konto $KONTO w terminie $DNI dni, do $DATA_PLATNOSCI."),
+                (TypWezwaniaEnum.WezwanieOstateczne, "Ostateczne wezwanie do zapłaty", "Ostatecznie wzywamy do zapłaty" + dane +
+                    " Brak wpłaty na konto $KONTO do $DATA_PLATNOSCI spowoduje skierowanie sprawy na drogę sądową bez dalszych wezwań."),
+            };
+            foreach (var (typ, nazwa, tekst) in typy)
+                if (!ctx.TypyWezwania.Any(x => x.TypWezwaniaEnum == typ))
+                    ctx.TypyWezwania.Add(new TypWezwania { TypWezwaniaEnum = typ, Name = nazwa, DomyslnyTekst = tekst });
+            ctx.SaveChanges();
+        }
+
+        /// <summary>
         /// Systemowy profil administratora z dostępem do wszystkich modułów i grup dokumentów,
         /// tworzony gdy nie ma żadnego profilu.
         /// </summary>

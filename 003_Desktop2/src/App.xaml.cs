@@ -1153,6 +1153,9 @@ namespace Desktop2
                     FakturaData.FakturaDBContext.EnsurePaymentTypes(ctx);
                     LogStartup("EnsurePaymentTypes zakonczone.");
 
+                    FakturaData.FakturaDBContext.EnsureTypyWezwania(ctx);
+                    LogStartup("EnsureTypyWezwania zakonczone.");
+
                     FakturaData.FakturaDBContext.EnsureProfileUprawnien(ctx);
                     LogStartup("EnsureProfileUprawnien zakonczone.");
 

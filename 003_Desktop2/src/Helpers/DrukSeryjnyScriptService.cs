@@ -41,6 +41,11 @@ public static class DrukSeryjnyScriptService
         // empty final line gives 21, which is not a multiple of 10.
         while (linie.Count > 0 && string.IsNullOrWhiteSpace(linie[^1]))
             linie.RemoveAt(linie.Count - 1);
+        // A saved script's last record may end in blank fields (no e-mail): the 10-line layout
+        // gets them back, so the record count is whole again.
+        if (linie.Count > 2 && DateTime.TryParse(linie[1].Trim(), out _))
+            while (linie.Count % 10 != 0)
+                linie.Add("");
 
         // TryParse uses the current culture, the same one ToShortDateString uses in Zapisz. A file
         // saved here reads back as the 10-line layout on the same culture.

@@ -1934,6 +1934,7 @@ namespace Desktop2.Importing
                     if (!string.IsNullOrWhiteSpace(nazwaTowaru) && ostatniaPozycja.Towar != null)
                     {
                         ostatniaPozycja.Towar.Name = (ostatniaPozycja.Towar.Name + " " + nazwaTowaru).Trim();
+                        ostatniaPozycja.NazwaPozycji = ostatniaPozycja.Towar.Name;
                     }
                     i += stride;
                     continue;
@@ -1997,6 +1998,7 @@ namespace Desktop2.Importing
 
                 var pozycja = unitOfWork.PozycjeDokumentu.Create(true);
                 pozycja.Towar = towar;
+                pozycja.NazwaPozycji = towar.Name;
                 if (towar.TowarID != 0) pozycja.TowarID = towar.TowarID;
                 if (jednostka != null)
                 {

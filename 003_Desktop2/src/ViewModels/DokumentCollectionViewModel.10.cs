@@ -181,6 +181,7 @@ namespace Desktop2.ViewModels
 
                         var pozycja = unitOfWork.PozycjeDokumentu.Create(false);
                         pozycja.TowarID = towar.TowarID;
+                        pozycja.NazwaPozycji = towar.Name;
                         if (jm != null) pozycja.JednostkaMiaryID = jm.JednostkaMiaryID;
                         if (stawkaVat != null) pozycja.StawkaVATID = stawkaVat.StawkaVATID;
                         pozycja.Ilosc = 1m;

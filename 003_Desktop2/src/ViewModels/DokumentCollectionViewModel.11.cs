@@ -203,6 +203,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
 
                 var pozycja = uow.PozycjeDokumentu.Create(false);
                 pozycja.TowarID = towar.TowarID;
+                pozycja.NazwaPozycji = towar.Name;
                 if (jm != null)
                     pozycja.JednostkaMiaryID = jm.JednostkaMiaryID;
                 if (stawkaVat != null)

@@ -533,6 +533,7 @@ namespace Desktop2.ViewModels
                     pozycja.JednostkaMiary = jednostka;
 
                     pozycja.Towar = towar;
+                    pozycja.NazwaPozycji = towar.Name;
                     // New goods still have ID 0, so only the navigation property links them.
                     if (towar.TowarID != 0)
                         pozycja.TowarID = towar.TowarID;

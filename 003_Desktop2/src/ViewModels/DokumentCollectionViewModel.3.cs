@@ -401,6 +401,7 @@ namespace Desktop2.ViewModels
                 clone.Rabat = item.Rabat;
                 clone.StawkaVATID = item.StawkaVATID;
                 clone.TowarID = item.TowarID;
+                clone.NazwaPozycji = item.NazwaPozycji;
                 clone.Uwagi = item.Uwagi;
                 clone.WartoscBrutto = item.WartoscBrutto;
                 clone.WartoscNetto = item.WartoscNetto;

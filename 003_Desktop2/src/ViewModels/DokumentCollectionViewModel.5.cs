@@ -129,6 +129,7 @@ namespace Desktop2.ViewModels
                 korekta_poz.Rabat = poz.Rabat;
                 korekta_poz.StawkaVATID = poz.StawkaVATID;
                 korekta_poz.TowarID = poz.TowarID;
+                korekta_poz.NazwaPozycji = poz.NazwaPozycji;
                 korekta_poz.Uwagi = poz.Uwagi;
                 korekta_poz.WartoscBrutto = poz.WartoscBrutto;
                 korekta_poz.WartoscNetto = poz.WartoscNetto;
@@ -196,6 +197,7 @@ namespace Desktop2.ViewModels
                 korekta_poz.Rabat = poz.Rabat;
                 korekta_poz.StawkaVATID = poz.StawkaVATID;
                 korekta_poz.TowarID = poz.TowarID;
+                korekta_poz.NazwaPozycji = poz.NazwaPozycji;
                 korekta_poz.Uwagi = poz.Uwagi;
                 korekta_poz.WartoscBrutto = 0;
                 korekta_poz.WartoscNetto = 0;
@@ -273,6 +275,7 @@ namespace Desktop2.ViewModels
                 nowaPozycja.Rabat = poz.Rabat;
                 nowaPozycja.StawkaVATID = poz.StawkaVATID;
                 nowaPozycja.TowarID = poz.TowarID;
+                nowaPozycja.NazwaPozycji = poz.NazwaPozycji;
                 nowaPozycja.Uwagi = poz.Uwagi;
                 nowaPozycja.WartoscBrutto = poz.WartoscBrutto;
                 nowaPozycja.WartoscNetto = poz.WartoscNetto;

@@ -261,7 +261,7 @@ namespace Desktop2.ViewModels
                 ? new HashSet<int>((SelectedEntities ?? Enumerable.Empty<Dokument>()).Select(d => d.DokumentID))
                 : null;
             var napoziomDocs = uow.Dokumenty
-                .Where(d => d.DataWystawienia >= startDate && d.DataWystawienia <= endDate)
+                .Where(d => d.DataWystawienia >= startDate && d.DataWystawienia.Date <= endDate)
                 .ToList();
             if (zaznaczoneIds != null)
                 napoziomDocs = napoziomDocs.Where(d => zaznaczoneIds.Contains(d.DokumentID)).ToList();
@@ -277,7 +277,7 @@ namespace Desktop2.ViewModels
 
             // Filtruj dokumenty po okresie i opcjonalnie po zaznaczeniu
             var filteredDocs = uow.Dokumenty
-                .Where(d => d.DataWystawienia >= dataOd && d.DataWystawienia <= dataDo)
+                .Where(d => d.DataWystawienia >= dataOd && d.DataWystawienia.Date <= dataDo)
                 .ToList();
             if (zaznaczoneIds != null)
                 filteredDocs = filteredDocs.Where(d => zaznaczoneIds.Contains(d.DokumentID)).ToList();

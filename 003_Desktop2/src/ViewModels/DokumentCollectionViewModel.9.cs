@@ -468,6 +468,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
 
                     FakturaData.PozycjaDokumentu poz = uow.PozycjeDokumentu.Create(false);
                     poz.TowarID = towar.TowarID;
+                    poz.NazwaPozycji = towar.Name;
                     if (jm != null) poz.JednostkaMiaryID = jm.JednostkaMiaryID;
                     if (stawka != null) poz.StawkaVATID = stawka.StawkaVATID;
                     poz.Ilosc = ilosc;

@@ -121,6 +121,7 @@ namespace Desktop2.ViewModels
                 var towar = unitOfWork.Towary.Where(x => x.TowarID == pmag.TowarID).FirstOrDefault();
                 var poz = unitOfWork.PozycjeDokumentu.Create(true);
                 poz.TowarID = pmag.TowarID;
+                poz.NazwaPozycji = towar?.Name;
                 poz.Ilosc = pmag.Ilosc;
                 poz.Rabat = 0;
                 poz.JednostkaMiaryID = towar?.JednostkaMiaryID ?? 0;

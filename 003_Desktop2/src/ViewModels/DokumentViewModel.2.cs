@@ -129,6 +129,7 @@ public partial class DokumentViewModel : SingleObjectViewModel<Dokument, int, IF
             // The product may have been created just above, so the navigation is set as well as
             // the ID.
             pozycja.Towar = towar;
+            pozycja.NazwaPozycji = towar.Name;
             pozycja.JednostkaMiaryID = jednostka.JednostkaMiaryID;
             pozycja.JednostkaMiary = jednostka;
             pozycja.StawkaVATID = stawka.StawkaVATID;

@@ -267,6 +267,7 @@ namespace Desktop2.ViewModels
                 if (Entity != null)
                 {
                     Entity.WartoscBrutto = 0m;
+                    Entity.SumaNetto = 0m;
                     // With no lines, the remaining amount becomes minus the paid amount. For
                     // example, Zaplacono 100 gives Pozostalo -100.
                     Entity.Pozostalo = 0m - Entity.Zaplacono;
@@ -309,6 +310,7 @@ namespace Desktop2.ViewModels
             if (Entity != null)
             {
                 Entity.WartoscBrutto = positions.Sum(x => x.WartoscBrutto);
+                Entity.SumaNetto = positions.Sum(x => x.WartoscNetto);
                 // For example, brutto 1230 and paid 1000 give Pozostalo 230.
                 Entity.Pozostalo = Entity.WartoscBrutto - Entity.Zaplacono;
                 this.RaisePropertyChanged(x => x.Entity);
@@ -425,6 +427,7 @@ namespace Desktop2.ViewModels
                         Rabat = pozycja.Rabat,
                         StawkaVATID = pozycja.StawkaVATID,
                         TowarID = pozycja.TowarID,
+                        NazwaPozycji = pozycja.NazwaPozycji,
                         Uwagi = pozycja.Uwagi,
                         WartoscBrutto = pozycja.WartoscBrutto,
                         WartoscNetto = pozycja.WartoscNetto

@@ -575,7 +575,8 @@ namespace Desktop2.ViewModels
                 }
                 // This separate context commits the numbering counter and the log entry on its
                 // own, before base.SaveCore runs. Both stay written even if the main save later
-                // fails.
+                // fails. Only a new document takes a number and is logged as created.
+                if (IsNew())
                 using (var context = new FakturaData.FakturaDBContext())
                 {
                     // All numbering rows are loaded, then filtered in memory. Only the first row

@@ -107,6 +107,7 @@ namespace Desktop2.ViewModels
                     // source's prices even if this document resolves a different price level.
                     PozycjaDokumentu copy = UnitOfWork.PozycjeDokumentu.Create();
                     copy.TowarID = src.TowarID;
+                    copy.NazwaPozycji = src.NazwaPozycji;
                     // Navigation entities are looked up by id through this unit of work, so the
                     // copy points at instances from this unit of work rather than at the source's.
                     copy.Towar = UnitOfWork.Towary.FirstOrDefault(t => t.TowarID == src.TowarID);
@@ -171,6 +172,7 @@ namespace Desktop2.ViewModels
             poz.TowarID = towar.TowarID;
             int towarID = towar.TowarID;
             poz.Towar = UnitOfWork.Towary.Where(x => x.TowarID == towarID).FirstOrDefault();
+            poz.NazwaPozycji = towar.Name;
             poz.Ilosc = ilosc;
             poz.Rabat = 0;
             poz.CenaNetto = cenaNetto;
@@ -194,6 +196,8 @@ namespace Desktop2.ViewModels
             if (Pozycje == null)
                 Pozycje = new ObservableCollection<PozycjaDokumentu>();
             Pozycje.Add(poz);
+            // Computed as a typed line is, so the stored prices give consistent values.
+            PrzeliczPozycjeInline(poz, "CenaNetto");
         }
 
         #region Płatnik / Nabywca
@@ -566,8 +570,6 @@ namespace Desktop2.ViewModels
                 noweTowar.Name = nazwa;
                 noweTowar.StawkaVATID = poz.StawkaVATID;
                 noweTowar.JednostkaMiaryID = poz.JednostkaMiaryID;
-                noweTowar.CenaNettoA = poz.CenaNetto;
-                noweTowar.CenaBruttoA = poz.CenaBrutto;
                 poz.Towar = noweTowar;
                 poz.NazwaNaFakturze = null;
             }
@@ -578,6 +580,13 @@ namespace Desktop2.ViewModels
             // Passing "CenaNetto" means a net-sold document derives the gross price from the net
             // one. Otherwise the gross price drives the calculation.
             PrzeliczPozycjeInline(poz, "CenaNetto");
+            if (match == null)
+            {
+                // The new towar takes the row's prices once both are computed.
+                Towar noweTowar = poz.Towar;
+                noweTowar.CenaNettoA = poz.CenaNetto;
+                noweTowar.CenaBruttoA = poz.CenaBrutto;
+            }
             EnsureNavigationProperties();
             this.RaisePropertyChanged(x => x.Entity);
         }

@@ -517,6 +517,9 @@ namespace Desktop2.ViewModels
             {
                 // ToList loads the positions into memory before summing.
                 Entity.Zaplacono = Entity.PozycjeDokumentu.ToList().Sum(x => x.WartoscBrutto);
+                // As the settle dialog does: the remainder and the payment date follow.
+                Entity.Pozostalo = Math.Round(Entity.WartoscBrutto - Entity.Zaplacono, 2);
+                Entity.DataZaplaty = DateTime.Now;
                 this.RaisePropertyChanged(x => x.Entity);
             }
         }

@@ -137,5 +137,20 @@ namespace Backend.Tests.Documents
                 Assert.Equal(2, ctx.Kotrahenci.Count());
             }
         }
+
+        [Fact]
+        public void Zapisany_skrypt_z_ostatnia_firma_bez_emaila_wczytuje_sie_jak_zapisany()
+        {
+            string plik = Path.Combine(katalog, "bez-maila.scp");
+            var pozycje = new[]
+            {
+                new DrukSeryjnyPozycja { NazwaFirmy = "Alfa", Adres = "Leśna 2", KodMiejscowosc = "30-001 Kraków", NIP = "7740001454", KodyTowarow = "ABO", Ilosci = "1", Email = "biuro@alfa.pl" },
+                new DrukSeryjnyPozycja { NazwaFirmy = "Beta", Adres = "Polna 5", KodMiejscowosc = "00-950 Warszawa", NIP = "", KodyTowarow = "ABO", Ilosci = "2", Email = "" },
+            };
+            DrukSeryjnyScriptService.Zapisz(plik, pozycje);
+
+            Assert.Equal(pozycje.Select(p => (p.NazwaFirmy, p.Adres, p.KodMiejscowosc, p.NIP, p.KodyTowarow, p.Ilosci, p.Email)),
+                DrukSeryjnyScriptService.Wczytaj(plik).Select(p => (p.NazwaFirmy, p.Adres, p.KodMiejscowosc, p.NIP, p.KodyTowarow, p.Ilosci, p.Email)));
+        }
     }
 }

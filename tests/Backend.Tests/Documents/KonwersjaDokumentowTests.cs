@@ -46,7 +46,7 @@ namespace Backend.Tests.Documents
             Assert.Equal(new[] { "Alfa", "Beta", "Gamma", "Delta" }, faktury.Select(f => f.Kotrahent.Name));
             Assert.Equal(new[] { 246m, 54m, 31.5m, 24.6m }, faktury.Select(f => f.WartoscBrutto));
             Assert.All(faktury, f => Assert.Equal(f.WartoscBrutto, f.Pozostalo));
-            Assert.Equal(2, faktury[0].PozycjeDokumentu.Single().Ilosc);
+            Assert.Equal((2m, "Towar 100"), (faktury[0].PozycjeDokumentu.Single().Ilosc, faktury[0].PozycjeDokumentu.Single().NazwaPozycji));
             Assert.EndsWith("PAR 1", faktury[3].Uwagi);
             Assert.Equal(5, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).NumeracjaOD);
             Assert.Contains(string.Format(Desktop2.Properties.Resources.DokumentCollection_UtworzonoNowyDokument, faktury[0].TypDokumentu.Name, Numer("FV", 1)), dane.Komunikaty.Pokazane);
@@ -81,6 +81,8 @@ namespace Backend.Tests.Documents
             Assert.Equal(oryginal.KotrahentID, klon.KotrahentID);
             Assert.Equal((256.8m, 256.8m), (klon.WartoscBrutto, klon.Pozostalo));
             Assert.Equal(2, klon.PozycjeDokumentu.Count);
+            // Pozycje korekt i klonu mają nazwy pozycji oryginału (te drukuje faktura).
+            Assert.All(korekty.Append(klon), d => Assert.Equal(new[] { "Towar 10", "Towar 100" }, d.PozycjeDokumentu.Select(p => p.NazwaPozycji).OrderBy(n => n)));
             Assert.Equal(2, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).NumeracjaOD);
         }
 

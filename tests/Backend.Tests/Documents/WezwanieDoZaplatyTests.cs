@@ -29,7 +29,6 @@ namespace Backend.Tests.Documents
             Desktop2.GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
             using (var ctx = baza.Kontekst())
             {
-                ctx.TypyWezwania.Add(new TypWezwania { Name = "Wezwanie do zapłaty", TypWezwaniaEnum = TypWezwaniaEnum.Wezwanie, DomyslnyTekst = "Wzywamy do zapłaty $KWOTA zł za fakturę $NUMER_FAKTURY." });
                 var podatnik = new Podatnik { Name = "Sprzedawca Sp. z o.o.", Adress = "Polna 1", Code = "00-001", City = "Warszawa", NIP = "5250001009" };
                 ctx.Dokumenty.Add(new Dokument
                 {
@@ -79,6 +78,17 @@ namespace Backend.Tests.Documents
             var edytor = dokumenty.Ostatni<WezwanieDoZaplatyViewModel>();
             Assert.Equal(1000m, edytor.Entity.Kwota);
             Assert.Equal(TypWezwaniaEnum.Wezwanie, edytor.Entity.TypWezwania.TypWezwaniaEnum);
+        }
+
+        [Fact]
+        public void Przypomnienie_na_swiezej_bazie_ma_typ_z_domyslna_trescia()
+        {
+            lista.Przypomnienie();
+
+            Assert.Empty(komunikaty.Pokazane);
+            var typ = dokumenty.Ostatni<WezwanieDoZaplatyViewModel>().Entity.TypWezwania;
+            Assert.Equal((TypWezwaniaEnum.Przypomnienie, "Przypomnienie o płatności"), (typ.TypWezwaniaEnum, typ.Name));
+            Assert.Contains("$NUMER_FAKTURY", typ.DomyslnyTekst);
         }
     }
 }

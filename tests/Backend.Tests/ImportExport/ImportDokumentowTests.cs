@@ -99,7 +99,7 @@ namespace Backend.Tests.ImportExport
             Assert.Equal(new DateTime(2026, 3, 1), fv.DataWystawienia);
             Assert.Equal("5250001009", fv.Kotrahent.NIP);
             // Wiersze o tym samym numerze, rodzaju i dacie to pozycje jednego dokumentu: 2 x 615,00 + 3 x 12,30.
-            Assert.Equal(new[] { "Kabel", "Monitor" }, fv.PozycjeDokumentu.Select(p => p.Towar.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "Kabel", "Monitor" }, fv.PozycjeDokumentu.Select(p => p.NazwaPozycji).OrderBy(n => n));
             Assert.Equal(1266.90m, fv.WartoscBrutto);
             Assert.Equal(TypyDokumentowEnum.Paragon, Dokument(ctx, "PA 2/2026").TypDokumentu.TypyDokumentowEnum);
 
@@ -184,7 +184,7 @@ namespace Backend.Tests.ImportExport
             var fv = Dokument(ctx, "FV 7/2026");
             Assert.Equal(TypyDokumentowEnum.FVSprzedaz, fv.TypDokumentu.TypyDokumentowEnum);
             Assert.Equal(175.50m, fv.WartoscBrutto);
-            Assert.Equal(52.50m, fv.PozycjeDokumentu.Single(p => p.Towar.Name == "Książka").WartoscBrutto);
+            Assert.Equal(52.50m, fv.PozycjeDokumentu.Single(p => p.NazwaPozycji == "Książka").WartoscBrutto);
             // Nabywca z P_3B: ulica, kod i miejscowość; NIP bez kresek.
             Assert.Equal(("ul. Długa 5", "30-001", "Kraków", "5250000000"), (fv.Kotrahent.Adress, fv.Kotrahent.Code, fv.Kotrahent.City, fv.Kotrahent.NIP));
 
@@ -193,6 +193,7 @@ namespace Backend.Tests.ImportExport
             Assert.True(sprzedaz.GTU_12);
             Assert.Equal(fv.KotrahentID, sprzedaz.KotrahentID);
             Assert.Equal(246m, sprzedaz.WartoscBrutto);
+            Assert.Equal("Sprzedaz/zakup wg ewidencji VAT (23%)", sprzedaz.PozycjeDokumentu.Single().NazwaPozycji);
             var zakup = Dokument(ctx, "FZ 3/2026");
             Assert.Equal(TypyDokumentowEnum.FVZakup, zakup.TypDokumentu.TypyDokumentowEnum);
             Assert.Equal("Hurtownia SA", zakup.Kotrahent.Name);

@@ -111,7 +111,7 @@ namespace Backend.Tests.ImportExport
             Assert.Equal("12 1020 1234 0000 1234 5678 9012", fv.KontoNumer);
             // Znacznik (GTU 12) w nazwie trafia na dokument i znika z nazwy towaru.
             Assert.True(fv.GTU_12);
-            Assert.Equal(new[] { "Usługa serwisowa", "Książka" }, fv.PozycjeDokumentu.OrderBy(p => p.WartoscBrutto).Reverse().Select(p => p.Towar.Name));
+            Assert.Equal(new[] { "Usługa serwisowa", "Książka" }, fv.PozycjeDokumentu.OrderBy(p => p.WartoscBrutto).Reverse().Select(p => p.NazwaPozycji));
             Assert.Contains(fv.PozycjeDokumentu, p => p.StawkaVAT.Name == "5%" && p.Ilosc == 2 && p.KwotaVAT == 2.50m);
             // Towar utworzony raz i użyty także przez korektę.
             Assert.Equal(1, ctx.Towary.Count(t => t.Name == "Książka"));

@@ -25,6 +25,7 @@ namespace Backend.Tests.Integrations
             FakturaDBContext.EnsureSlownikiNazwyParytet(ctx);
             FakturaDBContext.EnsureDocumentTypes(ctx);
             FakturaDBContext.EnsurePaymentTypes(ctx);
+            FakturaDBContext.EnsureTypyWezwania(ctx);
             FakturaDBContext.EnsureSzablonyEmailDomyslne(ctx);
         }
 

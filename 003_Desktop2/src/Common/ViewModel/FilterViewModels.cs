@@ -120,7 +120,7 @@ namespace Desktop2.Common.ViewModel {
                 return;
             // The permission check runs before any document is looked up or created, so a
             // non-admin user never gets a restricted screen.
-            if(module.IsRestricted && !GlobalVar.isAdmin) {
+            if(module.IsRestricted && !FakturaData.GlobalVar.isAdmin) {
                 this.GetRequiredService<IMessageBoxService>().ShowMessage(Desktop2.Properties.Resources.Msg_BrakUprawnienOpcja);
                 return;
             }

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Backend.Tests.Start;
+using Desktop2.Exporting;
+using Desktop2.Reports;
+using Desktop2.ViewModels;
+using DevExpress.Mvvm;
+using FakturaData;
+using Xunit;
+
+namespace Backend.Tests.Documents
+{
+    /// <summary>
+    /// Faktura z nawigacji (NewSprzedaz) w edytorze programu: pozycje z listy towarów i z innego
+    /// dokumentu, zapis, ponowna edycja i rozliczenie; moduły zastrzeżone dla administratora.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class EdycjaFakturyTests : IDisposable
+    {
+        private readonly DaneDokumentow dane = new DaneDokumentow();
+        private readonly DokumentyTestowe edytory;
+        private readonly FakturaDBContextViewModel glowny = FakturaDBContextViewModel.Create();
+        private readonly string plik = Path.Combine(Path.GetTempPath(), "edycja-" + Guid.NewGuid().ToString("N"));
+
+        public EdycjaFakturyTests()
+        {
+            var ustawienia = Desktop2.Properties.Settings.Default;
+            ustawienia.KSeFKatalog = Path.Combine(Path.GetTempPath(), "fd-ksef-" + Environment.ProcessId);
+            ustawienia.TypDokumentuSprzedaz = 0;
+            ustawienia.WeryfikacjaNIP = false;
+            edytory = new DokumentyTestowe(new Dictionary<string, Func<object>>
+            {
+                ["DokumentView"] = () => Uslugi(DokumentViewModel.Create(dane.Baza)),
+                ["WygladDokumentuView"] = () => new DaneDokumentow.Edytor(),
+            });
+            Uslugi(glowny);
+        }
+
+        public void Dispose()
+        {
+            // Zamknięcie edytorów zwalnia zarezerwowane przez nie numery.
+            foreach (var d in edytory.Documents)
+                if (d.Content is IDocumentContent tresc)
+                    edytory.Close(tresc, true);
+            Desktop2.Helpers.SesjaUzytkownika.TrybBezLogowania();
+            dane.Dispose();
+            File.Delete(plik);
+        }
+
+        private T Uslugi<T>(T model)
+        {
+            var kontener = ((ISupportServices)model).ServiceContainer;
+            kontener.RegisterService(dane.Komunikaty);
+            kontener.RegisterService(edytory);
+            return model;
+        }
+
+        private DokumentViewModel Nowa()
+        {
+            glowny.NewSprzedaz();
+            var faktura = edytory.Ostatni<DokumentViewModel>();
+            faktura.Entity.SposobSprzedazy = SposobSprzedazy.brutto;
+            (faktura.NazwaFirmy, faktura.Adresfirmy, faktura.KodFirmy, faktura.MiejscowoscFirmy, faktura.NIPFirmy) = ("Klient", "ul. Krótka 2", "30-001", "Kraków", "7740001454");
+            return faktura;
+        }
+
+        /// <summary>Wiersz wpisany w siatce pozycji (cena brutto, VAT 23%).</summary>
+        private void Wiersz(DokumentViewModel faktura, string nazwa, decimal brutto)
+        {
+            using var ctx = dane.Baza.Kontekst();
+            var wiersz = new PozycjaDokumentu { NazwaPozycji = nazwa, Ilosc = 1m, CenaBrutto = brutto, StawkaVATID = ctx.StawkiVAT.Single(s => s.Name == "23%").StawkaVATID };
+            faktura.Pozycje.Add(wiersz);
+            faktura.DodajPozycjeZNowegoWiersza(wiersz);
+        }
+
+        /// <summary>Okno wyboru bez okna: wybór robi test.</summary>
+        private sealed class Wybor : IDialogService
+        {
+            private readonly Action<object> wybierz;
+            public Wybor(Action<object> wybierz) { this.wybierz = wybierz; }
+            public UICommand ShowDialog(IEnumerable<UICommand> dialogCommands, string title, object viewModel) { wybierz(viewModel); return null; }
+        }
+
+        [Fact]
+        public void Pozycje_z_listy_towarow_i_z_innej_faktury_maja_nazwy_kwoty_i_sume_netto()
+        {
+            // Wiersz wpisany w siatce (cena brutto) tworzy towar „Usługa”.
+            var pierwsza = Nowa();
+            Wiersz(pierwsza, "Usługa", 615m);
+            pierwsza.Save();
+            Towar towar;
+            using (var ctx = dane.Baza.Kontekst())
+                towar = ctx.Towary.Single(t => t.Name == "Usługa");
+            Assert.Equal((500m, 615m), (towar.CenaNettoA, towar.CenaBruttoA));
+
+            var druga = Nowa();
+            var kontener = ((ISupportServices)druga).ServiceContainer;
+            kontener.RegisterService("DialogServiceLista", new Wybor(vm => TowarCollectionViewModel.DialogSelectionResults.Add(towar)));
+            kontener.RegisterService("DialogServiceDokumenty", new Wybor(vm => DokumentCollectionViewModel.DialogSelectionResults.Add(pierwsza.Entity)));
+            druga.DodajPozycjeZListy();
+            druga.WstawPozycjeZInnychDokumentow();
+            druga.Save();
+
+            Assert.Empty(dane.Komunikaty.Pokazane);
+            using var ctx2 = dane.Baza.Kontekst();
+            var zapisana = ctx2.Dokumenty.Find(druga.Entity.DokumentID);
+            Assert.Equal($"FV 2/{DateTime.Now.Year}", zapisana.NumerDokumentu);
+            Assert.All(zapisana.PozycjeDokumentu, p => Assert.Equal(("Usługa", 500m, 115m, 615m), (p.NazwaPozycji, p.WartoscNetto, p.KwotaVAT, p.WartoscBrutto)));
+            Assert.Equal((1000m, 1230m), (zapisana.SumaNetto, zapisana.WartoscBrutto));
+            Assert.True(StructuredXmlExportService.ExportDokumentyKIR(new List<Dokument> { zapisana }, plik));
+            var naglowek = XDocument.Load(plik).Root.Element("Dokument");
+            Assert.Equal(("1000.00", "230.00"), (naglowek.Element("Netto").Value, naglowek.Element("VAT").Value));
+
+            var raport = DokumentReportFactory.Create(zapisana, Desktop2.Properties.Settings.Default.StylWydruku);
+            raport.CreateDocument();
+            raport.ExportToText(plik);
+            Assert.Equal(2, File.ReadAllLines(plik).Count(l => l.Contains("Usługa")));
+        }
+
+        [Fact]
+        public void Ponowny_zapis_nie_cofa_numeracji_a_calosc_zaplaty_rozlicza_fakture()
+        {
+            var faktura = Nowa();
+            Wiersz(faktura, "Usługa", 123m);
+            faktura.Save();
+            var druga = Nowa();
+            Wiersz(druga, "Usługa", 123m);
+            druga.Save();
+
+            // Edycja pierwszej faktury: „Całość zapłaty” i zapis.
+            faktura.CaloscZaplaty();
+            faktura.Save();
+
+            using var ctx = dane.Baza.Kontekst();
+            Assert.Equal(3, ctx.Numeracje.Single(n => n.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).NumeracjaOD);
+            Assert.Equal(2, ctx.Logi.Count(l => l.TypZdarzeniaEnum == TypZdarzeniaEnum.NowyDokument));
+            var zaplacona = ctx.Dokumenty.Find(faktura.Entity.DokumentID);
+            Assert.Equal((123m, 0m, DateTime.Today), (zaplacona.Zaplacono, zaplacona.Pozostalo, zaplacona.DataZaplaty?.Date));
+        }
+
+        [Fact]
+        public void Administrator_otwiera_modul_zastrzezony()
+        {
+            Desktop2.Helpers.SesjaUzytkownika.TrybBezLogowania();
+            glowny.Show(glowny.Modules.First(m => m.IsRestricted && m.DocumentType == "WygladDokumentuView"));
+
+            Assert.Empty(dane.Komunikaty.Pokazane);
+            Assert.IsType<DaneDokumentow.Edytor>(edytory.Documents.Single().Content);
+        }
+    }
+}

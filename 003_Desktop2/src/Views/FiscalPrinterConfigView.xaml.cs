@@ -16,15 +16,18 @@ namespace Desktop2.Views
             AkceleratorHelper.PodkreslLitere(txtZapisz, "_Zapisz");
 
             // Shortcuts are added on every Loaded and removed on Unloaded, so the view registers
-            // them again each time it is loaded. If a button has no bound command, its shortcut
-            // does nothing.
+            // them again each time it is loaded. They do what the buttons do.
             Loaded += (s, e) => {
                 _akc.Zarejestruj(this, Key.T, ModifierKeys.Alt,
-                    () => btnTestConnection.Command?.Execute(null));
+                    () => BtnTestConnection_Click(this, null));
                 _akc.Zarejestruj(this, Key.Z, ModifierKeys.Alt,
-                    () => btnZapisz.Command?.Execute(null));
+                    () => BtnZapisz_Click(this, null));
             };
             Unloaded += (s, e) => _akc.Wyczysc();
         }
+
+        // The view model is a plain ViewModelBase (no generated commands): the buttons call it.
+        private void BtnTestConnection_Click(object sender, RoutedEventArgs e) => (DataContext as Desktop2.ViewModels.FiscalPrinterConfigViewModel)?.TestConnection();
+        private void BtnZapisz_Click(object sender, RoutedEventArgs e) => (DataContext as Desktop2.ViewModels.FiscalPrinterConfigViewModel)?.Save();
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -12,6 +13,15 @@ namespace Desktop2.Views
         {
             // Loads the XAML, which creates gridControl and tableView.
             InitializeComponent();
+        }
+
+        // The printout takes the rows marked in the grid (SelectedEntities of the view model).
+        private void gridControl_SelectionChanged(object sender, DevExpress.Xpf.Grid.GridSelectionChangedEventArgs e)
+        {
+            if (DataContext is not Desktop2.ViewModels.KodyKreskoweViewModel vm) return;
+            vm.SelectedEntities.Clear();
+            foreach (var towar in gridControl.SelectedItems.OfType<FakturaData.Towar>())
+                vm.SelectedEntities.Add(towar);
         }
     }
 }

@@ -107,7 +107,7 @@ namespace Desktop2.ViewModels
             var t = Rodzaje.FirstOrDefault();
             if (t != null)
                 Rodzaj = t.TypZobowiazaniaId;
-            RaisePropertyChanged();
+            RaisePropertyChanged(nameof(Rodzaj));
         }
 
         private ICommand _NotaOdsetkowaCommand;
@@ -149,7 +149,7 @@ namespace Desktop2.ViewModels
                         doZaplaty = Kwota - Zaplacono;
                 }
                 DoZaplaty = doZaplaty;
-                RaisePropertyChanged();
+                RaisePropertyChanged(nameof(DoZaplaty));
 
                 // Interest is computed only when settlement is later than the due date. Otherwise
                 // Odsetki and Razem keep their previous values.
@@ -167,7 +167,7 @@ namespace Desktop2.ViewModels
                     // rate 11.25, 30 days gives 1000 * 0.1125 * 30 / 365 = 9.2466.
                     Odsetki = DoZaplaty * (wartoscOdsetek / 100) * Convert.ToDecimal(ile) / 365;
                     Razem = DoZaplaty + Odsetki;
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged(nameof(Odsetki), nameof(Razem));
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace Desktop2.ViewModels
                 Desktop2.Properties.Settings.Default.KopiaMiejsce = Miejsce;
                 Desktop2.Properties.Settings.Default.Save();
             }
-            RaisePropertyChanged();
+            RaisePropertyChanged(nameof(Miejsce));
         }
 
         // Wykonanie kopii - tryb pelny (Logs, Config, KSEF, Faktury, baza)

@@ -518,7 +518,7 @@ namespace Desktop2.ViewModels
                 Desktop2.Properties.Settings.Default.KopiaMiejsce = Miejsce;
                 Desktop2.Properties.Settings.Default.Save();
             }
-            RaisePropertyChanged();
+            RaisePropertyChanged(nameof(Miejsce));
         }
         private ICommand _WybierzCommand;
 

@@ -114,12 +114,12 @@ namespace Desktop2.ViewModels
                 WalutyKursu = DataItem.Waluty;
                 RaisePropertyChanged(() => WalutyKursu);
                 TytulTabeli = DataItem.TytulTabeli;
-                RaisePropertyChanged();
+                RaisePropertyChanged(nameof(TytulTabeli));
                 // Recalculation needs a non-zero amount and both currencies chosen.
                 if (Kwota != 0.0m && KwotaW != null && WynikW != null)
                 {
                     CalculateKwota();
-                    RaisePropertyChanged();
+                    RaisePropertyChanged(nameof(Wartosc));
                 }
                 UpdateKursInfo();
                 SetStatus("Tabela została uaktualniona!");

@@ -315,7 +315,7 @@ namespace Desktop2.ViewModels {
             if(Entity.Dokument != null) {
                 Entity.Dokument.Pozostalo = Entity.Dokument.PozycjeDokumentu.Sum(x => x.WartoscBrutto) - Entity.Dokument.Zaplacono;
                 Entity.Dokument.WartoscBrutto = Entity.Dokument.PozycjeDokumentu.Sum(x => x.WartoscBrutto);
-                this.RaisePropertyChanged(x => Entity.Dokument);
+                this.RaisePropertyChanged(x => x.Entity);
                 Messenger.Default.Send(new EntityMessage<PozycjaDokumentu, int>(Entity.PozycjaDokumentuID, EntityMessageType.Changed));
                 bool result = base.SaveCore();
                 // The parent itself is broadcast after saving so that open views of the document
@@ -327,7 +327,7 @@ namespace Desktop2.ViewModels {
                 // amount.
                 Entity.FakturaCykliczna.WartoscBrutto = Entity.FakturaCykliczna.PozycjeDokumentu.Sum(x => x.WartoscBrutto);
                 Entity.FakturaCykliczna.WartoscNetto = Entity.FakturaCykliczna.PozycjeDokumentu.Sum(x => x.WartoscNetto);
-                this.RaisePropertyChanged(x => Entity.FakturaCykliczna);
+                this.RaisePropertyChanged(x => x.Entity);
                 Messenger.Default.Send(new EntityMessage<PozycjaDokumentu, int>(Entity.PozycjaDokumentuID, EntityMessageType.Changed));
                 bool result = base.SaveCore();
                 Messenger.Default.Send(Entity.FakturaCykliczna);

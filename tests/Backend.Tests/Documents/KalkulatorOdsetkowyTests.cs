@@ -59,5 +59,27 @@ namespace Backend.Tests.Documents
                 Assert.Equal(12m, ctx.TypyZobowiazania.Single(x => x.Name == "Transakcje handlowe").Wartosc);
             Assert.Equal(Math.Round(800m * 0.12m * 30m / 365m, 4), Math.Round(vm.Odsetki, 4));
         }
+
+        [Fact]
+        public void Obliczenie_powiadamia_widok_o_wynikach()
+        {
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.TypyZobowiazania.Add(new TypZobowiazania { Name = "Transakcje handlowe", Wartosc = 11.25m });
+                ctx.SaveChanges();
+            }
+            var vm = ViewModelSource.Create(() => new KalkulatorOdsetkowyViewModel());
+            var zmiany = new System.Collections.Generic.List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)vm).PropertyChanged += (s, e) => zmiany.Add(e.PropertyName);
+            vm.Kwota = 1000m;
+            vm.TerminPlatnosci = new DateTime(2026, 1, 1);
+            vm.DataUregulowania = new DateTime(2026, 1, 31);
+            vm.CalculateCommand.Execute(null);
+
+            // Widok wiąże DoZaplaty, Odsetki i Razem: bez tych zmian ekran nie pokazuje wyniku.
+            Assert.Contains("DoZaplaty", zmiany);
+            Assert.Contains("Odsetki", zmiany);
+            Assert.Contains("Razem", zmiany);
+        }
     }
 }

@@ -112,7 +112,9 @@ namespace Desktop2.ViewModels
         {
             using (FakturaDBContext context = new FakturaDBContext())
             {
-                foreach(Towar towar in SelectedTowarySklep)
+                // Products already in the program (read back by the adapter) have an ID: only new
+                // ones are added.
+                foreach(Towar towar in SelectedTowarySklep.Where(x => x.TowarID == 0))
                 {
                     context.Towary.Add(towar);
                 }
@@ -336,6 +338,7 @@ namespace Desktop2.ViewModels
                 {
                     Towar towar = null;
                     JednostkaMiary jednostka = null;
+                    StawkaVAT stawka = null;
                     double vatRate = 0;
 
                     using (FakturaDBContext context = new FakturaDBContext())
@@ -344,7 +347,8 @@ namespace Desktop2.ViewModels
                         jednostka = context.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? context.JednostkiMiary.FirstOrDefault();
                         // When the product has no VAT rate, the rate with ID 1 is used. If that is
                         // missing too, 23 is assumed.
-                        vatRate = context.StawkiVAT.Where(x => x.StawkaVATID == (towar.StawkaVATID ?? 1)).FirstOrDefault()?.Wartosc ?? 23;
+                        stawka = context.StawkiVAT.Where(x => x.StawkaVATID == (towar.StawkaVATID ?? 1)).FirstOrDefault();
+                        vatRate = stawka?.Wartosc ?? 23;
                     }
 
                     // A zero or negative quantity is booked as 1. Example: net 10.00, quantity 3,
@@ -360,7 +364,11 @@ namespace Desktop2.ViewModels
                         Ilosc = quantity,
                         WartoscNetto = itemSource.UnitNetPrice * quantity,
                         KwotaVAT = itemSource.UnitNetPrice * quantity * Convert.ToDecimal(vatRate / 100),
-                        JednostkaMiary = jednostka
+                        JednostkaMiaryID = jednostka?.JednostkaMiaryID ?? 1,
+                        JM = jednostka?.Name,
+                        NazwaPozycji = towar.Name,
+                        StawkaVATNazwa = stawka?.Name,
+                        StawkaVATWartosc = vatRate
                     };
                     itemDocument.WartoscBrutto = itemDocument.WartoscNetto + itemDocument.KwotaVAT;
                     list.Add(itemDocument);
@@ -373,13 +381,15 @@ namespace Desktop2.ViewModels
             {
                 Towar towar = null;
                 JednostkaMiary jednostka = null;
+                StawkaVAT stawka = null;
                 double vatRate = 0;
 
                 using (FakturaDBContext context = new FakturaDBContext())
                 {
                     towar = CreateTowarFromShop(item.product_id.GetValueOrDefault());
                     jednostka = context.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? context.JednostkiMiary.FirstOrDefault();
-                    vatRate = context.StawkiVAT.Where(x => x.StawkaVATID == towar.StawkaVATID).FirstOrDefault().Wartosc;
+                    stawka = context.StawkiVAT.Where(x => x.StawkaVATID == towar.StawkaVATID).FirstOrDefault();
+                    vatRate = stawka.Wartosc;
                 }
 
                 PozycjaDokumentu itemDocument = new PozycjaDokumentu();
@@ -391,7 +401,11 @@ namespace Desktop2.ViewModels
                 itemDocument.WartoscNetto = itemDocument.CenaNetto * itemDocument.Ilosc;
                 itemDocument.KwotaVAT = itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100);
                 itemDocument.WartoscBrutto = itemDocument.WartoscNetto + itemDocument.KwotaVAT;
-                itemDocument.JednostkaMiary = jednostka;
+                itemDocument.JednostkaMiaryID = jednostka?.JednostkaMiaryID ?? 1;
+                itemDocument.JM = jednostka?.Name;
+                itemDocument.NazwaPozycji = towar.Name;
+                itemDocument.StawkaVATNazwa = stawka.Name;
+                itemDocument.StawkaVATWartosc = vatRate;
                 list.Add(itemDocument);
             }
 
@@ -433,7 +447,7 @@ namespace Desktop2.ViewModels
                 Kotrahent kotrahent = GetKotrahentOrCreate(zam);
                 if (kotrahent != null)
                 {
-                    dok.Kotrahent = kotrahent;
+                    dok.KotrahentID = kotrahent.KotrahentID;
 
                     List<PozycjaDokumentu> pozycje = GenerujPozycje(zam);
                     foreach (PozycjaDokumentu pozycja in pozycje)
@@ -584,7 +598,7 @@ namespace Desktop2.ViewModels
                 DateTime now = DateTime.Now;
                 Dokument dok = new Dokument();
                 dok.TypDokumentuID = typDocId;
-                dok.Kotrahent = kotrahent;
+                dok.KotrahentID = kotrahent.KotrahentID;
 
                 // Only IDs are copied from entities read in the closed context above. The shop
                 // connection's first taxpayer, warehouse and language version are used.

@@ -8,6 +8,7 @@ using Desktop2.ViewModels;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using FakturaData;
+using Microsoft.EntityFrameworkCore;
 using SklepyApi;
 using Xunit;
 
@@ -73,6 +74,35 @@ namespace Backend.Tests.Integrations
             Assert.Equal("Dzbanek", (string)wyslany["name"]);
             Assert.Equal("DZB-1", (string)wyslany["sku"]);
             Assert.Equal("49.99", (string)wyslany["regular_price"]);
+        }
+
+        [Fact]
+        public void WooCommerce_towary_do_programu_dwa_razy_bez_duplikatow_z_jednostka_i_brutto()
+        {
+            using var serwer = new WooCommerceSerwis("ck_1", "cs_1");
+            serwer.Produkty.Add((JsonObject)JsonNode.Parse(@"{""id"":5,""name"":""Kubek"",""sku"":""KUB-1"",""regular_price"":""100.00""}"));
+            var pol = new PolaczenieSklepu { Name = "Woo", HostName = serwer.Adres, KluczAPI = "ck_1", Haslo = "cs_1", ZrodloDanych = new ZrodloDanych { Name = "WooCommerce", ZrodloDanychEnum = ZrodloDanychEnum.WooCommerce } };
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.PolaczeniaSklepow.Add(pol);
+                ctx.SaveChanges();
+            }
+            var vm = ViewModelSource.Create(() => new SklepyViewModel());
+            vm.PolaczenieID = pol.PolaczenieSklepuID;
+
+            for (int i = 0; i < 2; i++)
+            {
+                vm.PobierzTowary();
+                vm.SelectedTowarySklep.Clear();
+                foreach (var t in vm.TowarySklep) vm.SelectedTowarySklep.Add(t);
+                vm.DoProgramu();
+            }
+
+            using var c = new FakturaDBContext();
+            var towar = c.Towary.Include(t => t.StawkaVAT).Single();
+            Assert.NotNull(towar.JednostkaMiaryID);
+            Assert.Equal(Calculations.WyliczBrutto(100m, towar.StawkaVAT.Wartosc), towar.CenaBruttoA);
+            Assert.NotEqual(100m, towar.CenaBruttoA);
         }
 
         [Fact]
@@ -207,16 +237,26 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
-        public void Pozycja_dokumentu_z_zamowienia_sklepu_ma_cene_brutto_ze_stawki_towaru()
+        public void Zamowienie_z_dwoch_pozycji_zapisane_jako_faktura()
         {
             var vm = ViewModelSource.Create(() => new SklepyViewModel());
-            var zam = new Zamowienie { NumerZam = "1011", ImportedItems = new() { new ImportedStoreOrderItem { Name = "Kubek", Symbol = "KUB-1", Quantity = 2, UnitNetPrice = 100m, VatRate = 23m } } };
+            var zam = new Zamowienie { NumerZam = "1011", KlientName = "Jan Nowak", KlientAdress = "Prosta 1", ImportedItems = new() {
+                new ImportedStoreOrderItem { Name = "Kubek", Symbol = "KUB-1", Quantity = 2, UnitNetPrice = 100m, VatRate = 23m },
+                new ImportedStoreOrderItem { Name = "Talerz", Symbol = "TAL-1", Quantity = 1, UnitNetPrice = 10m, VatRate = 8m } } };
+            var dok = new Dokument { KotrahentID = vm.GetKotrahentOrCreate(zam).KotrahentID, NumerDokumentu = "FV 1" };
+            using (var ctx = new FakturaDBContext())
+            {
+                dok.TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID;
+                vm.GenerujPozycje(zam).ForEach(dok.PozycjeDokumentu.Add);
+                ctx.Dokumenty.Add(dok);
+                ctx.SaveChanges();
+            }
 
-            var poz = Assert.Single(vm.GenerujPozycje(zam));
-
-            Assert.Equal((123m, 200m, 46m, 246m), (poz.CenaBrutto, poz.WartoscNetto, poz.KwotaVAT, poz.WartoscBrutto));
-            using var ctx = new FakturaDBContext();
-            Assert.Equal(123m, ctx.Towary.Single(t => t.Symbol == "KUB-1").CenaBruttoA);
+            using var c = new FakturaDBContext();
+            var poz = c.PozycjeDokumentu.Where(p => p.DokumentID == dok.DokumentID).OrderBy(p => p.NazwaPozycji).ToList();
+            Assert.Equal(new[] { ("Kubek", "szt.", "23%", 200m, 46m, 246m), ("Talerz", "szt.", "8%", 10m, 0.8m, 10.8m) },
+                poz.Select(p => (p.NazwaPozycji, p.JM, p.StawkaVATNazwa, p.WartoscNetto, p.KwotaVAT, p.WartoscBrutto)));
+            Assert.Equal(123m, c.Towary.Single(t => t.Symbol == "KUB-1").CenaBruttoA);
         }
     }
 }

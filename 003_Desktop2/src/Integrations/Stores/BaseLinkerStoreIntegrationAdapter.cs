@@ -125,6 +125,8 @@ namespace Desktop2.Integrations.Stores
             using var db = new FakturaDBContext();
             // The first VAT row in query order; with an empty table StawkaVATID stays null.
             StawkaVAT defaultVat = db.StawkiVAT.FirstOrDefault();
+            // Domyślna jednostka miary, jak w CreateTowarFromShop (PrestaShop).
+            JednostkaMiary jednostka = db.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? db.JednostkiMiary.FirstOrDefault();
 
             foreach (var property in productsElement.EnumerateObject())
             {
@@ -146,14 +148,15 @@ namespace Desktop2.Integrations.Stores
                     continue;
                 }
 
-                // The same first non-zero price fills both net and gross.
+                // The first non-zero price is the net price; gross follows from the VAT rate.
                 decimal price = GetPrimaryPrice(product);
                 result.Add(new Towar
                 {
                     Name = name,
                     Symbol = sku,
                     CenaNettoA = price,
-                    CenaBruttoA = price,
+                    CenaBruttoA = Calculations.WyliczBrutto(price, defaultVat?.Wartosc ?? 0),
+                    JednostkaMiaryID = jednostka?.JednostkaMiaryID,
                     EwidencjaStanu = false,
                     StawkaVATID = defaultVat?.StawkaVATID
                 });

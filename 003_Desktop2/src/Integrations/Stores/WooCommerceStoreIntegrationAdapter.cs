@@ -108,6 +108,8 @@ namespace Desktop2.Integrations.Stores
             // Every new product gets the first VAT rate in the table; an empty table leaves
             // StawkaVATID null.
             var defaultVat = context.StawkiVAT.FirstOrDefault();
+            // Domyślna jednostka miary, jak w CreateTowarFromShop (PrestaShop).
+            var jednostka = context.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? context.JednostkiMiary.FirstOrDefault();
 
             for (var page = 1; page <= MaxPages; page++)
             {
@@ -147,7 +149,8 @@ namespace Desktop2.Integrations.Stores
                             Name = name,
                             Symbol = sku,
                             CenaNettoA = price,
-                            CenaBruttoA = price,
+                            CenaBruttoA = Calculations.WyliczBrutto(price, defaultVat?.Wartosc ?? 0),
+                            JednostkaMiaryID = jednostka?.JednostkaMiaryID,
                             StawkaVATID = defaultVat?.StawkaVATID
                         });
                     }

@@ -1,7 +1,9 @@
 // Stand-in for the Allegro REST API (under Adres) and its OAuth token endpoint (under
 // Adres + "auth/oauth/"): me, order/checkout-forms (updatedAt.gte / updatedAt.lte), sale/offers,
 // sale/product-offers/{id}; a request whose Bearer token is not the current access token gets
-// 401; grant_type=refresh_token with the client's Basic credentials issues a new token pair.
+// 401; grant_type=refresh_token with the client's Basic credentials issues a new token pair;
+// the device flow: auth/oauth/device (client_id) issues a device code, and the device_code grant
+// with that code issues a new token pair (the user's confirmation is taken as given).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +16,8 @@ namespace SklepyApi
 {
     public sealed class AllegroSerwis : SerwerHttp
     {
-        private int _wydane;
+        private int _wydane, _kody;
+        private readonly HashSet<string> _kodyUrzadzen = new HashSet<string>();
 
         public AllegroSerwis(string clientId, string clientSecret, string accessToken, string refreshToken)
         {
@@ -41,7 +44,7 @@ namespace SklepyApi
             var z = ctx.Request;
             string sciezka = z.Url.AbsolutePath.Trim('/');
 
-            if (sciezka == "auth/oauth/token" && z.HttpMethod == "POST")
+            if ((sciezka == "auth/oauth/token" || sciezka == "auth/oauth/device") && z.HttpMethod == "POST")
             {
                 string oczekiwane = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(ClientId + ":" + ClientSecret));
                 if (z.Headers["Authorization"] != oczekiwane)
@@ -49,7 +52,27 @@ namespace SklepyApi
                     Odpowiedz(ctx, 401, "application/json", "{\"error\":\"unauthorized\"}");
                     return;
                 }
-                if (z.QueryString["grant_type"] == "refresh_token" && z.QueryString["refresh_token"] == RefreshToken)
+                if (sciezka == "auth/oauth/device")
+                {
+                    string clientId = System.Web.HttpUtility.ParseQueryString(Tresc(z))["client_id"] ?? z.QueryString["client_id"];
+                    if (clientId != ClientId)
+                    {
+                        Odpowiedz(ctx, 400, "application/json", "{\"error\":\"invalid_client\"}");
+                        return;
+                    }
+                    string userCode = clientId.ToUpperInvariant() + "-" + ++_kody;
+                    string deviceCode = "device-" + userCode;
+                    _kodyUrzadzen.Add(deviceCode);
+                    Odpowiedz(ctx, 200, "application/json", new JsonObject
+                    {
+                        ["device_code"] = deviceCode, ["user_code"] = userCode, ["expires_in"] = 3600, ["interval"] = 1,
+                        ["verification_uri"] = Adres + "skojarz", ["verification_uri_complete"] = Adres + "skojarz?code=" + userCode
+                    }.ToJsonString());
+                    return;
+                }
+                bool kodUrzadzenia = z.QueryString["grant_type"] == "urn:ietf:params:oauth:grant-type:device_code"
+                    && _kodyUrzadzen.Remove(z.QueryString["device_code"] ?? "");
+                if (kodUrzadzenia || z.QueryString["grant_type"] == "refresh_token" && z.QueryString["refresh_token"] == RefreshToken)
                 {
                     _wydane++;
                     AccessToken = "access-" + _wydane;

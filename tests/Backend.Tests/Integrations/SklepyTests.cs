@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
 using Backend.Tests.Start;
+using Desktop2.Helpers;
 using Desktop2.Integrations.Stores;
 using Desktop2.ViewModels;
 using DevExpress.Mvvm;
@@ -199,6 +200,32 @@ namespace Backend.Tests.Integrations
 
             Assert.Equal(serwer.AccessToken, pol.KluczAPI);
             Assert.Equal(serwer.RefreshToken, Desktop2.Properties.Settings.Default.AllegroRefreshToken);
+        }
+
+        [Fact]
+        public void Allegro_autoryzacja_urzadzenia_zapisuje_tokeny()
+        {
+            using var serwer = new AllegroSerwis("cid", "sec", "brak", "brak");
+            ustawienia.Ustaw("AllegroOAuthUrl", serwer.AdresOAuth).Ustaw("AllegroRefreshToken", "");
+            ustawienia.ZapisywanePrzezProgram = true;
+            var pol = new PolaczenieSklepu { Name = "Allegro", HostName = serwer.Adres, Uzytkownik = "cid", Haslo = "sec", ZrodloDanych = new ZrodloDanych { Name = "Allegro", ZrodloDanychEnum = ZrodloDanychEnum.Allegro } };
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.PolaczeniaSklepow.Add(pol);
+                ctx.SaveChanges();
+            }
+            var vm = PolaczenieSklepuViewModel.Create();
+            var okno = new KomunikatyTestowe();
+            ((ISupportServices)vm).ServiceContainer.RegisterService(okno);
+            ((ISupportParameter)vm).Parameter = pol.PolaczenieSklepuID;
+            var komunikaty = new System.Collections.Generic.List<string>();
+            Komunikaty.PrzechwycDoTestu(komunikaty);
+            try { vm.AutoryzujAllegroCommand.Execute(null); }
+            finally { Komunikaty.KoniecPrzechwytywania(); }
+
+            Assert.Equal(Desktop2.Properties.Resources.PolaczenieSklepu_AutoryzacjaAllegroOk, okno.Tresci.Single());
+            Assert.Contains("CID-1", komunikaty.Single());
+            Assert.Equal((serwer.AccessToken, serwer.RefreshToken), (vm.Entity.KluczAPI, Desktop2.Properties.Settings.Default.AllegroRefreshToken));
         }
 
         [Fact]

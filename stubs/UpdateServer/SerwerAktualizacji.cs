@@ -8,7 +8,10 @@
 //  - GET news.json: {"news":[{"title","date","description","url"}, ...]} from the items the test sets;
 //  - POST changes.php: multipart/form-data ticket; fields and attached files are kept in
 //    Zgloszenia; the answer is "oks" when the ticket has a sender address and a text, otherwise
-//    the reason of refusal.
+//    the reason of refusal;
+//  - the KSeF client's update folder (setting KSeFKlientUrl, AdresKlientaKSeF): GET
+//    pliki/ksef2027/version.json {"version","size","sha256"} computed from the served client, and
+//    GET pliki/ksef2027/KSeF_Client.exe, the client: the small script KSeF_Client.sh of this project.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -59,6 +62,7 @@ namespace UpdateServer
         private string _data;
         private string _historiaZmian;
         private List<Aktualnosc> _aktualnosci = new List<Aktualnosc>();
+        private string _wersjaKlientaKSeF;
         private readonly ConcurrentQueue<Zgloszenie> _zgloszenia = new ConcurrentQueue<Zgloszenie>();
 
         /// <summary>Adres bazowy, np. http://127.0.0.1:51234/.</summary>
@@ -66,6 +70,21 @@ namespace UpdateServer
         public string AdresWersji => Adres + "version.json";
         public string AdresAktualnosci => Adres + "news.json";
         public string AdresZgloszen => Adres + "changes.php";
+        public string AdresKlientaKSeF => Adres + "pliki/ksef2027/";
+
+        /// <summary>Klient KSeF serwowany jako KSeF_Client.exe (plik KSeF_Client.sh tego projektu).</summary>
+        public static byte[] KlientKSeF
+        {
+            get
+            {
+                using (Stream s = typeof(SerwerAktualizacji).Assembly.GetManifestResourceStream("KSeF_Client.sh"))
+                using (var ms = new MemoryStream())
+                {
+                    s.CopyTo(ms);
+                    return ms.ToArray();
+                }
+            }
+        }
 
         public IReadOnlyList<Zgloszenie> Zgloszenia => _zgloszenia.ToList();
 
@@ -99,6 +118,13 @@ namespace UpdateServer
         {
             lock (_blokada)
                 _edycje[edycja].Instalator = dane;
+        }
+
+        /// <summary>Publikuje wersję klienta KSeF (version.json w AdresKlientaKSeF).</summary>
+        public void PublikujKlientaKSeF(string wersja)
+        {
+            lock (_blokada)
+                _wersjaKlientaKSeF = wersja;
         }
 
         public void UstawAktualnosci(IEnumerable<Aktualnosc> aktualnosci)
@@ -160,6 +186,18 @@ namespace UpdateServer
                     if (_historiaZmian != null)
                         json["changelog"] = Adres + "changelog.txt";
                     Odpowiedz(ctx, 200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(json, Json));
+                    return;
+                }
+                if (metoda == "GET" && sciezka == "pliki/ksef2027/version.json" && _wersjaKlientaKSeF != null)
+                {
+                    byte[] klient = KlientKSeF;
+                    Odpowiedz(ctx, 200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(
+                        new { version = _wersjaKlientaKSeF, size = klient.Length, sha256 = Sha256(klient) }, Json));
+                    return;
+                }
+                if (metoda == "GET" && sciezka == "pliki/ksef2027/KSeF_Client.exe" && _wersjaKlientaKSeF != null)
+                {
+                    Odpowiedz(ctx, 200, "application/octet-stream", KlientKSeF);
                     return;
                 }
                 if (metoda == "GET" && sciezka == "changelog.txt" && _historiaZmian != null)

@@ -10,6 +10,7 @@ using Desktop2.Integrations.KSeF;
 using FakturaData;
 using KSeFClient;
 using Microsoft.EntityFrameworkCore;
+using UpdateServer;
 using Xunit;
 
 namespace Backend.Tests.Integrations
@@ -215,6 +216,32 @@ namespace Backend.Tests.Integrations
                 var zakup = ctx.Dokumenty.Single(d => d.NumerKSeF == numerKSeF);
                 Assert.NotEqual(idZakupu, zakup.DokumentID);
                 Assert.Single(ctx.Kotrahenci.Where(k => k.NIP == "1132853869"));
+            }
+        }
+
+        [Fact]
+        public void Klient_KSeF_pobrany_ze_sprawdzona_suma_i_uruchomiony()
+        {
+            using var serwer = new SerwerAktualizacji();
+            serwer.PublikujKlientaKSeF("2.1.0");
+            ustawienia.Ustaw("KSeFKlientUrl", serwer.AdresKlientaKSeF);
+            string exe = Path.Combine(AppContext.BaseDirectory, "KSeF_Client.exe");
+            var pliki = new[] { exe, Path.ChangeExtension(exe, ".version"), Path.ChangeExtension(exe, ".started") };
+            try
+            {
+                var usluga = new KSeFClientService(Katalog);
+                usluga.CheckAndUpdateClientAsync().GetAwaiter().GetResult();
+
+                Assert.Equal(SerwerAktualizacji.KlientKSeF, File.ReadAllBytes(exe));
+                Assert.Equal("2.1.0", File.ReadAllText(pliki[1]));
+                // Na Windows plik .exe; tu skrypt zastępczy, uruchamiany z bitem wykonywania.
+                File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+                Assert.True(usluga.LaunchClient());
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(pliki[2]), 10000));
+            }
+            finally
+            {
+                foreach (var p in pliki) File.Delete(p);
             }
         }
 

@@ -393,7 +393,7 @@ namespace Desktop2.Exporting
 
         /// <summary>
         /// Returns exactly one of DI, NrKSeF, OFF or BFK. A KSeF number counts only when the
-        /// KSeFEnvironment setting is "PROD" (trimmed, case-insensitive) and the number is
+        /// KSeF environment (KSeFConfig) is "PROD" and the number is
         /// non-empty. Otherwise RO and WEW documents get DI, purchases from a PL counterparty get
         /// OFF, and everything else gets BFK.
         /// </summary>
@@ -401,7 +401,7 @@ namespace Desktop2.Exporting
         {
             string nrKSeF = (row.Dokument?.NumerKSeF ?? "").Trim();
             bool prod = string.Equals(
-                (Properties.Settings.Default.KSeFEnvironment ?? "").Trim(), "PROD",
+                Integrations.KSeF.KSeFConfig.GetEnvironment(), "PROD",
                 StringComparison.OrdinalIgnoreCase) && nrKSeF.Length > 0;
 
             string typ = zakup ? row.DokumentZakupu : row.TypDokumentu;

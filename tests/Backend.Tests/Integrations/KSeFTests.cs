@@ -34,7 +34,7 @@ namespace Backend.Tests.Integrations
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             if (Directory.Exists(Katalog)) Directory.Delete(Katalog, true);
-            ustawienia.Ustaw("KSeFKatalog", Katalog).Ustaw("KSeFEnvironment", "TEST");
+            ustawienia.Ustaw("KSeFKatalog", Katalog);
             baza = new BazaProgramu();
             klient = new KlientKSeF(Katalog, "", "TEST");
             using var ctx = new FakturaDBContext();
@@ -246,13 +246,17 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
-        public void Link_QR_wyslanej_faktury_z_odpowiedzi_klienta_KSeF()
+        public void Link_QR_wyslanej_faktury_TEST_z_odpowiedzi_klienta_i_w_podgladzie_ze_skrotu_wyslanego_XML()
         {
-            DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");
+            int fv = DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");
             Synchronizuj();
+            string link = KSeFQrHelper.PobierzQRUrlZInfo("FV 3/12/2026");
 
-            Assert.StartsWith("https://qr-test.ksef.mf.gov.pl/invoice/" + NaszNip + "/" + DateTime.Today.ToString("dd-MM-yyyy") + "/",
-                KSeFQrHelper.PobierzQRUrlZInfo("FV 3/12/2026"));
+            Assert.StartsWith("https://qr-test.ksef.mf.gov.pl/invoice/" + NaszNip + "/" + DateTime.Today.ToString("dd-MM-yyyy") + "/", link);
+            // Podgląd sekundę po wysyłce: XML wygenerowany na nowo miałby inny czas wytworzenia.
+            System.Threading.Thread.Sleep(1100);
+            using var ctx = new FakturaDBContext();
+            Assert.Contains(link, KSeFVisualizationService.BuildHtml(Wczytaj(ctx, fv), ctx.Podatnicy.First()));
         }
     }
 }

@@ -50,8 +50,6 @@ namespace Backend.Tests.Integrations
         [Fact]
         public void Wizualizacja_wyslanej_faktury_ma_numer_KSeF_i_link_weryfikacyjny_srodowiska()
         {
-            ustawienia.Ustaw("KSeFEnvironment", "TEST");
-
             string html = KSeFVisualizationService.BuildHtml(Faktura("5260250995-20261120-0A1B2C3D4E5F-7A"), Sprzedawca());
 
             Assert.Contains("FV 9/2026", html);

@@ -71,10 +71,17 @@ namespace Desktop2.Integrations.KSeF
             if (numer.Length > 0)
             {
                 rendered = InjectKSeFNumberIntoHeader(rendered, numer, dok);
-                rendered = AppendKSeFVerificationSection(rendered, numer, xml);
+                rendered = AppendKSeFVerificationSection(rendered, numer, WyslanyXml(dok) ?? xml);
             }
 
             return rendered;
+        }
+
+        /// <summary>XML wysłany do KSeF (archiwum out klienta KSeF); null, gdy go tam nie ma.</summary>
+        private static string? WyslanyXml(Dokument dok)
+        {
+            string plik = Path.Combine(KSeFService.Instance.OutArchivePath, Importing.Vb6FlatFileExporter.GetNazwaDokumentu(dok) + ".xml");
+            return File.Exists(plik) ? File.ReadAllText(plik, new UTF8Encoding(false)) : null;
         }
 
         // ---------------------------------------------------------------------
@@ -312,8 +319,8 @@ namespace Desktop2.Integrations.KSeF
             string yyyymmdd = numerKSeF.Substring(11, 8);
             string ddMmYyyy = yyyymmdd.Substring(6, 2) + "-" + yyyymmdd.Substring(4, 2) + "-" + yyyymmdd.Substring(0, 4);
 
-            // The hash is taken over the XML exactly as generated, before the namespace rewrite
-            // done for the stylesheet. Hashing the rewritten text would produce a different link.
+            // The hash is taken over the XML as sent to KSeF (the archived file), not over the
+            // namespace-rewritten text for the stylesheet, which would produce a different link.
             // The 32-byte digest is 44 Base64 characters ending in one '='. It becomes URL-safe
             // ('+'→'-', '/'→'_'), and trimming the padding leaves 43 characters.
             byte[] hashBytes = SHA256.HashData(Encoding.UTF8.GetBytes(xml));
@@ -328,8 +335,8 @@ namespace Desktop2.Integrations.KSeF
 
         private static string GetQrHost()
         {
-            // A blank or unrecognised environment setting falls through to the production host.
-            string env = (Properties.Settings.Default.KSeFEnvironment ?? string.Empty).Trim().ToUpperInvariant();
+            // The environment of the KSeF client's configuration (TEST, DEMO or PROD).
+            string env = KSeFConfig.GetEnvironment();
             return env switch
             {
                 "DEMO" => "qr-demo.ksef.mf.gov.pl",

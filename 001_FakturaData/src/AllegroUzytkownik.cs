@@ -7,5 +7,8 @@ namespace FakturaData
     {
         public int AllegroUzytkownikID { get; set; }
         public string Name { get; set; }
+        /// <summary>Klucz WebAPI użytkownika Allegro.</summary>
+        public string Klucz { get; set; }
+        public string Password { get; set; }
     }
 }

@@ -60,7 +60,13 @@ namespace FakturaData.Migrations.MySql.Migrations
 
                     MySqlPropertyBuilderExtensions.UseMySqlIdentityColumn(b.Property<int>("AllegroUzytkownikID"));
 
+                    b.Property<string>("Klucz")
+                        .HasColumnType("longtext");
+
                     b.Property<string>("Name")
+                        .HasColumnType("longtext");
+
+                    b.Property<string>("Password")
                         .HasColumnType("longtext");
 
                     b.HasKey("AllegroUzytkownikID");

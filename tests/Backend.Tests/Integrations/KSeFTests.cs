@@ -10,6 +10,7 @@ using Desktop2.Integrations.KSeF;
 using FakturaData;
 using KSeFClient;
 using Microsoft.EntityFrameworkCore;
+using UpdateServer;
 using Xunit;
 
 namespace Backend.Tests.Integrations
@@ -33,7 +34,7 @@ namespace Backend.Tests.Integrations
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             if (Directory.Exists(Katalog)) Directory.Delete(Katalog, true);
-            ustawienia.Ustaw("KSeFKatalog", Katalog).Ustaw("KSeFEnvironment", "TEST");
+            ustawienia.Ustaw("KSeFKatalog", Katalog);
             baza = new BazaProgramu();
             klient = new KlientKSeF(Katalog, "", "TEST");
             using var ctx = new FakturaDBContext();
@@ -219,13 +220,43 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
-        public void Link_QR_wyslanej_faktury_z_odpowiedzi_klienta_KSeF()
+        public void Klient_KSeF_pobrany_ze_sprawdzona_suma_i_uruchomiony()
         {
-            DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");
-            Synchronizuj();
+            using var serwer = new SerwerAktualizacji();
+            serwer.PublikujKlientaKSeF("2.1.0");
+            ustawienia.Ustaw("KSeFKlientUrl", serwer.AdresKlientaKSeF);
+            string exe = Path.Combine(AppContext.BaseDirectory, "KSeF_Client.exe");
+            var pliki = new[] { exe, Path.ChangeExtension(exe, ".version"), Path.ChangeExtension(exe, ".started") };
+            try
+            {
+                var usluga = new KSeFClientService(Katalog);
+                usluga.CheckAndUpdateClientAsync().GetAwaiter().GetResult();
 
-            Assert.StartsWith("https://qr-test.ksef.mf.gov.pl/invoice/" + NaszNip + "/" + DateTime.Today.ToString("dd-MM-yyyy") + "/",
-                KSeFQrHelper.PobierzQRUrlZInfo("FV 3/12/2026"));
+                Assert.Equal(SerwerAktualizacji.KlientKSeF, File.ReadAllBytes(exe));
+                Assert.Equal("2.1.0", File.ReadAllText(pliki[1]));
+                // Na Windows plik .exe; tu skrypt zastępczy, uruchamiany z bitem wykonywania.
+                File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+                Assert.True(usluga.LaunchClient());
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(pliki[2]), 10000));
+            }
+            finally
+            {
+                foreach (var p in pliki) File.Delete(p);
+            }
+        }
+
+        [Fact]
+        public void Link_QR_wyslanej_faktury_TEST_z_odpowiedzi_klienta_i_w_podgladzie_ze_skrotu_wyslanego_XML()
+        {
+            int fv = DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");
+            Synchronizuj();
+            string link = KSeFQrHelper.PobierzQRUrlZInfo("FV 3/12/2026");
+
+            Assert.StartsWith("https://qr-test.ksef.mf.gov.pl/invoice/" + NaszNip + "/" + DateTime.Today.ToString("dd-MM-yyyy") + "/", link);
+            // Podgląd sekundę po wysyłce: XML wygenerowany na nowo miałby inny czas wytworzenia.
+            System.Threading.Thread.Sleep(1100);
+            using var ctx = new FakturaDBContext();
+            Assert.Contains(link, KSeFVisualizationService.BuildHtml(Wczytaj(ctx, fv), ctx.Podatnicy.First()));
         }
     }
 }

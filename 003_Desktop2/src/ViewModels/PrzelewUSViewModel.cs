@@ -212,9 +212,11 @@ namespace Desktop2.ViewModels
                     GlobalVar.isUSPrzelew = false;
                     GlobalVar.isZUSPrzelew = true;
                 }
-                // This raises a change notification for Entity so bindings re-read it after the
-                // flags have switched.
-                POCOViewModelExtensions.RaisePropertyChanged(this, x => x.Entity);
+                // The visibility properties read the flags, so their bindings re-read them after
+                // the flags have switched.
+                POCOViewModelExtensions.RaisePropertyChanged(this, x => x.isZwyklyvisible);
+                POCOViewModelExtensions.RaisePropertyChanged(this, x => x.isUSVisible);
+                POCOViewModelExtensions.RaisePropertyChanged(this, x => x.isZUSVisible);
             }
         }
     }

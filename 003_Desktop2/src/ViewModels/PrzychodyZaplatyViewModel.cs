@@ -113,7 +113,8 @@ namespace Desktop2.ViewModels
                     Pozostalo = totalPozostalo
                 });
             }
-            RaisePropertyChanged();
+            RaisePropertyChanged(nameof(Wiersze));
+            RaisePropertyChanged(nameof(DaneWykresu));
         }
 
         /// <summary>

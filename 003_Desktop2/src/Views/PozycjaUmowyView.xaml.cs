@@ -5,7 +5,7 @@ namespace Desktop2.Views
     public partial class PozycjaUmowyView : UserControl
     {
         /// <summary>
-        /// The layout is an empty grid, so construction only loads XAML.
+        /// Construction only loads the XAML.
         /// </summary>
         public PozycjaUmowyView()
         {

@@ -10,7 +10,7 @@ namespace Desktop2.Views
     public partial class PrzeniesienieTowaruView : UserControl
     {
         /// <summary>
-        /// Only loads the XAML, which holds an empty Grid.
+        /// Only loads the XAML.
         /// </summary>
         public PrzeniesienieTowaruView()
         {

@@ -11,7 +11,7 @@ namespace Desktop2.Views
     {
 
         /// <summary>
-        /// The layout is an empty grid, so the constructor only loads the XAML.
+        /// The constructor only loads the XAML.
         /// </summary>
         public SamochodView()
         {

@@ -775,7 +775,7 @@ namespace Desktop2.ViewModels
                     }
                 }
 
-                RaisePropertyChanged();
+                RaisePropertyChanged(nameof(Polaczenia));
             }
         }
 
@@ -788,7 +788,7 @@ namespace Desktop2.ViewModels
                 this.GetService<IDocumentManagerService>("windowedService").ShowExistingEntityDocument<PolaczenieSklepu, int>(this, PolaczenieID);
             }
 
-            RaisePropertyChanged();
+            RaisePropertyChanged(nameof(Polaczenia));
         }
 
         protected void OnPolaczenieIDChanged()

@@ -8,8 +8,7 @@ namespace Desktop2.Views
     public partial class StanMagazynowyView : UserControl
     {
         /// <summary>
-        /// The markup of this view holds only an empty Grid, so the constructor has nothing to do
-        /// beyond loading it.
+        /// The constructor has nothing to do beyond loading the markup.
         /// </summary>
         public StanMagazynowyView()
         {

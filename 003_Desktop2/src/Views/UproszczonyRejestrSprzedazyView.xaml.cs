@@ -5,7 +5,7 @@ namespace Desktop2.Views;
 public partial class UproszczonyRejestrSprzedazyView : UserControl
 {
     /// <summary>
-    /// Loads markup that contains only an empty Grid.
+    /// Loads the markup.
     /// </summary>
     public UproszczonyRejestrSprzedazyView()
     {

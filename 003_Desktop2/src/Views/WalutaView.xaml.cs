@@ -8,7 +8,7 @@ namespace Desktop2.Views;
 public partial class WalutaView : UserControl
 {
     /// <summary>
-    /// The markup holds only an empty Grid; nothing is wired here.
+    /// Only loads the markup; nothing is wired here.
     /// </summary>
     public WalutaView()
     {

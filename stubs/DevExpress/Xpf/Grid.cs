@@ -457,12 +457,25 @@ namespace DevExpress.Xpf.Grid
         private bool zmianaZaznaczenia;
         private INotifyCollectionChanged obserwowane;
 
+        /// <summary>Zaznaczone wiersze; powiązana kolekcja modelu widoku staje się zaznaczeniem siatki.</summary>
+        public static readonly DependencyProperty SelectedItemsProperty =
+            DependencyProperty.Register("SelectedItems", typeof(IList), typeof(DataControlBase),
+                new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnSelectedItemsSourceChanged(e.OldValue, e.NewValue)));
+
         public DataControlBase()
         {
-            var zaznaczone = new ObservableCollection<object>();
-            zaznaczone.CollectionChanged += (s, e) => OnSelectedItemsChanged(e.Action);
-            SelectedItems = zaznaczone;
+            SelectedItems = new ObservableCollection<object>();
         }
+
+        private void OnSelectedItemsSourceChanged(object stare, object nowe)
+        {
+            if (stare is INotifyCollectionChanged s)
+                s.CollectionChanged -= ZaznaczenieZmienione;
+            if (nowe is INotifyCollectionChanged n)
+                n.CollectionChanged += ZaznaczenieZmienione;
+        }
+
+        private void ZaznaczenieZmienione(object sender, NotifyCollectionChangedEventArgs e) => OnSelectedItemsChanged(e.Action);
 
         public object ItemsSource
         {
@@ -476,7 +489,11 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(SelectedItemProperty, value);
         }
 
-        public IList SelectedItems { get; }
+        public IList SelectedItems
+        {
+            get => (IList)GetValue(SelectedItemsProperty);
+            set => SetValue(SelectedItemsProperty, value);
+        }
 
         public MultiSelectMode SelectionMode { get; set; }
         public AutoGenerateColumnsMode AutoGenerateColumns { get; set; }

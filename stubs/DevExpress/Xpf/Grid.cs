@@ -452,30 +452,19 @@ namespace DevExpress.Xpf.Grid
             DependencyProperty.Register("SelectedItem", typeof(object), typeof(DataControlBase),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                     (d, e) => ((DataControlBase)d).OnSelectedItemChanged(e.NewValue)));
+        /// <summary>The selected rows; a view model's collection bound here becomes the grid's selection list.</summary>
+        public static readonly DependencyProperty SelectedItemsProperty =
+            DependencyProperty.Register("SelectedItems", typeof(IList), typeof(DataControlBase),
+                new PropertyMetadata(null, (d, e) => ((DataControlBase)d).SledzZaznaczone(e.OldValue, e.NewValue)));
 
         private IList wiersze = Array.Empty<object>();
         private bool zmianaZaznaczenia;
         private INotifyCollectionChanged obserwowane;
 
-        /// <summary>Zaznaczone wiersze; powiązana kolekcja modelu widoku staje się zaznaczeniem siatki.</summary>
-        public static readonly DependencyProperty SelectedItemsProperty =
-            DependencyProperty.Register("SelectedItems", typeof(IList), typeof(DataControlBase),
-                new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnSelectedItemsSourceChanged(e.OldValue, e.NewValue)));
-
         public DataControlBase()
         {
             SelectedItems = new ObservableCollection<object>();
         }
-
-        private void OnSelectedItemsSourceChanged(object stare, object nowe)
-        {
-            if (stare is INotifyCollectionChanged s)
-                s.CollectionChanged -= ZaznaczenieZmienione;
-            if (nowe is INotifyCollectionChanged n)
-                n.CollectionChanged += ZaznaczenieZmienione;
-        }
-
-        private void ZaznaczenieZmienione(object sender, NotifyCollectionChangedEventArgs e) => OnSelectedItemsChanged(e.Action);
 
         public object ItemsSource
         {
@@ -494,6 +483,16 @@ namespace DevExpress.Xpf.Grid
             get => (IList)GetValue(SelectedItemsProperty);
             set => SetValue(SelectedItemsProperty, value);
         }
+
+        private void SledzZaznaczone(object stare, object nowe)
+        {
+            if (stare is INotifyCollectionChanged s)
+                s.CollectionChanged -= ZaznaczoneZmienione;
+            if (nowe is INotifyCollectionChanged n)
+                n.CollectionChanged += ZaznaczoneZmienione;
+        }
+
+        private void ZaznaczoneZmienione(object sender, NotifyCollectionChangedEventArgs e) => OnSelectedItemsChanged(e.Action);
 
         public MultiSelectMode SelectionMode { get; set; }
         public AutoGenerateColumnsMode AutoGenerateColumns { get; set; }

@@ -59,7 +59,7 @@ namespace Desktop2.ViewModels {
                            ? SelectedKotrahentGrupa
                            : null;
                 Dane = GetDataForAllKlient(typ, typIds, kotrahent, grupaId);
-                RaisePropertyChanged();
+                RaisePropertiesChanged();
                 return;
             }
 
@@ -418,7 +418,7 @@ namespace Desktop2.ViewModels {
                     WypelnijRanking(query, null, false);
                 }
             }
-            RaisePropertyChanged();
+            RaisePropertiesChanged();
         }
     }
 }

@@ -506,7 +506,7 @@ namespace Desktop2.ViewModels
          // The recalculation runs after all preset values and checkboxes are applied, so it sees
          // the complete preset.
          Calculate();
-         RaisePropertyChanged();
+         RaisePropertiesChanged();
       }
 
       public ICommand CalculateCommand

@@ -207,7 +207,7 @@ namespace Desktop2.ViewModels
             // changed in place. The selection is captured first and put back after the swap.
             Pozycje = new ObservableCollection<PozycjaDokumentu>(_pozycje);
             SelectedPozycja = selected;
-            RaisePropertyChanged();
+            RaisePropertiesChanged();
         }
 
         private void RecalculatePozycjaTotals(PozycjaDokumentu pozycja, StawkaVAT stawka)
@@ -438,19 +438,19 @@ namespace Desktop2.ViewModels
                     // Adding a line resets the change display, since any earlier tendered amount
                     // no longer matches the total.
                     LBLPozostalo = "RESZTA: 0.0";
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
 
                     var JednostkaMiaryUsun = _unifOfWork.JednostkiMiary.Create();
                     JednostkaMiaryUsun.Name = "";
                     _unifOfWork.JednostkiMiary.Add(JednostkaMiaryUsun);
                     _unifOfWork.JednostkiMiary.Remove(JednostkaMiaryUsun);
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
                 }
 
                 // Both search fields are cleared even when no goods are selected.
                 Nazwa = "";
                 KodKreskowy = "";
-                RaisePropertyChanged();
+                RaisePropertiesChanged();
             }
             else
             {
@@ -532,7 +532,7 @@ namespace Desktop2.ViewModels
                     LBLRazem = Razem;
                     LBLGotowka = Pozycje.Sum(x => x.WartoscBrutto).ToString("c2");
                     LBLPozostalo = "RESZTA: 0.0";
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
                 }
             }
         }
@@ -587,7 +587,7 @@ namespace Desktop2.ViewModels
                     LBLRazem = Razem;
                     LBLGotowka = Pozycje.Sum(x => x.WartoscBrutto).ToString("c2");
                     LBLPozostalo = "RESZTA: 0.0";
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
                 }
             }
         }
@@ -687,7 +687,7 @@ namespace Desktop2.ViewModels
                         LBLRazem = Razem;
                         LBLGotowka = Pozycje.Sum(x => x.WartoscBrutto).ToString("c2");
                         LBLPozostalo = "RESZTA: 0.0";
-                        RaisePropertyChanged();
+                        RaisePropertiesChanged();
                     }
                 }
             }
@@ -769,7 +769,7 @@ namespace Desktop2.ViewModels
                     LBLRazem = Razem;
                     LBLGotowka = Pozycje.Sum(x => x.WartoscBrutto).ToString("c2");
                     LBLPozostalo = "RESZTA: 0.0";
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
                 }
             }
         }
@@ -801,7 +801,7 @@ namespace Desktop2.ViewModels
                 if (Komunikaty.Pytanie(Properties.Resources.SzybkaSprzedaz_CzyUsunacPozycje, Properties.Resources.SzybkaSprzedaz_Usuwanie, null, false))
                 {
                     Pozycje.Remove(SelectedPozycja);
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
 
                     Razem = "RAZEM: " + Pozycje.Sum(x => x.WartoscBrutto).ToString("c2");
                     LBLRazem = Razem;
@@ -845,7 +845,7 @@ namespace Desktop2.ViewModels
             // keeps its previous value.
             if (Towary.Count > 0)
                 SelectedTowar = Towary.First();
-            RaisePropertyChanged();
+            RaisePropertiesChanged();
         }
 
         private ICommand _NazwaChangeCommand;
@@ -876,13 +876,13 @@ namespace Desktop2.ViewModels
             }
             if (Towary.Count > 0)
                 SelectedTowar = Towary.First();
-            RaisePropertyChanged();
+            RaisePropertiesChanged();
         }
 
         public string RozliczenieVisible { get; set; }
-        private void SetRozliczenieVisible(string value) { RozliczenieVisible = value; RaisePropertyChanged(); }
+        private void SetRozliczenieVisible(string value) { RozliczenieVisible = value; RaisePropertyChanged(nameof(RozliczenieVisible)); }
         public string NieRozliczenieVisible { get; set; }
-        private void SetNieRozliczenieVisible(string value) { NieRozliczenieVisible = value; RaisePropertyChanged(); }
+        private void SetNieRozliczenieVisible(string value) { NieRozliczenieVisible = value; RaisePropertyChanged(nameof(NieRozliczenieVisible)); }
 
         private ICommand _F1PressCommand;
 
@@ -1039,7 +1039,7 @@ namespace Desktop2.ViewModels
                     // Change is the tendered amount minus the receipt gross. Underpaying makes it
                     // negative: 40.00 against 42.30 shows -2.30.
                     LBLPozostalo = "RESZTA: " + (ZmianaCenyViewModel.Cena - Pozycje.Sum(x => x.WartoscBrutto)).ToString("c2");
-                    RaisePropertyChanged();
+                    RaisePropertiesChanged();
                 }
             }
         }
@@ -1111,7 +1111,7 @@ namespace Desktop2.ViewModels
             }
         }
 
-        private void SetBlokadaVisible(string value) { BlokadaVisible = value; RaisePropertyChanged(); }
+        private void SetBlokadaVisible(string value) { BlokadaVisible = value; RaisePropertyChanged(nameof(BlokadaVisible)); }
 
         private void ZablokujStanowisko()
         {
@@ -1169,7 +1169,7 @@ namespace Desktop2.ViewModels
             dok.NumerRoku = NR;
             CurrentNumber = nailrow;
             NazwaNumer = nowyTyp.Name + " nr: " + dok.NumerDokumentu;
-            RaisePropertyChanged();
+            RaisePropertiesChanged();
         }
 
         private ICommand _F8PressCommand;

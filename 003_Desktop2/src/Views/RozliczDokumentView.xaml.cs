@@ -10,7 +10,7 @@ public partial class RozliczDokumentView : UserControl
 {
     public RozliczDokumentView()
     {
-        // Loads the XAML only; the markup is an empty Grid.
+        // Loads the XAML only.
         InitializeComponent();
     }
 }

@@ -10,7 +10,7 @@ public partial class WyszukiwarkaDokView : UserControl
 {
     public WyszukiwarkaDokView()
     {
-        // Loads the XAML only; the markup is an empty Grid.
+        // Loads the XAML only.
         InitializeComponent();
     }
 

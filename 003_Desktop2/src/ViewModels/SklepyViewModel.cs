@@ -789,7 +789,7 @@ namespace Desktop2.ViewModels
                     }
                 }
 
-                RaisePropertyChanged();
+                RaisePropertyChanged(nameof(Polaczenia));
             }
         }
 
@@ -802,7 +802,7 @@ namespace Desktop2.ViewModels
                 this.GetService<IDocumentManagerService>("windowedService").ShowExistingEntityDocument<PolaczenieSklepu, int>(this, PolaczenieID);
             }
 
-            RaisePropertyChanged();
+            RaisePropertyChanged(nameof(Polaczenia));
         }
 
         protected void OnPolaczenieIDChanged()

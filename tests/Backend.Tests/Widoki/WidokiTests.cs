@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Backend.Tests.Integrations;
+using Backend.Tests.Start;
+using Desktop2.Common.ViewModel;
+using Desktop2.ViewModels;
+using Mono.Cecil;
+using Mono.Cecil.Cil;
+using Xunit;
+
+namespace Backend.Tests.Widoki
+{
+    /// <summary>
+    /// Widoki (XAML czytany jako XML) i ich modele widoku (Desktop2.dll): każdy widok, który program otwiera
+    /// bez modelu widoku, ma model na korzeniu, a każde {Binding} w zasięgu korzenia trafia we właściwość
+    /// publiczną modelu albo w komendę XCommand, którą model POCO tworzy z metody X.
+    /// </summary>
+    [Collection(StanGlobalny.Nazwa)]
+    public sealed class WidokiTests
+    {
+        private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
+        private static readonly XNamespace D = "http://schemas.microsoft.com/expression/blend/2008";
+        private static readonly string[] Szablony = { "DataTemplate", "HierarchicalDataTemplate", "ControlTemplate", "ItemsPanelTemplate", "Style" };
+        private static readonly Assembly Desktop2 = typeof(FakturaDBContextViewModel).Assembly;
+
+        private sealed record Widok(string Nazwa, XElement Korzen, string Tekst, Type Model, bool WlasnyModel);
+
+        [Fact]
+        public void Widoki_otwierane_bez_modelu_maja_go_na_korzeniu_a_wiazania_trafiaja_w_model()
+        {
+            string zrodla = Path.Combine(KatalogRepozytorium(), "003_Desktop2", "src");
+            var widoki = Directory.GetFiles(zrodla, "*.xaml", SearchOption.AllDirectories)
+                .Select(p => (Plik: p, Korzen: XDocument.Load(p).Root))
+                .Where(x => x.Korzen.Attribute(X + "Class") != null && x.Korzen.Name.LocalName != "Application")
+                .Select(x => Wczytaj(x.Plik, x.Korzen))
+                .ToDictionary(w => w.Nazwa);
+
+            // Cele nawigacji: główny widok, moduły, ShowByType, edytory encji (GetDocumentTypeName<TEntity>()).
+            var cele = new Dictionary<string, string> { ["FakturaDBContextView"] = "MainWindow" };
+            using (var baza = new BazaProgramu())
+            using (new UstawieniaTestowe { ZapisywanePrzezProgram = true })
+            {
+                foreach (var m in FakturaDBContextViewModel.Create().Modules.Where(m => m.NavAction == null))
+                    cele.TryAdd(m.DocumentType, "moduł " + m.ModuleTitle);
+            }
+            var nazwaneWidoki = new Dictionary<string, string>();
+            using (var modul = ModuleDefinition.ReadModule(Desktop2.Location))
+                foreach (var metoda in modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
+                {
+                    var ins = metoda.Body.Instructions;
+                    bool tworzyDokument = ins.Any(i => (i.Operand as MethodReference)?.Name == "CreateDocument");
+                    foreach (var i in ins)
+                    {
+                        if (i.Operand is MethodReference r && r.Name == "ShowByType" && i.Previous.OpCode == OpCodes.Ldstr)
+                            cele.TryAdd((string)i.Previous.Operand, "ShowByType");
+                        if (i.Operand is GenericInstanceMethod g && g.Name is "ShowNewEntityDocument" or "ShowExistingEntityDocument"
+                            && g.GenericArguments[0] is not GenericParameter)
+                            cele.TryAdd(g.GenericArguments[0].Name + "View", "edytor w " + metoda.DeclaringType.Name);
+                        if (tworzyDokument && i.OpCode == OpCodes.Ldstr && Regex.IsMatch((string)i.Operand, @"^[A-Z]\w+View$"))
+                            nazwaneWidoki.TryAdd((string)i.Operand, "CreateDocument w " + metoda.DeclaringType.Name);
+                    }
+                }
+            foreach (var w in widoki.Values.Where(w => Regex.IsMatch(w.Tekst, @"\b(New|Edit)Command\b|\.(New|Edit)\(")))
+                for (var t = w.Model; t != null; t = t.BaseType)
+                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(CollectionViewModel<,,>))
+                        cele.TryAdd(t.GetGenericArguments()[0].Name + "View", "edytor z " + w.Nazwa);
+
+            var bledy = new List<string>();
+            foreach (var (cel, kto) in cele)
+                if (!widoki.TryGetValue(cel, out var w)) bledy.Add($"{cel} ({kto}): brak widoku");
+                else if (!w.WlasnyModel) bledy.Add($"{cel} ({kto}): brak DataContext (ViewModelSource) na korzeniu");
+            foreach (var (cel, kto) in nazwaneWidoki.Where(x => !widoki.ContainsKey(x.Key)))
+                bledy.Add($"{cel} ({kto}): brak widoku");
+            foreach (var w in widoki.Values)
+                foreach (string nazwa in Wiazania(w.Korzen, true).Select(Sciezka).Where(n => n != null).Distinct())
+                {
+                    if (w.Model == null) { bledy.Add($"{w.Nazwa}: {{Binding {nazwa}}} bez modelu widoku"); break; }
+                    if (!Ma(w.Model, nazwa)) bledy.Add($"{w.Nazwa}: {w.Model.Name} nie ma {nazwa}");
+                }
+            Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy.OrderBy(b => b)));
+        }
+
+        private static Widok Wczytaj(string plik, XElement korzen)
+        {
+            string tekst = File.ReadAllText(plik) + (File.Exists(plik + ".cs") ? File.ReadAllText(plik + ".cs") : "");
+            var wlasny = korzen.Attribute("DataContext");
+            string model = wlasny?.Value ?? korzen.Attribute(D + "DataContext")?.Value;
+            Type typ = null;
+            if (model != null)
+            {
+                var m = Regex.Match(model, @"(?:ViewModelSource|DesignInstance)\s+(?:Type=)?(?:\{x:Type\s+)?(\w+):(\w+)");
+                Assert.True(m.Success, plik + ": DataContext " + model);
+                string[] ns = korzen.GetNamespaceOfPrefix(m.Groups[1].Value).NamespaceName.Split(';');
+                string nazwa = ns[0].Substring("clr-namespace:".Length) + "." + m.Groups[2].Value;
+                typ = ns.Length > 1 ? Type.GetType(nazwa + ", " + ns[1].Split('=')[1], true) : Desktop2.GetType(nazwa, true);
+            }
+            return new Widok(((string)korzen.Attribute(X + "Class")).Split('.').Last(), korzen, tekst, typ, wlasny != null);
+        }
+
+        /// <summary>Wiązania w zasięgu korzenia: bez szablonów i stylów, bez poddrzew z własnym DataContext.</summary>
+        private static IEnumerable<string> Wiazania(XElement e, bool korzen)
+        {
+            foreach (var a in e.Attributes().Where(a => a.Value.StartsWith("{Binding") && a.Name.LocalName is not ("Binding" or "DisplayMemberBinding")))
+                yield return a.Value;
+            if (!korzen && (e.Attribute("DataContext") != null || e.Attribute(D + "DataContext") != null))
+                yield break;
+            foreach (var dziecko in e.Elements().Where(d => !Szablony.Contains(d.Name.LocalName)))
+                foreach (string w in Wiazania(dziecko, false))
+                    yield return w;
+        }
+
+        /// <summary>Pierwszy człon ścieżki wiązania; null dla Source/ElementName/RelativeSource i samego DataContext.</summary>
+        private static string Sciezka(string wiazanie)
+        {
+            string tresc = wiazanie.Substring(8, wiazanie.Length - 9);
+            var czesci = new List<string>();
+            int glebokosc = 0, start = 0;
+            for (int i = 0; i <= tresc.Length; i++)
+                if (i == tresc.Length || (tresc[i] == ',' && glebokosc == 0)) { czesci.Add(tresc[start..i].Trim()); start = i + 1; }
+                else if (tresc[i] == '{') glebokosc++;
+                else if (tresc[i] == '}') glebokosc--;
+            if (czesci.Any(c => Regex.IsMatch(c, @"^(Source|ElementName|RelativeSource)\s*=")))
+                return null;
+            string sciezka = czesci.FirstOrDefault(c => c.Length > 0 && !c.Contains('=')) ?? czesci.FirstOrDefault(c => c.StartsWith("Path="))?.Substring(5);
+            string nazwa = Regex.Match(sciezka ?? "", @"^\w+").Value;
+            return nazwa.Length > 0 ? nazwa : null;
+        }
+
+        private static bool Ma(Type model, string nazwa)
+        {
+            return model.GetProperties().Any(p => p.Name == nazwa)
+                || nazwa.EndsWith("Command") && model.GetMethods().Any(m => m.Name == nazwa[..^7] && m.GetParameters().Length <= 1
+                    && (m.ReturnType == typeof(void) || typeof(Task).IsAssignableFrom(m.ReturnType)));
+        }
+
+        private static string KatalogRepozytorium()
+        {
+            var katalog = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(katalog.FullName, "003_Desktop2")))
+                katalog = katalog.Parent;
+            return katalog.FullName;
+        }
+    }
+}

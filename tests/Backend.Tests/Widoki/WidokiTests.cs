@@ -98,7 +98,9 @@ namespace Backend.Tests.Widoki
                 Assert.True(m.Success, plik + ": DataContext " + model);
                 string[] ns = korzen.GetNamespaceOfPrefix(m.Groups[1].Value).NamespaceName.Split(';');
                 string nazwa = ns[0].Substring("clr-namespace:".Length) + "." + m.Groups[2].Value;
-                typ = ns.Length > 1 ? Type.GetType(nazwa + ", " + ns[1].Split('=')[1], true) : Desktop2.GetType(nazwa, true);
+                // Typ ogólny (PeekCollectionViewModel`4) widok podaje bez liczby parametrów.
+                typ = ns.Length > 1 ? Type.GetType(nazwa + ", " + ns[1].Split('=')[1], true)
+                    : Desktop2.GetType(nazwa) ?? Desktop2.GetTypes().Single(t => !t.IsNested && t.FullName.StartsWith(nazwa + "`"));
             }
             return new Widok(((string)korzen.Attribute(X + "Class")).Split('.').Last(), korzen, tekst, typ, wlasny != null);
         }

@@ -1404,7 +1404,7 @@ namespace Desktop2
 
         private static bool ZamknijAktywnaZakladkeListy(Window mainWindow)
         {
-            var kontener = (mainWindow?.DataContext as DevExpress.Mvvm.ISupportServices)?.ServiceContainer;
+            var kontener = (ZnajdzGlownyViewModel(mainWindow) as DevExpress.Mvvm.ISupportServices)?.ServiceContainer;
             var dokumenty = kontener?.GetService<DevExpress.Mvvm.IDocumentManagerService>("tabbedService", DevExpress.Mvvm.ServiceSearchMode.PreferLocal);
             var aktywny = dokumenty?.ActiveDocument;
             if (aktywny == null)

@@ -192,6 +192,8 @@ namespace Desktop2.Views
         private void FakturaDBContextView_Loaded(object sender, RoutedEventArgs e)
         {
             App.LogStartup("FakturaDBContextView.Loaded.");
+            // Model widoku zaczyna obsługiwać wybór modułu i otwiera moduł domyślny.
+            (DataContext as Desktop2.ViewModels.FakturaDBContextViewModel)?.OnLoaded();
             UstawFontNawigacji(Desktop2.Properties.Settings.Default.FontAplikacjiRozmiar);
             // Font and navigation visibility are applied at once. Collapsing waits for Loaded
             // priority, start-page work waits for Background, and tooltips plus the startup

@@ -275,7 +275,7 @@ namespace Desktop2.ViewModels
                 }
             }
 
-            RaisePropertyChanged();
+            RaisePropertiesChanged(nameof(Wiersze), nameof(SeriePunktow));
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the DevExpress WPF suite (not served by any registry): DevExpress.Xpf.Charts.
 // ChartControl shows its diagram as content and draws no series; it saves or previews what WPF
 // has rendered of it.
+using System.Collections;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -12,6 +13,41 @@ namespace DevExpress.Xpf.Charts
 {
     public class Diagram : Control
     {
+        public static readonly DependencyProperty SeriesItemsSourceProperty =
+            DependencyProperty.Register("SeriesItemsSource", typeof(IEnumerable), typeof(Diagram));
+
+        /// <summary>Dane serii: jedna seria na element, wg SeriesItemTemplate (przechowywane, nierysowane).</summary>
+        public IEnumerable SeriesItemsSource
+        {
+            get => (IEnumerable)GetValue(SeriesItemsSourceProperty);
+            set => SetValue(SeriesItemsSourceProperty, value);
+        }
+
+        public DataTemplate SeriesItemTemplate { get; set; }
+    }
+
+    /// <summary>Seria liniowa: punkty z DataSource, argument i wartość wg nazw pól (nierysowana).</summary>
+    public class LineSeries2D : FrameworkElement
+    {
+        public static readonly DependencyProperty DataSourceProperty =
+            DependencyProperty.Register("DataSource", typeof(object), typeof(LineSeries2D));
+        public static readonly DependencyProperty DisplayNameProperty =
+            DependencyProperty.Register("DisplayName", typeof(string), typeof(LineSeries2D));
+
+        public object DataSource
+        {
+            get => GetValue(DataSourceProperty);
+            set => SetValue(DataSourceProperty, value);
+        }
+
+        public string DisplayName
+        {
+            get => (string)GetValue(DisplayNameProperty);
+            set => SetValue(DisplayNameProperty, value);
+        }
+
+        public string ArgumentDataMember { get; set; }
+        public string ValueDataMember { get; set; }
     }
 
     public class XYDiagram2D : Diagram

@@ -319,8 +319,26 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
+    /// <summary>Lista wyboru; przy wyborze wielu pozycji EditValue to lista wartości pola ValueMember zaznaczonych.</summary>
     public class ListBoxEdit : ListBox
     {
+        public static readonly DependencyProperty EditValueProperty = EditValueSupport.Register(typeof(ListBoxEdit), (d, e) => { });
+
+        public ListBoxEdit()
+        {
+            SelectionChanged += (s, e) => EditValue = SelectionMode == SelectionMode.Single ? SelectedValue
+                : System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<object>(SelectedItems),
+                    x => string.IsNullOrEmpty(ValueMember) ? x : x.GetType().GetProperty(ValueMember)?.GetValue(x)));
+        }
+
+        public object EditValue
+        {
+            get => GetValue(EditValueProperty);
+            set => SetValue(EditValueProperty, value);
+        }
+
+        public string ValueMember { get => SelectedValuePath; set => SelectedValuePath = value; }
+        public string DisplayMember { get => DisplayMemberPath; set => DisplayMemberPath = value; }
     }
 }
 

@@ -452,6 +452,10 @@ namespace DevExpress.Xpf.Grid
             DependencyProperty.Register("SelectedItem", typeof(object), typeof(DataControlBase),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                     (d, e) => ((DataControlBase)d).OnSelectedItemChanged(e.NewValue)));
+        /// <summary>The selected rows; a view model's collection bound here becomes the grid's selection list.</summary>
+        public static readonly DependencyProperty SelectedItemsProperty =
+            DependencyProperty.Register("SelectedItems", typeof(IList), typeof(DataControlBase),
+                new PropertyMetadata(null, (d, e) => ((DataControlBase)d).SledzZaznaczone(e.OldValue, e.NewValue)));
 
         private IList wiersze = Array.Empty<object>();
         private bool zmianaZaznaczenia;
@@ -459,9 +463,7 @@ namespace DevExpress.Xpf.Grid
 
         public DataControlBase()
         {
-            var zaznaczone = new ObservableCollection<object>();
-            zaznaczone.CollectionChanged += (s, e) => OnSelectedItemsChanged(e.Action);
-            SelectedItems = zaznaczone;
+            SelectedItems = new ObservableCollection<object>();
         }
 
         public object ItemsSource
@@ -476,7 +478,21 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(SelectedItemProperty, value);
         }
 
-        public IList SelectedItems { get; }
+        public IList SelectedItems
+        {
+            get => (IList)GetValue(SelectedItemsProperty);
+            set => SetValue(SelectedItemsProperty, value);
+        }
+
+        private void SledzZaznaczone(object stare, object nowe)
+        {
+            if (stare is INotifyCollectionChanged s)
+                s.CollectionChanged -= ZaznaczoneZmienione;
+            if (nowe is INotifyCollectionChanged n)
+                n.CollectionChanged += ZaznaczoneZmienione;
+        }
+
+        private void ZaznaczoneZmienione(object sender, NotifyCollectionChangedEventArgs e) => OnSelectedItemsChanged(e.Action);
 
         public MultiSelectMode SelectionMode { get; set; }
         public AutoGenerateColumnsMode AutoGenerateColumns { get; set; }

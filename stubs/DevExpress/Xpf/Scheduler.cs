@@ -1,7 +1,8 @@
 // Stand-in for the DevExpress WPF suite (not served by any registry): DevExpress.Xpf.Scheduler
 // (and the storage event types of DevExpress.XtraScheduler it uses). The scheduler shows no
-// calendar; its storage holds no appointments, so its change events are never raised.
+// calendar; its storage keeps the appointment source set on it and raises no change events.
 using System;
+using System.Windows;
 using System.Windows.Controls;
 using DevExpress.XtraScheduler;
 
@@ -12,11 +13,37 @@ namespace DevExpress.Xpf.Scheduler
         public event PersistentObjectsEventHandler AppointmentsChanged;
         public event PersistentObjectsEventHandler AppointmentsDeleted;
         public event PersistentObjectsEventHandler AppointmentsInserted;
+
+        public AppointmentStorage AppointmentStorage { get; set; } = new AppointmentStorage();
+    }
+
+    /// <summary>Źródło spotkań (DataSource) i nazwy ich pól (Mappings); przechowywane, nierysowane.</summary>
+    public class AppointmentStorage : DependencyObject
+    {
+        public static readonly DependencyProperty DataSourceProperty =
+            DependencyProperty.Register("DataSource", typeof(object), typeof(AppointmentStorage));
+
+        public object DataSource
+        {
+            get => GetValue(DataSourceProperty);
+            set => SetValue(DataSourceProperty, value);
+        }
+
+        public AppointmentMapping Mappings { get; set; } = new AppointmentMapping();
+    }
+
+    public class AppointmentMapping
+    {
+        public string Subject { get; set; }
+        public string Description { get; set; }
+        public string Start { get; set; }
+        public string End { get; set; }
+        public string AllDay { get; set; }
     }
 
     public class SchedulerControl : Control
     {
-        public SchedulerStorage Storage { get; } = new SchedulerStorage();
+        public SchedulerStorage Storage { get; set; } = new SchedulerStorage();
     }
 }
 

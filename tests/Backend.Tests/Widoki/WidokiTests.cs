@@ -68,7 +68,7 @@ namespace Backend.Tests.Widoki
                 }
             foreach (var w in widoki.Values.Where(w => Regex.IsMatch(w.Tekst, @"\b(New|Edit)Command\b|\.(New|Edit)\(")))
                 for (var t = w.Model; t != null; t = t.BaseType)
-                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(CollectionViewModel<,,>))
+                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(CollectionViewModel<,,>) && !t.GetGenericArguments()[0].IsGenericParameter)
                         cele.TryAdd(t.GetGenericArguments()[0].Name + "View", "edytor z " + w.Nazwa);
 
             var bledy = new List<string>();

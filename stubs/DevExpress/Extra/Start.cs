@@ -1,6 +1,7 @@
 // Part of the DevExpress stand-in (stubs/DevExpress): the members that the program's start views
 // use (login, password reset, registration). Plain work, no DevExpress code.
 using System;
+using System.Linq;
 using System.Windows.Markup;
 using DevExpress.Mvvm.POCO;
 
@@ -24,7 +25,16 @@ namespace DevExpress.Mvvm.UI
 
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            return Type == null ? null : Activator.CreateInstance(ViewModelSource.GetPOCOType(Type));
+            if (Type == null)
+                return null;
+            // Jak w DevExpress: także konstruktor, którego wszystkie parametry mają wartości domyślne.
+            var bazowy = Type.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .Where(k => k.GetParameters().All(p => p.IsOptional)).OrderBy(k => k.GetParameters().Length).FirstOrDefault();
+            if (bazowy == null)
+                return Activator.CreateInstance(ViewModelSource.GetPOCOType(Type));
+            var parametry = bazowy.GetParameters();
+            return ViewModelSource.GetPOCOType(Type).GetConstructor(parametry.Select(p => p.ParameterType).ToArray())
+                .Invoke(parametry.Select(p => p.DefaultValue).ToArray());
         }
     }
 }

@@ -68,14 +68,32 @@ namespace FakturaData
         }
 
         /// <summary>
-        /// Szablon e-mail dla każdego typu bez szablonu.
+        /// Szablon e-mail dla każdego typu bez szablonu, z domyślnym tematem i treścią (znaczniki $...).
+        /// Wezwania mają sam temat: bez treści SzablonEmailService bierze tekst typu wezwania.
         /// </summary>
         public static void EnsureSzablonyEmailDomyslne(FakturaDBContext ctx)
         {
             foreach (SzablonEmailTyp typ in Enum.GetValues(typeof(SzablonEmailTyp)))
                 if (!ctx.SzablonyEmail.Any(x => x.Typ == typ))
-                    ctx.SzablonyEmail.Add(new SzablonEmail { Typ = typ, Temat = typ.ToString(), Tresc = string.Empty });
+                    ctx.SzablonyEmail.Add(new SzablonEmail { Typ = typ, Temat = TematDomyslny(typ), Tresc = TrescDomyslna(typ) });
             ctx.SaveChanges();
+        }
+
+        private static string TematDomyslny(SzablonEmailTyp typ) =>
+            typ == SzablonEmailTyp.ZestawieniaDokumentow ? "Zestawienie dokumentów"
+            : (int)typ >= (int)SzablonEmailTyp.WezwaniaPrzypomnienie || typ == SzablonEmailTyp.Wezwania ? "Wezwanie do zapłaty - $NUMER_FAKTURY"
+            : "$NAZWA_DOK nr $NUMER_FAKTURY";
+
+        private static string TrescDomyslna(SzablonEmailTyp typ)
+        {
+            if ((int)typ >= (int)SzablonEmailTyp.WezwaniaPrzypomnienie || typ == SzablonEmailTyp.Wezwania)
+                return string.Empty;
+            if (typ == SzablonEmailTyp.ZestawieniaDokumentow)
+                return "Dzień dobry,<br>w załączniku przesyłamy zestawienie dokumentów.<br>Pozdrawiamy";
+            return "Dzień dobry,<br>w załączniku przesyłamy dokument: $NAZWA_DOK nr $NUMER_FAKTURY z dnia $DATA_WYSTAWIENIA."
+                + (typ == SzablonEmailTyp.DokumentySprzedazy ? "<br>Wartość brutto: $SUMA_BRUTTO, termin płatności: $TERMIN_PLATNOSCI." : "")
+                + (typ == SzablonEmailTyp.NotyOdsetkowe ? "<br>Kwota do zapłaty: $KWOTA_DO_ZAPLATY." : "")
+                + "<br>Pozdrawiamy<br>$FIRMA_NAZWA";
         }
 
         /// <summary>

@@ -121,6 +121,21 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
+        public async Task Faktura_na_swiezej_bazie_wyslana_z_szablonem_domyslnym_ma_numer_i_kwote()
+        {
+            var dok = Wczytaj(DodajFakture("FV 8/2026", 246m, new DateTime(2026, 3, 2), 7));
+            var szablon = SzablonEmailService.PrzygotujDlaDokumentu(dok);   // jak DokumentCollectionViewModel.SendMailDokument
+
+            Assert.Null(await EmailService.WyslijAsync(new WiadomoscEmail { Odbiorca = EmailService.AdresDlaDokumentu(dok), Temat = szablon.Temat, Tresc = szablon.Tresc, Html = true }));
+
+            var mail = Odebrana(0);
+            Assert.Equal(dok.TypDokumentu.Name + " nr FV 8/2026", mail.Subject);
+            Assert.Contains("FV 8/2026 z dnia " + new DateTime(2026, 3, 2).ToShortDateString(), mail.HtmlBody);
+            Assert.Contains("Wartość brutto: " + 246m.ToString("C", new System.Globalization.CultureInfo("pl-PL")), mail.HtmlBody);
+            Assert.Contains("termin płatności: " + new DateTime(2026, 3, 9).ToShortDateString(), mail.HtmlBody);
+        }
+
+        [Fact]
         public void Test_ustawien_SMTP_wysyla_wiadomosc_na_adres_firmy_i_zglasza_sukces()
         {
             var vm = ViewModelSource.Create(() => new MailSettingsViewModel());

@@ -123,8 +123,7 @@ namespace Backend.Tests.Goods
             lista.Refresh();
             Assert.Equal(3, lista.Entities.Count);
 
-            // Formularze US i zwykły (PrzelewUSReport, PrzelewZwyklyReport) budują czcionki
-            // System.Drawing, których na Linuksie nie ma; sprawdzane są dane, które na nie trafiają.
+            // Formularze US i zwykły drukuje test niżej; tu dane, które na nie trafiają.
             PrzelewUS przelewUS = Zapisany(RodzajPrzelewuEnum.US);
             Assert.Equal(Mikrorachunek, przelewUS.NumerRachunkuUS);
             Assert.Equal("VAT7", przelewUS.SymbolFormularza.Symbol);
@@ -142,6 +141,28 @@ namespace Backend.Tests.Goods
             Assert.Equal(2, tekstZUS.Count(x => x == "Nr rachunku odbiorcy (NRS): 83101010230000261395100000"));
             Assert.Contains("Typ wpłaty: S", tekstZUS);
             Assert.Contains("Kwota: " + 1600.27m.ToString("0.00"), tekstZUS);
+        }
+
+        [Fact]
+        public void Formularze_przelewu_zwyklego_i_do_US_drukuja_swoje_pola()
+        {
+            var vm = PrzelewZwyklyViewModel.Create();
+            vm.NazwaOdbiorcy = "Hurtownia Sp. z o.o.";
+            vm.NumerRachunkuOdbiorcy = "11109010140000071219812874";
+            vm.Kwota = 99.99m;
+            vm.Tytulem = "FV 1/2025";
+            var zwykly = vm.CreateReport();
+            zwykly.CreateDocument();
+            string[] tekst = zwykly.Pages.SelectMany(p => p.Lines).ToArray();
+            Assert.Equal(2, tekst.Count(x => x == "Hurtownia Sp. z o.o."));
+            Assert.Contains(" 11109010140000071219812874", tekst);
+            Assert.Contains("FV 1/2025", tekst);
+
+            var us = new PrzelewUSReport { NazwaUrzedu = "Urząd Skarbowy Warszawa-Śródmieście", NumerKontaUrzedu = Mikrorachunek, SymbolFormularza = "VAT7", Kwota = "1234,56" };
+            us.CreateDocument();
+            tekst = us.Pages.SelectMany(p => p.Lines).ToArray();
+            Assert.Contains("Urząd Skarbowy Warszawa-Śródmieście", tekst);
+            Assert.Contains("VAT7", tekst);
         }
     }
 }

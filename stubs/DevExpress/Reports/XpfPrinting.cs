@@ -1,8 +1,8 @@
 // Stand-in for the DevExpress WPF printing and document viewer parts (DevExpress.Xpf.Printing,
 // DevExpress.Xpf.DocumentViewer) and the XAML schema of the printing namespace, written from the
 // calls in Desktop2; not DevExpress's code. The preview control holds the document it is given and
-// draws nothing beyond its WPF base; the print helper builds the report's document (its texts) and
-// sends nothing to a printer or a preview window.
+// draws nothing beyond its WPF base; the print helper builds the report's document (its texts) when
+// it has none yet and sends nothing to a printer or a preview window.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -78,12 +78,12 @@ namespace DevExpress.Xpf.Printing
         public void ShowPrintPreview(FrameworkElement owner) { }
     }
 
-    /// <summary>Podgląd i wydruk raportu: buduje dokument raportu, nic nie pokazuje ani nie wysyła.</summary>
+    /// <summary>Podgląd i wydruk raportu: pokazuje dokument taki, jak zbudowany (buduje go, gdy brak stron), nic nie wysyła.</summary>
     public static class PrintHelper
     {
-        public static void ShowPrintPreview(FrameworkElement owner, XtraReport report) => report.CreateDocument();
+        public static void ShowPrintPreview(FrameworkElement owner, XtraReport report) { if (report.Pages.Count == 0) report.CreateDocument(); }
 
-        public static void ShowPrintPreviewDialog(FrameworkElement owner, XtraReport report) => report.CreateDocument();
+        public static void ShowPrintPreviewDialog(FrameworkElement owner, XtraReport report) { if (report.Pages.Count == 0) report.CreateDocument(); }
 
         public static void PrintDirect(XtraReport report) => report.Print();
 

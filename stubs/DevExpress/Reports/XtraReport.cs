@@ -218,6 +218,7 @@ namespace DevExpress.XtraReports.UI
         private List<object> wierszeZakresu = new List<object>();
         private List<object> wierszeRaportu = new List<object>();
         private object wierszGlowny;
+        private string sciezkaPasma = "";
         private Page strona = new Page();
 
         internal DrukRaportu(XtraReport raport) { this.raport = raport; }
@@ -380,6 +381,7 @@ namespace DevExpress.XtraReports.UI
         private void DrukujPasmo(Band pasmo, string sciezka, object wiersz)
         {
             UstawWiersz(sciezka, wiersz);
+            sciezkaPasma = sciezka;
             if (!pasmo.Visible) return;
             var e = new CancelEventArgs();
             pasmo.OnBeforePrint(e);
@@ -482,9 +484,10 @@ namespace DevExpress.XtraReports.UI
 
         private string NajdluzszaSciezka(string pole)
         {
-            return biezaceWiersze.Select(w => w.Sciezka)
+            string sciezka = biezaceWiersze.Select(w => w.Sciezka)
                 .Where(s => s == "" || pole.StartsWith(s + ".", StringComparison.Ordinal))
                 .OrderByDescending(s => s.Length).FirstOrDefault() ?? "";
+            return sciezka == "" ? sciezkaPasma : sciezka;   // pole bez przedrostka: względem DataMember pasma
         }
 
         private static string SciezkaWyrazenia(string wyrazenie)
@@ -533,9 +536,9 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>
-        /// Wartość ścieżki "A.B.C": względem bieżącego wiersza, gdy ścieżka zaczyna się od
-        /// DataMember pasma z wierszami, inaczej względem źródła danych raportu; "Parameters.X" to
-        /// wartość parametru raportu.
+        /// Wartość ścieżki "A.B.C": względem wiersza drukowanego pasma (pole względne wobec jego
+        /// DataMember), względem bieżącego wiersza, gdy ścieżka zaczyna się od DataMember pasma z
+        /// wierszami, inaczej względem źródła danych raportu; "Parameters.X" to wartość parametru raportu.
         /// </summary>
         private bool SprobujSciezke(string pole, out object wartosc)
         {
@@ -547,6 +550,9 @@ namespace DevExpress.XtraReports.UI
                 wartosc = p?.Value;
                 return p != null;
             }
+            var wierszPasma = biezaceWiersze.FirstOrDefault(x => x.Sciezka == sciezkaPasma).Wiersz;
+            if (sciezkaPasma != "" && wierszPasma != null && !pole.StartsWith(sciezkaPasma + ".", StringComparison.Ordinal)
+                && SprobujWartosc(wierszPasma, pole, out wartosc)) return true;
             foreach (var (s, w) in biezaceWiersze.OrderByDescending(x => x.Sciezka.Length))
             {
                 if (s == "")

@@ -94,6 +94,8 @@ namespace Backend.Tests.Documents
             string tekst = File.ReadAllText(plik);
             Assert.Contains("NOTA ODSETKOWA NR NO 1/2026", tekst);
             Assert.Contains("Dłużnik SA", tekst);
+            var p = zapisana.Pozycje.Single();
+            Assert.Contains(string.Join("\t", p.DataiNumer, p.Suma.ToString("0.00"), "16.01.2026", "15.02.2026", "30", p.Odsetki.ToString("0.00")), tekst);
             Assert.Contains("Razem odsetki: " + Math.Round(zapisana.Pozycje.Sum(p => p.Odsetki), 2).ToString("0.00"), tekst);
 
             // Druga nota z tym samym numerem nie zostaje zapisana.

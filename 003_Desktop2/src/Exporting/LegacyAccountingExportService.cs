@@ -138,6 +138,13 @@ namespace Desktop2.Exporting
                 return false;
             }
 
+            return ExportDokumentySzark(rows, path);
+        }
+
+        /// <summary>Zapisuje do pliku path szablon Data/Szark.txt i wiersze dokumentów księgowych.</summary>
+        public static bool ExportDokumentySzark(IEnumerable<Dokument> dokumenty, string path)
+        {
+            var rows = Hydrate(dokumenty).Where(IsAccountingDocument).ToList();
             var templatePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Szark.txt");
             var encoding = GetLegacyEncoding();
 

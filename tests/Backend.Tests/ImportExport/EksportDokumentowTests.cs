@@ -13,7 +13,7 @@ using Xunit;
 namespace Backend.Tests.ImportExport
 {
     /// <summary>
-    /// Eksport dokumentów do programu księgowego (plik EDI++ .epp) i pliku przesyłek GLS.
+    /// Eksport dokumentów do programu księgowego (plik EDI++ .epp, plik Szark) i pliku przesyłek GLS.
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class EksportDokumentowTests : IDisposable
@@ -102,6 +102,18 @@ namespace Backend.Tests.ImportExport
         {
             Assert.False(LegacyAccountingExportService.ExportDokumentyRewizor(dokumenty.Where(d => d.NumerDokumentu == "ZAM 1/2026"), plik));
             Assert.False(File.Exists(plik));
+        }
+
+        [Fact]
+        public void Eksport_Szark_zaczyna_sie_naglowkiem_z_szablonu_programu()
+        {
+            Assert.True(LegacyAccountingExportService.ExportDokumentySzark(dokumenty, plik));
+
+            var linie = Linie();
+            Assert.StartsWith("\"Lp\";\"Aktywny\";\"Operacja\";\"DataWystawienia\";", linie[0]);
+            Assert.Equal(4, linie.Length);   // nagłówek i trzy dokumenty księgowe
+            Assert.All(linie.Skip(1), l => Assert.Equal(linie[0].Split(';').Length, l.Split(';').Length));
+            Assert.Contains(linie, l => l.Contains("\"15/2026\""));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Scheduler;
 using DevExpress.XtraScheduler;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -25,7 +26,9 @@ namespace Desktop2.Views
 
         private void Storage_AppointmentsChanged(object sender, PersistentObjectsEventArgs e)
         {
-         
+            // The list model saves each appointment's row (the entity the scheduler is bound to).
+            (DataContext as Desktop2.ViewModels.AppointmentCollectionViewModel)?.EntityChanged(
+                e.Objects.Cast<IPersistentObject>().Select(o => scheduler.Storage.GetObjectRow(o)).ToList());
         }
 
     }

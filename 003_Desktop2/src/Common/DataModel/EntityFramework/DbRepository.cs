@@ -43,6 +43,12 @@ namespace Desktop2.Common.DataModel.EntityFramework {
             Context.Entry(entity).State = Microsoft.EntityFrameworkCore.EntityState.Detached;
         }
         protected virtual void UpdateCore(TEntity entity) {
+            // A tracked entity is written by SaveChanges as it is. One from outside the context
+            // (e.g. created by the scheduler) is added when it has no key yet, otherwise attached
+            // as modified.
+            if(Context.Entry(entity).State != Microsoft.EntityFrameworkCore.EntityState.Detached) return;
+            if(entityTraits.HasPrimaryKey(entity)) AttachCore(entity);
+            else DbSet.Add(entity);
         }
         protected virtual Common.DataModel.EntityState GetStateCore(TEntity entity) {
             return GetEntityState(Context.Entry(entity).State);

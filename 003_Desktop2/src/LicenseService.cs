@@ -25,9 +25,9 @@ namespace Desktop2
     public class LicenseInfo
     {
         /// <summary>
-        /// A new instance counts as a demo until a status is assigned.
+        /// A new instance (and a copy or answer without a status) counts as no licence.
         /// </summary>
-        public LicenseStatusEnum Status { get; set; } = LicenseStatusEnum.Demo;
+        public LicenseStatusEnum Status { get; set; } = LicenseStatusEnum.Deactive;
 
         /// <summary>NIP firmy posiadaczki licencji.</summary>
         public string NIP { get; set; }
@@ -51,9 +51,12 @@ namespace Desktop2
         public DateTime? DataWygasniecia { get; set; }
 
         /// <summary>
-        /// Default for a new instance; nothing here counts it down.
+        /// Days left on DataSprawdzenia; the saved copy counts them down from that date.
         /// </summary>
         public int DniDoKoncaDemo { get; set; } = 31;
+
+        /// <summary>Data, od której liczą się DniDoKoncaDemo (pierwszy start albo ostatnia odpowiedź serwera).</summary>
+        public DateTime? DataSprawdzenia { get; set; }
 
         /// <summary>
         /// Each flag tests one enum value, so exactly one of the three is true.
@@ -72,7 +75,9 @@ namespace Desktop2
     /// sprawdzenie wysyłają NIP (i e-mail) metodą POST jako JSON; serwer odpowiada stanem licencji
     /// (status Demo / Active / Deactive, dni do końca okresu próbnego, dane właściciela).
     /// Aktywną licencję daje wyłącznie odpowiedź serwera w bieżącym uruchomieniu — zapisana kopia
-    /// służy do zapamiętania NIP i danych, a jej status „Active” nie jest brany pod uwagę.
+    /// służy do zapamiętania NIP i danych, a jej status „Active” nie jest brany pod uwagę. Odmowa
+    /// serwera (odpowiedź inna niż sukces) to licencja Deactive; kopia (gdy serwer nie odpowiada)
+    /// daje co najwyżej demo, odliczane od zapisanej daty.
     /// </summary>
     public class LicenseService
     {
@@ -92,7 +97,7 @@ namespace Desktop2
 
         public static LicenseService Instance => _instance.Value;
 
-        /// <summary>Licencja bieżąca; przed sprawdzeniem — demo bez NIP.</summary>
+        /// <summary>Licencja bieżąca; przed sprawdzeniem — brak licencji, bez NIP.</summary>
         public LicenseInfo CurrentLicense { get; private set; } = new LicenseInfo();
 
         /// <summary>Opis ostatniego nieudanego połączenia z serwerem licencji (null po udanym).</summary>
@@ -111,11 +116,14 @@ namespace Desktop2
 
         /// <summary>
         /// Sprawdzenie licencji przy starcie: bez zapisanego NIP — licencja demo bez NIP (program
-        /// pokazuje rejestrację); z NIP — stan z serwera, a gdy serwer nie odpowiada, zapisana kopia.
+        /// pokazuje rejestrację), od pierwszego startu; z NIP — stan z serwera, a gdy serwer nie
+        /// odpowiada, zapisana kopia.
         /// </summary>
         public LicenseInfo CheckLicense()
         {
-            LicenseInfo zapisana = WczytajKopie() ?? new LicenseInfo();
+            LicenseInfo zapisana = WczytajKopie();
+            if (zapisana == null)
+                ZapiszKopie(zapisana = new LicenseInfo { Status = LicenseStatusEnum.Demo, DataSprawdzenia = DateTime.Today });
             if (string.IsNullOrEmpty(zapisana.NIP))
             {
                 CurrentLicense = zapisana;
@@ -136,8 +144,8 @@ namespace Desktop2
         }
 
         /// <summary>
-        /// Rejestracja programu na NIP (i e-mail). Null, gdy serwer nie dał użytecznej odpowiedzi
-        /// (szczegóły w LastOnlineError).
+        /// Rejestracja programu na NIP (i e-mail). Null, gdy serwer nie odpowiedział (szczegóły
+        /// w LastOnlineError); odmowa serwera daje licencję Deactive.
         /// </summary>
         public LicenseInfo RegisterOnline(string nip, string email)
         {
@@ -160,6 +168,7 @@ namespace Desktop2
 
         private static void UzupelnijZ(LicenseInfo licencja, string nip, string email, string wlasciciel)
         {
+            licencja.DataSprawdzenia = DateTime.Today;
             if (string.IsNullOrEmpty(licencja.NIP)) licencja.NIP = nip;
             if (string.IsNullOrEmpty(licencja.Email)) licencja.Email = email;
             if (string.IsNullOrEmpty(licencja.NazwaWlasciciela)) licencja.NazwaWlasciciela = wlasciciel;
@@ -187,7 +196,7 @@ namespace Desktop2
                         {
                             LastOnlineError = "Serwer licencji: " + (int)odpowiedz.StatusCode + " " + odpowiedz.ReasonPhrase
                                 + (string.IsNullOrWhiteSpace(json) ? "" : " - " + json);
-                            return null;
+                            return new LicenseInfo { DniDoKoncaDemo = 0 };   // odmowa serwera
                         }
 
                         LicenseInfo licencja = JsonSerializer.Deserialize<LicenseInfo>(json, OpcjeJson);
@@ -210,6 +219,8 @@ namespace Desktop2
 
         /// <summary>
         /// Kopia licencji z pliku; status „Active” z pliku nie jest przyjmowany (liczy się jako demo).
+        /// Dni demo (najwyżej 31) liczą się od DataSprawdzenia kopii (bez daty albo z datą z przyszłości:
+        /// 0); po nich licencja jest Deactive, tak jak z kopii, której nie da się odczytać.
         /// </summary>
         private static LicenseInfo WczytajKopie()
         {
@@ -220,11 +231,19 @@ namespace Desktop2
                 LicenseInfo licencja = JsonSerializer.Deserialize<LicenseInfo>(File.ReadAllText(SciezkaPliku, Encoding.UTF8), OpcjeJson);
                 if (licencja != null && licencja.Status == LicenseStatusEnum.Active)
                     licencja.Status = LicenseStatusEnum.Demo;
+                if (licencja != null && licencja.IsDemo)
+                {
+                    int minelo = licencja.DataSprawdzenia.HasValue ? (DateTime.Today - licencja.DataSprawdzenia.Value.Date).Days : -1;
+                    licencja.DniDoKoncaDemo = minelo < 0 ? 0 : Math.Max(0, Math.Min(31, licencja.DniDoKoncaDemo) - minelo);
+                    licencja.DataSprawdzenia = DateTime.Today;
+                    if (licencja.DniDoKoncaDemo == 0)
+                        licencja.Status = LicenseStatusEnum.Deactive;
+                }
                 return licencja;
             }
             catch (Exception)
             {
-                return null;
+                return new LicenseInfo { DniDoKoncaDemo = 0 };
             }
         }
 

@@ -140,7 +140,7 @@ namespace Desktop2.ViewModels
 		/// <summary>
 		/// Jedno źródło adresu sklepu — używane przez przyciski licencji w ribbonie
 		/// (<see cref="PokazLicencje"/>).
-		/// Wersja wg flag startu programu; „?demo=1” gdy licencja demo.
+		/// Wersja wg flag startu programu; „&amp;demo=1” gdy licencja demo.
 		/// </summary>
 		internal static string GenerujAdresSklepuVB6(LicenseInfo license)
 		{
@@ -153,7 +153,7 @@ namespace Desktop2.ViewModels
 			// A null licence is treated as non-demo, so no demo suffix is added.
 			bool demo = license != null && license.IsDemo;
 			return "http://sklep.belvetro.example//?url=program&wersja=" + wersja + "&skad=dalnemex"
-				+ (demo ? "?demo=1" : "");
+				+ (demo ? "&demo=1" : "");
 		}
 		#endregion
 

@@ -115,19 +115,43 @@ namespace Backend.Tests.Start
             Assert.DoesNotContain(log, k => k.StartsWith("BLAD"));
         }
 
-        [Fact]
-        public void Zapisana_kopia_ze_statusem_Active_nie_daje_licencji_bez_serwera()
+        private static LicenseInfo Sprawdz(string kopia)
         {
             Directory.CreateDirectory(AppDataPaths.LicenseFolder);
-            File.WriteAllText(Path.Combine(AppDataPaths.LicenseFolder, "licencja.dat"),
-                "{\"status\":\"Active\",\"nip\":\"5260250274\",\"numerLicencji\":\"X\"}");
+            File.WriteAllText(Path.Combine(AppDataPaths.LicenseFolder, "licencja.dat"), kopia);
+            return LicenseService.Instance.CheckLicense();
+        }
+
+        private static string Demo(string nip, int dni, int dniTemu) =>
+            "{\"status\":\"Demo\",\"nip\":" + (nip == null ? "null" : "\"" + nip + "\"") + ",\"dniDoKoncaDemo\":" + dni
+            + ",\"dataSprawdzenia\":\"" + DateTime.Today.AddDays(-dniTemu).ToString("yyyy-MM-dd") + "\"}";
+
+        [Fact]
+        public void Zapisana_kopia_bez_serwera_daje_najwyzej_demo_odliczane_od_swojej_daty()
+        {
             Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = "http://127.0.0.1:9/";
 
+            // Kopia „Active” bez daty i kopia bez statusu: koniec licencji (okno, które kończy program).
+            Assert.True(Sprawdz("{\"status\":\"Active\",\"nip\":\"5260250274\",\"numerLicencji\":\"X\"}").IsExpired);
             Assert.False(LicenseService.Instance.GetCachedLicenseForStartup().IsActive);
-            LicenseInfo lic = LicenseService.Instance.CheckLicense();
+            Assert.True(Sprawdz("{\"nip\":\"5260250274\"}").IsExpired);
+            // Demo z kopii liczy dni od zapisanej daty; po nich koniec, z NIP i bez NIP.
+            Assert.Equal(6, Sprawdz(Demo("5260250274", 10, 4)).DniDoKoncaDemo);
+            Assert.True(Sprawdz(Demo("5260250274", 10, 10)).IsExpired);
+            Assert.True(Sprawdz(Demo(null, 31, 32)).IsExpired);
+            Assert.EndsWith("&demo=1", Desktop2.ViewModels.FakturaDBContextViewModel.GenerujAdresSklepuVB6(new LicenseInfo { Status = LicenseStatusEnum.Demo }));
+        }
 
-            Assert.False(lic.IsActive);
-            Assert.Equal("5260250274", lic.NIP);
+        [Fact]
+        public void Odmowa_serwera_dla_niezarejestrowanego_NIP_konczy_licencje_takze_w_kopii()
+        {
+            using var serwer = new SerwerLicencji();
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = serwer.Adres;
+
+            Assert.True(Sprawdz(Demo("5260250274", 31, 0)).IsExpired);   // serwer: 404
+
+            Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = "http://127.0.0.1:9/";
+            Assert.True(LicenseService.Instance.CheckLicense().IsExpired);
         }
 
         [Fact]

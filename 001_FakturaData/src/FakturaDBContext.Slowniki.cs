@@ -157,18 +157,39 @@ namespace FakturaData
 
         /// <summary>
         /// Systemowy profil administratora z dostępem do wszystkich modułów i grup dokumentów,
-        /// tworzony gdy nie ma żadnego profilu.
+        /// tworzony gdy nie ma żadnego profilu, i systemowy profil „Pracownik” dla kolejnych użytkowników.
         /// </summary>
         public static void EnsureProfileUprawnien(FakturaDBContext ctx)
         {
             if (ctx.Profile.Any())
+            {
+                EnsureProfilPracownik(ctx);
                 return;
+            }
             var profil = new Profil { Name = "Administrator", CzyAdministrator = true, CzySystemowy = true, Moduly = new System.Collections.Generic.List<ProfilModul>() };
             foreach (ModulAplikacji m in Enum.GetValues(typeof(ModulAplikacji)))
                 profil.Moduly.Add(new ProfilModul { Modul = m, Dozwolony = true });
             ctx.Profile.Add(profil);
             foreach (GrupaDokumentow g in Enum.GetValues(typeof(GrupaDokumentow)))
                 ctx.ProfilGrupyDokumentow.Add(new ProfilGrupaDokumentu { Profil = profil, Grupa = g, Wystawianie = true, Edycja = true, Usuwanie = true });
+            ctx.SaveChanges();
+            EnsureProfilPracownik(ctx);
+        }
+
+        /// <summary>
+        /// Profil zwykłego użytkownika: wystawia i poprawia dokumenty, bez usuwania, bez modułu
+        /// Ustawienia (konfiguracja, użytkownicy).
+        /// </summary>
+        private static void EnsureProfilPracownik(FakturaDBContext ctx)
+        {
+            if (ctx.Profile.Any(p => p.Name == "Pracownik" && p.CzySystemowy))
+                return;
+            var profil = new Profil { Name = "Pracownik", CzySystemowy = true, Moduly = new System.Collections.Generic.List<ProfilModul>() };
+            foreach (ModulAplikacji m in Enum.GetValues(typeof(ModulAplikacji)))
+                profil.Moduly.Add(new ProfilModul { Modul = m, Dozwolony = m != ModulAplikacji.Ustawienia });
+            ctx.Profile.Add(profil);
+            foreach (GrupaDokumentow g in Enum.GetValues(typeof(GrupaDokumentow)))
+                ctx.ProfilGrupyDokumentow.Add(new ProfilGrupaDokumentu { Profil = profil, Grupa = g, Wystawianie = true, Edycja = true, Usuwanie = false });
             ctx.SaveChanges();
         }
 

@@ -40,7 +40,8 @@ namespace Backend.Tests.FakturaDataTests
             Assert.Equal(SlownikiDomyslne.FormyPlatnosci.Count, ctx.FormyPlatnosci.Count());
             Assert.Equal("Przelew", ctx.FormyPlatnosci.Single(f => f.Domyslna).Name);
             Assert.Equal(System.Enum.GetValues(typeof(TypyDokumentowEnum)).Length, ctx.TypyDokumentow.Count());
-            Assert.True(ctx.Profile.Single().CzyAdministrator);
+            Assert.True(ctx.Profile.Single(p => p.CzyAdministrator).CzySystemowy);
+            Assert.True(ctx.Profile.Single(p => !p.CzyAdministrator).CzySystemowy);
 
             UruchomSeedery(ctx);
             Assert.Equal(poPierwszym, Liczniki(ctx));

@@ -103,5 +103,22 @@ namespace Backend.Tests.ImportExport
             Assert.True(lista.CanDelete(lista.Entities.Single(u => u.Name == "kasjer")));
             Assert.Contains(lista.ProfileLista, p => p.CzyAdministrator && p.CzySystemowy);
         }
+
+        [Fact]
+        public void Drugi_uzytkownik_dostaje_profil_Pracownik_wystawia_dokumenty_bez_konfiguracji()
+        {
+            foreach (var (nazwa, haslo) in new[] { ("szef", "Szef1"), ("kasjer", "Kasa1") })
+            {
+                var edytor = UzytkownikViewModel.Create(baza.Fabryka());
+                ((ISupportServices)edytor).ServiceContainer.RegisterService(new KomunikatyVat());
+                ((ISupportParameter)edytor).Parameter = (Action<Uzytkownik>)(u => { u.Name = nazwa; u.Password = haslo; });
+                edytor.Save();
+            }
+
+            Assert.NotNull(Zaloguj("kasjer", "Kasa1"));
+            Assert.False(SesjaUzytkownika.CzyAdministrator);
+            Assert.True(SesjaUzytkownika.MoznaWystawic(TypyDokumentowEnum.FVSprzedaz));
+            Assert.True(FakturaDBContextViewModel.Create().Modules.Single(m => m.DocumentType == "NAV:Konfiguracja").UkryjWNawigacji);
+        }
     }
 }

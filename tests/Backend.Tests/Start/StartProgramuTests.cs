@@ -155,6 +155,17 @@ namespace Backend.Tests.Start
         }
 
         [Fact]
+        public void Porada_dnia_z_pliku_programu()
+        {
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);   // jak App przy starcie
+            var porady = new Desktop2.ViewModels.TipsViewModel();
+
+            Assert.Equal("Nową fakturę sprzedaży wystawisz skrótem Ctrl+F2.", porady.NastepnaTekst);
+            porady.Nastepna();
+            Assert.Equal("Cennik towarów i usług otworzysz klawiszem F4.", porady.NastepnaTekst);
+        }
+
+        [Fact]
         public void Rejestracja_bez_serwera_zwraca_null_z_opisem_bledu()
         {
             Desktop2.Properties.Settings.Default.SerwerLicencjiUrl = "http://127.0.0.1:9/";

@@ -17,9 +17,21 @@ namespace FakturaData
         public static string Get() => new SqliteConnectionStringBuilder { DataSource = DbPath }.ToString();
 
         /// <summary>
-        /// Zamyka połączenia z puli, by plik bazy (i WAL) dało się skopiować lub podmienić.
+        /// Przepisuje WAL do pliku bazy (checkpoint; inne otwarte połączenia go nie robią) i zamyka
+        /// połączenia z puli, by plik bazy dało się skopiować lub podmienić.
         /// </summary>
-        public static void ClearPools() => SqliteConnection.ClearAllPools();
+        public static void ClearPools()
+        {
+            if (File.Exists(DbPath))
+                using (var polaczenie = new SqliteConnection(Get()))
+                using (var polecenie = polaczenie.CreateCommand())
+                {
+                    polaczenie.Open();
+                    polecenie.CommandText = "PRAGMA wal_checkpoint(TRUNCATE);";
+                    polecenie.ExecuteNonQuery();
+                }
+            SqliteConnection.ClearAllPools();
+        }
 
         private static string FolderDanych()
         {

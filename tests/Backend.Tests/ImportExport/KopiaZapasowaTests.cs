@@ -101,6 +101,36 @@ namespace Backend.Tests.ImportExport
             Assert.Equal(new[] { "Przed kopią" }, Uzytkownicy());
         }
 
+        /// <summary>Nazwy użytkowników z bazy zapisanej w archiwum kopii.</summary>
+        private string[] UzytkownicyZKopii(string zip)
+        {
+            string plik = Path.Combine(miejsce, Guid.NewGuid().ToString("N") + ".db");
+            using (var archiwum = ZipFile.OpenRead(zip))
+                archiwum.GetEntry(Path.GetFileName(baza.Sciezka)).ExtractToFile(plik);
+            var opcje = new Microsoft.EntityFrameworkCore.DbContextOptionsBuilder<FakturaDBContext>();
+            DataSourceConfig.ConfigureProvider(opcje, DatabaseProvider.Sqlite, "Data Source=" + plik + ";Pooling=False", null);
+            using var ctx = new FakturaDBContext(opcje.Options);
+            return ctx.Uzytkownicy.Select(u => u.Name).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void Kopia_i_kopia_serwisowa_zaraz_po_zapisie_zawieraja_zapisany_wiersz()
+        {
+            // Program trzyma otwarte połączenie z bazą: zapis zostaje w pliku WAL.
+            using var otwarte = new Microsoft.Data.Sqlite.SqliteConnection(ConnectionStringProvider.Get());
+            otwarte.Open();
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.Uzytkownicy.Add(new Uzytkownik { Name = "Tuż przed kopią" });
+                ctx.SaveChanges();
+            }
+
+            string kopia = KopiaZapasowaViewModel.UtworzKopieZapasowa(miejsce);
+            Assert.Contains("Tuż przed kopią", UzytkownicyZKopii(Path.Combine(miejsce, kopia)));
+            string serwisowa = new KopiaSerwisowaViewModel { Miejsce = miejsce }.WykonajKopieSerwisowa();
+            Assert.Contains("Tuż przed kopią", UzytkownicyZKopii(Path.Combine(miejsce, serwisowa)));
+        }
+
         [Fact]
         public void Kopia_serwisowa_zawiera_baze_logi_i_faktury()
         {

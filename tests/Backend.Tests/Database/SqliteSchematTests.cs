@@ -2,7 +2,9 @@ using System.Linq;
 using Backend.Tests.FakturaDataTests;
 using FakturaData;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Xunit;
 
 namespace Backend.Tests.Database
@@ -36,6 +38,25 @@ namespace Backend.Tests.Database
                 Assert.Equal(liczniki, new[] { ctx.JednostkiMiary.Count(), ctx.StawkiVAT.Count(), ctx.Waluty.Count(), ctx.Magazyny.Count(), ctx.WersjeJezykowe.Count(), ctx.PoziomyCenowe.Count() });
                 Assert.Equal(6, ctx.Database.GetAppliedMigrations().Count());
             }
+        }
+
+        [Fact]
+        public void Ostatnia_migracja_cofnieta_o_krok_i_wykonana_ponownie()
+        {
+            using var baza = new BazaTestowa();
+            using var ctx = baza.Kontekst();
+            FakturaDbBootstrap.EnsureDatabase(ctx);
+            ctx.OpcjeSkladekZUS.Add(new OpcjaSkladekZUS { Rok = "2026" });
+            ctx.SaveChanges();
+            var migracje = ctx.Database.GetMigrations().ToList();
+            var migrator = ctx.GetService<IMigrator>();
+
+            migrator.Migrate(migracje[^2]);
+            Assert.Equal(migracje[^1], ctx.Database.GetPendingMigrations().Single());
+            migrator.Migrate();
+
+            Assert.Empty(ctx.Database.GetPendingMigrations());
+            Assert.Equal(0, ctx.OpcjeSkladekZUS.AsNoTracking().Single().PodstawaZdrowotne);
         }
     }
 }

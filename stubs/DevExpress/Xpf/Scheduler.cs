@@ -1,7 +1,9 @@
 // Stand-in for the DevExpress WPF suite (not served by any registry): DevExpress.Xpf.Scheduler
 // (and the storage event types of DevExpress.XtraScheduler it uses). The scheduler shows no
-// calendar; its storage keeps the appointment source set on it and raises no change events.
+// calendar; its storage keeps the appointment source set on it, raises no change events and has
+// no data row for any appointment.
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.XtraScheduler;
@@ -15,6 +17,8 @@ namespace DevExpress.Xpf.Scheduler
         public event PersistentObjectsEventHandler AppointmentsInserted;
 
         public AppointmentStorage AppointmentStorage { get; set; } = new AppointmentStorage();
+
+        public object GetObjectRow(IPersistentObject obj) => null;
     }
 
     /// <summary>Źródło spotkań (DataSource) i nazwy ich pól (Mappings); przechowywane, nierysowane.</summary>
@@ -49,8 +53,13 @@ namespace DevExpress.Xpf.Scheduler
 
 namespace DevExpress.XtraScheduler
 {
+    public interface IPersistentObject
+    {
+    }
+
     public class PersistentObjectsEventArgs : EventArgs
     {
+        public IList<IPersistentObject> Objects { get; } = new List<IPersistentObject>();
     }
 
     public delegate void PersistentObjectsEventHandler(object sender, PersistentObjectsEventArgs e);

@@ -33,6 +33,10 @@ namespace Desktop2.Views
             AkceleratorHelper.PodkreslLitere(txtDrukuj, "_" + Properties.Resources.Drukuj);
             AkceleratorHelper.PodkreslLitere(txtExcel, "_" + Properties.Resources.DokCollection_EksportDoExcel);
             AkceleratorHelper.PodkreslLitere(txtPdf, AkceleratorHelper.WstawAkcelerator(Properties.Resources.DokCollection_EksportDoPdf, 'P'));
+            // Drukuj, Excel i PDF działają na siatce widoku: podgląd wydruku albo zapis do wskazanego pliku.
+            btnDrukuj.Command = new DevExpress.Mvvm.DelegateCommand(() => tableView.ShowPrintPreviewDialog(Window.GetWindow(this)));
+            btnExcel.Command = new DevExpress.Mvvm.DelegateCommand(() => Eksportuj("Excel (*.xlsx)|*.xlsx", tableView.ExportToXlsx));
+            btnPdf.Command = new DevExpress.Mvvm.DelegateCommand(() => Eksportuj("PDF (*.pdf)|*.pdf", tableView.ExportToPdf));
 
             Loaded += (s, e) =>
             {   // wszystkie definiujemy tutaj
@@ -73,6 +77,12 @@ namespace Desktop2.Views
 
             }
 
+        }
+
+        private static void Eksportuj(string filtr, Action<string> zapisz)
+        {
+            var dlg = new Microsoft.Win32.SaveFileDialog { Filter = filtr, AddExtension = true };
+            if (dlg.ShowDialog() == true) zapisz(dlg.FileName);
         }
     }
 }

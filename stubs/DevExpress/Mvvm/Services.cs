@@ -27,8 +27,9 @@ namespace DevExpress.Mvvm {
     }
 
     /// <summary>
-    /// Services registered for one view model, by key (null for unnamed). A service missing here is
-    /// looked for in the parent view model's container, then in <see cref="Default"/>.
+    /// Services registered for one view model, by key (null for unnamed; asked without a key, an unnamed
+    /// one comes first, then any). A service missing here is looked for in the parent view model's
+    /// container, then in <see cref="Default"/>.
     /// </summary>
     public class ServiceContainer : IServiceContainer {
         static IServiceContainer domyslny;
@@ -85,7 +86,7 @@ namespace DevExpress.Mvvm {
 
         T Lokalna<T>(string key, bool poKluczu) where T : class {
             lock(uslugi)
-                return (T)uslugi.LastOrDefault(x => x.Value is T && (!poKluczu || x.Key == key)).Value;
+                return (T)(uslugi.LastOrDefault(x => x.Value is T && x.Key == key).Value ?? (poKluczu ? null : uslugi.LastOrDefault(x => x.Value is T).Value));
         }
 
         ServiceContainer Rodzic() {

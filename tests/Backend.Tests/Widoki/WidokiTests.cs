@@ -12,6 +12,7 @@ using Desktop2.Common.ViewModel;
 using Desktop2.ViewModels;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
+using Mono.Cecil.Rocks;
 using Xunit;
 
 namespace Backend.Tests.Widoki
@@ -34,12 +35,7 @@ namespace Backend.Tests.Widoki
         [Fact]
         public void Widoki_otwierane_bez_modelu_maja_go_na_korzeniu_a_wiazania_trafiaja_w_model()
         {
-            string zrodla = Path.Combine(KatalogRepozytorium(), "003_Desktop2", "src");
-            var widoki = Directory.GetFiles(zrodla, "*.xaml", SearchOption.AllDirectories)
-                .Select(p => (Plik: p, Korzen: XDocument.Load(p).Root))
-                .Where(x => x.Korzen.Attribute(X + "Class") != null && x.Korzen.Name.LocalName != "Application")
-                .Select(x => Wczytaj(x.Plik, x.Korzen))
-                .ToDictionary(w => w.Nazwa);
+            var widoki = WczytajWidoki();
 
             // Cele nawigacji: główny widok, moduły, ShowByType, edytory encji (GetDocumentTypeName<TEntity>()).
             var cele = new Dictionary<string, string> { ["FakturaDBContextView"] = "MainWindow" };
@@ -84,6 +80,65 @@ namespace Backend.Tests.Widoki
                     if (!Ma(w.Model, nazwa)) bledy.Add($"{w.Nazwa}: {w.Model.Name} nie ma {nazwa}");
                 }
             Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy.OrderBy(b => b)));
+        }
+
+        /// <summary>
+        /// Usługa dialogowa widoku (x:Name, bez nazwy: ""), o którą prosi jego model i przez którą pokazuje model
+        /// mający widok, ma ViewTemplate z widokiem tego modelu (bez niego okno dialogowe jest puste).
+        /// </summary>
+        [Fact]
+        public void Uslugi_dialogowe_pokazuja_model_w_jego_widoku()
+        {
+            var widoki = WczytajWidoki();
+            var pokazane = new List<(string Klasa, string Usluga, string Model)>();
+            using (var modul = ModuleDefinition.ReadModule(Desktop2.Location))
+                foreach (var metoda in modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
+                {
+                    metoda.Body.SimplifyMacros();
+                    var klasa = metoda.DeclaringType;
+                    while (klasa.DeclaringType != null) klasa = klasa.DeclaringType;
+                    string usluga = null;
+                    foreach (var i in metoda.Body.Instructions)
+                        if (Usluga(i) is string u) usluga = u;
+                        else if (usluga != null && (i.Operand as MethodReference)?.Name == "ShowDialog" && i.Previous.Operand switch
+                            { MethodReference m => m.ReturnType, FieldReference f => f.FieldType, VariableDefinition v => v.VariableType, _ => null } is TypeReference t)
+                            pokazane.Add((klasa.FullName, usluga, t.FullName.Replace('/', '+')));
+                }
+            bool Z(Type t, string klasa) => t != null && (t.FullName == klasa || Z(t.BaseType, klasa));
+            var bledy = new List<string>();
+            foreach (var w in widoki.Values.Where(w => w.Model != null))
+                foreach (var e in w.Korzen.Descendants().Where(e => e.Name.LocalName == "DialogService"))
+                {
+                    string nazwa = (string)e.Attribute(X + "Name") ?? "";
+                    var modele = pokazane.Where(p => p.Usluga == nazwa && Z(w.Model, p.Klasa))
+                        .Select(p => p.Model).Distinct().ToList();
+                    var szablon = e.Descendants().FirstOrDefault(d => d.Parent.Name.LocalName == "DataTemplate" && d.Parent.Parent.Name.LocalName == "DialogService.ViewTemplate");
+                    if (szablon == null && modele.Any(m => widoki.Values.Any(v => v.Model?.FullName == m)))
+                        bledy.Add($"{w.Nazwa}: {nazwa} pokazuje {string.Join(", ", modele)} bez ViewTemplate");
+                    else if (szablon != null && (!widoki.TryGetValue(szablon.Name.LocalName, out var v) || modele.Any(m => m != v.Model?.FullName)))
+                        bledy.Add($"{w.Nazwa}: {nazwa} pokazuje {string.Join(", ", modele)} w {szablon.Name.LocalName}");
+                }
+            Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy.OrderBy(b => b)));
+        }
+
+        /// <summary>Nazwa usługi dialogowej, którą instrukcja pobiera (GetService/GetRequiredService albo getter takiej właściwości).</summary>
+        private static string Usluga(Instruction i)
+        {
+            if (i.Operand is GenericInstanceMethod g && g.Name is "GetService" or "GetRequiredService" && g.GenericArguments[0].Name == "IDialogService")
+                return i.Previous.OpCode == OpCodes.Ldstr ? (string)i.Previous.Operand : "";
+            if (i.Operand is MethodReference r && r.Name.StartsWith("get_") && r.ReturnType.Name == "IDialogService" && r.Resolve()?.Body is { } cialo)
+                return cialo.Instructions.Select(Usluga).FirstOrDefault(n => n != null);
+            return null;
+        }
+
+        private static Dictionary<string, Widok> WczytajWidoki()
+        {
+            string zrodla = Path.Combine(KatalogRepozytorium(), "003_Desktop2", "src");
+            return Directory.GetFiles(zrodla, "*.xaml", SearchOption.AllDirectories)
+                .Select(p => (Plik: p, Korzen: XDocument.Load(p).Root))
+                .Where(x => x.Korzen.Attribute(X + "Class") != null && x.Korzen.Name.LocalName != "Application")
+                .Select(x => Wczytaj(x.Plik, x.Korzen))
+                .ToDictionary(w => w.Nazwa);
         }
 
         private static Widok Wczytaj(string plik, XElement korzen)

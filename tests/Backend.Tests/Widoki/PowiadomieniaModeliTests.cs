@@ -46,6 +46,13 @@ namespace Backend.Tests.Widoki
             statystyki.CalculateCommand.Execute(null);
             Assert.Contains(string.Empty, zmiany);
             Assert.DoesNotContain("Calculate", zmiany);
+
+            var analiza = new AnalizaZyskuViewModel();
+            zmiany = Zmiany(analiza);
+            analiza.CalculateCommand.Execute(null);
+            Assert.Contains(nameof(AnalizaZyskuViewModel.Wiersze), zmiany);
+            Assert.Contains(nameof(AnalizaZyskuViewModel.SeriePunktow), zmiany);
+            Assert.Equal(12, analiza.SeriePunktow[0].Points.Count);
         }
 
         [Fact]

@@ -121,6 +121,69 @@ namespace Backend.Tests.Widoki
             Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy.OrderBy(b => b)));
         }
 
+        /// <summary>Metody głównego modelu, których widok otwiera już moduł nawigacji (ten sam widok, inna droga).</summary>
+        private static readonly string[] OtwieraneModulem = { };
+
+        /// <summary>
+        /// Każda komenda modelu widoku ustawionego na korzeniu widoku (metoda publiczna, z której model POCO robi
+        /// XCommand, albo publiczna właściwość ICommand) jest związana w widoku (XAML albo jego kod), wołana
+        /// z kodu spoza modelu albo uruchamiana przez moduł nawigacji (NavAction).
+        /// </summary>
+        [Fact]
+        public void Komendy_modelu_maja_kontrolke_w_widoku()
+        {
+            // Wywołania: (typ wołanej metody, nazwa) → klasy wołające; NavAction liczy się jak kontrolka.
+            var wolane = new Dictionary<(string, string), HashSet<string>>();
+            using (var modul = ModuleDefinition.ReadModule(Desktop2.Location))
+            {
+                var nawigacja = new HashSet<MethodDefinition>();
+                foreach (var metoda in modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
+                    foreach (var i in metoda.Body.Instructions)
+                        if (i.OpCode == OpCodes.Ldftn && (i.Next?.Next?.Operand as MethodReference)?.Name == "set_NavAction")
+                            nawigacja.Add(((MethodReference)i.Operand).Resolve());
+                foreach (var metoda in modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
+                {
+                    var klasa = metoda.DeclaringType;
+                    while (klasa.DeclaringType != null) klasa = klasa.DeclaringType;
+                    foreach (var i in metoda.Body.Instructions)
+                        if (i.Operand is MethodReference r && i.OpCode.Code is Code.Call or Code.Callvirt or Code.Ldftn)
+                        {
+                            // Metoda za komendą (getter XCommand i jego lambdy, XCommand = new DelegateCommand(M)) jest osiągnięta, gdy komenda jest.
+                            var getter = Regex.Match(metoda.Name, @"^<?get_(\w+Command)\b");
+                            var setter = i.OpCode == OpCodes.Ldftn ? Regex.Match((i.Next?.Next?.Operand as MemberReference)?.Name ?? "", @"^(?:set_|_)(\w+Command)$") : null;
+                            if (i.OpCode == OpCodes.Ldftn && !setter.Success && !getter.Success) continue;
+                            var klucz = (r.DeclaringType.GetElementType().FullName.Replace('/', '+'), r.Name);
+                            if (!wolane.TryGetValue(klucz, out var kto)) wolane[klucz] = kto = new HashSet<string>();
+                            kto.Add(nawigacja.Contains(metoda) ? "NavAction" : setter?.Success == true ? "komenda:" + setter.Groups[1].Value
+                                : getter.Success ? "komenda:" + getter.Groups[1].Value : klasa.FullName);
+                        }
+                }
+            }
+            var bledy = new List<string>();
+            foreach (var w in WczytajWidoki().Values.Where(w => w.WlasnyModel && !w.Model.ContainsGenericParameters))
+            {
+                var model = new List<string>();
+                for (var t = w.Model; t != null; t = t.BaseType)
+                    model.Add((t.IsGenericType ? t.GetGenericTypeDefinition() : t).FullName);
+                var komendy = DevExpress.Mvvm.POCO.ViewModelSource.GetPOCOType(w.Model).GetProperties()
+                    .Where(p => typeof(System.Windows.Input.ICommand).IsAssignableFrom(p.PropertyType)).Select(p => p.Name).ToList();
+                bool Osiagnieta(string komenda, int glebokosc)
+                {
+                    string metoda = komenda[..^7];
+                    return Regex.IsMatch(w.Tekst, $@"\b{komenda}\b|\.{metoda}\(") || w.Nazwa == "FakturaDBContextView" && OtwieraneModulem.Contains(metoda)
+                        || model.Any(t => new[] { metoda, "get_" + komenda }.Any(n => wolane.TryGetValue((t, n), out var kto) && kto.Any(k => !model.Contains(k)
+                            && !(k.StartsWith("komenda:") && (k == "komenda:" + komenda || glebokosc > 2 || !Osiagnieta(k[8..], glebokosc + 1))))));
+                }
+                foreach (string komenda in komendy)
+                {
+                    var deklaracja = w.Model.GetProperty(komenda)?.DeclaringType ?? w.Model.GetMethods().FirstOrDefault(m => m.Name == komenda[..^7])?.DeclaringType;
+                    if (deklaracja?.Assembly == Desktop2 && !Osiagnieta(komenda, 0))
+                        bledy.Add($"{w.Nazwa}: {w.Model.Name}.{komenda}");
+                }
+            }
+            Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy.OrderBy(b => b)));
+        }
+
         /// <summary>Nazwa usługi dialogowej, którą instrukcja pobiera (GetService/GetRequiredService albo getter takiej właściwości).</summary>
         private static string Usluga(Instruction i)
         {

@@ -1,6 +1,7 @@
 using FakturaData;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 
 using DevExpress.Mvvm.UI;
@@ -38,6 +39,16 @@ namespace Desktop2.Views
                     () => btnImportClipboard.Command?.Execute(btnImportClipboard.CommandParameter));
             };
             Unloaded += (s, e) => _akc.Wyczysc();
+            // Changed and inserted appointments of the partner are saved by the model; deletions are not passed.
+            scheduler.Storage.AppointmentsChanged += Storage_AppointmentsChanged;
+            scheduler.Storage.AppointmentsInserted += Storage_AppointmentsChanged;
+        }
+
+        private void Storage_AppointmentsChanged(object sender, DevExpress.XtraScheduler.PersistentObjectsEventArgs e)
+        {
+            // The model gets each appointment's row (the entity the scheduler is bound to).
+            (DataContext as Desktop2.ViewModels.KotrahentViewModel)?.EntityChangedCommand.Execute(
+                e.Objects.Select(o => scheduler.Storage.GetObjectRow(o)).ToList());
         }
 
         private void LookUpEdit_ProcessNewValue(DependencyObject sender, ProcessNewValueEventArgs e)

@@ -134,6 +134,41 @@ namespace DevExpress.Mvvm.UI {
         object Convert(object sender, object args);
     }
 
+    /// <summary>Runs Command with CommandParameter when its element raises the event named EventName.</summary>
+    public class EventToCommand : Behavior<FrameworkElement> {
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(System.Windows.Input.ICommand), typeof(EventToCommand));
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(EventToCommand));
+        Delegate obsluga;
+
+        public string EventName { get; set; }
+        public System.Windows.Input.ICommand Command {
+            get { return (System.Windows.Input.ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+        public object CommandParameter {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+
+        protected override void OnAttached() {
+            base.OnAttached();
+            var zdarzenie = AssociatedObject.GetType().GetEvent(EventName);
+            obsluga = Delegate.CreateDelegate(zdarzenie.EventHandlerType, this,
+                typeof(EventToCommand).GetMethod(nameof(Wykonaj), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic));
+            zdarzenie.AddEventHandler(AssociatedObject, obsluga);
+        }
+        protected override void OnDetaching() {
+            AssociatedObject.GetType().GetEvent(EventName).RemoveEventHandler(AssociatedObject, obsluga);
+            base.OnDetaching();
+        }
+        void Wykonaj(object sender, EventArgs e) {
+            if(Command != null && Command.CanExecute(CommandParameter))
+                Command.Execute(CommandParameter);
+        }
+    }
+
     /// <summary>true to Visible, false to Collapsed (the other way round with Inverse).</summary>
     public class BooleanToVisibilityConverter : IValueConverter {
         public bool Inverse { get; set; }

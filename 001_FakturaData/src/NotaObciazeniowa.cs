@@ -13,6 +13,7 @@ namespace FakturaData
         public int NotaObciazeniowaId { get; set; }
         public string NumerNotyObciazeniowej { get; set; }
         public DateTime DataWystawienia { get; set; }
+        public string MiejsceWystawienia { get; set; }
         public DateTime TerminPlatnosci { get; set; }
         public int? PodatnikID { get; set; }
         public virtual Podatnik Podatnik { get; set; }
@@ -20,6 +21,7 @@ namespace FakturaData
         public virtual Kotrahent Kotrahent { get; set; }
         public int? KontoBankoweId { get; set; }
         public virtual KontoBankowe KontoBankowe { get; set; }
+        public string TytulObciazenia { get; set; }
         public virtual ICollection<NotaObciazeniowaPozycja> Pozycje { get; set; }
     }
 }

@@ -198,6 +198,9 @@ namespace FakturaData.Migrations.SqlServer.Migrations
                         .HasPrecision(18, 4)
                         .HasColumnType("decimal(18,4)");
 
+                    b.Property<bool>("ZPolski")
+                        .HasColumnType("bit");
+
                     b.HasKey("DeklaracjaVIUDPozycjaID");
 
                     b.HasIndex("DeklaracjaVIUDId");
@@ -1531,6 +1534,9 @@ namespace FakturaData.Migrations.SqlServer.Migrations
                     b.Property<int?>("KotrahentID")
                         .HasColumnType("int");
 
+                    b.Property<string>("MiejsceWystawienia")
+                        .HasColumnType("nvarchar(max)");
+
                     b.Property<string>("NumerNotyObciazeniowej")
                         .HasColumnType("nvarchar(max)");
 
@@ -1539,6 +1545,9 @@ namespace FakturaData.Migrations.SqlServer.Migrations
 
                     b.Property<DateTime>("TerminPlatnosci")
                         .HasColumnType("datetime2");
+
+                    b.Property<string>("TytulObciazenia")
+                        .HasColumnType("nvarchar(max)");
 
                     b.HasKey("NotaObciazeniowaId");
 

@@ -198,6 +198,9 @@ namespace FakturaData.Migrations.MySql.Migrations
                         .HasPrecision(18, 4)
                         .HasColumnType("decimal(18,4)");
 
+                    b.Property<bool>("ZPolski")
+                        .HasColumnType("tinyint(1)");
+
                     b.HasKey("DeklaracjaVIUDPozycjaID");
 
                     b.HasIndex("DeklaracjaVIUDId");
@@ -1531,6 +1534,9 @@ namespace FakturaData.Migrations.MySql.Migrations
                     b.Property<int?>("KotrahentID")
                         .HasColumnType("int");
 
+                    b.Property<string>("MiejsceWystawienia")
+                        .HasColumnType("longtext");
+
                     b.Property<string>("NumerNotyObciazeniowej")
                         .HasColumnType("longtext");
 
@@ -1539,6 +1545,9 @@ namespace FakturaData.Migrations.MySql.Migrations
 
                     b.Property<DateTime>("TerminPlatnosci")
                         .HasColumnType("datetime(6)");
+
+                    b.Property<string>("TytulObciazenia")
+                        .HasColumnType("longtext");
 
                     b.HasKey("NotaObciazeniowaId");
 

@@ -178,6 +178,9 @@ namespace FakturaData.Migrations
                     b.Property<double>("WartoscNetto")
                         .HasColumnType("decimal");
 
+                    b.Property<bool>("ZPolski")
+                        .HasColumnType("INTEGER");
+
                     b.HasKey("DeklaracjaVIUDPozycjaID");
 
                     b.HasIndex("DeklaracjaVIUDId");
@@ -1440,6 +1443,9 @@ namespace FakturaData.Migrations
                     b.Property<int?>("KotrahentID")
                         .HasColumnType("INTEGER");
 
+                    b.Property<string>("MiejsceWystawienia")
+                        .HasColumnType("TEXT");
+
                     b.Property<string>("NumerNotyObciazeniowej")
                         .HasColumnType("TEXT");
 
@@ -1447,6 +1453,9 @@ namespace FakturaData.Migrations
                         .HasColumnType("INTEGER");
 
                     b.Property<DateTime>("TerminPlatnosci")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("TytulObciazenia")
                         .HasColumnType("TEXT");
 
                     b.HasKey("NotaObciazeniowaId");

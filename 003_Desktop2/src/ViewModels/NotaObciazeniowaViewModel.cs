@@ -39,9 +39,9 @@ namespace Desktop2.ViewModels
         public CollectionViewModel<NotaObciazeniowaPozycja, int, IFakturaDBContextUnitOfWork> NotaObciazeniowaPozycjeDetails { get { return GetDetailsCollectionViewModel(x => x.NotaObciazeniowaPozycjeDetails, x => x.PozycjeNotyObciazeniowej, prop => prop.NotaObciazeniowaId, (x, key) => x.NotaObciazeniowaId = key); } }
 
         /// <summary>
-        /// A new note takes the first bank account and the first taxpayer found, if any. Otherwise
-        /// those keys stay unset and Sprawdzenie catches a missing issuer on save. The due date
-        /// starts equal to the issue date.
+        /// A new note takes the first bank account and the first taxpayer found, if any, and that
+        /// taxpayer's place of issue. Otherwise those keys stay unset and Sprawdzenie catches a
+        /// missing issuer on save. The due date starts equal to the issue date.
         /// </summary>
         protected override NotaObciazeniowa CreateEntity() {
 			var item = base.CreateEntity();
@@ -54,6 +54,7 @@ namespace Desktop2.ViewModels
 			var entity1 = UnitOfWork.Podatnicy.FirstOrDefault();
 			if (entity1 != null) {
 				item.PodatnikID = entity1.PodatnikID;
+				item.MiejsceWystawienia = entity1.MiejscowoscWystawiania;
 			}
 			return item;
 		}

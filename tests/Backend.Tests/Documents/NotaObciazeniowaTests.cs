@@ -15,7 +15,8 @@ namespace Backend.Tests.Documents
 {
     /// <summary>
     /// Nota obciążeniowa (księgowa): lista, edytor i pozycje jak w programie; nota bez numeru
-    /// nie jest zapisywana; wydruk z kwotą razem i słownie.
+    /// nie jest zapisywana; wydruk z miejscem wystawienia (z podatnika), tytułem obciążenia
+    /// oraz kwotą razem i słownie.
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class NotaObciazeniowaTests : IDisposable
@@ -35,7 +36,7 @@ namespace Backend.Tests.Documents
             int kotrahentId;
             using (var ctx = baza.Kontekst())
             {
-                ctx.Podatnicy.Add(new Podatnik { Name = "Wystawca Sp. z o.o.", Adress = "Polna 1", Code = "00-001", City = "Warszawa", NIP = "5250001009" });
+                ctx.Podatnicy.Add(new Podatnik { Name = "Wystawca Sp. z o.o.", Adress = "Polna 1", Code = "00-001", City = "Warszawa", NIP = "5250001009", MiejscowoscWystawiania = "Wołomin" });
                 var k = new Kotrahent { Name = "Odbiorca SA", Adress = "Leśna 2", Code = "30-001", City = "Kraków", NIP = "7740001454", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
                 ctx.Kotrahenci.Add(k);
                 ctx.SaveChanges();
@@ -60,6 +61,7 @@ namespace Backend.Tests.Documents
             Assert.Contains(Desktop2.Properties.Resources.NotaObciazeniowa_UzupelnijNumer, komunikaty.Pokazane);
 
             nota.Entity.NumerNotyObciazeniowej = "NK 4/2026";
+            nota.Entity.TytulObciazenia = "Obciążamy Państwa kosztami transportu wg umowy 7/2026";
             nota.Save();
             Assert.False(nota.IsNew());
 
@@ -81,6 +83,8 @@ namespace Backend.Tests.Documents
             wydruk.ExportToText(plik);
             string tekst = File.ReadAllText(plik);
             Assert.Contains("NOTA OBCIĄŻENIOWA NR NK 4/2026", tekst);
+            Assert.Contains("Wołomin, dnia " + zapisana.DataWystawienia.ToString("dd.MM.yyyy"), tekst);
+            Assert.Contains("Obciążamy Państwa kosztami transportu wg umowy 7/2026", tekst);
             Assert.Contains("Opłata za paletę", tekst);
             Assert.Contains("Kwota słownie: sto pięćdziesiąt złotych, pięćdziesiąt groszy", tekst);
         }

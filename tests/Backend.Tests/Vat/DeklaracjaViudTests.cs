@@ -33,11 +33,11 @@ namespace Backend.Tests.Vat
             dekl.Save();
             Assert.Equal(Desktop2.Properties.Resources.DeklaracjaVIUD_DodajPozycje, komunikaty.Pokazane.Last());
 
-            foreach (var (kraj, stawka, netto) in new[] { ("DE", 19m, 100m), ("FR", 20m, 10.25m) })
+            foreach (var (kraj, stawka, netto, zPolski) in new[] { ("DE", 19m, 100m, false), ("FR", 20m, 10.25m, true) })
             {
                 var poz = DeklaracjaVIUDPozycjaViewModel.Create(fabryka);
                 ((ISupportServices)poz).ServiceContainer.RegisterService(komunikaty);
-                ((ISupportParameter)poz).Parameter = new Action<DeklaracjaVIUDPozycja>(p => { p.DeklaracjaVIUDId = id; p.KrajKonsumpcji = kraj; p.StawkaVAT = stawka; p.WartoscNetto = netto; });
+                ((ISupportParameter)poz).Parameter = new Action<DeklaracjaVIUDPozycja>(p => { p.DeklaracjaVIUDId = id; p.KrajKonsumpcji = kraj; p.StawkaVAT = stawka; p.WartoscNetto = netto; p.ZPolski = zPolski; });
                 poz.Save();
                 Assert.False(poz.IsNew());
             }
@@ -68,7 +68,9 @@ namespace Backend.Tests.Vat
                 raport.ExportToText(plik);
                 var tekst = File.ReadAllText(plik);
                 Assert.Contains("DEKLARACJA VIU-D (VAT OSS) za 1 kwartał 2025 r.", tekst);
-                Assert.Contains("DE", tekst);
+                // Sekcja sprzedaży z Polski (FR, 20 %) przed sekcją z innego państwa (DE, 19 %).
+                int zKraju = tekst.IndexOf("Sekcja: sprzedaż z terytorium kraju"), zInnego = tekst.IndexOf("Sekcja: sprzedaż z terytorium innego państwa członkowskiego");
+                Assert.True(zKraju >= 0 && zKraju < tekst.IndexOf("20.00 %") && tekst.IndexOf("20.00 %") < zInnego && zInnego < tekst.IndexOf("19.00 %"), tekst);
                 Assert.Contains("VAT do zapłaty słownie:", tekst);
             }
             finally

@@ -85,14 +85,30 @@ namespace Desktop2.ViewModels
 
         public void EntityChanged(List<object> items)
         {
-            foreach (var item in items)
+            // Virtual deadlines must never reach the repository, or they would be stored in the
+            // database.
+            var wpisy = items.OfType<AppointmentBase>().Where(x => !CzyWirtualnyTermin(x)).ToList();
+            // The scheduler shows Entities: a stored row that is no longer there was deleted in it.
+            var usuniete = wpisy.Where(x => Repository.HasPrimaryKey(x) && !Entities.Contains(x)).ToList();
+            // The rows of one event are saved together: each save reloads the list, after which the
+            // event's other rows would be stale instances.
+            try
             {
-                // Virtual deadlines must never reach Save, or they would be stored in the
-                // database.
-                if (item is AppointmentBase wpis && !CzyWirtualnyTermin(wpis))
+                foreach (var wpis in wpisy)
                 {
-                    Save(wpis);
+                    if (usuniete.Contains(wpis)) Repository.Remove(wpis);
+                    else Repository.Update(wpis);
                 }
+                UnitOfWork.SaveChanges();
+            }
+            catch (DbException e)
+            {
+                MessageBoxService.ShowMessage(e.ErrorMessage, e.ErrorCaption, MessageButton.OK, MessageIcon.Error);
+                return;
+            }
+            foreach (var wpis in wpisy)
+            {
+                Messenger.Default.Send(new EntityMessage<AppointmentBase, int>(Repository.GetPrimaryKey(wpis), usuniete.Contains(wpis) ? EntityMessageType.Deleted : EntityMessageType.Changed));
             }
         }
     }

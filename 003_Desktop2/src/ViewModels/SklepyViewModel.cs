@@ -48,7 +48,7 @@ namespace Desktop2.ViewModels
         /// </summary>
         protected virtual IMessageBoxService MessageBoxService => null;
 
-        public int PolaczenieID { get; set; }
+        public virtual int PolaczenieID { get; set; }
 
         public string SelectedProviderName { get; set; }
 
@@ -352,8 +352,8 @@ namespace Desktop2.ViewModels
                     }
 
                     // A zero or negative quantity is booked as 1. Example: net 10.00, quantity 3,
-                    // rate 23 gives WartoscNetto 30.00, KwotaVAT 6.90 and WartoscBrutto 36.90,
-                    // with no rounding applied here.
+                    // rate 23 gives WartoscNetto 30.00, KwotaVAT 6.90 and WartoscBrutto 36.90; the
+                    // line values are rounded to grosze as in the document editor.
                     decimal quantity = itemSource.Quantity <= 0 ? 1 : itemSource.Quantity;
                     PozycjaDokumentu itemDocument = new PozycjaDokumentu
                     {
@@ -362,14 +362,14 @@ namespace Desktop2.ViewModels
                         CenaNetto = itemSource.UnitNetPrice,
                         CenaBrutto = Calculations.WyliczBrutto(itemSource.UnitNetPrice, vatRate),
                         Ilosc = quantity,
-                        WartoscNetto = itemSource.UnitNetPrice * quantity,
-                        KwotaVAT = itemSource.UnitNetPrice * quantity * Convert.ToDecimal(vatRate / 100),
+                        WartoscNetto = Calculations.RoundCurrency(itemSource.UnitNetPrice * quantity),
                         JednostkaMiaryID = jednostka?.JednostkaMiaryID ?? 1,
                         JM = jednostka?.Name,
                         NazwaPozycji = towar.Name,
                         StawkaVATNazwa = stawka?.Name,
                         StawkaVATWartosc = vatRate
                     };
+                    itemDocument.KwotaVAT = Calculations.RoundVatPozycji(itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100));
                     itemDocument.WartoscBrutto = itemDocument.WartoscNetto + itemDocument.KwotaVAT;
                     list.Add(itemDocument);
                 }
@@ -398,8 +398,8 @@ namespace Desktop2.ViewModels
                 itemDocument.CenaNetto = item.product_price;
                 itemDocument.CenaBrutto = Calculations.WyliczBrutto(towar.CenaNettoA, vatRate);
                 itemDocument.Ilosc = (decimal)item.product_quantity;
-                itemDocument.WartoscNetto = itemDocument.CenaNetto * itemDocument.Ilosc;
-                itemDocument.KwotaVAT = itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100);
+                itemDocument.WartoscNetto = Calculations.RoundCurrency(itemDocument.CenaNetto * itemDocument.Ilosc);
+                itemDocument.KwotaVAT = Calculations.RoundVatPozycji(itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100));
                 itemDocument.WartoscBrutto = itemDocument.WartoscNetto + itemDocument.KwotaVAT;
                 itemDocument.JednostkaMiaryID = jednostka?.JednostkaMiaryID ?? 1;
                 itemDocument.JM = jednostka?.Name;
@@ -552,12 +552,11 @@ namespace Desktop2.ViewModels
             int totalItems = SelectedZamowienia.Count;
             string providerName = SelectedProviderName ?? "Sklep";
 
-            // These three are passed by ref to every CalculateDokumentNumber call in this loop.
-            // They carry numbering state from one document to the next, so documents issued in one
-            // run get consecutive numbers.
-            int sklepyNumerator = 0;
-            int sklepyDataUkladu = 0;
-            int sklepyOkresKsiegowy = 0;
+            // CalculateDokumentNumber returns the number's year, month and sequence through ref.
+            // They are stored on each document, so the next number counts on from it.
+            int numerRok = 0;
+            int numerMiesiac = 0;
+            int numerKolejny = 0;
 
             foreach (Zamowienie zam in SelectedZamowienia)
             {
@@ -635,7 +634,10 @@ namespace Desktop2.ViewModels
                     try
                     {
                         dok.NumerDokumentu = Calculations.CalculateDokumentNumber(now, typDocId, typ,
-                            ref sklepyNumerator, ref sklepyDataUkladu, ref sklepyOkresKsiegowy);
+                            ref numerRok, ref numerMiesiac, ref numerKolejny);
+                        dok.NumerAsInt = numerKolejny;
+                        dok.NumerMiesiaca = numerMiesiac;
+                        dok.NumerRoku = numerRok;
                     }
                     catch
                     {

@@ -1591,11 +1591,12 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
                     continue;
                 }
 
-                // Group 0 is passed, so only existing products without a group can be matched
-                // here.
+                // An existing product is matched by symbol, then by name, whatever its group.
                 // A new product is added once, at the end of the record: the saves of a new unit,
                 // rate, group or warehouse below must not write it half-built.
-                Towar towar = FindExistingTowarForImport(unitOfWork, nazwa, symbol, 0) ?? unitOfWork.Towary.Create(false);
+                Towar towar = (symbol == null ? null : unitOfWork.Towary.FirstOrDefault(x => x.Symbol == symbol))
+                    ?? (nazwa == null ? null : unitOfWork.Towary.FirstOrDefault(x => x.Name == nazwa))
+                    ?? unitOfWork.Towary.Create(false);
                 bool isNew = towar.TowarID == 0;
                 if (!string.IsNullOrWhiteSpace(nazwa))
                 {
@@ -1673,6 +1674,14 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
                     unitOfWork.SaveChanges();
                 }
                 towar.StawkaVATID = stawka.StawkaVATID;
+                // A price missing from the row is computed from the other one and the row's rate,
+                // as the goods editor does.
+                if (netto1.HasValue && !brutto1.HasValue) towar.CenaBruttoA = Calculations.WyliczBrutto(netto1.Value, stawka.Wartosc);
+                if (netto2.HasValue && !brutto2.HasValue) towar.CenaBruttoB = Calculations.WyliczBrutto(netto2.Value, stawka.Wartosc);
+                if (netto3.HasValue && !brutto3.HasValue) towar.CenaBruttoC = Calculations.WyliczBrutto(netto3.Value, stawka.Wartosc);
+                if (brutto1.HasValue && !netto1.HasValue) towar.CenaNettoA = Calculations.WyliczNetto(brutto1.Value, stawka.Wartosc);
+                if (brutto2.HasValue && !netto2.HasValue) towar.CenaNettoB = Calculations.WyliczNetto(brutto2.Value, stawka.Wartosc);
+                if (brutto3.HasValue && !netto3.HasValue) towar.CenaNettoC = Calculations.WyliczNetto(brutto3.Value, stawka.Wartosc);
 
                 string? grupaName = NormalizeText(GetTowarRecordValue(record, "grupa", "wszystkie", "group"));
                 string? grupaSelect = Exporting.GtuKody.ZnajdzDlaNazwyGrupy(grupaName);

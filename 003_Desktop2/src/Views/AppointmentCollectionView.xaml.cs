@@ -26,7 +26,8 @@ namespace Desktop2.Views
 
         private void Storage_AppointmentsChanged(object sender, PersistentObjectsEventArgs e)
         {
-            // The list model saves each appointment's row (the entity the scheduler is bound to).
+            // The list model saves each appointment's row (the entity the scheduler is bound to),
+            // or removes it when the scheduler no longer holds it (deleted).
             (DataContext as Desktop2.ViewModels.AppointmentCollectionViewModel)?.EntityChanged(
                 e.Objects.Cast<IPersistentObject>().Select(o => scheduler.Storage.GetObjectRow(o)).ToList());
         }

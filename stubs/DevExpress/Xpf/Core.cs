@@ -53,7 +53,9 @@ namespace DevExpress.Xpf.Core
 
     /// <summary>
     /// Okno powitalne: pokazuje wskazaną kontrolkę w zwykłym oknie WPF; stan i postęp są tylko
-    /// przechowywane (widoki powitalne programu ich nie wiążą).
+    /// przechowywane (widoki powitalne programu ich nie wiążą). Tam, gdzie WPF nie zbuduje okna
+    /// (bez pulpitu Windows, jak w testach na Linuksie), okna nie ma, a wołający pracuje dalej,
+    /// jak przy oknie DevExpress na osobnym wątku.
     /// </summary>
     public static class DXSplashScreen
     {
@@ -71,7 +73,9 @@ namespace DevExpress.Xpf.Core
         {
             if (okno != null)
                 return;
-            object widok = Activator.CreateInstance(typeof(T));
+            object widok;
+            try { widok = Activator.CreateInstance(typeof(T)); }
+            catch (Exception e) when (e is TypeInitializationException || e.InnerException is TypeInitializationException) { return; }
             okno = widok as Window ?? new Window
             {
                 Content = widok,

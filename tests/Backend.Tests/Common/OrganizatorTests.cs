@@ -10,7 +10,7 @@ using Xunit;
 namespace Backend.Tests.Common
 {
     /// <summary>
-    /// Organizer: spotkania dodane i zmienione w kalendarzu zapisuje lista spotkań
+    /// Organizer: spotkania dodane, zmienione i usunięte w kalendarzu zapisuje lista spotkań
     /// (AppointmentCollectionViewModel.EntityChanged, które wołają zdarzenia magazynu kalendarza).
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
@@ -27,7 +27,7 @@ namespace Backend.Tests.Common
         }
 
         [Fact]
-        public void Nowe_spotkania_z_kalendarza_sa_zapisane_a_zmienione_poprawione()
+        public void Spotkania_z_kalendarza_nowe_zmienione_po_dwa_i_usuniete_trafiaja_do_bazy()
         {
             var lista = program.Przygotuj(AppointmentCollectionViewModel.Create());
             var dzis = DateTime.Today.AddHours(9);
@@ -39,8 +39,16 @@ namespace Backend.Tests.Common
 
             var wczytane = lista.Entities.Single(x => x.Subject == "Spotkanie z klientem");   // lista wczytana po zapisie
             wczytane.Subject = "Spotkanie przeniesione";
-            lista.EntityChanged(new List<object> { wczytane });
-            Assert.Equal(new[] { "Spotkanie przeniesione", "Inwentaryzacja" }, Zapisane());
+            var druga = lista.Entities.Single(x => x.Subject == "Inwentaryzacja");
+            druga.Subject = "Inwentaryzacja roczna";
+            lista.EntityChanged(new List<object> { wczytane, druga });   // dwa spotkania w jednym zdarzeniu
+            Assert.Equal(new[] { "Spotkanie przeniesione", "Inwentaryzacja roczna" }, Zapisane());
+
+            var usuwane = lista.Entities.Single(x => x.Subject == "Spotkanie przeniesione");
+            lista.Entities.Remove(usuwane);   // kalendarz usuwa wiersz ze swojego źródła (Entities)
+            lista.EntityChanged(new List<object> { usuwane });
+            Assert.Equal(new[] { "Inwentaryzacja roczna" }, Zapisane());
+            Assert.DoesNotContain(program.Przygotuj(AppointmentCollectionViewModel.Create()).Entities, x => x.Subject == "Spotkanie przeniesione");
         }
     }
 }

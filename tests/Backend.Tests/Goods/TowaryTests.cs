@@ -67,14 +67,16 @@ namespace Backend.Tests.Goods
                 // Ciąg dalszy importu cennika z CSV po wyborze pliku w oknie Windows.
                 var lista = program.Przygotuj(TowarCollectionViewModel.Create());
                 var naglowki = (string[])typeof(TowarCollectionViewModel).GetField("ManualTowarDefaultHeaders", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                var raport = (ManualImportReport)typeof(TowarCollectionViewModel).GetMethod("ImportTowaryRecords", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(lista, new object[] { ManualImportParsers.ParseDelimitedFile(plik, naglowki), "cennik.csv" });
+                var import = typeof(TowarCollectionViewModel).GetMethod("ImportTowaryRecords", BindingFlags.Instance | BindingFlags.NonPublic);
+                import.Invoke(lista, new object[] { ManualImportParsers.ParseDelimitedFile(plik, naglowki), "cennik.csv" });
+                var raport = (ManualImportReport)import.Invoke(lista, new object[] { ManualImportParsers.ParseDelimitedFile(plik, naglowki), "cennik.csv" });   // ten sam plik drugi raz
 
                 Assert.Empty(raport.Errors);
                 Assert.Equal(2, raport.ImportedCount);
                 using var ctx = program.Kontekst();
                 var sruba = ctx.Towary.Single(x => x.Symbol == "SR1");
                 Assert.Equal(("paleta", "7%", "Złącza"), (sruba.JednostkaMiary.Name, sruba.StawkaVAT.Name, sruba.GrupaTowarow.Name));
+                Assert.Equal((2.50m, 2.675m), (sruba.CenaNettoA, sruba.CenaBruttoA));
                 Assert.Equal(("Magazyn 2", 10m), (sruba.StanyMagazynowe.Single().Magazyn.Name, sruba.StanyMagazynowe.Single().Ilosc));
                 Assert.Equal(5, ctx.Towary.Count());
             }

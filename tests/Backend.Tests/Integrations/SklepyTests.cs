@@ -174,18 +174,40 @@ namespace Backend.Tests.Integrations
                 ""delivery"":{""address"":{""street"":""Leśna"",""houseNumber"":""3"",""city"":""Gdańsk"",""zipCode"":""80-001""}},
                 ""lineItems"":[{""offer"":{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""}},""quantity"":1,""price"":{""amount"":""199.00""}}]}"));
             serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":""old"",""updatedAt"":""2026-05-01T12:00:00Z"",""lineItems"":[]}"));
-            var pol = new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "token-1", Uzytkownik = "cid", Haslo = "sec" };
-            var adapter = new AllegroStoreIntegrationAdapter();
+            var pol = new PolaczenieSklepu { Name = "Allegro", HostName = serwer.Adres, KluczAPI = "token-1", Uzytkownik = "cid", Haslo = "sec", ZrodloDanych = new ZrodloDanych { Name = "Allegro", ZrodloDanychEnum = ZrodloDanychEnum.Allegro } };
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                ctx.PolaczeniaSklepow.Add(pol);
+                ctx.SaveChanges();
+            }
+            var vm = ViewModelSource.Create(() => new SklepyViewModel());
+            ((ISupportServices)vm).ServiceContainer.RegisterService(new KomunikatyTestowe());
+            vm.PolaczenieID = pol.PolaczenieSklepuID;
+            (vm.DateFrom, vm.DateTo) = (new DateTime(2026, 7, 1), new DateTime(2026, 7, 31));
 
-            var zam = Assert.Single(adapter.LoadOrders(pol, new DateTime(2026, 7, 1), new DateTime(2026, 7, 31)));
+            // Oferta do kartoteki: cena oferty jest ceną brutto, ze stawką oferty i domyślną jednostką.
+            vm.PobierzTowary();
+            vm.SelectedTowarySklep.Add(Assert.Single(vm.TowarySklep));
+            vm.DoProgramu();
+            using (var ctx = new FakturaDBContext())
+            {
+                var towar = ctx.Towary.Single();
+                Assert.Equal(("Plecak", "PLC-1", 199m, 184.26m, IdStawki("8%")), (towar.Name, towar.Symbol, towar.CenaBruttoA, Math.Round(towar.CenaNettoA, 2), towar.StawkaVATID));
+                Assert.NotNull(towar.JednostkaMiaryID);
+            }
+
+            vm.PobierzZamowienia();
+            var zam = Assert.Single(vm.Zamowienia);
             Assert.Equal(("abc-1", "kupujacy1", "Leśna 3", "Gdańsk"), (zam.NumerZam, zam.KlientName, zam.KlientAdress, zam.KlientCity));
             var poz = Assert.Single(zam.ImportedItems);
             Assert.Equal(("Plecak", "PLC-1", 8m), (poz.Name, poz.Symbol, poz.VatRate));
+            vm.SelectedZamowienia.Add(zam);
+            vm.WystawFakture();
+            using (var ctx = new FakturaDBContext())
+                Assert.Equal(199m, ctx.Dokumenty.Single().WartoscBrutto);   // tyle, ile zapłacił kupujący
 
-            var towar = Assert.Single(adapter.LoadProducts(pol, null));
-            Assert.Equal(("Plecak", "PLC-1", 199m), (towar.Name, towar.Symbol, towar.CenaNettoA));
-
-            Assert.Throws<NotSupportedException>(() => adapter.PushProducts(pol, new[] { TowarDoSklepu("X", "X", 1m) }));
+            Assert.Throws<NotSupportedException>(() => new AllegroStoreIntegrationAdapter().PushProducts(pol, new[] { TowarDoSklepu("X", "X", 1m) }));
         }
 
         [Fact]
@@ -264,23 +286,32 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
-        public void Zamowienie_z_dwoch_pozycji_zapisane_jako_faktura()
+        public void Zamowienia_wystawione_jako_faktury_z_kolejnymi_numerami_kwotami_w_groszach_i_nazwa_sklepu()
         {
-            var vm = ViewModelSource.Create(() => new SklepyViewModel());
-            var zam = new Zamowienie { NumerZam = "1011", KlientName = "Jan Nowak", KlientAdress = "Prosta 1", ImportedItems = new() {
-                new ImportedStoreOrderItem { Name = "Kubek", Symbol = "KUB-1", Quantity = 2, UnitNetPrice = 100m, VatRate = 23m },
-                new ImportedStoreOrderItem { Name = "Talerz", Symbol = "TAL-1", Quantity = 1, UnitNetPrice = 10m, VatRate = 8m } } };
-            var dok = new Dokument { KotrahentID = vm.GetKotrahentOrCreate(zam).KotrahentID, NumerDokumentu = "FV 1" };
+            var pol = new PolaczenieSklepu { Name = "Woo", HostName = "http://127.0.0.1:9/", ZrodloDanych = new ZrodloDanych { Name = "WooCommerce", ZrodloDanychEnum = ZrodloDanychEnum.WooCommerce } };
             using (var ctx = new FakturaDBContext())
             {
-                dok.TypDokumentuID = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID;
-                vm.GenerujPozycje(zam).ForEach(dok.PozycjeDokumentu.Add);
-                ctx.Dokumenty.Add(dok);
+                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                ctx.PolaczeniaSklepow.Add(pol);
                 ctx.SaveChanges();
             }
+            var vm = ViewModelSource.Create(() => new SklepyViewModel());
+            ((ISupportServices)vm).ServiceContainer.RegisterService(new KomunikatyTestowe());
+            vm.PolaczenieID = pol.PolaczenieSklepuID;
+            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "1011", KlientName = "Jan Nowak", KlientAdress = "Prosta 1", ImportedItems = new() {
+                new ImportedStoreOrderItem { Name = "Kubek", Symbol = "KUB-1", Quantity = 2, UnitNetPrice = 100m, VatRate = 23m },
+                new ImportedStoreOrderItem { Name = "Talerz", Symbol = "TAL-1", Quantity = 1, UnitNetPrice = 10m, VatRate = 8m } } });
+            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "1012", KlientName = "Jan Nowak", KlientAdress = "Prosta 1", ImportedItems = new() {
+                new ImportedStoreOrderItem { Name = "Długopis", Symbol = "DL-1", Quantity = 1, UnitNetPrice = 2.50m, VatRate = 23m } } });
+
+            vm.WystawFakture();
 
             using var c = new FakturaDBContext();
-            var poz = c.PozycjeDokumentu.Where(p => p.DokumentID == dok.DokumentID).OrderBy(p => p.NazwaPozycji).ToList();
+            var faktury = c.Dokumenty.OrderBy(d => d.NumerAsInt).ToList();
+            int rok = DateTime.Now.Year;
+            Assert.Equal(new[] { ($"1/{rok}", 256.80m), ($"2/{rok}", 3.08m) }, faktury.Select(d => (d.NumerDokumentu, d.WartoscBrutto)));
+            Assert.All(faktury, d => Assert.StartsWith("[Sklep: WooCommerce | Faktura |", d.Uwagi));
+            var poz = c.PozycjeDokumentu.Where(p => p.DokumentID == faktury[0].DokumentID).OrderBy(p => p.NazwaPozycji).ToList();
             Assert.Equal(new[] { ("Kubek", "szt.", "23%", 200m, 46m, 246m), ("Talerz", "szt.", "8%", 10m, 0.8m, 10.8m) },
                 poz.Select(p => (p.NazwaPozycji, p.JM, p.StawkaVATNazwa, p.WartoscNetto, p.KwotaVAT, p.WartoscBrutto)));
             Assert.Equal(123m, c.Towary.Single(t => t.Symbol == "KUB-1").CenaBruttoA);

@@ -344,9 +344,12 @@ namespace Desktop2.Integrations.Stores
             }
 
             using var dbContext = new FakturaDBContext();
-            // The default rate is whichever row the database returns first. If there are no rates,
-            // StawkaVATID stays null.
+            // The default rate is whichever row the database returns first; it stands in when the
+            // offer's rate is not in the table. If there are no rates, StawkaVATID stays null.
             var defaultVat = dbContext.StawkiVAT.FirstOrDefault();
+            // Domyślna jednostka miary, jak w pozostałych adapterach.
+            var jednostka = dbContext.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? dbContext.JednostkiMiary.FirstOrDefault();
+            var offerVatCache = new Dictionary<string, decimal>();
             foreach (JsonElement offer in offersElement.EnumerateArray())
             {
                 string? title = GetString(offer, "name") ?? GetNestedString(offer, "productSet");
@@ -366,14 +369,19 @@ namespace Desktop2.Integrations.Stores
                     continue;
                 }
 
+                // The offer's price is the gross price the buyer pays; the net comes from it and the
+                // offer's rate.
+                decimal brutto = GetNestedDecimal(offer, "sellingMode", "price", "amount");
+                double stawka = (double)GetOfferVatRate(connection, GetString(offer, "id"), offerVatCache);
                 result.Add(new Towar
                 {
                     Name = title,
                     Symbol = symbol,
-                    CenaNettoA = GetNestedDecimal(offer, "sellingMode", "price", "amount"),
-                    CenaBruttoA = GetNestedDecimal(offer, "sellingMode", "price", "amount"),
+                    CenaNettoA = Calculations.WyliczNetto(brutto, stawka),
+                    CenaBruttoA = brutto,
                     EwidencjaStanu = false,
-                    StawkaVATID = defaultVat?.StawkaVATID
+                    JednostkaMiaryID = jednostka?.JednostkaMiaryID,
+                    StawkaVATID = (dbContext.StawkiVAT.FirstOrDefault(x => x.Wartosc == stawka) ?? defaultVat)?.StawkaVATID
                 });
             }
 
@@ -510,14 +518,16 @@ namespace Desktop2.Integrations.Stores
             foreach (JsonElement item in items.EnumerateArray())
             {
                 string? offerId = GetNestedString(item, "offer", "id");
+                decimal vatRate = GetOfferVatRate(connection, offerId, vatRateCache);
                 yield return new ImportedStoreOrderItem
                 {
                     ExternalId = offerId,
                     Name = GetNestedString(item, "offer", "name") ?? GetString(item, "name"),
                     Symbol = GetNestedString(item, "offer", "external", "id"),
                     Quantity = GetNestedDecimal(item, "quantity"),
-                    UnitNetPrice = GetNestedDecimal(item, "price", "amount"),
-                    VatRate = GetOfferVatRate(connection, offerId, vatRateCache)
+                    // price.amount is the gross unit price the buyer pays.
+                    UnitNetPrice = Calculations.WyliczNetto(GetNestedDecimal(item, "price", "amount"), (double)vatRate),
+                    VatRate = vatRate
                 };
             }
         }

@@ -92,13 +92,11 @@ namespace Desktop2.Views
         {
             InitializeComponent();
 
-            // Any string message sent with this token selects every row of the grid. The message
-            // payload itself is ignored.
+            // ZaznaczWszystko sends this string as the message itself, with no token; it selects
+            // every row of the grid.
             Messenger.Default.Register<string>(
                 this,
-                "DokumentKasowyCollectionSelectAll",
-                false,
-                _ => gridControlKasowe.SelectAll());
+                m => { if (m == "DokumentKasowyCollectionSelectAll") gridControlKasowe.SelectAll(); });
         }
 
         private void gridControl_CustomUnboundColumnData(object sender, GridColumnDataEventArgs e)

@@ -1,14 +1,16 @@
 // Stand-in for the DevExpress MVVM framework (DevExpress.Mvvm.UI): the WPF side of the services
 // (a service is a behaviour that registers itself, under its x:Name, in the service container of
-// its element's view model), the message box and the converters, written for Desktop2 from its
-// callers. Not DevExpress code.
+// its element's view model), the message box, the converters and EventToCommand, written for
+// Desktop2 from its callers. Not DevExpress code.
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Markup;
 using DevExpress.Mvvm.UI.Interactivity;
 
@@ -132,6 +134,49 @@ namespace DevExpress.Mvvm.UI {
     /// <summary>Turns an event's sender and arguments into a command parameter.</summary>
     public interface IEventArgsConverter {
         object Convert(object sender, object args);
+    }
+
+    /// <summary>
+    /// Runs Command when the element's event EventName fires, with CommandParameter (or, with
+    /// PassEventArgsToCommand, the event's arguments, through EventArgsConverter when set).
+    /// </summary>
+    public class EventToCommand : Behavior<DependencyObject> {
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(EventToCommand), new PropertyMetadata(null));
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(EventToCommand), new PropertyMetadata(null));
+
+        EventInfo zdarzenie;
+        Delegate obsluga;
+
+        public string EventName { get; set; } = "Loaded";
+        public bool PassEventArgsToCommand { get; set; }
+        public IEventArgsConverter EventArgsConverter { get; set; }
+        public ICommand Command {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+        public object CommandParameter {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+
+        protected override void OnAttached() {
+            base.OnAttached();
+            zdarzenie = AssociatedObject.GetType().GetEvent(EventName)
+                ?? throw new InvalidOperationException(AssociatedObject.GetType().Name + " nie ma zdarzenia " + EventName + ".");
+            obsluga = Delegate.CreateDelegate(zdarzenie.EventHandlerType, this, typeof(EventToCommand).GetMethod(nameof(Wykonaj), BindingFlags.Instance | BindingFlags.NonPublic));
+            zdarzenie.AddEventHandler(AssociatedObject, obsluga);
+        }
+        protected override void OnDetaching() {
+            zdarzenie.RemoveEventHandler(AssociatedObject, obsluga);
+            base.OnDetaching();
+        }
+        void Wykonaj(object sender, EventArgs e) {
+            object parametr = !PassEventArgsToCommand ? CommandParameter : EventArgsConverter != null ? EventArgsConverter.Convert(sender, e) : e;
+            if(Command != null && Command.CanExecute(parametr))
+                Command.Execute(parametr);
+        }
     }
 
     /// <summary>true to Visible, false to Collapsed (the other way round with Inverse).</summary>

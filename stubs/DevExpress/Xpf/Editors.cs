@@ -322,7 +322,8 @@ namespace DevExpress.Xpf.Editors
     /// <summary>Lista wyboru; przy wyborze wielu pozycji EditValue to lista wartości pola ValueMember zaznaczonych.</summary>
     public class ListBoxEdit : ListBox
     {
-        public static readonly DependencyProperty EditValueProperty = EditValueSupport.Register(typeof(ListBoxEdit), (d, e) => { });
+        public static readonly DependencyProperty EditValueProperty = EditValueSupport.Register(typeof(ListBoxEdit),
+            (d, e) => ((ListBoxEdit)d).EditValueChanged?.Invoke(d, new EditValueChangedEventArgs(e.NewValue)));
 
         public ListBoxEdit()
         {
@@ -339,6 +340,8 @@ namespace DevExpress.Xpf.Editors
 
         public string ValueMember { get => SelectedValuePath; set => SelectedValuePath = value; }
         public string DisplayMember { get => DisplayMemberPath; set => DisplayMemberPath = value; }
+
+        public event EditValueChangedEventHandler EditValueChanged;
     }
 }
 

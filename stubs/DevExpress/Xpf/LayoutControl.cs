@@ -20,8 +20,15 @@ namespace DevExpress.Xpf.LayoutControl
         public DataTemplate HeaderTemplate { get; set; }
         public LayoutGroupView View { get; set; }
 
+        public static readonly DependencyProperty SelectedTabIndexProperty =
+            DependencyProperty.Register("SelectedTabIndex", typeof(int), typeof(LayoutGroup), new PropertyMetadata(0));
+
         /// <summary>Wybrana zakładka grupy z widokiem Tabs (zaślepka pokazuje wszystkie elementy).</summary>
-        public int SelectedTabIndex { get; set; }
+        public int SelectedTabIndex
+        {
+            get => (int)GetValue(SelectedTabIndexProperty);
+            set => SetValue(SelectedTabIndexProperty, value);
+        }
     }
 
     public class LayoutControl : LayoutGroup

@@ -825,7 +825,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
         grupy.New();
     }
 
-    public void CreateAllJednostki(string fileName)
+    private void CreateAllJednostki(string fileName)
     {
         IFakturaDBContextUnitOfWork unitOfWork = CreateUnitOfWork();
         StreamReader sr = new StreamReader(Path.Combine(Path.GetDirectoryName(fileName), "miary.dat"), Encoding.GetEncoding(1250));
@@ -868,7 +868,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
         catch { }
     }
 
-    public void CreateAllStawki(string fileName)
+    private void CreateAllStawki(string fileName)
     {
         IFakturaDBContextUnitOfWork unitOfWork = CreateUnitOfWork();
         int lineNo = 0;
@@ -908,7 +908,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
         unitOfWork.SaveChanges();
     }
 
-    public void CreateAllGrupy(string fileName)
+    private void CreateAllGrupy(string fileName)
     {
         IFakturaDBContextUnitOfWork unitOfWork = CreateUnitOfWork();
         StreamReader sr = new StreamReader(System.IO.Path.Combine(Path.GetDirectoryName(fileName), "gtowary.dat"), System.Text.Encoding.GetEncoding(1250));
@@ -980,7 +980,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
     /// TowarCollectionViewModel utworzy per-towar StanMagazynowy. Idempotentny:
     /// istniejace pominiete.
     /// </summary>
-    public void CreateAllMagazyny(string fileName)
+    private void CreateAllMagazyny(string fileName)
     {
         IFakturaDBContextUnitOfWork unitOfWork = CreateUnitOfWork();
         try

@@ -158,7 +158,8 @@ namespace FakturaData
         }
 
         /// <summary>
-        /// Nowym dokumentom dopisuje użytkownika, datę rejestracji (wg niej filtruje lista dokumentów) i sposób liczenia VAT.
+        /// Nowym dokumentom dopisuje użytkownika, datę rejestracji (wg niej filtruje lista dokumentów), sposób liczenia VAT
+        /// i sumę netto pozycji (tę czyta m.in. eksport KIR).
         /// </summary>
         public override int SaveChanges(bool acceptAllChangesOnSuccess)
         {
@@ -186,6 +187,7 @@ namespace FakturaData
                 wpis.Entity.DataRejestracji ??= DateTime.Now;
                 if (ZrodloMetodyVat != null)
                     wpis.Entity.VatSumaCzastkowych = ZrodloMetodyVat();
+                wpis.Entity.SumaNetto = wpis.Entity.PozycjeDokumentu.Sum(p => p.WartoscNetto);
             }
             return base.SaveChanges(acceptAllChangesOnSuccess);
         }

@@ -546,7 +546,7 @@ namespace Desktop2.ViewModels
 
         public ICommand WyszukajCommand { get; private set; }
 
-         protected WyszukiwarkaDokViewModel WyszukiwarkaDokViewModel { get; private set; }
+         public WyszukiwarkaDokViewModel WyszukiwarkaDokViewModel { get; private set; }
        
         public void OnShowDialogCommandExecute(SelectKotrahentMessage msg)
         {

@@ -383,6 +383,7 @@ namespace Desktop2.ViewModels
             }
 
             SendMailViewModel.Temat = Resources.DokumentCollection_PotwierdzWystawienieTemat;
+            SendMailViewModel.Tresc = "";
             SendMailViewModel.MailOdbiorcy = Helpers.EmailService.AdresDlaDokumentu(SelectedEntity);
 
             string Tresc;

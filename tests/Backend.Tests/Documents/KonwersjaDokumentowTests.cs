@@ -53,6 +53,23 @@ namespace Backend.Tests.Documents
         }
 
         [Fact]
+        public void Faktura_z_proformy_w_eksporcie_KIR_ma_netto_i_VAT_rowne_sumom_pozycji()
+        {
+            dane.Dodaj(TypyDokumentowEnum.FVProforma, "PRO 1", "Alfa", (100m, 23, 2m), (50m, 8, 3m));
+            dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, "PRO 1").ProformaFakturaVAT();
+
+            // Eksport KIR z listy dokumentów (bez okna zapisu) zaznaczonej faktury.
+            string plik = System.IO.Path.GetTempFileName();
+            var faktura = dane.Lista(KategorieDokumentowEnum.DokumentySprzedazowe, Numer("FV", 1)).SelectedEntity;
+            Desktop2.Exporting.StructuredXmlExportService.ExportDokumentyKIR(new System.Collections.Generic.List<Dokument> { faktura }, plik);
+            var dok = System.Xml.Linq.XDocument.Load(plik).Root.Element("Dokument");
+            System.IO.File.Delete(plik);
+            decimal Suma(string pole) => dok.Descendants("Pozycja").Sum(p => decimal.Parse(p.Element(pole).Value, System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal((350m, 58m), (Suma("Netto"), Suma("VAT")));
+            Assert.Equal(("350.00", "58.00", "408.00"), (dok.Element("Netto").Value, dok.Element("VAT").Value, dok.Element("Brutto").Value));
+        }
+
+        [Fact]
         public void Korekta_korekta_zerujaca_i_klon_faktury()
         {
             int fv = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 9/2026", "Alfa", (100m, 23, 2m), (10m, 8, 1m));

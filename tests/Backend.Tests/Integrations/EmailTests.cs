@@ -18,8 +18,8 @@ namespace Backend.Tests.Integrations
 {
     /// <summary>
     /// Wysyłka dokumentu e-mailem przez SMTP (serwer netDumbster na 127.0.0.1) z szablonem,
-    /// test ustawień SMTP. (Przypomnienia: okno PrzypomnieniaWindow i SzablonEmailService.PrzygotujZWezwania
-    /// sięgają typów WPF - PodgladTekstuConverter jest IValueConverter - więc nie biegną na Linuksie.)
+    /// potwierdzenie wystawienia z listy dokumentów, test ustawień SMTP. (Przypomnienia: okno PrzypomnieniaWindow
+    /// i SzablonEmailService.PrzygotujZWezwania sięgają typów WPF - PodgladTekstuConverter jest IValueConverter - więc nie biegną na Linuksie.)
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class EmailTests : IDisposable
@@ -133,6 +133,46 @@ namespace Backend.Tests.Integrations
             Assert.Contains("FV 8/2026 z dnia " + new DateTime(2026, 3, 2).ToShortDateString(), mail.HtmlBody);
             Assert.Contains("Wartość brutto: " + 246m.ToString("C", new System.Globalization.CultureInfo("pl-PL")), mail.HtmlBody);
             Assert.Contains("termin płatności: " + new DateTime(2026, 3, 9).ToShortDateString(), mail.HtmlBody);
+        }
+
+        [Fact]
+        public void Potwierdzenie_wystawienia_po_mailu_z_faktura_ma_tylko_wlasna_tresc()
+        {
+            ustawienia.Ustaw("FilterTime", Desktop2.Properties.Resources.DokumentCollection_Time_Year);
+            Desktop2.GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
+            int id = DodajFakture("FV 9/2026", 123m, DateTime.Today, 7);
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.SzablonyEmail.Single(x => x.Typ == SzablonEmailTyp.DokumentySprzedazy).Tresc = "Treść maila z fakturą";
+                var dok = ctx.Dokumenty.Find(id);
+                dok.Podatnik = new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" };
+                dok.FormaPlatnosciID = ctx.FormyPlatnosci.First().FormaPlatnosciID;
+                dok.WalutaID = ctx.Waluty.Single(w => w.Name == "PLN").WalutaID;
+                dok.WersjaJezykowaID = ctx.WersjeJezykowe.First().WersjaJezykowaID;
+                ctx.SaveChanges();
+            }
+            // Lista dokumentów jak w programie; okna wysyłki „naciskają” Wyślij. Na Linuksie okno pada już na
+            // przycisku z kontrolek WPF, gdy wiadomość jest gotowa; wysyła ją wtedy „Wyślij ponownie” z listy.
+            var lista = DokumentCollectionViewModel.Create();
+            var uslugi = ((ISupportServices)lista).ServiceContainer;
+            uslugi.RegisterService(new KomunikatyTestowe());
+            uslugi.RegisterService("SendMail", new Backend.Tests.Vat.DialogVat(_ => { }));
+            uslugi.RegisterService("DialogServiceMailWezwanie", new Backend.Tests.Vat.DialogVat(_ => { }));
+            lista.SelectedEntity = lista.Entities.Single();
+            void Wyslij(Action okno, Action wyslij, int ile)
+            {
+                try { okno(); } catch (TypeInitializationException) { wyslij(); }
+                Assert.True(SpinWait.SpinUntil(() => smtp.ReceivedEmailCount == ile, TimeSpan.FromSeconds(30)));
+            }
+
+            Wyslij(lista.SendMailDokument, lista.SendMailDok, 1);
+            Wyslij(lista.PotwierdzWystawienie, lista.SendMailPotwierdzenie, 2);
+
+            var maile = new[] { Odebrana(0), Odebrana(1) };
+            Assert.Contains("Treść maila z fakturą", maile.Single(m => m.Attachments.Any()).HtmlBody);
+            var potwierdzenie = maile.Single(m => m.Subject == Desktop2.Properties.Resources.DokumentCollection_PotwierdzWystawienieTemat);
+            Assert.Contains("FV 9/2026", potwierdzenie.HtmlBody);
+            Assert.DoesNotContain("Treść maila z fakturą", potwierdzenie.HtmlBody);
         }
 
         [Fact]

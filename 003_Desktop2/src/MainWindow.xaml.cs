@@ -399,6 +399,12 @@ namespace Desktop2
 
         private void DXWindow_Closing(object sender, CancelEventArgs e)
         {
+            // Otwarte dokumenty (CloseAllMessage z głównego modelu) mogą wstrzymać zamknięcie okna.
+            var model = ((RootHost.Children.Count > 0 ? RootHost.Children[0] : null) as FrameworkElement)?.DataContext
+                as ViewModels.FakturaDBContextViewModel;
+            model?.OnClosing(e);
+            if (e.Cancel)
+                return;
             try
             {
                 // Bounds are chosen in order: current normal bounds, RestoreBounds, the last kept

@@ -67,6 +67,11 @@ Group grupaSkrotow = new Group { Name = Properties.Resources.Ulubione };
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.Zamowienie, "NAV:NoweZamowienie", Faktury, "images\\DodajZamowienie.png") { NavAction = () => this.NewZamowienie() });
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.ListaDokumentow, "DokumentCollectionView", Faktury, "images\\lista_dokumentow.png", false, GetPeekCollectionViewModelFactory<Dokument, int>(x => x.Dokumenty)));
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.WyszukajDokumenty, "NAV:Wyszukaj", Faktury, "images\\wyszukaj.png") { NavAction = () => this.Wyszukaj() });
+    addItem(true, new FakturaDBContextModuleDescription("Import dokumentów", "NAV:ImportDokumenty", Faktury, "images\\Dokumenty.png") { NavAction = () => this.ImportDokumenty() });
+    addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.AppMenu_SynchronizacjaKSeF, "NAV:KSeFSync", Faktury, "images\\REJESTR_PRZELEWOW.png") { NavAction = () => this.KSeFSync() });
+    addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.FakturaDBContext_EksportKSeF, "NAV:EksportKSeF", Faktury, "images\\Dokumenty.png") { NavAction = () => this.EksportKSeF() });
+    addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.AppMenu_UstawieniaKlientaKSeF, "NAV:KSeFSettings", Faktury, "images\\ustawienia.png") { NavAction = () => this.KSeFSettings() });
+    addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.AppMenu_WlaczWylaczKSeF, "NAV:KSeFToggle", Faktury, "images\\ustawienia.png") { NavAction = () => this.KSeFToggle() });
     addItem(FeatureGate.FakturyCykliczne, new FakturaDBContextModuleDescription(Properties.Resources.FakturyCykliczne, "FakturaCyklicznaCollectionView", Faktury, "images\\cykliczne.png"));
     addItem(FeatureGate.SzybkaSprzedaz, new FakturaDBContextModuleDescription(Properties.Resources.SzybkaSprzedaz, "NAV:SzybkaSprzedaz", Faktury, "images\\szybka_sprzedaz.png") { NavAction = () => this.SzybkaSprzedaz() });
     addItem(FeatureGate.Adresowanie, new FakturaDBContextModuleDescription("Druk seryjny (abonament)", "DrukSeryjnyFakturView", Faktury, "images\\Nowy.png"));
@@ -81,11 +86,13 @@ Group grupaSkrotow = new Group { Name = Properties.Resources.Ulubione };
     // first.
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.Firmy, "KotrahentCollectionView", Kotrahenci, "images\\Firmy.png", false, GetPeekCollectionViewModelFactory<Kotrahent,int>(x => x.Kotrahenci)));
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.DodajNowego, "NAV:NowyKotrahent2", Kotrahenci, "images\\DodajKotrahent.png") { NavAction = () => this.NewKotrahent() });
+    addItem(true, new FakturaDBContextModuleDescription("Import firm", "NAV:ImportListaFirm", Kotrahenci, "images\\Firmy.png") { NavAction = () => this.ImportListaFirm() });
     // This has the same title and gate as the Faktury entry. The Faktury one is always found
     // first, so this one is never the favourite copy.
     addItem(FeatureGate.Cennik, new FakturaDBContextModuleDescription("Cennik [F4]", "TowarCollectionView", Cennik, "images\\cennik.png", false, GetPeekCollectionViewModelFactory<Towar, int>(x => x.Towary)));
     addItem(FeatureGate.Cennik, new FakturaDBContextModuleDescription(Properties.Resources.dodajNowytowar, "NAV:NowyTowar2", Cennik, "images\\DodajTowar.png") { NavAction = () => this.NewTowar() });
     addItem(FeatureGate.Cennik, new FakturaDBContextModuleDescription(Properties.Resources.dodajNowaUsluge, "NAV:NowaUsluga2", Cennik, "images\\TowaryUslugi.png") { NavAction = () => this.NewUsluga() });
+    addItem(FeatureGate.Cennik, new FakturaDBContextModuleDescription(Properties.Resources.TowarCollection_ImportCennika, "NAV:ImportCennik", Cennik, "images\\cennik.png") { NavAction = () => this.ImportCennik() });
     addItem(widocznyMagazyn, new FakturaDBContextModuleDescription(Properties.Resources.Magazyn, "TowarCollectionView", Magazyn, "images\\cennik.png", false, GetPeekCollectionViewModelFactory<Towar,int>(x => x.Towary)));
     addItem(widocznyMagazyn, new FakturaDBContextModuleDescription(Properties.Resources.dodajNowytowar, "NAV:NowyTowar3", Magazyn, "images\\DodajTowar.png") { NavAction = () => this.NewTowar() });
     addItem(widocznyMagazyn, new FakturaDBContextModuleDescription(Properties.Resources.ListaMagazynow, "NAV:ListaMagazynow", Magazyn, "images\\TowaryUslugi.png") { NavAction = () => this.Magazyny() });
@@ -130,12 +137,16 @@ Group grupaSkrotow = new Group { Name = Properties.Resources.Ulubione };
     addItem(widocznyKsiegowosc && FeatureGate.Kilometrowka, new FakturaDBContextModuleDescription(Properties.Resources.Przejazdy, "PrzejazdCollectionView", Ksiegowosc, "images\\Ewidencja.png", false, GetPeekCollectionViewModelFactory<Przejazd,int>(x => x.Przejazdy)));
     addItem(widocznyKsiegowosc && FeatureGate.VAT7, new FakturaDBContextModuleDescription("VAT-7", "VAT7View", Ksiegowosc, "images\\VAT7.png"));
     addItem(widocznyKsiegowosc && FeatureGate.VAT7, new FakturaDBContextModuleDescription("VAT-7K", "NAV:VAT7K", Ksiegowosc, "images\\VAT7.png") { NavAction = () => this.VAT7KCommand.Execute(null) });
+    addItem(widocznyKsiegowosc && FeatureGate.VAT7, new FakturaDBContextModuleDescription("VAT-7M", "NAV:VAT7M", Ksiegowosc, "images\\VAT7.png") { NavAction = () => this.VAT7Command.Execute(null) });
     addItem(widocznyKsiegowosc && FeatureGate.ZUS, new FakturaDBContextModuleDescription("ZUS", "SkladkaZUSCollectionView", Ksiegowosc, "images\\ZUS.png", false, GetPeekCollectionViewModelFactory<SkladkaZUS,int>(x => x.SkladkiZUS)));
     addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription("Uproszczony rejestr sprzedaży", "UproszczonyRejestrSprzedazyCollectionView", Ksiegowosc, "images\\Ksiegowosc.png", false, GetPeekCollectionViewModelFactory<UproszczonyRejestrSprzedazy,int>(x => x.UproszczoneRejestrySprzedazy)));
     // This shares its title and counter with the Raporty entry. The Raporty one is preferred for
     // favourites when both are visible.
     addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription(Properties.Resources.RaportSprzedazy, "PozycjaDokumentuCollectionView", Ksiegowosc, "images\\R_SPRZEDAZY.png", false, GetPeekCollectionViewModelFactory<PozycjaDokumentu,int>(x => x.PozycjeDokumentu)));
     addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription(Properties.Resources.EwidencjaVAT, "EwidencjaVATView", Ksiegowosc, "images\\Ewidencja.png", false, GetPeekCollectionViewModelFactory<Dokument,int>(x => x.Dokumenty)));
+    addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription(Properties.Resources.FakturaDBContext_ImportFA4, "NAV:ImportFA4", Ksiegowosc, "images\\Ewidencja.png") { NavAction = () => this.ImportDaneKsiegoweFa4() });
+    addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription(Properties.Resources.FakturaDBContext_ImportJpkVAT7M, "NAV:ImportJpkVAT7M", Ksiegowosc, "images\\Ewidencja.png") { NavAction = () => this.ImportDaneKsiegoweJpkVat7m() });
+    addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription(Properties.Resources.FakturaDBContext_EksportJpkFA, "NAV:EksportJpkFa", Ksiegowosc, "images\\Ewidencja.png") { NavAction = () => this.EksportJpkFa() });
     addItem(widocznyKsiegowosc, new FakturaDBContextModuleDescription(Properties.Resources.RaportKasowy, "DokumentKasowyCollectionView", Ksiegowosc, "images\\Dokumenty.png", false, GetPeekCollectionViewModelFactory<DokumentKasowy,int>(x => x.DokumentyKasowe)));
     addItem(widocznyDruki && FeatureGate.PocztaDruki, new FakturaDBContextModuleDescription(Properties.Resources.Koperty, "AdresowanieKopertView2", Druki, "images\\koperty.png", false, GetPeekCollectionViewModelFactory<Kotrahent,int>(x => x.Kotrahenci)));
     addItem(widocznyDruki && FeatureGate.PocztaDruki, new FakturaDBContextModuleDescription("Listy", "AdresowanieListuView", Druki, "images\\koperty.png", false, GetPeekCollectionViewModelFactory<Kotrahent,int>(x => x.Kotrahenci)));
@@ -152,8 +163,10 @@ Group grupaSkrotow = new Group { Name = Properties.Resources.Ulubione };
     addItem(widocznyDruki, new FakturaDBContextModuleDescription(Properties.Resources.WezwanieDoZaplaty, "WezwanieDoZaplatyCollectionView", Druki, "images\\wezwanie.png", false, GetPeekCollectionViewModelFactory<WezwanieDoZaplaty,int>(x => x.WezwaniaDoZaplaty)));
     addItem(widocznyDruki, new FakturaDBContextModuleDescription(Properties.Resources.DowodWplaty, "NAV:DowodWplaty", Druki, "images\\dowod_wplaty.png") { NavAction = () => this.DowodWplaty() });
     addItem(widocznyDruki, new FakturaDBContextModuleDescription("Druk upoważnienia", "NAV:DrukUpowaznienia", Druki, "images\\umowa.png") { NavAction = () => this.DrukUpowaznienia() });
+    addItem(widocznyDruki, new FakturaDBContextModuleDescription(Properties.Resources.AppMenu_Drukuj, "NAV:Drukuj", Druki, "images\\Druki.png") { NavAction = () => this.Print() });
     addItem(widocznyDruki, new FakturaDBContextModuleDescription("Deklaracja VIU-D", "DeklaracjaVIUDCollectionView", Druki, "images\\nota.png", false, GetPeekCollectionViewModelFactory<DeklaracjaVIUD,int>(x => x.DeklaracjeVIUD)));
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription("Kreator konfiguracji", "NAV:Kreator", Ustawienia, "images\\kreator.png") { NavAction = () => this.KreatorCommand.Execute(null) });
+    addItem(widocznyUstawienia, new FakturaDBContextModuleDescription(Properties.Resources.FakturaDBContext_ImportZFakturaVat2011_2026, "NAV:ImportLegacy", Ustawienia, "images\\kreator.png") { NavAction = () => this.ImportLegacyWizard() });
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription("Konfiguracja programu", "NAV:Konfiguracja", Ustawienia, "images\\ustawienia.png") { NavAction = () => this.Konfiguracja() });
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription(Properties.Resources.WygladDokumentu, "NAV:Wyglad", Ustawienia, "images\\wygladDokumentu.png") { NavAction = () => this.Wyglad() });
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription(Properties.Resources.DanePodatnika, "NAV:Podatnik", Ustawienia, "images\\Firmy.png") { NavAction = () => this.Podatnik() });
@@ -169,6 +182,8 @@ Group grupaSkrotow = new Group { Name = Properties.Resources.Ulubione };
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription(Properties.Resources.Magazyny, "NAV:Magazyny", Ustawienia, "images\\Magazyn.png") { NavAction = () => this.Magazyny() });
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription("Grupy firm", "NAV:GrupyFirm", Ustawienia, "images\\Firmy.png") { NavAction = () => this.Firmy() });
     addItem(widocznyUstawienia, new FakturaDBContextModuleDescription("Grupy towarów", "NAV:GrupyTowarow", Ustawienia, "images\\TowaryUslugi.png") { NavAction = () => this.Towary() });
+    foreach (var jezyk in Jezyk.GetJezyki())
+        addItem(widocznyUstawienia, new FakturaDBContextModuleDescription(Properties.Resources.FakturaDBContext_JezykAplikacji + ": " + jezyk.Name, "NAV:Jezyk" + jezyk.JezykID, Ustawienia, jezyk.Flaga) { NavAction = () => this.WybierzJezyk(jezyk.Name) });
     // Allegro also needs the Sklepy feature, so it never shows where the shops module is off.
     addItem(widocznyInne && FeatureGate.Sklepy && FeatureGate.Allegro, new FakturaDBContextModuleDescription("Allegro", "NAV:Allegro", Inne, "images\\allegro.png") { NavAction = () => this.Allegro() });
     addItem(widocznyInne && FeatureGate.Sklepy, new FakturaDBContextModuleDescription(Properties.Resources.Sklepy, "SklepyView", Inne, "images\\sklepy.png"));
@@ -193,6 +208,7 @@ Group grupaSkrotow = new Group { Name = Properties.Resources.Ulubione };
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.PoradaDnia, "NAV:PoradaDnia", Pomoc, "images\\porada.png") { NavAction = () => this.PoradaCommand.Execute(null) });
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.KontaktZPomoca, "NAV:KontaktZPomoca", Pomoc, "images\\pomoc_techniczna.png") { NavAction = () => this.PomocTechnicznaCommand.Execute(null) });
     addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.PomocDoProgramu, "NAV:Pomoc", Pomoc, "images\\pomoc.png") { NavAction = () => this.Pomoc() });
+    addItem(true, new FakturaDBContextModuleDescription(Properties.Resources.AppMenu_Koniec, "NAV:Koniec", Pomoc, null) { NavAction = () => this.Koniec() });
 
     //Ustawienia programu
     var tableDescriptions = new List<FakturaDBContextModuleDescription>

@@ -165,10 +165,8 @@ namespace Desktop2.ViewModels
             App.LogStartup("FakturaDBContextViewModel.OnLoaded: enter.");
             base.OnLoaded();
             App.LogStartup("FakturaDBContextViewModel.OnLoaded: po base.OnLoaded.");
-            // The base load runs first; the auto-refresh timer starts only after the view has
-            // loaded, not in the constructor.
-            TrySuggestLegacyImportOnStartup();
-            StartKSeFAutoRefreshTimer();
+            // The legacy-import prompt and the KSeF auto-refresh timer start from the view's
+            // Loaded event (EventToCommand), not in the constructor; Unloaded stops the timer.
             App.LogStartup("FakturaDBContextViewModel.OnLoaded: exit.");
         }
     }

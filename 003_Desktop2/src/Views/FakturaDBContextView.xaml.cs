@@ -527,11 +527,11 @@ namespace Desktop2.Views
             return dockItem is DocumentPanel panel && panel.Content is DokumentView;
         }
 
-        // Wysyła do paska stanu sumy netto i brutto aktywnego dokumentu, rozdzielone znakiem \x01;
-        // bez dokumentu wysyłany jest sam separator.
-        private static void OdswiezSumyWPasku(object dockItem)
+        // Przekazuje modelowi widoku (pasek stanu) sumy netto i brutto aktywnego dokumentu, rozdzielone
+        // znakiem \x01; bez dokumentu przekazywany jest sam separator.
+        private void OdswiezSumyWPasku(object dockItem)
         {
-            // The separator is always present, so the receiver can split the message into a net
+            // The separator is always present, so UstawPasekStanuSum can split the text into a net
             // part and a gross part. With no document, both parts are empty. Null sums become
             // empty strings.
             string wiadomosc = "\x01";
@@ -541,7 +541,7 @@ namespace Desktop2.Views
             if (dokument != null)
                 wiadomosc = (dokument.PasekStanuNetto ?? string.Empty) + "\x01" +
                             (dokument.PasekStanuBrutto ?? string.Empty);
-            Messenger.Default.Send(wiadomosc, "PasekStanuSumyChanged");
+            (DataContext as Desktop2.ViewModels.FakturaDBContextViewModel)?.UstawPasekStanuSum(wiadomosc);
         }
 
         private static void UstawIkoneZakladkiDokumentu(DocumentPanel panel)

@@ -1573,6 +1573,12 @@ namespace Desktop2.Views
             ZastosujOczekujacyWezel();
         }
 
+        // haslo SMTP: zapisywane zaszyfrowane (EmailService.ZapiszHaslo); pole nie pokazuje zapisanego
+        private void MailHaslo_EditValueChanged(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
+        {
+            EmailService.ZapiszHaslo(e.NewValue as string);
+        }
+
         // gotowe ustawienia serwera poczty (serwer, port, szyfrowanie); "wlasna" bez zmian
         private void cmbPresetMail_EditValueChanged(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {

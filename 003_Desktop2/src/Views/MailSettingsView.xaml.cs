@@ -12,17 +12,17 @@ namespace Desktop2.Views
         public MailSettingsView()
         {
             InitializeComponent();
-            AkceleratorHelper.PodkreslLitere(txtTestujMail, "_Testuj");
-            AkceleratorHelper.PodkreslLitere(txtTestujSMS, "_Testuj");
+            AkceleratorHelper.PodkreslLitere(txtTestujMail, "Testuj _e-mail");
+            AkceleratorHelper.PodkreslLitere(txtTestujSMS, "Testuj _SMS");
 
             // Shortcuts are registered each time the view loads and cleared by Wyczysc when it
             // unloads. Each Execute is skipped while its button has no command.
             Loaded += (s, e) =>
             {
-                _akc.Zarejestruj(this, System.Windows.Input.Key.T,
+                _akc.Zarejestruj(this, System.Windows.Input.Key.E,
                     System.Windows.Input.ModifierKeys.Alt,
                     () => btnTestujMail.Command?.Execute(null));
-                _akc.Zarejestruj(this, System.Windows.Input.Key.T,
+                _akc.Zarejestruj(this, System.Windows.Input.Key.S,
                     System.Windows.Input.ModifierKeys.Alt,
                     () => btnTestujSMS.Command?.Execute(null));
             };

@@ -134,6 +134,47 @@ namespace DevExpress.Mvvm.UI {
         object Convert(object sender, object args);
     }
 
+    /// <summary>
+    /// Runs Command (with CommandParameter) when its element raises the event named EventName
+    /// (Loaded by default). Bindings without a source are read from the element's DataContext.
+    /// </summary>
+    public class EventToCommand : Behavior<FrameworkElement> {
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(System.Windows.Input.ICommand), typeof(EventToCommand));
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(EventToCommand));
+        Delegate obsluga;
+
+        public System.Windows.Input.ICommand Command {
+            get { return (System.Windows.Input.ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+        public object CommandParameter {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+        public string EventName { get; set; } = "Loaded";
+
+        protected override void OnAttached() {
+            base.OnAttached();
+            foreach(DependencyProperty wlasciwosc in new[] { CommandProperty, CommandParameterProperty })
+                if(BindingOperations.GetBinding(this, wlasciwosc) is Binding b && b.Source == null && b.RelativeSource == null && b.ElementName == null)
+                    BindingOperations.SetBinding(this, wlasciwosc, new Binding("DataContext" + (string.IsNullOrEmpty(b.Path?.Path) ? "" : "." + b.Path.Path)) { Source = AssociatedObject });
+            var zdarzenie = AssociatedObject.GetType().GetEvent(EventName)
+                ?? throw new InvalidOperationException(AssociatedObject.GetType().Name + " nie ma zdarzenia " + EventName + ".");
+            obsluga = Delegate.CreateDelegate(zdarzenie.EventHandlerType, this, GetType().GetMethod(nameof(Wykonaj), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
+            zdarzenie.AddEventHandler(AssociatedObject, obsluga);
+        }
+        protected override void OnDetaching() {
+            AssociatedObject.GetType().GetEvent(EventName).RemoveEventHandler(AssociatedObject, obsluga);
+            base.OnDetaching();
+        }
+        void Wykonaj(object sender, EventArgs args) {
+            if(Command != null && Command.CanExecute(CommandParameter))
+                Command.Execute(CommandParameter);
+        }
+    }
+
     /// <summary>true to Visible, false to Collapsed (the other way round with Inverse).</summary>
     public class BooleanToVisibilityConverter : IValueConverter {
         public bool Inverse { get; set; }

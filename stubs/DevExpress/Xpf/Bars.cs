@@ -61,6 +61,25 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
+    /// <summary>Pole edycji paska (edytor wg EditSettings): każda zmiana EditValue zgłasza EditValueChanged.</summary>
+    public class BarEditItem : ContentControl, IBarItem
+    {
+        public static readonly DependencyProperty EditValueProperty =
+            DependencyProperty.Register("EditValue", typeof(object), typeof(BarEditItem),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                    (d, e) => ((BarEditItem)d).EditValueChanged?.Invoke(d, new DevExpress.Xpf.Editors.EditValueChangedEventArgs(e.NewValue))));
+
+        public object EditValue
+        {
+            get => GetValue(EditValueProperty);
+            set => SetValue(EditValueProperty, value);
+        }
+
+        public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
+
+        public event DevExpress.Xpf.Editors.EditValueChangedEventHandler EditValueChanged;
+    }
+
     /// <summary>Podmenu paska; Content to nagłówek.</summary>
     public class BarSubItem : MenuItem, IBarItem
     {

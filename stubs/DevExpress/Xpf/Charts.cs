@@ -11,8 +11,12 @@ using System.Windows.Media.Imaging;
 
 namespace DevExpress.Xpf.Charts
 {
+    /// <summary>Diagram wykresu: serie podane wprost (Series) albo z SeriesItemsSource.</summary>
+    [ContentProperty("Series")]
     public class Diagram : Control
     {
+        public System.Collections.ObjectModel.Collection<Series> Series { get; } = new System.Collections.ObjectModel.Collection<Series>();
+
         public static readonly DependencyProperty SeriesItemsSourceProperty =
             DependencyProperty.Register("SeriesItemsSource", typeof(IEnumerable), typeof(Diagram));
 
@@ -26,13 +30,15 @@ namespace DevExpress.Xpf.Charts
         public DataTemplate SeriesItemTemplate { get; set; }
     }
 
-    /// <summary>Seria liniowa: punkty z DataSource, argument i wartość wg nazw pól (nierysowana).</summary>
-    public class LineSeries2D : FrameworkElement
+    /// <summary>Seria wykresu: punkty z DataSource, argument i wartość wg nazw pól (nierysowana).</summary>
+    public class Series : FrameworkElement
     {
         public static readonly DependencyProperty DataSourceProperty =
-            DependencyProperty.Register("DataSource", typeof(object), typeof(LineSeries2D));
+            DependencyProperty.Register("DataSource", typeof(object), typeof(Series));
         public static readonly DependencyProperty DisplayNameProperty =
-            DependencyProperty.Register("DisplayName", typeof(string), typeof(LineSeries2D));
+            DependencyProperty.Register("DisplayName", typeof(string), typeof(Series));
+        public static readonly DependencyProperty VisibleProperty =
+            DependencyProperty.Register("Visible", typeof(bool), typeof(Series), new PropertyMetadata(true));
 
         public object DataSource
         {
@@ -46,8 +52,30 @@ namespace DevExpress.Xpf.Charts
             set => SetValue(DisplayNameProperty, value);
         }
 
+        public bool Visible
+        {
+            get => (bool)GetValue(VisibleProperty);
+            set => SetValue(VisibleProperty, value);
+        }
+
         public string ArgumentDataMember { get; set; }
         public string ValueDataMember { get; set; }
+    }
+
+    public class LineSeries2D : Series
+    {
+    }
+
+    public class BarSideBySideSeries2D : Series
+    {
+    }
+
+    public class AreaSeries2D : Series
+    {
+    }
+
+    public class PieSeries2D : Series
+    {
     }
 
     public class XYDiagram2D : Diagram

@@ -402,6 +402,8 @@ namespace DevExpress.Xpf.Editors.Settings
             set => SetValue(ItemsSourceProperty, value);
         }
 
+        public string DisplayMember { get; set; }
+        public string ValueMember { get; set; }
         public bool IsTextEditable { get; set; } = true;
     }
 

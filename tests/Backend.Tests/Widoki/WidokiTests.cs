@@ -122,7 +122,19 @@ namespace Backend.Tests.Widoki
         }
 
         /// <summary>Metody głównego modelu, których widok otwiera już moduł nawigacji (ten sam widok, inna droga).</summary>
-        private static readonly string[] OtwieraneModulem = { };
+        private static readonly string[] OtwieraneModulem =
+        {
+            "AnalizaZysku", "BaseLinker", "Cykliczne", "DeklaracjaVIUD", "DokumentyMag", "DokumentyMagazynowe",
+            "DruczekNadania", "DrukSeryjny", "EksportSklepy", "EksportSynchronizacjaMobilna", "Etykiety", "EwidencjaVAT",
+            "ImportMobilnaFaktura", "ImportSklepy", "KalkulatorOdsetkowy", "Kasowe", "Kilometrowka", "KodyKreskowe",
+            "Koperty", "Kotrahenci", "KPiR", "KsiazkaNadawcza", "KwotyPobrania", "Listy", "NewDokumentMagazynowy",
+            "NewZakupZPickerem", "NewZamowienieZPickerem", "NotaKorygujaca", "NotaObciazeniowa", "NotaOdsetkowa",
+            "NowaFaktura", "Organizator", "PrestaShop", "Przejazdy", "Przesylka", "PrzychodyZaplaty", "RaportKasowy",
+            "RaportProgramu", "RaportSprzedazy", "RejestrPlatnosciy", "RejestrPrzelewow", "Samochody", "Show", "Sklepy",
+            "SprzedazWgKlientow", "SprzedazWgTowarow", "SprzedazWgUslug", "StanyMagazynowe", "Statystyki",
+            "SymchronizacjaMobilna", "Tlumaczenia", "TowaryiUslugi", "Umowa", "UproszczonyRejestr", "Ustawienia",
+            "Weryfikator", "WezwanieDoZaplaty", "WooCommerce", "Wydatki", "WygladWezel", "ZUS"
+        };
 
         /// <summary>
         /// Każda komenda modelu widoku ustawionego na korzeniu widoku (metoda publiczna, z której model POCO robi

@@ -163,6 +163,10 @@ namespace DevExpress.Mvvm.UI {
 
         protected override void OnAttached() {
             base.OnAttached();
+            // Bindings without a source are read from the element's DataContext (a behavior is not in the tree).
+            foreach(DependencyProperty wlasciwosc in new[] { CommandProperty, CommandParameterProperty })
+                if(BindingOperations.GetBinding(this, wlasciwosc) is Binding b && b.Source == null && b.RelativeSource == null && b.ElementName == null)
+                    BindingOperations.SetBinding(this, wlasciwosc, new Binding("DataContext" + (string.IsNullOrEmpty(b.Path?.Path) ? "" : "." + b.Path.Path)) { Source = AssociatedObject });
             zdarzenie = AssociatedObject.GetType().GetEvent(EventName)
                 ?? throw new InvalidOperationException(AssociatedObject.GetType().Name + " nie ma zdarzenia " + EventName + ".");
             obsluga = Delegate.CreateDelegate(zdarzenie.EventHandlerType, this, typeof(EventToCommand).GetMethod(nameof(Wykonaj), BindingFlags.Instance | BindingFlags.NonPublic));

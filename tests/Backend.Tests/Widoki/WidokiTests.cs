@@ -122,41 +122,67 @@ namespace Backend.Tests.Widoki
         }
 
         /// <summary>Metody głównego modelu, których widok otwiera już moduł nawigacji (ten sam widok, inna droga).</summary>
-        private static readonly string[] OtwieraneModulem = { };
+        private static readonly string[] OtwieraneModulem =
+        {
+            "AnalizaZysku", "BaseLinker", "Cykliczne", "DeklaracjaVIUD", "DokumentyMag", "DokumentyMagazynowe",
+            "DruczekNadania", "DrukSeryjny", "EksportSklepy", "EksportSynchronizacjaMobilna", "Etykiety", "EwidencjaVAT",
+            "ImportMobilnaFaktura", "ImportSklepy", "KalkulatorOdsetkowy", "Kasowe", "Kilometrowka", "KodyKreskowe",
+            "Koperty", "Kotrahenci", "KPiR", "KsiazkaNadawcza", "KwotyPobrania", "Listy", "NewDokumentMagazynowy",
+            "NewZakupZPickerem", "NewZamowienieZPickerem", "NotaKorygujaca", "NotaObciazeniowa", "NotaOdsetkowa",
+            "NowaFaktura", "Organizator", "PrestaShop", "Przejazdy", "Przesylka", "PrzychodyZaplaty", "RaportKasowy",
+            "RaportProgramu", "RaportSprzedazy", "RejestrPlatnosciy", "RejestrPrzelewow", "Samochody", "Show", "Sklepy",
+            "SprzedazWgKlientow", "SprzedazWgTowarow", "SprzedazWgUslug", "StanyMagazynowe", "Statystyki",
+            "SymchronizacjaMobilna", "Tlumaczenia", "TowaryiUslugi", "Umowa", "UproszczonyRejestr", "Ustawienia",
+            "Weryfikator", "WezwanieDoZaplaty", "WooCommerce", "Wydatki", "WygladWezel", "ZUS"
+        };
 
         /// <summary>
         /// Każda komenda modelu widoku ustawionego na korzeniu widoku (metoda publiczna, z której model POCO robi
         /// XCommand, albo publiczna właściwość ICommand) jest związana w widoku (XAML albo jego kod), wołana
-        /// z kodu spoza modelu albo uruchamiana przez moduł nawigacji (NavAction).
+        /// z kodu spoza modelu, z metody, którą woła host (nadpisanie, odbiorca wiadomości), albo uruchamiana
+        /// przez moduł nawigacji (NavAction).
         /// </summary>
         [Fact]
         public void Komendy_modelu_maja_kontrolke_w_widoku()
         {
-            // Wywołania: (typ wołanej metody, nazwa) → klasy wołające; NavAction liczy się jak kontrolka.
+            // Wywołania: (typ wołanej metody, nazwa) → kto woła: klasa (spoza modelu liczy się jak kontrolka),
+            // "NavAction" (moduł nawigacji), "host" (nadpisanie metody bazowej, np. OnLoaded, albo odbiorca
+            // wiadomości Messenger.Register) albo "komenda:XCommand" (getter komendy i jego lambdy,
+            // XCommand = new DelegateCommand(M)), osiągnięta, gdy ta komenda jest.
             var wolane = new Dictionary<(string, string), HashSet<string>>();
+            void Dodaj(MethodReference r, string kto)
+            {
+                var klucz = (r.DeclaringType.GetElementType().FullName.Replace('/', '+'), r.Name);
+                if (!wolane.TryGetValue(klucz, out var lista)) wolane[klucz] = lista = new HashSet<string>();
+                lista.Add(kto);
+            }
             using (var modul = ModuleDefinition.ReadModule(Desktop2.Location))
             {
-                var nawigacja = new HashSet<MethodDefinition>();
-                foreach (var metoda in modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
-                    foreach (var i in metoda.Body.Instructions)
-                        if (i.OpCode == OpCodes.Ldftn && (i.Next?.Next?.Operand as MethodReference)?.Name == "set_NavAction")
-                            nawigacja.Add(((MethodReference)i.Operand).Resolve());
-                foreach (var metoda in modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
+                var metody = modul.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody).ToList();
+                var lambdy = new Dictionary<MethodDefinition, string>();
+                foreach (var metoda in metody)
+                    foreach (var i in metoda.Body.Instructions.Where(i => i.OpCode == OpCodes.Ldftn))
+                    {
+                        var cel = i.Next;
+                        while (cel?.OpCode == OpCodes.Newobj) cel = cel.Next;
+                        string nazwa = (cel?.Operand as MemberReference)?.Name ?? "";
+                        var komenda = Regex.Match(nazwa, @"^(?:set_|_)(\w+Command)$");
+                        string kto = nazwa == "set_NavAction" ? "NavAction" : nazwa == "Register" ? "host" : komenda.Success ? "komenda:" + komenda.Groups[1].Value : null;
+                        if (kto == null) continue;
+                        var r = (MethodReference)i.Operand;
+                        if (r.Name.StartsWith("<")) lambdy.TryAdd(r.Resolve(), kto);
+                        else Dodaj(r, kto);
+                    }
+                foreach (var metoda in metody)
                 {
                     var klasa = metoda.DeclaringType;
                     while (klasa.DeclaringType != null) klasa = klasa.DeclaringType;
+                    var getter = Regex.Match(metoda.Name, @"^<?get_(\w+Command)\b");
+                    string kto = lambdy.TryGetValue(metoda, out var l) ? l : getter.Success ? "komenda:" + getter.Groups[1].Value
+                        : metoda.IsVirtual && !metoda.IsNewSlot ? "host" : klasa.FullName;
                     foreach (var i in metoda.Body.Instructions)
-                        if (i.Operand is MethodReference r && i.OpCode.Code is Code.Call or Code.Callvirt or Code.Ldftn)
-                        {
-                            // Metoda za komendą (getter XCommand i jego lambdy, XCommand = new DelegateCommand(M)) jest osiągnięta, gdy komenda jest.
-                            var getter = Regex.Match(metoda.Name, @"^<?get_(\w+Command)\b");
-                            var setter = i.OpCode == OpCodes.Ldftn ? Regex.Match((i.Next?.Next?.Operand as MemberReference)?.Name ?? "", @"^(?:set_|_)(\w+Command)$") : null;
-                            if (i.OpCode == OpCodes.Ldftn && !setter.Success && !getter.Success) continue;
-                            var klucz = (r.DeclaringType.GetElementType().FullName.Replace('/', '+'), r.Name);
-                            if (!wolane.TryGetValue(klucz, out var kto)) wolane[klucz] = kto = new HashSet<string>();
-                            kto.Add(nawigacja.Contains(metoda) ? "NavAction" : setter?.Success == true ? "komenda:" + setter.Groups[1].Value
-                                : getter.Success ? "komenda:" + getter.Groups[1].Value : klasa.FullName);
-                        }
+                        if (i.Operand is MethodReference r && i.OpCode.Code is Code.Call or Code.Callvirt)
+                            Dodaj(r, kto);
                 }
             }
             var bledy = new List<string>();

@@ -391,6 +391,9 @@ namespace Desktop2.ViewModels
 
         public virtual void ChangeDokumentKorygowany()
         {
+            // The corrected-document field sets only OryginalnyDokumentID; the navigation follows it.
+            if (Entity.OryginalnyDokument?.DokumentID != Entity.OryginalnyDokumentID)
+                Entity.OryginalnyDokument = UnitOfWork.Dokumenty.FirstOrDefault(x => x.DokumentID == Entity.OryginalnyDokumentID);
             // This runs only for a new document with an original set. An existing correction is
             // never overwritten.
             if (Entity.OryginalnyDokument != null && IsNew())

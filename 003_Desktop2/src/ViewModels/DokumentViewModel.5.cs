@@ -595,9 +595,11 @@ namespace Desktop2.ViewModels
         {
             if (SelectedPozycja != null)
             {
-                // The line is removed from both the unit of work and the Pozycje collection so the
-                // grid and the saved lines match.
-                UnitOfWork.PozycjeDokumentu.Remove(SelectedPozycja);
+                // The line is removed from the unit of work (once it tracks the line), the
+                // document's lines and the Pozycje collection so the grid and the saved lines match.
+                if (UnitOfWork.PozycjeDokumentu.GetState(SelectedPozycja) != Common.DataModel.EntityState.Detached)
+                    UnitOfWork.PozycjeDokumentu.Remove(SelectedPozycja);
+                Entity.PozycjeDokumentu.Remove(SelectedPozycja);
                 Pozycje.Remove(SelectedPozycja);
                 this.RaisePropertiesChanged();
                 this.RaisePropertyChanged(x => x.Entity);

@@ -418,12 +418,14 @@ namespace Desktop2.ViewModels
 
         public virtual void ChangeKotrahent()
         {
-            if (Entity == null)
+            // Skipped while the document is being loaded: the buyer field reports its first value
+            // then, and the buyer data stored on the document stays as saved.
+            if (Entity == null || _inicjalizacjaDokumentu)
                 return;
 
-            // A loaded navigation property is used first. A database lookup happens only when the
-            // navigation is null and the ID is positive.
-            var znaleziony = Entity.Kotrahent;
+            // A loaded navigation property is used only while it matches KotrahentID (the buyer field
+            // sets only the ID). Otherwise a database lookup happens when the ID is positive.
+            var znaleziony = Entity.Kotrahent?.KotrahentID == Entity.KotrahentID ? Entity.Kotrahent : null;
             if (znaleziony == null && Entity.KotrahentID > 0)
             {
                 znaleziony = UnitOfWork.Kotrahenci.FirstOrDefault(x => x.KotrahentID == Entity.KotrahentID);

@@ -425,6 +425,10 @@ namespace Desktop2.ViewModels
             if (_inicjalizacjaDokumentu)
                 return;
 
+            // The type field sets only TypDokumentuID; the navigation can still hold the previous
+            // type, so it is looked up again.
+            if (Entity.TypDokumentu?.TypDokumentuID != Entity.TypDokumentuID)
+                Entity.TypDokumentu = UnitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == Entity.TypDokumentuID);
             if (Entity.TypDokumentu != null)
             {
                 // The language is applied before the view state.

@@ -1,14 +1,16 @@
 // Stand-in for the DevExpress MVVM framework (DevExpress.Mvvm.UI): the WPF side of the services
 // (a service is a behaviour that registers itself, under its x:Name, in the service container of
-// its element's view model), the message box and the converters, written for Desktop2 from its
-// callers. Not DevExpress code.
+// its element's view model), the message box, EventToCommand and the converters, written for
+// Desktop2 from its callers. Not DevExpress code.
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using Expression = System.Linq.Expressions.Expression;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Markup;
 using DevExpress.Mvvm.UI.Interactivity;
 
@@ -132,6 +134,39 @@ namespace DevExpress.Mvvm.UI {
     /// <summary>Turns an event's sender and arguments into a command parameter.</summary>
     public interface IEventArgsConverter {
         object Convert(object sender, object args);
+    }
+
+    /// <summary>
+    /// Runs Command with CommandParameter when its element raises the event named EventName (Loaded
+    /// unless set).
+    /// </summary>
+    public class EventToCommand : Behavior<FrameworkElement> {
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(EventToCommand));
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(EventToCommand));
+        Delegate obsluga;
+
+        public string EventName { get; set; } = "Loaded";
+        public ICommand Command { get { return (ICommand)GetValue(CommandProperty); } set { SetValue(CommandProperty, value); } }
+        public object CommandParameter { get { return GetValue(CommandParameterProperty); } set { SetValue(CommandParameterProperty, value); } }
+
+        protected override void OnAttached() {
+            base.OnAttached();
+            // A behaviour has no DataContext of its own: a binding without a source reads the element's.
+            foreach(var wlasciwosc in new[] { CommandProperty, CommandParameterProperty })
+                if(BindingOperations.GetBinding(this, wlasciwosc) is Binding b && b.Source == null && b.ElementName == null && b.RelativeSource == null)
+                    BindingOperations.SetBinding(this, wlasciwosc, new Binding(("DataContext." + b.Path?.Path).TrimEnd('.')) { Source = AssociatedObject });
+            var zdarzenie = AssociatedObject.GetType().GetEvent(EventName);
+            var parametry = zdarzenie.EventHandlerType.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+            Action wykonaj = () => { if(Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter); };
+            obsluga = Expression.Lambda(zdarzenie.EventHandlerType, Expression.Invoke(Expression.Constant(wykonaj)), parametry).Compile();
+            zdarzenie.AddEventHandler(AssociatedObject, obsluga);
+        }
+        protected override void OnDetaching() {
+            AssociatedObject.GetType().GetEvent(EventName).RemoveEventHandler(AssociatedObject, obsluga);
+            base.OnDetaching();
+        }
     }
 
     /// <summary>true to Visible, false to Collapsed (the other way round with Inverse).</summary>

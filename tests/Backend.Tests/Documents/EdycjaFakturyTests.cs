@@ -142,6 +142,46 @@ namespace Backend.Tests.Documents
         }
 
         [Fact]
+        public void Pozycja_dodana_i_usunieta_przed_zapisem_nie_jest_zapisana()
+        {
+            var faktura = Nowa();
+            Wiersz(faktura, "Usługa", 123m);
+            Wiersz(faktura, "Pomyłka", 324m);
+            faktura.SelectedPozycja = faktura.Pozycje.Last();
+            faktura.UsunPozycje();
+            faktura.Save();
+
+            using var ctx = dane.Baza.Kontekst();
+            Assert.Equal(new[] { "Usługa" }, ctx.PozycjeDokumentu.Select(p => p.NazwaPozycji));
+            Assert.Equal(123m, ctx.Dokumenty.Find(faktura.Entity.DokumentID).WartoscBrutto);
+        }
+
+        /// <summary>Pola typu, nabywcy i dokumentu korygowanego zmieniają tylko identyfikator; komenda pola bierze z niego resztę.</summary>
+        [Fact]
+        public void Komendy_pol_typu_nabywcy_i_korygowanego_biora_wybrany_identyfikator()
+        {
+            int zrodlo = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 5/2026", "Alfa", (100m, 23, 2m));
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 6/2026", "Beta");
+            var faktura = Nowa();
+            int Typ(TypyDokumentowEnum typ) => faktura.LookUpTypyDokumentowSprzedaz.Entities.Single(t => t.TypyDokumentowEnum == typ).TypDokumentuID;
+            faktura.Entity.TypDokumentuID = Typ(TypyDokumentowEnum.FVProforma);
+            faktura.ChangeDokumentTypeCommand.Execute(null);
+            Assert.Equal($"PF 1/{DateTime.Now.Year}", faktura.Entity.NumerDokumentu);
+            foreach (var nazwa in new[] { "Alfa", "Beta" })
+            {
+                faktura.Entity.KotrahentID = faktura.LookUpKotrahenci.Entities.Single(k => k.Name == nazwa).KotrahentID;
+                faktura.ChangeKotrahent();
+            }
+            Assert.Equal("Beta", faktura.NazwaFirmy);
+
+            faktura.Entity.TypDokumentuID = Typ(TypyDokumentowEnum.FKorekta);
+            faktura.ChangeDokumentTypeCommand.Execute(null);
+            faktura.Entity.OryginalnyDokumentID = zrodlo;
+            faktura.ChangeDokumentKorygowany();
+            Assert.Equal(("Alfa", 200m), (faktura.Entity.Kotrahent.Name, faktura.Entity.PozycjeDokumentu.Single().WartoscNetto));
+        }
+
+        [Fact]
         public void Administrator_otwiera_modul_zastrzezony()
         {
             Desktop2.Helpers.SesjaUzytkownika.TrybBezLogowania();

@@ -210,6 +210,15 @@ namespace Backend.Tests.Widoki
             Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy.OrderBy(b => b)));
         }
 
+        /// <summary>Kwota faktury zaliczkowej (DokumentCollectionViewModel pyta o nią KwotaZaliczkiDialogService) ma pole w oknie.</summary>
+        [Fact]
+        public void Okno_kwoty_zaliczki_wiaze_kwote()
+        {
+            var w = WczytajWidoki()["KwotaZaliczkiDialogView"];
+            Assert.Equal(typeof(KwotaZaliczkiDialogViewModel), w.Model);
+            Assert.Contains("Kwota", Wiazania(w.Korzen, true).Select(Sciezka));
+        }
+
         /// <summary>Nazwa usługi dialogowej, którą instrukcja pobiera (GetService/GetRequiredService albo getter takiej właściwości).</summary>
         private static string Usluga(Instruction i)
         {

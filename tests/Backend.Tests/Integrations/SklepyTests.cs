@@ -31,6 +31,21 @@ namespace Backend.Tests.Integrations
             baza.Dispose();
         }
 
+        /// <summary>Ekran sklepów z wybranym połączeniem zapisanym w bazie obok podatnika-sprzedawcy.</summary>
+        private static SklepyViewModel ModelSklepu(PolaczenieSklepu pol)
+        {
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
+                ctx.PolaczeniaSklepow.Add(pol);
+                ctx.SaveChanges();
+            }
+            var vm = ViewModelSource.Create(() => new SklepyViewModel());
+            ((ISupportServices)vm).ServiceContainer.RegisterService(new KomunikatyTestowe());
+            vm.PolaczenieID = pol.PolaczenieSklepuID;
+            return vm;
+        }
+
         private static int IdStawki(string nazwa)
         {
             using var ctx = new FakturaDBContext();
@@ -175,15 +190,7 @@ namespace Backend.Tests.Integrations
                 ""lineItems"":[{""offer"":{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""}},""quantity"":1,""price"":{""amount"":""199.00""}}]}"));
             serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":""old"",""updatedAt"":""2026-05-01T12:00:00Z"",""lineItems"":[]}"));
             var pol = new PolaczenieSklepu { Name = "Allegro", HostName = serwer.Adres, KluczAPI = "token-1", Uzytkownik = "cid", Haslo = "sec", ZrodloDanych = new ZrodloDanych { Name = "Allegro", ZrodloDanychEnum = ZrodloDanychEnum.Allegro } };
-            using (var ctx = new FakturaDBContext())
-            {
-                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
-                ctx.PolaczeniaSklepow.Add(pol);
-                ctx.SaveChanges();
-            }
-            var vm = ViewModelSource.Create(() => new SklepyViewModel());
-            ((ISupportServices)vm).ServiceContainer.RegisterService(new KomunikatyTestowe());
-            vm.PolaczenieID = pol.PolaczenieSklepuID;
+            var vm = ModelSklepu(pol);
             (vm.DateFrom, vm.DateTo) = (new DateTime(2026, 7, 1), new DateTime(2026, 7, 31));
 
             // Oferta do kartoteki: cena oferty jest ceną brutto, ze stawką oferty i domyślną jednostką.
@@ -289,15 +296,7 @@ namespace Backend.Tests.Integrations
         public void Zamowienia_wystawione_jako_faktury_z_kolejnymi_numerami_kwotami_w_groszach_i_nazwa_sklepu()
         {
             var pol = new PolaczenieSklepu { Name = "Woo", HostName = "http://127.0.0.1:9/", ZrodloDanych = new ZrodloDanych { Name = "WooCommerce", ZrodloDanychEnum = ZrodloDanychEnum.WooCommerce } };
-            using (var ctx = new FakturaDBContext())
-            {
-                ctx.Podatnicy.Add(new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" });
-                ctx.PolaczeniaSklepow.Add(pol);
-                ctx.SaveChanges();
-            }
-            var vm = ViewModelSource.Create(() => new SklepyViewModel());
-            ((ISupportServices)vm).ServiceContainer.RegisterService(new KomunikatyTestowe());
-            vm.PolaczenieID = pol.PolaczenieSklepuID;
+            var vm = ModelSklepu(pol);
             vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "1011", KlientName = "Jan Nowak", KlientAdress = "Prosta 1", ImportedItems = new() {
                 new ImportedStoreOrderItem { Name = "Kubek", Symbol = "KUB-1", Quantity = 2, UnitNetPrice = 100m, VatRate = 23m },
                 new ImportedStoreOrderItem { Name = "Talerz", Symbol = "TAL-1", Quantity = 1, UnitNetPrice = 10m, VatRate = 8m } } });

@@ -219,6 +219,40 @@ namespace Backend.Tests.Widoki
             Assert.Contains("Kwota", Wiazania(w.Korzen, true).Select(Sciezka));
         }
 
+        /// <summary>
+        /// Wyniki i wybory, które model widoku oblicza dla użytkownika (zgłasza je po obliczeniu albo zmianie),
+        /// widok pokazuje albo daje ustawić: każda ścieżka ma wiązanie w zasięgu korzenia widoku.
+        /// </summary>
+        [Fact]
+        public void Wyniki_modelu_sa_pokazane_w_widoku()
+        {
+            var pokazywane = new Dictionary<string, string[]>
+            {
+                ["FakturaDBContextView"] = new[] { "ZrodloDanychCaption", "ZrodloDanychToolTip", "PodatnikName", "LicenseStatusText", "LicenseStatusBrush",
+                    "PasekStanuNetto", "PasekStanuBrutto", "PasekStanuSumyWidoczne", "PasekStanuMagazyn", "PasekStanuMagazynWidoczny", "CopyrightCaption", "AktualnaFlaga" },
+                ["DokumentView"] = new[] { "DataZakonczeniaLabel", "SposobRozliczeniaLabel", "DokumentNaglowek", "KwotaSlownie" },
+                ["DokumentCollectionView"] = new[] { "WidocznoscParagonNaFakture", "WidocznoscProformaNaFakture", "WidocznoscOfertaKonwersje", "WidocznoscZamowienie",
+                    "WidocznoscZamowienieFakturaZakupu", "WidocznoscZamowieniePozostale", "WidocznoscNotaKorygujaca", "DostepneWezwania", "WidocznoscDrukujWZKP",
+                    "WidocznoscDrukujPZ", "KSeFSelectedOnly" },
+                ["DokumentMagView"] = new[] { "KotrahentName", "KotrahentAdres", "KotrahentCityCode", "KotrahentNIP", "isRWVisible", "Entity.DataPobrania", "Entity.DataZwrotu" },
+                ["DokumentKasowyCollectionView"] = new[] { "RaportyKasowe", "SelectedRaportKasowy" },
+                ["PodatnikView"] = new[] { "MamLogo", "LogoRozdzielczoscWybor" },
+                ["TowarView"] = new[] { "CNEnabled" },
+                ["TowarCollectionView"] = new[] { "DostepneZdjecie" },
+                ["DokumentMagCollectionView"] = new[] { "WidocznoscWZnaFakture", "WidocznoscPZnaFakture" },
+                ["StatystykiView"] = new[] { "NaglowekZestawienia", "DokumentowBezKursu" },
+            };
+            var widoki = WczytajWidoki();
+            var bledy = new List<string>();
+            foreach (var (nazwa, sciezki) in pokazywane)
+            {
+                var w = widoki[nazwa];
+                var wiazania = Wiazania(w.Korzen, true).Select(b => Regex.Match(b, @"^\{Binding\s+(?:Path=)?([\w.]+)").Groups[1].Value).ToHashSet();
+                bledy.AddRange(sciezki.Where(s => !wiazania.Contains(s)).Select(s => $"{nazwa}: {w.Model?.Name} {s} bez wiązania"));
+            }
+            Assert.True(bledy.Count == 0, bledy.Count + " błędów:\n" + string.Join("\n", bledy));
+        }
+
         /// <summary>Nazwa usługi dialogowej, którą instrukcja pobiera (GetService/GetRequiredService albo getter takiej właściwości).</summary>
         private static string Usluga(Instruction i)
         {

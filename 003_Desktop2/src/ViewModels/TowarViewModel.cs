@@ -247,6 +247,8 @@ namespace Desktop2.ViewModels
 
         public float Marza { get; set; }
         public float Upust { get; set; }
+        // Set while ObliczMarze/ObliczUpust write the percentage, so its field's change leaves B and C as typed.
+        private bool obliczanieProcentu;
 
         public bool WalutaChecked { get; set; }
         public DataItem SelectedWaluta { get; set; }
@@ -325,7 +327,7 @@ namespace Desktop2.ViewModels
 
         public virtual void MarzaChange()
         {
-            if (this.Entity != null)
+            if (this.Entity != null && !obliczanieProcentu)
             {
                 // With no base price there is nothing to scale. The warning appears only when a
                 // non-zero percentage was entered, and B is left as it was.
@@ -350,7 +352,7 @@ namespace Desktop2.ViewModels
 
         public virtual void UpustChange()
         {
-            if (this.Entity != null)
+            if (this.Entity != null && !obliczanieProcentu)
             {
                 if (this.Entity.CenaNettoA == 0)
                 {
@@ -380,8 +382,10 @@ namespace Desktop2.ViewModels
             
 
             // Inverse of MarzaChange, rounded to two places: A = 100 and B = 125 give 25.
+            obliczanieProcentu = true;
             this.Marza = (float)Math.Round(((this.Entity.CenaNettoB - this.Entity.CenaNettoA) * 100 / this.Entity.CenaNettoA), 2);
             this.RaisePropertyChanged(x => x.Marza);
+            obliczanieProcentu = false;
         }
 
         public virtual void ObliczUpust()
@@ -394,8 +398,10 @@ namespace Desktop2.ViewModels
             }
 
             // Inverse of UpustChange: A = 100 and C = 90 give 10.
+            obliczanieProcentu = true;
             this.Upust = (float)Math.Round(((this.Entity.CenaNettoA - this.Entity.CenaNettoC) * 100 / this.Entity.CenaNettoA), 2);
             this.RaisePropertyChanged(x => x.Upust);
+            obliczanieProcentu = false;
         }
 
         private void PokazBladCenyZero()

@@ -21,6 +21,7 @@ namespace Backend.Tests.Goods
         {
             ["DokumentMagView"] = () => DokumentMagViewModel.Create(),
             ["PozycjaDokumentuMagView"] = () => PozycjaDokumentuMagViewModel.Create(),
+            ["NumeracjaView"] = () => NumeracjaViewModel.Create(),
             ["DokumentView"] = () => new Otwarty()
         });
         private readonly int towar, kontrahent, glowny, drugi;
@@ -72,7 +73,7 @@ namespace Backend.Tests.Goods
         /// Nowy dokument danego typu z jedną pozycją towaru; typ nadaje inicjalizator, jak w
         /// poleceniach NewWZ/NewPZ/NewMM/NewRW/NewPW menu.
         /// </summary>
-        private void Dokument(TypyDokumentowEnum typ, decimal ilosc, int? doMagazynu = null)
+        private DokumentMagViewModel Dokument(TypyDokumentowEnum typ, decimal ilosc, int? doMagazynu = null)
         {
             int typID;
             using (var ctx = program.Kontekst())
@@ -94,6 +95,7 @@ namespace Backend.Tests.Goods
             poz.Entity.TowarID = towar;
             poz.Entity.Ilosc = ilosc;
             poz.Save();
+            return dok;
         }
 
         private decimal Stan(int magazyn)
@@ -146,6 +148,31 @@ namespace Backend.Tests.Goods
             spis.CreateDocument();
             string[] linie = spis.Pages.SelectMany(p => p.Lines).ToArray();
             Assert.Contains(linie, x => x.Contains("Śruba M8") && x.Contains("SR8") && x.Contains("\t10\t") && x.Contains(25m.ToString("0.00")));
+        }
+
+        [Fact]
+        public void Pozycje_WZ_edytowane_i_usuwane_przez_edytor_pozycji_Numeracja_typu_WZ()
+        {
+            Dokument(TypyDokumentowEnum.PZ, 10);
+            var wz = Dokument(TypyDokumentowEnum.WZ, 4);
+            wz.DokumentMagPozycjeDokumentuMagDetails.New();
+            var druga = program.Dokumenty.Ostatni<PozycjaDokumentuMagViewModel>();
+            (druga.Entity.TowarID, druga.Entity.Ilosc) = (towar, 1);
+            druga.Save();
+            Assert.Equal(5, Stan(glowny));
+
+            // Pozycje w siatce: „Edytuj pozycję” otwiera wybraną w edytorze, „Usuń pozycję” usuwa wybraną.
+            var pozycje = wz.DokumentMagPozycjeDokumentuMagDetails;
+            pozycje.SelectedEntity = pozycje.Entities.Single(x => x.Ilosc == 1);
+            pozycje.Edit(pozycje.SelectedEntity);
+            Assert.Equal(druga.Entity.PozycjaDokumentuMagID, program.Dokumenty.Ostatni<PozycjaDokumentuMagViewModel>().Entity.PozycjaDokumentuMagID);
+            pozycje.SelectedEntity = pozycje.Entities.Single(x => x.Ilosc == 4);
+            pozycje.Delete(pozycje.SelectedEntity);
+            using (var ctx = program.Kontekst())
+                Assert.Equal(1m, ctx.PozycjeDokumentuMag.Single(x => x.DokumentMagID == wz.Entity.DokumentMagID).Ilosc);
+
+            wz.ShowNumeracjaCommand.Execute(null);
+            Assert.Equal(wz.Entity.TypDokumentuID, program.Dokumenty.Ostatni<NumeracjaViewModel>().Entity.TypDokumentuID);
         }
 
         [Fact]

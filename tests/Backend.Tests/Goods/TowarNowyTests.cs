@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Backend.Tests.Start;
 using Desktop2.ViewModels;
@@ -48,6 +49,29 @@ namespace Backend.Tests.Goods
             Assert.Equal(123m, towar.CenaBruttoA);
             Assert.Equal(125m, towar.CenaNettoB);
             Assert.Equal("23%", towar.StawkaVAT.Name);
+        }
+
+        [Fact]
+        public void Oblicz_marze_i_upust_zostawiaja_wpisane_ceny_B_i_C()
+        {
+            var lista = program.Przygotuj(TowarCollectionViewModel.Create());
+            lista.New();
+            var edytor = program.Dokumenty.Ostatni<TowarViewModel>();
+            // Pola Marża % i Upust % w TowarView: zmiana ich wartości uruchamia MarzaChange/UpustChange.
+            ((INotifyPropertyChanged)edytor).PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(edytor.Marza)) edytor.MarzaChange();
+                if (e.PropertyName == nameof(edytor.Upust)) edytor.UpustChange();
+            };
+            edytor.Entity.CenaNettoA = 3.33m;
+            edytor.Entity.CenaNettoB = 4.00m;
+            edytor.Entity.CenaNettoC = 2.90m;
+
+            edytor.ObliczMarze();
+            edytor.ObliczUpust();
+
+            Assert.Equal((20.12f, 12.91f), (edytor.Marza, edytor.Upust));
+            Assert.Equal((4.00m, 2.90m), (edytor.Entity.CenaNettoB, edytor.Entity.CenaNettoC));
         }
     }
 }

@@ -31,6 +31,8 @@ namespace Desktop2.ViewModels
             return ViewModelSource.Create(() => new DokumentMagViewModel(unitOfWorkFactory));
         }
         
+        public List<PozycjaDokumentuMag> ChangedPozycja = new List<PozycjaDokumentuMag>();
+
         public ObservableCollection<Towar> _towary = new ObservableCollection<Towar>();
 
         /// <summary>
@@ -83,6 +85,12 @@ namespace Desktop2.ViewModels
         public string KotrahentCityCode { get; set; }
         public string KotrahentNIP { get; set; }
 
+        public void TowarChanged(PozycjaDokumentuMag pozycja)
+        {
+            Towar towar = UnitOfWork.Towary.Where(x => x.TowarID == pozycja.TowarID).FirstOrDefault();
+        }
+
+
         /// <summary>
         /// Does nothing when no contractor is set, so the previous values stay, initially "nie
         /// wybrano". The contractor properties are plain, so the change has to be raised
@@ -99,6 +107,28 @@ namespace Desktop2.ViewModels
                 KotrahentNIP = Entity.Kotrahent.NIP;
                 this.RaisePropertiesChanged();
             }
+        }
+
+        /// <summary>
+        /// Each changed line is queued once, however often it is edited. Raising Entity lets
+        /// bindings that depend on the document refresh.
+        /// </summary>
+        public void PozycjaUpdated(PozycjaDokumentuMag pozycja)
+        {
+            if (!ChangedPozycja.Contains(pozycja))
+            {
+                pozycja.DokumentMagID = Entity.DokumentMagID;
+                ChangedPozycja.Add(pozycja);
+            }
+            this.RaisePropertyChanged(x => x.Entity);
+        }
+
+        /// <summary>
+        /// Pending line changes enable saving even when the document itself is unchanged.
+        /// </summary>
+        public override bool CanSave()
+        {
+            return ChangedPozycja.Count > 0 || base.CanSave();
         }
 
         ICommand _ShowNumeracjaCommand;
@@ -250,6 +280,18 @@ namespace Desktop2.ViewModels
                     return false;
             }
             Entity.PodatnikID = 1;
+            // Pending lines are added to the document's collection before the base save, so they
+            // are written in the same save. The list is then cleared so a later save does not add
+            // them again.
+            if (ChangedPozycja.Count > 0)
+            {
+                foreach (var p in ChangedPozycja)
+                {
+                    p.DokumentMagID = Entity.DokumentMagID;
+                    Entity.PozycjeDokumentuMag.Add(p);
+                }
+                ChangedPozycja.Clear();
+            }
             return base.SaveCore();
         }
 

@@ -22,6 +22,17 @@ namespace Desktop2.Views
     public partial class DokumentMagView : UserControl
     {
 
+        /// <summary>
+        /// These statics hold the last product looked up in any instance of this view and are
+        /// overwritten on every product change.
+        /// </summary>
+        public static long SelectedTowarID { get; set; }
+        public static string Jednostka { get; set; }
+        public static decimal CenaNetto { get; set; }
+        public static string Stawka { get; set; }
+        public static double StawkaWartosc { get; set; }
+        
+
         public DokumentMagView()
         {
              InitializeComponent();
@@ -85,6 +96,56 @@ namespace Desktop2.Views
 
         private void LookUpEdit_SelectedIndexChanged(object sender, RoutedEventArgs e)
         {
+        }
+
+
+        // Zdarzenie odbierane po edycji komórki
+        private void TableView_CellValueChanging(object sender, CellValueChangedEventArgs e)
+        {
+            if (e.Column.FieldName == "TowarID")
+            {
+
+                // A new context is opened for each product change and disposed right after the
+                // lookup.
+                SelectedTowarID = Convert.ToInt64(e.Cell.Value);
+
+                using (FakturaDBContext context = new FakturaDBContext())
+                {
+                    var towar = context.Towary.Where(x => x.TowarID == SelectedTowarID).FirstOrDefault();
+
+
+                    // For an unknown product the row keeps its old values, but SelectedTowarID
+                    // already holds the new id.
+                    if (towar == null) return;
+
+                    Jednostka = towar.JednostkaMiary?.Name;
+                    CenaNetto = towar.CenaNettoA;
+                    Stawka = towar.StawkaVAT?.Name;
+                    // A product without a VAT rate gets rate 0, so gross equals net.
+                    StawkaWartosc = towar.StawkaVAT?.Wartosc ?? 0;
+                    
+                    
+                }
+
+                var pozycja = grid.GetRow(e.RowHandle) as PozycjaDokumentuMag;
+                if (pozycja != null)
+                {
+                    pozycja.JM = Jednostka;
+                    pozycja.CenaNettoA = CenaNetto;
+                    pozycja.StawkaVATNazwa = Stawka;
+                    pozycja.StawkaVATWartosc = StawkaWartosc;
+
+                }
+            }
+
+
+
+        }
+
+        private void TableView_InitNewRow(object sender, InitNewRowEventArgs e)
+        {
+            // New rows start at quantity 1, so the totals show the unit price at once.
+            grid.SetCellValue(e.RowHandle, "Ilosc", 1);
         }
 
     }

@@ -141,8 +141,21 @@ namespace Desktop2.ViewModels
                 return _ShowNumeracjaCommand;
             }
         }
+        /// <summary>
+        /// Opens the numbering of the document's type, as the cash document's editor does.
+        /// </summary>
         void ShowNumeracja()
         {
+            if (Entity.TypDokumentu != null && Entity.NumerDokumentu != null)
+            {
+                TypyDokumentowEnum typ = Entity.TypDokumentu.TypyDokumentowEnum;
+                using (FakturaDBContext context = new FakturaDBContext())
+                {
+                    var num = context.Numeracje.Where(x => x.TypDokumentu.TypyDokumentowEnum == typ).FirstOrDefault();
+                    if (num != null)
+                        this.DlaEdytora().ShowExistingEntityDocument<Numeracja, int>(this, num.NumeracjaID);
+                }
+            }
         }
         ICommand _CalculateDokumentNumberCommand;
         public ICommand CalculateDokumentNumberCommand

@@ -12,6 +12,8 @@ namespace Desktop2.ViewModels
 		public string Symbol { get; set; }
 		public decimal Quantity { get; set; }
 		public decimal UnitNetPrice { get; set; }
+		/// <summary>Set when the shop gives the gross unit price paid; the line is then computed from it.</summary>
+		public decimal? UnitGrossPrice { get; set; }
 		public decimal VatRate { get; set; }
 	}
 }

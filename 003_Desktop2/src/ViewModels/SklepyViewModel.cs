@@ -136,7 +136,7 @@ namespace Desktop2.ViewModels
 
                 using (FakturaDBContext context = new FakturaDBContext())
                 {
-                    foreach (Towar towar in context.Towary)
+                    foreach (Towar towar in context.Towary.Include(x => x.StawkaVAT))
                     {
                         towary.Add(towar);
                     }
@@ -371,6 +371,19 @@ namespace Desktop2.ViewModels
                     };
                     itemDocument.KwotaVAT = Calculations.RoundVatPozycji(itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100));
                     itemDocument.WartoscBrutto = itemDocument.WartoscNetto + itemDocument.KwotaVAT;
+                    // A gross unit price paid (Allegro) is the input, as for gross-priced lines in
+                    // the document editor, so the line totals what the buyer paid: 2 × 24.99 at 23
+                    // gives WartoscBrutto 49.98, KwotaVAT 9.35 and WartoscNetto 40.63.
+                    if (itemSource.UnitGrossPrice.HasValue)
+                    {
+                        Calculations.CalculatePositionValuesLikeVb6(quantity, itemSource.UnitGrossPrice.Value, 0, vatRate, false, Calculations.CzyStawkaZwolniona(stawka?.Name, vatRate),
+                            out decimal cenaNetto, out decimal cenaBrutto, out decimal wartoscNetto, out decimal kwotaVAT, out decimal wartoscBrutto);
+                        itemDocument.CenaNetto = cenaNetto;
+                        itemDocument.CenaBrutto = cenaBrutto;
+                        itemDocument.WartoscNetto = wartoscNetto;
+                        itemDocument.KwotaVAT = kwotaVAT;
+                        itemDocument.WartoscBrutto = wartoscBrutto;
+                    }
                     list.Add(itemDocument);
                 }
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Backend.Tests.Start;
 using Desktop2.ViewModels;
+using DevExpress.Mvvm.POCO;
 using FakturaData;
 using Xunit;
 
@@ -9,7 +10,7 @@ namespace Backend.Tests.Documents
 {
     /// <summary>
     /// Filtry listy dokumentów: węzeł drzewa (typ dokumentu, rejestr płatności) i opcja
-    /// „gotówkowe”, nałożone na siebie.
+    /// „gotówkowe”, nałożone na siebie; sumy dokumentów w statystykach.
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class FiltrowanieDokumentowTests : IDisposable
@@ -50,6 +51,25 @@ namespace Backend.Tests.Documents
 
             lista.OnTreeNodeSelected(drzewo.First(w => w.FilterRozliczone == true));
             Assert.Equal(new[] { "FV 2" }, Numery());
+        }
+
+        [Fact]
+        public void Statystyki_netto_w_kazdym_okresie_sumuja_pozycje_dokumentow()
+        {
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 1", "Alfa", (750m, 23, 1m));
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 2", "Beta", (400m, 23, 1m), (200m, 8, 1m));
+            var statystyki = ViewModelSource.Create(() => new StatystykiViewModel());
+            statystyki.SelectedWartoscRaportu = 2; // Netto
+            decimal Suma(int rodzaj)
+            {
+                statystyki.SelectedRodzajRaportu = rodzaj;
+                statystyki.CalculateCommand.Execute(null);
+                return statystyki.Dane.Sum(d => d.Wartosc);
+            }
+
+            // Tydzień, miesiąc, rok, wybrany okres (ostatni miesiąc) i bieżący kwartał.
+            int kwartal = 8 + (DateTime.Today.Month - 1) / 3;
+            Assert.Equal(new[] { 1350m, 1350m, 1350m, 1350m, 1350m }, new[] { 1, 3, 5, 7, kwartal }.Select(Suma));
         }
     }
 }

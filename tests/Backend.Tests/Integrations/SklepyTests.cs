@@ -170,6 +170,26 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
+        public void BaseLinker_towary_z_kartoteki_ekranu_wyslane_ze_swoimi_stawkami()
+        {
+            using var serwer = new BaseLinkerSerwis("tok");
+            serwer.Magazyny[7] = "Główny";
+            var vm = ModelSklepu(new PolaczenieSklepu { Name = "BL", HostName = serwer.Adres, KluczAPI = "tok", ZrodloDanych = new ZrodloDanych { Name = "BaseLinker", ZrodloDanychEnum = ZrodloDanychEnum.BaseLinker } });
+            using (var ctx = new FakturaDBContext())
+            {
+                int jm = ctx.JednostkiMiary.First().JednostkaMiaryID;
+                ctx.Towary.Add(new Towar { Name = "Chleb", Symbol = "CHL-1", CenaNettoA = 5m, StawkaVATID = IdStawki("5%"), JednostkaMiaryID = jm });
+                ctx.Towary.Add(new Towar { Name = "Kubek", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVATID = IdStawki("23%"), JednostkaMiaryID = jm });
+                ctx.SaveChanges();
+            }
+
+            foreach (var t in vm.Towary) vm.SelectedTowary.Add(t);
+            vm.WstawTowary();
+
+            Assert.Equal(new[] { ("Chleb", 5m), ("Kubek", 23m) }, serwer.Produkty[7].Values.Select(p => ((string)p["product_sku"], (decimal)p["tax_rate"])).OrderBy(p => p.Item1));
+        }
+
+        [Fact]
         public void BaseLinker_zly_token_zwraca_komunikat_serwisu()
         {
             using var serwer = new BaseLinkerSerwis("tok");
@@ -185,9 +205,10 @@ namespace Backend.Tests.Integrations
             serwer.Oferty.Add((JsonObject)JsonNode.Parse(@"{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""},""sellingMode"":{""price"":{""amount"":""199.00""}},
                 ""taxSettings"":{""rates"":[{""rate"":""8.00""}]}}"));
             serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":""abc-1"",""status"":""READY_FOR_PROCESSING"",""updatedAt"":""2026-07-02T12:00:00Z"",
-                ""buyer"":{""login"":""kupujacy1""},""payment"":{""type"":""ONLINE""},""summary"":{""totalToPay"":{""amount"":""199.00""}},
+                ""buyer"":{""login"":""kupujacy1""},""payment"":{""type"":""ONLINE""},""summary"":{""totalToPay"":{""amount"":""248.98""}},
                 ""delivery"":{""address"":{""street"":""Leśna"",""houseNumber"":""3"",""city"":""Gdańsk"",""zipCode"":""80-001""}},
-                ""lineItems"":[{""offer"":{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""}},""quantity"":1,""price"":{""amount"":""199.00""}}]}"));
+                ""lineItems"":[{""offer"":{""id"":""777"",""name"":""Plecak"",""external"":{""id"":""PLC-1""}},""quantity"":1,""price"":{""amount"":""199.00""}},
+                    {""offer"":{""id"":""778"",""name"":""Bidon"",""external"":{""id"":""BID-1""}},""quantity"":2,""price"":{""amount"":""24.99""}}]}"));
             serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""id"":""old"",""updatedAt"":""2026-05-01T12:00:00Z"",""lineItems"":[]}"));
             var pol = new PolaczenieSklepu { Name = "Allegro", HostName = serwer.Adres, KluczAPI = "token-1", Uzytkownik = "cid", Haslo = "sec", ZrodloDanych = new ZrodloDanych { Name = "Allegro", ZrodloDanychEnum = ZrodloDanychEnum.Allegro } };
             var vm = ModelSklepu(pol);
@@ -207,12 +228,11 @@ namespace Backend.Tests.Integrations
             vm.PobierzZamowienia();
             var zam = Assert.Single(vm.Zamowienia);
             Assert.Equal(("abc-1", "kupujacy1", "Leśna 3", "Gdańsk"), (zam.NumerZam, zam.KlientName, zam.KlientAdress, zam.KlientCity));
-            var poz = Assert.Single(zam.ImportedItems);
-            Assert.Equal(("Plecak", "PLC-1", 8m), (poz.Name, poz.Symbol, poz.VatRate));
+            Assert.Equal(new[] { ("Plecak", "PLC-1", 8m), ("Bidon", "BID-1", 23m) }, zam.ImportedItems.Select(p => (p.Name, p.Symbol, p.VatRate)));
             vm.SelectedZamowienia.Add(zam);
             vm.WystawFakture();
             using (var ctx = new FakturaDBContext())
-                Assert.Equal(199m, ctx.Dokumenty.Single().WartoscBrutto);   // tyle, ile zapłacił kupujący
+                Assert.Equal(248.98m, ctx.Dokumenty.Single().WartoscBrutto);   // tyle, ile zapłacił kupujący (2 × 24.99 to 49.98)
 
             Assert.Throws<NotSupportedException>(() => new AllegroStoreIntegrationAdapter().PushProducts(pol, new[] { TowarDoSklepu("X", "X", 1m) }));
         }

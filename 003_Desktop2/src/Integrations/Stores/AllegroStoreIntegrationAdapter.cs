@@ -527,6 +527,7 @@ namespace Desktop2.Integrations.Stores
                     Quantity = GetNestedDecimal(item, "quantity"),
                     // price.amount is the gross unit price the buyer pays.
                     UnitNetPrice = Calculations.WyliczNetto(GetNestedDecimal(item, "price", "amount"), (double)vatRate),
+                    UnitGrossPrice = GetNestedDecimal(item, "price", "amount"),
                     VatRate = vatRate
                 };
             }

@@ -90,6 +90,29 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
+    /// <summary>Tekst paska (np. pola paska stanu) z obrazkiem Glyph; IsVisible=false ukrywa element.</summary>
+    public class BarStaticItem : ContentControl, IBarItem
+    {
+        public static readonly DependencyProperty GlyphProperty =
+            DependencyProperty.Register("Glyph", typeof(ImageSource), typeof(BarStaticItem));
+
+        public static new readonly DependencyProperty IsVisibleProperty =
+            DependencyProperty.Register("IsVisible", typeof(bool), typeof(BarStaticItem),
+                new PropertyMetadata(true, (d, e) => ((BarStaticItem)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));
+
+        public ImageSource Glyph
+        {
+            get => (ImageSource)GetValue(GlyphProperty);
+            set => SetValue(GlyphProperty, value);
+        }
+
+        public new bool IsVisible
+        {
+            get => (bool)GetValue(IsVisibleProperty);
+            set => SetValue(IsVisibleProperty, value);
+        }
+    }
+
     public class BarItemSeparator : Separator, IBarItem
     {
     }

@@ -61,6 +61,8 @@ namespace DevExpress.Xpf.Ribbon
 
     public class RibbonStatusBarControl : StatusBar
     {
+        public ObservableCollection<IBarItem> LeftItems { get; } = new ObservableCollection<IBarItem>();
+        public ObservableCollection<IBarItem> RightItems { get; } = new ObservableCollection<IBarItem>();
     }
 
     /// <summary>Menu aplikacji wstążki.</summary>

@@ -16,7 +16,7 @@ namespace Backend.Tests.Database
             using (var ctx = baza.Kontekst())
             {
                 ctx.Database.Migrate();
-                Assert.Equal(8, ctx.Database.GetAppliedMigrations().Count());
+                Assert.Equal(9, ctx.Database.GetAppliedMigrations().Count());
                 Assert.False(ctx.Database.HasPendingModelChanges());
                 FakturaDBContext.EnsureDocumentTypes(ctx);
                 var typ = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);

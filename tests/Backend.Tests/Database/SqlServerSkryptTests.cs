@@ -16,7 +16,7 @@ namespace Backend.Tests.Database
             DataSourceConfig.ConfigureProvider(opcje, DatabaseProvider.SqlServer, "Server=127.0.0.1;Database=FakturaData;User ID=x;Password=y;TrustServerCertificate=true", null);
             using var ctx = new FakturaDBContext(opcje.Options);
 
-            Assert.Equal(new[] { "Initial", "KategorieKosztowIRozrachunki", "WyciagiBankowe", "CenaZakupuSnapshotIOpiekun", "VatSumaCzastkowychDokument", "OpcjaSkladekZUSPodstawaZdrowotne", "AllegroUzytkownikKluczIHaslo", "NotaObciazeniowaTytulIViudZPolski" },
+            Assert.Equal(new[] { "Initial", "KategorieKosztowIRozrachunki", "WyciagiBankowe", "CenaZakupuSnapshotIOpiekun", "VatSumaCzastkowychDokument", "OpcjaSkladekZUSPodstawaZdrowotne", "AllegroUzytkownikKluczIHaslo", "NotaObciazeniowaTytulIViudZPolski", "AppointmentPolaKalendarza" },
                 ctx.Database.GetMigrations().Select(m => m.Substring(15)));
             Assert.False(ctx.Database.HasPendingModelChanges());
 

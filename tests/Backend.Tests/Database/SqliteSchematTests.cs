@@ -36,7 +36,7 @@ namespace Backend.Tests.Database
             {
                 FakturaDbBootstrap.EnsureDatabase(ctx);
                 Assert.Equal(liczniki, new[] { ctx.JednostkiMiary.Count(), ctx.StawkiVAT.Count(), ctx.Waluty.Count(), ctx.Magazyny.Count(), ctx.WersjeJezykowe.Count(), ctx.PoziomyCenowe.Count() });
-                Assert.Equal(8, ctx.Database.GetAppliedMigrations().Count());
+                Assert.Equal(9, ctx.Database.GetAppliedMigrations().Count());
             }
         }
 

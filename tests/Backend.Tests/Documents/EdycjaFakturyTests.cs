@@ -15,7 +15,8 @@ namespace Backend.Tests.Documents
 {
     /// <summary>
     /// Faktura z nawigacji (NewSprzedaz) w edytorze programu: pozycje z listy towarów i z innego
-    /// dokumentu, zapis, ponowna edycja i rozliczenie; moduły zastrzeżone dla administratora.
+    /// dokumentu, zapis, ponowna edycja i rozliczenie; moduły zastrzeżone dla administratora;
+    /// przypięcie listy modułu (tylko modułu z listą).
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class EdycjaFakturyTests : IDisposable
@@ -179,6 +180,17 @@ namespace Backend.Tests.Documents
             faktura.Entity.OryginalnyDokumentID = zrodlo;
             faktura.ChangeDokumentKorygowany();
             Assert.Equal(("Alfa", 200m), (faktura.Entity.Kotrahent.Name, faktura.Entity.PozycjeDokumentu.Single().WartoscNetto));
+        }
+
+        [Fact]
+        public void Przypiecie_listy_tylko_modulu_z_lista()
+        {
+            ((ISupportServices)glowny).ServiceContainer.RegisterService("WorkspaceDocumentManagerService", edytory);
+            foreach (var typ in new[] { "NAV:ImportDokumenty", "KPiRCollectionView", "NAV:NowyKP", "DokumentKasowyCollectionView" })
+                glowny.PinPeekCollectionView(glowny.Modules.First(m => m.DocumentType == typ));
+
+            Assert.Equal(new[] { "KPiR", Desktop2.Properties.Resources.RaportKasowy }, edytory.Documents.Select(d => d.Title));
+            Assert.All(edytory.Documents, d => Assert.NotNull(d.Content));
         }
 
         [Fact]

@@ -13,7 +13,8 @@ namespace Backend.Tests.Goods
 {
     /// <summary>
     /// Kontrahenci z listy firm: dodanie w edytorze (pusta nazwa odrzucona), grupa, kontakt,
-    /// zmiana i usunięcie — modele widoków jak w programie.
+    /// spotkania z kalendarza, miejscowość z kodu pocztowego, zmiana i usunięcie — modele widoków
+    /// jak w programie.
     /// </summary>
     [Collection(StanGlobalny.Nazwa)]
     public sealed class KontrahenciTests : IDisposable
@@ -80,6 +81,44 @@ namespace Backend.Tests.Goods
             zmiana.Delete();
             using (var ctx = program.Kontekst())
                 Assert.Empty(ctx.Kotrahenci);
+        }
+
+        [Fact]
+        public void Spotkania_z_kalendarza_kontrahenta_zachowuja_temat_opis_i_czas()
+        {
+            var lista = program.Przygotuj(KotrahentCollectionViewModel.Create());
+            lista.New();
+            var edytor = program.Dokumenty.Ostatni<KotrahentViewModel>();
+            edytor.Entity.Name = "Alfa Sp. z o.o.";
+            edytor.Save();
+            var dzis = DateTime.Today.AddHours(9);
+            // Dwa spotkania dodane w kalendarzu edytora (zdarzenie magazynu kalendarza).
+            edytor.EntityChangedCommand.Execute(new List<object>
+            {
+                new Appointment { Subject = "Prezentacja oferty", Description = "Sala 2", Start = dzis, End = dzis.AddHours(1) },
+                new Appointment { Subject = "Inwentaryzacja u klienta", Start = dzis.AddDays(1), End = dzis.AddDays(2), AllDay = true }
+            });
+            edytor.Close();
+            lista.Refresh();
+
+            lista.Edit(lista.Entities.Single());
+            var spotkania = program.Dokumenty.Ostatni<KotrahentViewModel>().KotrahentAppointmentDetails.Entities.OrderBy(a => a.Start);
+            Assert.Equal(new[] { ("Prezentacja oferty", "Sala 2", dzis, dzis.AddHours(1), false), ("Inwentaryzacja u klienta", (string)null, dzis.AddDays(1), dzis.AddDays(2), true) },
+                spotkania.Select(a => (a.Subject, a.Description, a.Start, a.End, a.AllDay)));
+        }
+
+        [Fact]
+        public void Kod_pocztowy_z_arkusza_programu_uzupelnia_miejscowosc()
+        {
+            var lista = program.Przygotuj(KotrahentCollectionViewModel.Create());
+            lista.New();
+            var edytor = program.Dokumenty.Ostatni<KotrahentViewModel>();
+            foreach (var (kod, miasto) in new[] { ("00-950", "Warszawa"), ("31-045", "Kraków") })
+            {
+                edytor.Entity.Code = kod;
+                edytor.FindKodPocztowy();
+                Assert.Equal(miasto, edytor.Entity.City);
+            }
         }
 
         [Fact]

@@ -138,11 +138,16 @@ namespace Desktop2.Common.ViewModel {
         }
 
         public void PinPeekCollectionView(TModule module) {
-            if(WorkspaceDocumentManagerService == null)
+            if(WorkspaceDocumentManagerService == null || !CanPinPeekCollectionView(module))
                 return;
             // Peek views are also keyed by module, so pinning the same module twice shows the
             // existing one.
             WorkspaceDocumentManagerService.FindDocumentByIdOrCreate(module, x => CreatePinnedPeekCollectionDocument(module)).Show();
+        }
+
+        /// <summary>Only a module with a list (a peek view model factory) can be pinned; a "NAV:" entry has none.</summary>
+        public bool CanPinPeekCollectionView(TModule module) {
+            return module != null && module.peekCollectionViewModelFactory != null;
         }
 
         public virtual void OnLoaded() {

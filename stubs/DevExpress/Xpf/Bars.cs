@@ -61,7 +61,7 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
-    /// <summary>Pole edycji paska (edytor wg EditSettings): każda zmiana EditValue zgłasza EditValueChanged.</summary>
+    /// <summary>Pole edycji paska (edytor wg EditSettings, obrazek Glyph): każda zmiana EditValue zgłasza EditValueChanged.</summary>
     public class BarEditItem : ContentControl, IBarItem
     {
         public static readonly DependencyProperty EditValueProperty =
@@ -73,6 +73,15 @@ namespace DevExpress.Xpf.Bars
         {
             get => GetValue(EditValueProperty);
             set => SetValue(EditValueProperty, value);
+        }
+
+        public static readonly DependencyProperty GlyphProperty =
+            DependencyProperty.Register("Glyph", typeof(ImageSource), typeof(BarEditItem));
+
+        public ImageSource Glyph
+        {
+            get => (ImageSource)GetValue(GlyphProperty);
+            set => SetValue(GlyphProperty, value);
         }
 
         public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
@@ -90,21 +99,12 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
-    /// <summary>Tekst paska (np. pola paska stanu) z obrazkiem Glyph; IsVisible=false ukrywa element.</summary>
+    /// <summary>Tekst paska (np. pola paska stanu); IsVisible=false ukrywa element.</summary>
     public class BarStaticItem : ContentControl, IBarItem
     {
-        public static readonly DependencyProperty GlyphProperty =
-            DependencyProperty.Register("Glyph", typeof(ImageSource), typeof(BarStaticItem));
-
         public static new readonly DependencyProperty IsVisibleProperty =
             DependencyProperty.Register("IsVisible", typeof(bool), typeof(BarStaticItem),
                 new PropertyMetadata(true, (d, e) => ((BarStaticItem)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));
-
-        public ImageSource Glyph
-        {
-            get => (ImageSource)GetValue(GlyphProperty);
-            set => SetValue(GlyphProperty, value);
-        }
 
         public new bool IsVisible
         {

@@ -450,7 +450,7 @@ namespace Desktop2.ViewModels
                 DataPlatnosci = Data.ToShortDateString();
             }
             Tresc += Resources.DokumentCollection_Platnosc +
-                     SelectedEntity.FormaPlatnosci.Name +
+                     SelectedEntity.FormaPlatnosci?.Name +
                      Resources.DokumentCollection_Do + DataPlatnosci + "</strong> <br>";
             Tresc += "- <br>";
             Tresc += Resources.DokumentCollection_DaneSprzedawcy;

@@ -411,11 +411,10 @@ namespace Desktop2.ViewModels
                 Entity.SposobSprzedazy = oryginal.SposobSprzedazy;
                 Entity.WalutaID = oryginal.WalutaID;
                 Entity.WersjaJezykowaID = oryginal.WersjaJezykowaID;
-                // The header is saved first so that Entity.DokumentID, which is copied into every
-                // new line, holds the saved key. Moving the line copy above this save would give
-                // the lines an unsaved id.
-                base.Save();
+                // The buyer's fields are filled as when the buyer is chosen in the editor.
+                ChangeKotrahent();
 
+                // The lines go into the editor only; the user's Save stores them with the header.
                 foreach (PozycjaDokumentu pozycja in oryginal.PozycjeDokumentu)
                 {
                     PozycjaDokumentu newPosition = new PozycjaDokumentu
@@ -423,7 +422,6 @@ namespace Desktop2.ViewModels
                         OryginalnaPozycjaID = pozycja.PozycjaDokumentuID,
                         CenaBrutto = pozycja.CenaBrutto,
                         CenaNetto = pozycja.CenaNetto,
-                        DokumentID = Entity.DokumentID,
                         Ilosc = pozycja.Ilosc,
                         JednostkaMiaryID = pozycja.JednostkaMiaryID,
                         KwotaVAT = pozycja.KwotaVAT,
@@ -437,14 +435,10 @@ namespace Desktop2.ViewModels
                     };
 
                     Entity.PozycjeDokumentu.Add(newPosition);
+                    Pozycje.Add(newPosition);
                 }
 
                 this.RaisePropertyChanged(x => x.Entity);
-
-                base.Save();
-                // Reload after the second save so the view shows the stored header and lines.
-                Reload();
-
             }
         }
 

@@ -52,6 +52,17 @@ namespace DevExpress.Xpf.Ribbon
     public class RibbonPageGroup : ItemsControl
     {
         public object Caption { get; set; }
+
+        /// <summary>Whether the group shows: false collapses it.</summary>
+        public static readonly DependencyProperty IsVisibleProperty =
+            DependencyProperty.Register("IsVisible", typeof(bool), typeof(RibbonPageGroup),
+                new PropertyMetadata(true, (d, e) => ((RibbonPageGroup)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));
+
+        public new bool IsVisible
+        {
+            get => (bool)GetValue(IsVisibleProperty);
+            set => SetValue(IsVisibleProperty, value);
+        }
     }
 
     /// <summary>Kontrolka wizualna grupy strony (szukana przez program w drzewie wizualnym).</summary>

@@ -160,8 +160,14 @@ namespace Backend.Tests.Documents
         [Fact]
         public void Komendy_pol_typu_nabywcy_i_korygowanego_biora_wybrany_identyfikator()
         {
-            int zrodlo = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 5/2026", "Alfa", (100m, 23, 2m));
+            int zrodlo = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 5/2026", "Alfa", (100m, 23, 2m), (50m, 8, 1m));
             dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 6/2026", "Beta");
+            using (var ctx = dane.Baza.Kontekst())
+            {
+                var alfa = ctx.Kotrahenci.Single(k => k.Name == "Alfa");
+                (alfa.Adress, alfa.Code, alfa.City) = ("ul. Polna 3", "31-001", "Kraków");
+                ctx.SaveChanges();
+            }
             var faktura = Nowa();
             int Typ(TypyDokumentowEnum typ) => faktura.LookUpTypyDokumentowSprzedaz.Entities.Single(t => t.TypyDokumentowEnum == typ).TypDokumentuID;
             faktura.Entity.TypDokumentuID = Typ(TypyDokumentowEnum.FVProforma);
@@ -178,7 +184,14 @@ namespace Backend.Tests.Documents
             faktura.ChangeDokumentTypeCommand.Execute(null);
             faktura.Entity.OryginalnyDokumentID = zrodlo;
             faktura.ChangeDokumentKorygowany();
-            Assert.Equal(("Alfa", 200m), (faktura.Entity.Kotrahent.Name, faktura.Entity.PozycjeDokumentu.Single().WartoscNetto));
+            Assert.Equal(("Alfa", "ul. Polna 3", 250m), (faktura.NazwaFirmy, faktura.Adresfirmy, faktura.Pozycje.Sum(p => p.WartoscNetto)));
+
+            // Korekta zapisana przez użytkownika: nagłówek z nabywcą i pozycje razem.
+            faktura.Save();
+            Assert.Empty(dane.Komunikaty.Pokazane);
+            using var ctx2 = dane.Baza.Kontekst();
+            var korekta = ctx2.Dokumenty.Find(faktura.Entity.DokumentID);
+            Assert.Equal(("Alfa", zrodlo, 2, 250m), (korekta.NazwaNabywcy, korekta.OryginalnyDokumentID, korekta.PozycjeDokumentu.Count, korekta.SumaNetto));
         }
 
         [Fact]

@@ -141,8 +141,10 @@ namespace Backend.Tests.Integrations
             ustawienia.Ustaw("FilterTime", Desktop2.Properties.Resources.DokumentCollection_Time_Year);
             Desktop2.GlobalVar.KategoriaDok = KategorieDokumentowEnum.DokumentySprzedazowe;
             int id = DodajFakture("FV 9/2026", 123m, DateTime.Today, 7);
+            int bezFormy = DodajFakture("FV 10/2026", 50m, DateTime.Today, 0);   // jak z druku seryjnego: bez sposobu płatności
             using (var ctx = new FakturaDBContext())
             {
+                ctx.Dokumenty.Find(bezFormy).Kotrahent.Email = "drugi@odbiorca.example";
                 ctx.SzablonyEmail.Single(x => x.Typ == SzablonEmailTyp.DokumentySprzedazy).Tresc = "Treść maila z fakturą";
                 var dok = ctx.Dokumenty.Find(id);
                 dok.Podatnik = new Podatnik { Name = "Sprzedawca Sp. z o.o.", NIP = "5250001009" };
@@ -158,7 +160,7 @@ namespace Backend.Tests.Integrations
             uslugi.RegisterService(new KomunikatyTestowe());
             uslugi.RegisterService("SendMail", new Backend.Tests.Vat.DialogVat(_ => { }));
             uslugi.RegisterService("DialogServiceMailWezwanie", new Backend.Tests.Vat.DialogVat(_ => { }));
-            lista.SelectedEntity = lista.Entities.Single();
+            lista.SelectedEntity = lista.Entities.Single(d => d.DokumentID == id);
             void Wyslij(Action okno, Action wyslij, int ile)
             {
                 try { okno(); } catch (TypeInitializationException) { wyslij(); }
@@ -173,6 +175,13 @@ namespace Backend.Tests.Integrations
             var potwierdzenie = maile.Single(m => m.Subject == Desktop2.Properties.Resources.DokumentCollection_PotwierdzWystawienieTemat);
             Assert.Contains("FV 9/2026", potwierdzenie.HtmlBody);
             Assert.DoesNotContain("Treść maila z fakturą", potwierdzenie.HtmlBody);
+
+            // Potwierdzenie faktury bez sposobu płatności idzie do jej nabywcy z jej własną treścią.
+            lista.SelectedEntity = lista.Entities.Single(d => d.DokumentID == bezFormy);
+            Wyslij(lista.PotwierdzWystawienie, lista.SendMailPotwierdzenie, 3);
+            var drugie = Enumerable.Range(0, 3).Select(Odebrana).Single(m => m.To.Mailboxes.Single().Address == "drugi@odbiorca.example");
+            Assert.Contains("FV 10/2026", drugie.HtmlBody);
+            Assert.DoesNotContain("FV 9/2026", drugie.HtmlBody);
         }
 
         [Fact]

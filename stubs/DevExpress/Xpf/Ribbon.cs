@@ -53,7 +53,7 @@ namespace DevExpress.Xpf.Ribbon
     {
         public object Caption { get; set; }
 
-        /// <summary>Whether the group shows: false collapses it.</summary>
+        /// <summary>Czy grupa jest widoczna: false ją zwija.</summary>
         public static readonly DependencyProperty IsVisibleProperty =
             DependencyProperty.Register("IsVisible", typeof(bool), typeof(RibbonPageGroup),
                 new PropertyMetadata(true, (d, e) => ((RibbonPageGroup)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));

@@ -414,6 +414,15 @@ namespace Desktop2.ViewModels
                 // The buyer's fields are filled as when the buyer is chosen in the editor.
                 ChangeKotrahent();
 
+                // Another chosen original replaces the lines copied from the earlier one.
+                foreach (PozycjaDokumentu kopia in Entity.PozycjeDokumentu.Where(x => x.OryginalnaPozycjaID != null).ToList())
+                {
+                    if (UnitOfWork.PozycjeDokumentu.GetState(kopia) != Common.DataModel.EntityState.Detached)
+                        UnitOfWork.PozycjeDokumentu.Remove(kopia);
+                    Entity.PozycjeDokumentu.Remove(kopia);
+                    Pozycje.Remove(kopia);
+                }
+
                 // The lines go into the editor only; the user's Save stores them with the header.
                 foreach (PozycjaDokumentu pozycja in oryginal.PozycjeDokumentu)
                 {

@@ -162,7 +162,7 @@ namespace Backend.Tests.Documents
         public void Komendy_pol_typu_nabywcy_i_korygowanego_biora_wybrany_identyfikator()
         {
             int zrodlo = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 5/2026", "Alfa", (100m, 23, 2m), (50m, 8, 1m));
-            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 6/2026", "Beta");
+            int beta = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 6/2026", "Beta", (40m, 23, 1m));
             using (var ctx = dane.Baza.Kontekst())
             {
                 var alfa = ctx.Kotrahenci.Single(k => k.Name == "Alfa");
@@ -183,8 +183,12 @@ namespace Backend.Tests.Documents
 
             faktura.Entity.TypDokumentuID = Typ(TypyDokumentowEnum.FKorekta);
             faktura.ChangeDokumentTypeCommand.Execute(null);
-            faktura.Entity.OryginalnyDokumentID = zrodlo;
-            faktura.ChangeDokumentKorygowany();
+            // Drugi wybrany dokument korygowany zastępuje pozycje skopiowane z pierwszego.
+            foreach (int oryginal in new[] { beta, zrodlo })
+            {
+                faktura.Entity.OryginalnyDokumentID = oryginal;
+                faktura.ChangeDokumentKorygowany();
+            }
             Assert.Equal(("Alfa", "ul. Polna 3", 250m), (faktura.NazwaFirmy, faktura.Adresfirmy, faktura.Pozycje.Sum(p => p.WartoscNetto)));
 
             // Korekta zapisana przez użytkownika: nagłówek z nabywcą i pozycje razem.

@@ -511,6 +511,7 @@ namespace Desktop2.ViewModels
             // License properties are refreshed after the modal registration window closes, because
             // registering may have changed the license state shown in the shell.
             this.RaisePropertyChanged(x => x.LicenseStatusText);
+            this.RaisePropertyChanged(x => x.LicenseStatusBrush);
             this.RaisePropertyChanged(x => x.LicenseDaysText);
             this.RaisePropertyChanged(x => x.LicenseDaysCaption);
             this.RaisePropertyChanged(x => x.IsDemoMode);

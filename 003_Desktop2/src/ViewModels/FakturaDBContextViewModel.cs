@@ -74,6 +74,8 @@ namespace Desktop2.ViewModels
 
             // Pasek stanu magazynu
             Messenger.Default.Register<string>(this, "PasekStanuMagazynChanged", _ => OdswiezPasekStanuMagazyn());
+            // Pasek stanu podatnika: nazwa odświeżana po zapisie podatnika
+            Messenger.Default.Register(this, new Action<EntityMessage<FakturaData.Podatnik, int>>(_ => this.RaisePropertyChanged(x => x.PodatnikName)));
             // Fills the warehouse status bar once now, so it shows values before the first change
             // message arrives.
             OdswiezPasekStanuMagazyn();

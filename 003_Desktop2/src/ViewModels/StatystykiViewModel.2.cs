@@ -25,7 +25,7 @@ namespace Desktop2.ViewModels
             {
                 // All documents are loaded before the context is disposed. Every filter below then
                 // runs in memory on this list.
-                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).ToList();
+                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).Include(x => x.Kotrahent).ToList();
             }
             var dt = new ObservableCollection<DataRaport>();
             // .NET orders AbbreviatedDayNames from Sunday, which matches DayOfWeek where Sunday is
@@ -68,7 +68,7 @@ namespace Desktop2.ViewModels
             List<Dokument> lst;
             using (var db = new FakturaDBContext())
             {
-                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).ToList();
+                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).Include(x => x.Kotrahent).ToList();
             }
             // AddMonths clamps the day, so 31.03 becomes 28 or 29.02. Only Month and Year are read
             // afterwards, so the clamp has no effect.
@@ -101,7 +101,7 @@ namespace Desktop2.ViewModels
             List<Dokument> lst;
             using (var db = new FakturaDBContext())
             {
-                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).ToList();
+                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).Include(x => x.Kotrahent).ToList();
             }
             var dt = new ObservableCollection<DataRaport>();
             var baseDate = DateTime.Now;
@@ -148,7 +148,7 @@ namespace Desktop2.ViewModels
             List<Dokument> lst;
             using (var db = new FakturaDBContext())
             {
-                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).ToList();
+                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).Include(x => x.Kotrahent).ToList();
             }
             // The end date is inclusive, so 01.03 to 14.03 gives a difference of 13 and 14 bars. A
             // reversed range is clamped to 0, which yields a single bar for startDate.
@@ -186,7 +186,7 @@ namespace Desktop2.ViewModels
             List<Dokument> lst;
             using (var db = new FakturaDBContext())
             {
-                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).ToList();
+                lst = db.Dokumenty.Include(x => x.PozycjeDokumentu).Include(x => x.Kotrahent).ToList();
             }
             var dt = new ObservableCollection<DataRaport>();
             // The start is normalised to the 1st so that AddMonths walks whole months without

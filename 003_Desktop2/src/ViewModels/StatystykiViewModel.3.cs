@@ -18,6 +18,9 @@ namespace Desktop2.ViewModels {
                 return;
             }
 
+            // Licznik dokumentów bez kursu liczony od nowa przy każdym przeliczeniu
+            DokumentowBezKursu = 0;
+
             // Ustawienie widoczności pojedynczego klienta
             isKotrahenciVisible = SelectedTrybKlientow == 2
            ? Visibility.Visible

@@ -71,5 +71,45 @@ namespace Backend.Tests.Documents
             int kwartal = 8 + (DateTime.Today.Month - 1) / 3;
             Assert.Equal(new[] { 1350m, 1350m, 1350m, 1350m, 1350m }, new[] { 1, 3, 5, 7, kwartal }.Select(Suma));
         }
+
+        [Fact]
+        public void Statystyki_licza_dokumenty_bez_kursu_od_nowa_przy_kazdym_odswiezeniu()
+        {
+            int eur = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 1", "Alfa", (100m, 23, 1m));
+            using (var ctx = dane.Baza.Kontekst())
+            {
+                var d = ctx.Dokumenty.Find(eur);
+                d.WalutaID = ctx.Waluty.Single(w => w.Name == "EUR").WalutaID;
+                d.CzyPrzeliczycWalute = true;
+                d.PrzelicznikWaluty = 0m;
+                ctx.SaveChanges();
+            }
+            var statystyki = ViewModelSource.Create(() => new StatystykiViewModel());
+            statystyki.SelectedRodzajRaportu = 3; // bieżący miesiąc
+            statystyki.CalculateCommand.Execute(null);
+            statystyki.CalculateCommand.Execute(null);
+            Assert.Equal(1, statystyki.DokumentowBezKursu);
+        }
+
+        [Fact]
+        public void Statystyki_w_czasie_filtruja_grupe_klientow()
+        {
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 1", "Alfa", (100m, 23, 1m));
+            dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 2", "Beta", (50m, 23, 1m));
+            int grupa;
+            using (var ctx = dane.Baza.Kontekst())
+            {
+                var hurtownicy = new KotrahentGrupa { Name = "Hurtownicy" };
+                ctx.Kotrahenci.Single(k => k.Name == "Alfa").KotrahentGrupa = hurtownicy;
+                ctx.SaveChanges();
+                grupa = hurtownicy.KotrahentGrupaID;
+            }
+            var statystyki = ViewModelSource.Create(() => new StatystykiViewModel());
+            statystyki.SelectedRodzajRaportu = 3; // bieżący miesiąc
+            statystyki.SelectedTrybKlientow = 3; // grupa klientów
+            statystyki.SelectedKotrahentGrupa = grupa;
+            statystyki.CalculateCommand.Execute(null);
+            Assert.Equal(123m, statystyki.Dane.Sum(d => d.Wartosc));
+        }
     }
 }

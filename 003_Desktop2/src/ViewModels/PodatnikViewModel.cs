@@ -403,6 +403,7 @@ namespace Desktop2.ViewModels
             // The DPI selection and the preview size are derived from Entity, not stored. A newly
             // loaded entity needs both re-announced.
             this.RaisePropertyChanged(x => x.LogoRozdzielczoscWybor);
+            this.RaisePropertyChanged(x => x.MamLogo);
             OdswiezPodgladLogo();
         }
 

@@ -52,6 +52,29 @@ namespace Backend.Tests.Goods
         }
 
         [Fact]
+        public void Nowy_towar_z_polem_Towar_zapisany_jako_towar_z_kodem_CN()
+        {
+            var lista = program.Przygotuj(TowarCollectionViewModel.Create());
+            lista.New();
+            var edytor = program.Dokumenty.Ostatni<TowarViewModel>();
+            edytor.Entity.Name = "Wiertarka";
+            edytor.Entity.Symbol = "WRT-1";
+            edytor.Entity.JednostkaMiaryID = edytor.LookUpJednostkiMiary.Entities.Single(x => x.Name == "szt.").JednostkaMiaryID;
+            edytor.Entity.StawkaVATID = edytor.LookUpStawkiVAT.Entities.Single(x => x.Name == "23%").StawkaVATID;
+            Assert.False(edytor.CNEnabled);
+
+            // Pole „Towar” w TowarView (IsTowarRodzaj) włącza kod CN.
+            edytor.IsTowarRodzaj = true;
+            Assert.True(edytor.CNEnabled);
+            edytor.Entity.CN = "8467";
+            edytor.Save();
+
+            using var ctx = program.Kontekst();
+            var towar = ctx.Towary.Single();
+            Assert.Equal((TypTowaruEnum.Towar, "8467"), (towar.TypTowaruEnum, towar.CN));
+        }
+
+        [Fact]
         public void Oblicz_marze_i_upust_zostawiaja_wpisane_ceny_B_i_C()
         {
             var lista = program.Przygotuj(TowarCollectionViewModel.Create());

@@ -143,15 +143,16 @@ namespace Backend.Tests.Integrations
             long od = new DateTimeOffset(new DateTime(2026, 6, 1)).ToUnixTimeSeconds();
             serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""order_id"":501,""shop_order_id"":""S-501"",""confirmed"":true,""date_confirmed"":" + (od + 3600) + @",""date_add"":" + (od + 3600) + @",
                 ""delivery_fullname"":""Anna Kowal"",""delivery_address"":""Długa 5"",""delivery_address2"":""m. 2"",""delivery_city"":""Kraków"",""delivery_postcode"":""30-001"",""payment_done"":24.6,
-                ""products"":[{""product_id"":""101"",""name"":""Lampka"",""sku"":""LAMP-1"",""quantity"":1,""price_brutto"":24.6,""tax_rate"":23}]}"));
+                ""products"":[{""product_id"":""101"",""name"":""Lampka"",""sku"":""LAMP-1"",""quantity"":1,""price_brutto"":24.6,""tax_rate"":23},
+                    {""product_id"":""103"",""name"":""Bidon"",""sku"":""BID-1"",""quantity"":2,""price_brutto"":24.99,""tax_rate"":23}]}"));
             serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""order_id"":400,""confirmed"":true,""date_confirmed"":" + (od - 86400) + @",""products"":[]}"));
             serwer.Faktury.Add((JsonObject)JsonNode.Parse(@"{""invoice_id"":9,""number"":""FV 9/BL"",""date_add"":" + (od + 60) + @",""total_price_brutto"":123,""total_price_netto"":100,""invoice_company"":""Firma X"",""invoice_nip"":""5250000000""}"));
-            var pol = new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "tok" };
+            var pol = new PolaczenieSklepu { Name = "BL", HostName = serwer.Adres, KluczAPI = "tok", ZrodloDanych = new ZrodloDanych { Name = "BaseLinker", ZrodloDanychEnum = ZrodloDanychEnum.BaseLinker } };
             var adapter = new BaseLinkerStoreIntegrationAdapter();
 
             var zam = Assert.Single(adapter.LoadOrders(pol, new DateTime(2026, 6, 1), null));
             Assert.Equal(("S-501", "Anna Kowal", "Długa 5 m. 2"), (zam.NumerZam, zam.KlientName, zam.KlientAdress));
-            var poz = Assert.Single(zam.ImportedItems);
+            var poz = zam.ImportedItems.First();
             Assert.Equal(20.00m, poz.UnitNetPrice);
             Assert.Equal(23m, poz.VatRate);
 
@@ -167,6 +168,9 @@ namespace Backend.Tests.Integrations
             Assert.Equal("Abażur", (string)dodany["product_sku"]);
             Assert.Equal(8m, (decimal)dodany["tax_rate"]);
             Assert.Equal(30m, (decimal)dodany["prices"]["default"]);
+
+            // Pozycje dokumentu liczone od ceny brutto sklepu: 2 × 24.99 to 49.98, tyle, ile zapłacił kupujący.
+            Assert.Equal(49.98m, ModelSklepu(pol).GenerujPozycje(zam)[1].WartoscBrutto);
         }
 
         [Fact]

@@ -459,12 +459,15 @@ namespace Desktop2.Integrations.Stores
         {
             // Same derivation as for invoice items: gross 12.30 at rate 23 gives net 10.00.
             // Without a rate, the gross price is used.
+            // The gross price is passed on, so the line is computed from what the buyer paid.
             decimal unitNet = GetDecimal(item, "price_netto");
+            decimal? unitGross = null;
             if (unitNet == 0)
             {
                 decimal brutto = GetDecimal(item, "price_brutto");
                 decimal rate = GetDecimal(item, "tax_rate");
                 unitNet = rate > 0 ? decimal.Round(brutto / (1m + rate / 100m), 2, MidpointRounding.AwayFromZero) : brutto;
+                unitGross = brutto;
             }
 
             return new ImportedStoreOrderItem
@@ -474,6 +477,7 @@ namespace Desktop2.Integrations.Stores
                 Symbol = GetString(item, "sku"),
                 Quantity = GetDecimal(item, "quantity"),
                 UnitNetPrice = unitNet,
+                UnitGrossPrice = unitGross,
                 VatRate = GetDecimal(item, "tax_rate")
             };
         }

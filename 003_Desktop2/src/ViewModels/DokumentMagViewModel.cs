@@ -248,16 +248,21 @@ namespace Desktop2.ViewModels
             if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RW)
             {
                 SetRWvisible("visible");
-                // Unlike the defaults above, these dates are stamped whenever the type matches,
-                // not only for new documents.
-                Entity.DataPobrania = DateTime.Now;
-                Entity.DataZwrotu = DateTime.Now;
+                // As the defaults above, these dates are stamped only for new documents.
+                if (IsNew())
+                {
+                    Entity.DataPobrania = DateTime.Now;
+                    Entity.DataZwrotu = DateTime.Now;
+                }
             }
             if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
             {
                 SetRWvisible("visible");
-                Entity.DataPobrania = DateTime.Now;
-                Entity.DataZwrotu = DateTime.Now;
+                if (IsNew())
+                {
+                    Entity.DataPobrania = DateTime.Now;
+                    Entity.DataZwrotu = DateTime.Now;
+                }
             }
         }
 

@@ -29,10 +29,20 @@ namespace DevExpress.Xpf.Bars
         Never,
     }
 
-    /// <summary>Przycisk paska: kliknięcie zgłasza ItemClick.</summary>
+    /// <summary>Przycisk paska: kliknięcie zgłasza ItemClick; IsVisible=false ukrywa element.</summary>
     public class BarButtonItem : Button, IBarItem
     {
         public ImageSource Glyph { get; set; }
+
+        public static new readonly DependencyProperty IsVisibleProperty =
+            DependencyProperty.Register("IsVisible", typeof(bool), typeof(BarButtonItem),
+                new PropertyMetadata(true, (d, e) => ((BarButtonItem)d).Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed));
+
+        public new bool IsVisible
+        {
+            get => (bool)GetValue(IsVisibleProperty);
+            set => SetValue(IsVisibleProperty, value);
+        }
 
         public event ItemClickEventHandler ItemClick;
 

@@ -176,6 +176,31 @@ namespace Backend.Tests.Goods
         }
 
         [Fact]
+        public void RW_otwarta_ponownie_zachowuje_date_pobrania_i_zwrotu()
+        {
+            int typID;
+            using (var ctx = program.Kontekst())
+                typID = ctx.TypyDokumentow.Single(x => x.TypyDokumentowEnum == TypyDokumentowEnum.RW).TypDokumentuID;
+            var przed = DateTime.Now;
+            program.Dokumenty.ShowNewEntityDocument<DokumentMag>(lista, d => d.TypDokumentuID = typID);
+            var rw = program.Dokumenty.Ostatni<DokumentMagViewModel>();
+            Assert.InRange(rw.Entity.DataPobrania.Value, przed, DateTime.Now);
+            (rw.Entity.NumerDokumentu, rw.Entity.KotrahentID) = ("RW 1", kontrahent);
+            (rw.Entity.DataPobrania, rw.Entity.DataZwrotu) = (new DateTime(2025, 3, 3), new DateTime(2025, 3, 10));
+            rw.Save();
+            rw.Close();
+
+            // Otwarta ponownie z listy i zapisana: daty z bazy, nie dzisiejsze.
+            lista.Refresh();
+            lista.Edit(lista.Entities.Single(x => x.NumerDokumentu == "RW 1"));
+            var otwarta = program.Dokumenty.Ostatni<DokumentMagViewModel>();
+            Assert.Equal((new DateTime(2025, 3, 3), new DateTime(2025, 3, 10)), (otwarta.Entity.DataPobrania, otwarta.Entity.DataZwrotu));
+            otwarta.Save();
+            using (var ctx = program.Kontekst())
+                Assert.Equal(new DateTime(2025, 3, 10), ctx.DokumentyMag.Single(x => x.NumerDokumentu == "RW 1").DataZwrotu);
+        }
+
+        [Fact]
         public void Faktura_sprzedazy_z_listy_dokumentow_na_WZ()
         {
             int faktura;

@@ -253,6 +253,7 @@ namespace Desktop2.ViewModels
                 {
                     Entity.DataPobrania = DateTime.Now;
                     Entity.DataZwrotu = DateTime.Now;
+                    this.RaisePropertyChanged(x => x.Entity);
                 }
             }
             if (Entity != null && Entity.TypDokumentu != null && Entity.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
@@ -262,6 +263,7 @@ namespace Desktop2.ViewModels
                 {
                     Entity.DataPobrania = DateTime.Now;
                     Entity.DataZwrotu = DateTime.Now;
+                    this.RaisePropertyChanged(x => x.Entity);
                 }
             }
         }

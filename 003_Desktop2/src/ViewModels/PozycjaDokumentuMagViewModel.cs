@@ -50,6 +50,11 @@ namespace Desktop2.ViewModels
                 MessageBoxService.ShowMessage(Resources.PozycjaDokumentuMag_ZmianaNieMozliwa);
                 return false;
             }
+            // A new line takes the unit, net price and VAT rate from its goods.
+            Entity.JM = Entity.Towar.JednostkaMiary?.Name;
+            Entity.CenaNettoA = Entity.Towar.CenaNettoA;
+            Entity.StawkaVATNazwa = Entity.Towar.StawkaVAT?.Name;
+            Entity.StawkaVATWartosc = Entity.Towar.StawkaVAT?.Wartosc ?? 0;
             // Only goods with stock tracking touch StanyMagazynowe. Other lines go straight to the
             // base save.
             if (Entity.Towar.EwidencjaStanu == true)

@@ -151,6 +151,15 @@ namespace Backend.Tests.Goods
         }
 
         [Fact]
+        public void Pozycja_z_edytora_pozycji_ma_jednostke_cene_i_stawke_towaru()
+        {
+            var pz = Dokument(TypyDokumentowEnum.PZ, 10);
+            using var ctx = program.Kontekst();
+            var pozycja = ctx.PozycjeDokumentuMag.Single(x => x.DokumentMagID == pz.Entity.DokumentMagID);
+            Assert.Equal(("szt.", 2.50m, "23%"), (pozycja.JM, pozycja.CenaNettoA, pozycja.StawkaVATNazwa));
+        }
+
+        [Fact]
         public void Pozycje_WZ_edytowane_i_usuwane_przez_edytor_pozycji_Numeracja_typu_WZ()
         {
             Dokument(TypyDokumentowEnum.PZ, 10);

@@ -174,6 +174,24 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
+        public void BaseLinker_pobrane_faktury_wystawione_od_ceny_brutto()
+        {
+            using var serwer = new BaseLinkerSerwis("tok");
+            serwer.Faktury.Add((JsonObject)JsonNode.Parse(@"{""invoice_id"":11,""number"":""FV 11/BL"",""date_add"":" + DateTimeOffset.Now.ToUnixTimeSeconds() + @",""invoice_fullname"":""Anna Kowal"",""invoice_address"":""Długa 5"",
+                ""items"":[{""product_id"":""103"",""name"":""Bidon"",""sku"":""BID-1"",""quantity"":2,""price_brutto"":24.99,""tax_rate"":23},
+                    {""product_id"":""104"",""name"":""Mapa"",""sku"":""MAP-1"",""quantity"":1,""price_brutto"":10.00,""tax_rate"":8}]}"));
+            var vm = ModelSklepu(new PolaczenieSklepu { Name = "BL", HostName = serwer.Adres, KluczAPI = "tok", ZrodloDanych = new ZrodloDanych { Name = "BaseLinker", ZrodloDanychEnum = ZrodloDanychEnum.BaseLinker } });
+
+            vm.PobierzFaktury();
+            vm.SelectedZamowienia.Add(Assert.Single(vm.Zamowienia));
+            vm.WystawFakture();
+
+            // 2 × 24.99 to 49.98, razem 59.98, tyle, ile zapłacił kupujący (od ceny netto wychodziło 59.99).
+            using var c = new FakturaDBContext();
+            Assert.Equal((49.98m, 59.98m), (c.PozycjeDokumentu.Single(p => p.NazwaPozycji == "Bidon").WartoscBrutto, c.Dokumenty.Single().WartoscBrutto));
+        }
+
+        [Fact]
         public void BaseLinker_towary_z_kartoteki_ekranu_wyslane_ze_swoimi_stawkami()
         {
             using var serwer = new BaseLinkerSerwis("tok");

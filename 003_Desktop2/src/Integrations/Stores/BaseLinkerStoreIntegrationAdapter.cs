@@ -264,13 +264,16 @@ namespace Desktop2.Integrations.Stores
             {
                 // When the net price is missing or zero, it is derived from the gross price: gross
                 // 12.30 at 23 gives 10.00, rounded half away from zero. With a zero rate the gross
-                // price is used as net.
+                // price is used as net. The gross price is passed on, so the line is computed from
+                // what the buyer paid.
                 decimal priceNetto = GetDecimal(item, "price_netto");
+                decimal? priceBruttoPaid = null;
                 if (priceNetto == 0)
                 {
                     decimal priceBrutto = GetDecimal(item, "price_brutto");
                     decimal taxRate = GetDecimal(item, "tax_rate");
                     priceNetto = taxRate > 0 ? decimal.Round(priceBrutto / (1m + taxRate / 100m), 2, MidpointRounding.AwayFromZero) : priceBrutto;
+                    priceBruttoPaid = priceBrutto;
                 }
 
                 result.Add(new ImportedStoreOrderItem
@@ -280,6 +283,7 @@ namespace Desktop2.Integrations.Stores
                     Symbol = GetString(item, "sku"),
                     Quantity = GetDecimal(item, "quantity"),
                     UnitNetPrice = priceNetto,
+                    UnitGrossPrice = priceBruttoPaid,
                     VatRate = GetDecimal(item, "tax_rate")
                 });
             }

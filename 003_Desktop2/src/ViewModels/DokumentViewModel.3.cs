@@ -391,6 +391,13 @@ namespace Desktop2.ViewModels
 
         public virtual void ChangeDokumentKorygowany()
         {
+            // A saved correction keeps its stored original: another choice in the field is put back.
+            int? zapisany = IsNew() ? null : UnitOfWork.Dokumenty.Where(x => x.DokumentID == Entity.DokumentID).Select(x => x.OryginalnyDokumentID).FirstOrDefault();
+            if (zapisany != null && zapisany != Entity.OryginalnyDokumentID)
+            {
+                Entity.OryginalnyDokumentID = zapisany;
+                this.RaisePropertyChanged(x => x.Entity);
+            }
             // The corrected-document field sets only OryginalnyDokumentID; the navigation follows it.
             if (Entity.OryginalnyDokument?.DokumentID != Entity.OryginalnyDokumentID)
                 Entity.OryginalnyDokument = UnitOfWork.Dokumenty.FirstOrDefault(x => x.DokumentID == Entity.OryginalnyDokumentID);

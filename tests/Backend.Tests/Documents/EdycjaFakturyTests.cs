@@ -199,6 +199,31 @@ namespace Backend.Tests.Documents
             Assert.Equal(("Alfa", zrodlo, 2, 250m), (korekta.NazwaNabywcy, korekta.OryginalnyDokumentID, korekta.PozycjeDokumentu.Count, korekta.SumaNetto));
         }
 
+        /// <summary>Zapisana korekta otwarta ponownie: inny wybór w polu dokumentu korygowanego nie zmienia zapisanego oryginału.</summary>
+        [Fact]
+        public void Zapisana_korekta_zachowuje_dokument_korygowany()
+        {
+            int zrodlo = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 2/2026", "Alfa", (100m, 23, 2m), (50m, 8, 1m));
+            int inny = dane.Dodaj(TypyDokumentowEnum.FVSprzedaz, "FV 10/2026", "Beta", (40m, 23, 1m));
+            var faktura = Nowa();
+            faktura.Entity.TypDokumentuID = faktura.LookUpTypyDokumentowSprzedaz.Entities.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta).TypDokumentuID;
+            faktura.ChangeDokumentTypeCommand.Execute(null);
+            faktura.Entity.OryginalnyDokumentID = zrodlo;
+            faktura.ChangeDokumentKorygowany();
+            (faktura.Adresfirmy, faktura.KodFirmy, faktura.MiejscowoscFirmy) = ("ul. Polna 3", "31-001", "Kraków");
+            faktura.Save();
+
+            edytory.CreateDocument("DokumentView", null, faktura.Entity.DokumentID, glowny);
+            var korekta = edytory.Ostatni<DokumentViewModel>();
+            korekta.Entity.OryginalnyDokumentID = inny;
+            korekta.ChangeDokumentKorygowany();
+            korekta.Save();
+
+            Assert.Empty(dane.Komunikaty.Pokazane);
+            using var ctx = dane.Baza.Kontekst();
+            Assert.Equal(zrodlo, ctx.Dokumenty.Find(faktura.Entity.DokumentID).OryginalnyDokumentID);
+        }
+
         [Fact]
         public void Przypiecie_listy_tylko_modulu_z_lista()
         {

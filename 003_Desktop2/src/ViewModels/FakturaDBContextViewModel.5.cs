@@ -509,12 +509,14 @@ namespace Desktop2.ViewModels
             };
             okno.ShowDialog();
             // License properties are refreshed after the modal registration window closes, because
-            // registering may have changed the license state shown in the shell.
+            // registering may have changed the license state and the taxpayer's name shown in the shell.
             this.RaisePropertyChanged(x => x.LicenseStatusText);
             this.RaisePropertyChanged(x => x.LicenseStatusBrush);
             this.RaisePropertyChanged(x => x.LicenseDaysText);
             this.RaisePropertyChanged(x => x.LicenseDaysCaption);
+            this.RaisePropertyChanged(x => x.LicenseDaysToolTip);
             this.RaisePropertyChanged(x => x.IsDemoMode);
+            this.RaisePropertyChanged(x => x.PodatnikName);
         }
 
         public virtual void Synchronizuj()

@@ -400,7 +400,10 @@ namespace Desktop2.ViewModels
             }
             // The corrected-document field sets only OryginalnyDokumentID; the navigation follows it.
             if (Entity.OryginalnyDokument?.DokumentID != Entity.OryginalnyDokumentID)
+            {
                 Entity.OryginalnyDokument = UnitOfWork.Dokumenty.FirstOrDefault(x => x.DokumentID == Entity.OryginalnyDokumentID);
+                this.RaisePropertyChanged(x => x.Entity);
+            }
             // This runs only for a new document with an original set. An existing correction is
             // never overwritten.
             if (Entity.OryginalnyDokument != null && IsNew())

@@ -222,6 +222,15 @@ namespace Backend.Tests.Documents
             Assert.Empty(dane.Komunikaty.Pokazane);
             using var ctx = dane.Baza.Kontekst();
             Assert.Equal(zrodlo, ctx.Dokumenty.Find(faktura.Entity.DokumentID).OryginalnyDokumentID);
+
+            // Zapisana korekta bez oryginału: wybrany oryginał od razu pokazuje pozycje "przed korektą".
+            edytory.CreateDocument("DokumentView", null, dane.Dodaj(TypyDokumentowEnum.FKorekta, "KOR 1/2026", "Alfa"), glowny);
+            var bezOryginalu = edytory.Ostatni<DokumentViewModel>();
+            var zmiany = new List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)bezOryginalu).PropertyChanged += (s, e) => zmiany.Add(e.PropertyName);
+            bezOryginalu.Entity.OryginalnyDokumentID = zrodlo;
+            bezOryginalu.ChangeDokumentKorygowany();
+            Assert.Equal((2, true), (bezOryginalu.Entity.OryginalnyDokument.PozycjeDokumentu.Count, zmiany.Contains(nameof(DokumentViewModel.Entity))));
         }
 
         [Fact]

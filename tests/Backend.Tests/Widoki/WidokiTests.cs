@@ -237,7 +237,7 @@ namespace Backend.Tests.Widoki
                 ["DokumentMagView"] = new[] { "KotrahentName", "KotrahentAdres", "KotrahentCityCode", "KotrahentNIP", "isRWVisible", "Entity.DataPobrania", "Entity.DataZwrotu" },
                 ["DokumentKasowyCollectionView"] = new[] { "RaportyKasowe", "SelectedRaportKasowy" },
                 ["PodatnikView"] = new[] { "MamLogo", "LogoRozdzielczoscWybor" },
-                ["TowarView"] = new[] { "CNEnabled", "IsTowarRodzaj" },
+                ["TowarView"] = new[] { "CNEnabled", "IsTowarRodzaj", "Entity.EwidencjaStanu" },
                 ["TowarCollectionView"] = new[] { "DostepneZdjecie" },
                 ["DokumentMagCollectionView"] = new[] { "WidocznoscWZnaFakture", "WidocznoscPZnaFakture" },
                 ["StatystykiView"] = new[] { "NaglowekZestawienia", "DokumentowBezKursu" },

@@ -394,16 +394,12 @@ namespace Desktop2.ViewModels
             // A saved correction keeps its stored original: another choice in the field is put back.
             int? zapisany = IsNew() ? null : UnitOfWork.Dokumenty.Where(x => x.DokumentID == Entity.DokumentID).Select(x => x.OryginalnyDokumentID).FirstOrDefault();
             if (zapisany != null && zapisany != Entity.OryginalnyDokumentID)
-            {
                 Entity.OryginalnyDokumentID = zapisany;
-                this.RaisePropertyChanged(x => x.Entity);
-            }
-            // The corrected-document field sets only OryginalnyDokumentID; the navigation follows it.
+            // The corrected-document field sets only OryginalnyDokumentID; the navigation follows it
+            // (here or by lazy loading), and the "before correction" grid is told of it.
             if (Entity.OryginalnyDokument?.DokumentID != Entity.OryginalnyDokumentID)
-            {
                 Entity.OryginalnyDokument = UnitOfWork.Dokumenty.FirstOrDefault(x => x.DokumentID == Entity.OryginalnyDokumentID);
-                this.RaisePropertyChanged(x => x.Entity);
-            }
+            this.RaisePropertyChanged(x => x.Entity);
             // This runs only for a new document with an original set. An existing correction is
             // never overwritten.
             if (Entity.OryginalnyDokument != null && IsNew())

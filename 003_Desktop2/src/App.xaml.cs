@@ -711,7 +711,16 @@ namespace Desktop2
             // The mutex is created already owned. When createdNew is false this process does not
             // own it and _isPrimaryInstance stays false, so OnExit neither releases it nor runs
             // the backup.
-            _singleInstanceMutex = new Mutex(true, mutexName, out bool createdNew);
+            bool createdNew;
+            try
+            {
+                _singleInstanceMutex = new Mutex(true, mutexName, out createdNew);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // The mutex already exists in another user's session, so another instance runs.
+                createdNew = false;
+            }
 
             if (!createdNew)
             {

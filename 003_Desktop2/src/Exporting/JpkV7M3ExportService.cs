@@ -198,6 +198,9 @@ namespace Desktop2.Exporting
         private static decimal SumaK(List<JpkV7Wiersz3Model> rows, string k)
             => rows.Where(r => r.GetFlag(k)).Sum(r => r.Kwota(k));
 
+        private static decimal KwotaF(JpkV7Wiersz3Model r, string k)
+            => r.GetFlag(k) ? r.Kwota(k) : 0m;
+
         // Deklaracja - sumy pozycji P_ z wierszy ewidencji + zaokraglenia.
 
         private static XElement CreateDeklaracja(
@@ -362,12 +365,12 @@ namespace Desktop2.Exporting
             foreach (var r in wierszeOkresu.Where(r => !r.IsZakup))
             {
                 ewidencja.Add(CreateSprzedazWiersz(tns, r, ++lpSprz));
-                // The control total takes each amount as it is, without the GetFlag check used by
-                // SumaK for the declaration.
-                podatekNalezny += r.Kwota("K_16") + r.Kwota("K_18") + r.Kwota("K_20") +
-                                  r.Kwota("K_24") + r.Kwota("K_26") + r.Kwota("K_28") +
-                                  r.Kwota("K_30") + r.Kwota("K_32") + r.Kwota("K_33") +
-                                  r.Kwota("K_34") - r.Kwota("K_35") - r.Kwota("K_36");
+                // The control total counts an amount only when its flag is on, with the same
+                // GetFlag check used by SumaK for the declaration.
+                podatekNalezny += KwotaF(r, "K_16") + KwotaF(r, "K_18") + KwotaF(r, "K_20") +
+                                  KwotaF(r, "K_24") + KwotaF(r, "K_26") + KwotaF(r, "K_28") +
+                                  KwotaF(r, "K_30") + KwotaF(r, "K_32") + KwotaF(r, "K_33") +
+                                  KwotaF(r, "K_34") - KwotaF(r, "K_35") - KwotaF(r, "K_36");
             }
 
             // The sales control element closes the sales rows and comes before any purchase row.
@@ -380,8 +383,8 @@ namespace Desktop2.Exporting
             foreach (var r in wierszeOkresu.Where(r => r.IsZakup))
             {
                 ewidencja.Add(CreateZakupWiersz(tns, r, ++lpZak));
-                podatekNaliczony += r.Kwota("K_41") + r.Kwota("K_43") + r.Kwota("K_44") +
-                                    r.Kwota("K_45") + r.Kwota("K_46") + r.Kwota("K_47");
+                podatekNaliczony += KwotaF(r, "K_41") + KwotaF(r, "K_43") + KwotaF(r, "K_44") +
+                                    KwotaF(r, "K_45") + KwotaF(r, "K_46") + KwotaF(r, "K_47");
             }
 
             ewidencja.Add(new XElement(tns + "ZakupCtrl",

@@ -135,6 +135,18 @@ namespace Backend.Tests.Vat
         }
 
         [Fact]
+        public void Suma_kontrolna_sprzedazy_pomija_kwote_odznaczona_w_oknie_parametrow()
+        {
+            using var dane = Dane();
+            var wiersze = JpkV7M3RowBuilder.Build(dane.Dokumenty(), false);
+            wiersze.Single(w => !w.IsZakup).SetFlag("K_18", false);
+
+            var xml = JpkV7M3ExportService.BuildDocument(wiersze, dane.Podatnik(), 2026, 3, 1, "1471", false, false, null, null, out _).Root;
+            Assert.Equal(230m, Pole(xml.Element(TnsM + "Deklaracja"), TnsM, "P_38"));
+            Assert.Equal("230.00", xml.Descendants(TnsM + "PodatekNalezny").Single().Value);
+        }
+
+        [Fact]
         public void JpkV7K_deklaracja_VAT7K_tylko_w_ostatnim_miesiacu_kwartalu()
         {
             using var dane = Dane();

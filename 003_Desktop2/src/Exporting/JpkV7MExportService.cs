@@ -130,7 +130,6 @@ internal static class JpkV7MExportService
         TypyDokumentowEnum.FVSprzedaz or
         TypyDokumentowEnum.Paragon or
         TypyDokumentowEnum.FKorekta or
-        TypyDokumentowEnum.FVProforma or
         TypyDokumentowEnum.Fmarza or
         TypyDokumentowEnum.FWDT or
         TypyDokumentowEnum.CommercialInvoice or
@@ -416,8 +415,10 @@ internal static class JpkV7MExportService
             ewidencja.Add(wiersz);
 
             var pozycje = dok.PozycjeDokumentu ?? [];
-            // This sums item VAT as stored; WartoscBrutto plays no part here.
-            podatekNaliczony += pozycje.Sum(p => p.KwotaVAT);
+            // This sums item VAT with the same sign rule as the rows: a negative gross forces it
+            // negative.
+            var vatDok = pozycje.Sum(p => p.KwotaVAT);
+            podatekNaliczony += dok.WartoscBrutto < 0 ? -Math.Abs(vatDok) : vatDok;
         }
 
         ewidencja.Add(new XElement(Tns + "ZakupCtrl",

@@ -147,6 +147,17 @@ namespace Backend.Tests.Vat
         }
 
         [Fact]
+        public void Faktura_proforma_nie_trafia_do_ewidencji_ani_deklaracji()
+        {
+            using var dane = new DaneVat();
+            dane.Dokument(TypyDokumentowEnum.FVProforma, "PF 1/03/2026", new DateTime(2026, 3, 2), "Odbiorca", "5260000001", ("23%", 1000m));
+
+            Assert.Empty(JpkV7M3RowBuilder.Build(dane.Dokumenty(), false));
+            JpkV7MExportService.ComputeDeklaracja(dane.Dokumenty(), 2026, 3, 1, null, out var wynik);
+            Assert.Equal(0m, wynik.Pozycje.Single(p => p.Key == "P_19").Value);
+        }
+
+        [Fact]
         public void JpkV7K_deklaracja_VAT7K_tylko_w_ostatnim_miesiacu_kwartalu()
         {
             using var dane = Dane();

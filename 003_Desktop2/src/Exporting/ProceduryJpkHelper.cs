@@ -166,10 +166,9 @@ namespace Desktop2.Exporting
             foreach (var def in Definicje)
                 if (wycena.IndexOf(def.Token, StringComparison.Ordinal) >= 0) def.Set(d, true);
 
-            // Any "SW -" also turns on WSTO_EE, and any "EE -" also turns on IED, on top of the SW
-            // and EE flags set above.
+            // Any "SW -" or "EE -" also turns on WSTO_EE, on top of the SW and EE flags set above.
             if (wycena.IndexOf("SW -", StringComparison.Ordinal) >= 0) d.OznWSTO_EE = true;
-            if (wycena.IndexOf("EE -", StringComparison.Ordinal) >= 0) d.OznIED = true;
+            if (wycena.IndexOf("EE -", StringComparison.Ordinal) >= 0) d.OznWSTO_EE = true;
 
             // The exemption code is cleared even when no token matches. When several match, the
             // first one in PodstawyZwolnienia order wins.

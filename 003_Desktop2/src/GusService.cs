@@ -35,12 +35,19 @@ namespace Desktop2
             // Login is the only call made without a sid header.
             HttpWebRequest HttpRequest = CreateRequest(sid: null);
 
-            using (Stream HttpStream = HttpRequest.GetRequestStream())
+            try
             {
-                using (StreamWriter HttpWriter = new StreamWriter(HttpStream))
+                using (Stream HttpStream = HttpRequest.GetRequestStream())
                 {
-                    HttpWriter.Write(LoginMessage);
+                    using (StreamWriter HttpWriter = new StreamWriter(HttpStream))
+                    {
+                        HttpWriter.Write(LoginMessage);
+                    }
                 }
+            }
+            catch
+            {
+                return null;
             }
 
             HttpWebResponse HttpResponse;

@@ -94,18 +94,19 @@ namespace Desktop2.Helpers
                         catch (IOException)
                         {
                             // Move nieudany - skopiuj strukture bez WebView2 i usun zrodlo.
-                            CopyMerge(LegacyRoot, Root, skipTopLevelDir: "WebView2");
+                            bool skopiowano = CopyMerge(LegacyRoot, Root, skipTopLevelDir: "WebView2");
                             // If the delete fails, the old root remains and the next start merges
                             // it again, because Root exists by then.
-                            TryDeleteLegacyRoot();
+                            if (skopiowano)
+                                TryDeleteLegacyRoot();
                             log?.Invoke($"Skopiowano (Move nieudany, WebView2 pominiety).");
                         }
                     }
                     else
                     {
                         // Wersja 2027 juz zainstalowana - merge brakujacych plikow z 2026 (pomijamy WebView2 - stare cache).
-                        CopyMerge(LegacyRoot, Root, skipTopLevelDir: "WebView2");
-                        TryDeleteLegacyRoot();
+                        if (CopyMerge(LegacyRoot, Root, skipTopLevelDir: "WebView2"))
+                            TryDeleteLegacyRoot();
                         log?.Invoke($"Merge brakujacych plikow do istniejacego {Root}");
                     }
                 }
@@ -211,13 +212,14 @@ namespace Desktop2.Helpers
         }
 
         // Kopiuje drzewo source -> target, pomijajac katalog skipTopLevelDir na pierwszym poziomie.
-        // Istniejace pliki w target NIE sa nadpisywane.
-        private static void CopyMerge(string source, string target, string? skipTopLevelDir)
+        // Istniejace pliki w target NIE sa nadpisywane. Zwraca false, gdy jakis plik pominieto.
+        private static bool CopyMerge(string source, string target, string? skipTopLevelDir)
         {
             if (!Directory.Exists(source))
             {
-                return;
+                return true;
             }
+            bool kompletny = true;
             Directory.CreateDirectory(target);
             foreach (var subDir in Directory.GetDirectories(source))
             {
@@ -226,7 +228,7 @@ namespace Desktop2.Helpers
                 // so deeper folders named WebView2 are copied.
                 if (!string.Equals(name, skipTopLevelDir, StringComparison.OrdinalIgnoreCase))
                 {
-                    CopyMerge(subDir, Path.Combine(target, name), skipTopLevelDir: null);
+                    kompletny &= CopyMerge(subDir, Path.Combine(target, name), skipTopLevelDir: null);
                 }
             }
             foreach (var file in Directory.GetFiles(source))
@@ -241,16 +243,18 @@ namespace Desktop2.Helpers
                 }
                 catch (IOException)
                 {
-                    // Plik niedostepny - pomin.
+                    // Plik niedostepny - pomin, zrodlo nie zostanie usuniete.
+                    kompletny = false;
                 }
             }
+            return kompletny;
         }
 
         private static void TryDeleteLegacyRoot()
         {
             try
             {
-                // Deletes the whole tree, including any files the merge skipped.
+                // Deletes the whole tree; called only after a merge that skipped no file.
                 Directory.Delete(LegacyRoot, true);
             }
             catch

@@ -115,6 +115,23 @@ namespace Backend.Tests.Start
             Assert.DoesNotContain(log, k => k.StartsWith("BLAD"));
         }
 
+        [Fact]
+        public void Migracja_nie_usuwa_pliku_ktorego_nie_skopiowano_i_kopiuje_licencje()
+        {
+            string stary = Path.Combine(_folder, "DalneMex", AppDataPaths.LegacyFolderName);
+            Directory.CreateDirectory(stary);
+            File.WriteAllText(Path.Combine(stary, "dane.txt"), "stare dane");
+            Directory.CreateDirectory(Path.Combine(AppDataPaths.Root, "dane.txt"));   // kopia tego pliku się nie uda
+            string staraLicencja = Path.Combine(_folder, AppDataPaths.LegacyLicenseFolderName);
+            Directory.CreateDirectory(staraLicencja);
+            File.WriteAllText(Path.Combine(staraLicencja, "licencja.dat"), "{}");
+
+            AppDataPaths.MigrateFromPreviousVersion(null);
+
+            Assert.Equal("stare dane", File.ReadAllText(Path.Combine(stary, "dane.txt")));
+            Assert.True(File.Exists(Path.Combine(AppDataPaths.LicenseFolder, "licencja.dat")));
+        }
+
         private static LicenseInfo Sprawdz(string kopia)
         {
             Directory.CreateDirectory(AppDataPaths.LicenseFolder);

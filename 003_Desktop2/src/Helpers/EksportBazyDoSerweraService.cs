@@ -287,10 +287,12 @@ public static class EksportBazyDoSerweraService
         {
             return cmd.ExecuteReader();
         }
-        catch (SqliteException)
+        catch (SqliteException ex)
         {
-            // Any SqliteException, not only a missing table, gives null and the table is skipped.
+            // Only a missing table gives null and the table is skipped; other errors propagate.
             cmd.Dispose();
+            if (ex.SqliteErrorCode != 1 || !ex.Message.Contains("no such table", StringComparison.OrdinalIgnoreCase))
+                throw;
             return null;
         }
     }

@@ -278,7 +278,7 @@ namespace Desktop2.Helpers
             // same.
             if (string.IsNullOrWhiteSpace(raw)) return 0m;
             raw = raw.Trim();
-            if (decimal.TryParse(raw, NumberStyles.Any, CultureInfo.InvariantCulture, out var v)) return v;
+            if (decimal.TryParse(raw, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var v)) return v;
             if (decimal.TryParse(raw.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
             return 0m;
         }
@@ -297,7 +297,7 @@ namespace Desktop2.Helpers
             // "23%" gives "23" and "0 %" gives "0"; text with no digits also falls back to "23".
             if (string.IsNullOrEmpty(s)) return "23";
             if (s == "zw" || s == "zw.") return "zw";
-            if (s == "np" || s == "np.") return "np";
+            if (s == "np" || s == "np." || s == "np i" || s == "np ii") return "np";
             if (s == "oo" || s == "o.o." || s == "odb*") return "oo";
             string cyfry = new string(s.Where(char.IsDigit).ToArray());
             return string.IsNullOrEmpty(cyfry) ? "23" : cyfry;

@@ -202,6 +202,17 @@ namespace Backend.Tests.ImportExport
         }
 
         [Fact]
+        public void Kwoty_z_przecinkiem_dziesietnym_w_JPK_FA_i_JPK_V7M_czytane_wprost()
+        {
+            string fa = Plik("jpk_fa_przecinek.xml", JpkFa.Replace("175.50", "175,50"));
+            string v7 = Plik("jpk_v7m_przecinek.xml", "<JPK><Ewidencja><SprzedazWiersz><DowodSprzedazy>FV 8/2026</DowodSprzedazy>" +
+                "<K_19>200,50</K_19><K_20>46,12</K_20></SprzedazWiersz></Ewidencja></JPK>");
+
+            Assert.Equal(175.50m, ImportJpkFaService.Parsuj(fa).Single().BruttoZJpk);
+            Assert.Equal(246.62m, ImportJpkV7Service.Parsuj(v7).Single().SumaBrutto);
+        }
+
+        [Fact]
         public void Ponowny_import_tego_samego_JPK_FA_pomija_fakture_bez_dublowania()
         {
             string fa = Plik("jpk_fa.xml", JpkFa);

@@ -246,7 +246,7 @@ namespace Desktop2.Helpers
         {
             if (string.IsNullOrWhiteSpace(raw)) return 0m;
             raw = raw.Trim();
-            if (decimal.TryParse(raw, NumberStyles.Any, CultureInfo.InvariantCulture, out var v)) return v;
+            if (decimal.TryParse(raw, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var v)) return v;
             if (decimal.TryParse(raw.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
             return 0m;
         }

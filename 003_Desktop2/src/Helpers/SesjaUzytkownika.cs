@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using FakturaData;
@@ -61,10 +62,18 @@ namespace Desktop2.Helpers
             }
             catch
             {
-                // Błąd ładowania profilu (np. brak tabel profilowych) – pełny dostęp.
-                try { App.LogStartup("SesjaUzytkownika: blad ladowania profilu, pelny dostep."); } catch { }
-                _czyAdministrator = true;
-                _dozwolone = null;
+                // Błąd ładowania profilu (np. brak tabel profilowych) – administrator w starym
+                // modelu typów ma pełny dostęp, pozostali: brak modułów i grup dokumentów.
+                try { App.LogStartup("SesjaUzytkownika: blad ladowania profilu, dostep ograniczony."); } catch { }
+                _czyAdministrator = false;
+                _dozwolone = new HashSet<ModulAplikacji>();
+                _grupy = ((GrupaDokumentow[])Enum.GetValues(typeof(GrupaDokumentow))).ToDictionary(g => g, g => (false, false, false));
+                try
+                {
+                    using var db = new FakturaDBContext();
+                    _czyAdministrator = db.TypyUzytkownikow.FirstOrDefault(t => t.TypUzytkownikaID == uzytkownik.TypUzytkownikaID)?.TypUzytkownikaEnum == TypUzytkownikaEnum.Administrator;
+                }
+                catch { }
             }
             finally
             {

@@ -460,9 +460,12 @@ namespace Desktop2.Helpers
             {
                 using (X509Certificate signer = X509Certificate.CreateFromSignedFile(sciezka))
                 using (X509Certificate2 cert = new X509Certificate2(signer))
+                using (X509Chain lancuch = new X509Chain())
                 {
+                    // Bez list odwolan: niedostepny serwer CRL nie blokuje poprawnej aktualizacji.
+                    lancuch.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
                     podmiot = cert.Subject;
-                    return podmiot != null && podmiot.IndexOf(PodmiotCertyfikatu, StringComparison.OrdinalIgnoreCase) >= 0;
+                    return podmiot != null && podmiot.IndexOf(PodmiotCertyfikatu, StringComparison.OrdinalIgnoreCase) >= 0 && lancuch.Build(cert);
                 }
             }
             catch (Exception ex)

@@ -31,8 +31,8 @@ namespace Desktop2.Integrations.FiscalPrinter
                 Odpowiedz(new byte[] { NAK });
                 return;
             }
-            // The checksum is the single byte after the last ETX, so ETX must be second to last.
-            int poz = System.Array.LastIndexOf(ramka, ETX);
+            // The checksum is the single byte after the closing ETX, so ETX must be second to last.
+            int poz = System.Array.LastIndexOf(ramka, ETX, ramka.Length - 2);
             if (poz < 2 || poz != ramka.Length - 2)
             {
                 Log.Add("!! zla pozycja ETX");

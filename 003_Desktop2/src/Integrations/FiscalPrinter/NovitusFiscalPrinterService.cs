@@ -630,11 +630,10 @@ namespace Desktop2.Integrations.FiscalPrinter
                 if (escIdx >= 0)
                     body = body.Substring(0, escIdx);
 
-                // The field before the first slash is skipped. The seven fields after it are read
-                // as PTU01 to PTU07.
+                // The first seven slash-separated fields after #X are read as PTU01 to PTU07.
                 int slashIdx = body.IndexOf('/');
                 if (slashIdx < 0) return null;
-                string ptuList = body.Substring(slashIdx + 1);
+                string ptuList = body;
 
                 string[] parts = ptuList.Split('/');
                 // Fields beyond the seventh are ignored.

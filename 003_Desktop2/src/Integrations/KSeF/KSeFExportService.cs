@@ -338,9 +338,9 @@ public static class KSeFExportService
             // Faktura walutowa bez kursu: przy odwrotnym obciazeniu kurs niewymagany,
             // w pozostalych przypadkach zapytaj uzytkownika.
             var wal = (dok.Waluta?.Name ?? dok.SymbolWaluty ?? "").Trim();
-            // Empty or PLN means no conversion. A rate of 1 or less counts as missing even when
+            // Empty or PLN means no conversion. A rate of zero or less, or exactly 1, counts as missing even when
             // the conversion flag is set, so a rate of exactly 1.0 still triggers the check.
-            if (!string.IsNullOrEmpty(wal) && wal != "PLN" && (!dok.CzyPrzeliczycWalute || dok.PrzelicznikWaluty <= 1M))
+            if (!string.IsNullOrEmpty(wal) && wal != "PLN" && (!dok.CzyPrzeliczycWalute || dok.PrzelicznikWaluty <= 0M || dok.PrzelicznikWaluty == 1M))
             {
                 // For reverse charge or buyer-settled VAT the rate is not required, so the invoice
                 // is sent without asking.
@@ -387,7 +387,8 @@ public static class KSeFExportService
             }
 
             // Stawka VAT spoza konfiguracji - KSeF odrzuca fakture przy sprawdzeniu spojnosci sum.
-            var blednaStawka = FindUnknownVatRate(dok);
+            // OSS/WSTO_EE: stawki zagraniczne ida liczbowo w P_12_XII i P_13_5, bez mapowania.
+            var blednaStawka = sposobRozliczenia.Contains("oss") || sposobRozliczenia.Contains("wsto") ? null : FindUnknownVatRate(dok);
             // With no ui an unknown rate is not blocked, and the invoice is generated as it
             // stands.
             if (blednaStawka != null && ui != null)

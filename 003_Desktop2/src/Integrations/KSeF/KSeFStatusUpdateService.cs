@@ -532,7 +532,7 @@ namespace Desktop2.Integrations.KSeF
             if (s.StartsWith("FV_KSEF_"))
             {
                 var parts = s.Split('_');
-                if (parts.Length >= 5) return parts[3] + "/" + parts[4];
+                if (parts.Length >= 5) return parts[2] + "/" + parts[3];
                 return s.Replace("_", "/");
             }
             if (s.StartsWith("fakturazaliczkowa_")) s = s.Substring(18);

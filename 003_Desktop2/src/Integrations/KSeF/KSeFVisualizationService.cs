@@ -40,12 +40,10 @@ namespace Desktop2.Integrations.KSeF
             XslCompiledTransform xslt = GetTransform();
             // With no XML declaration, the output starts directly with the markup produced by the
             // stylesheet.
-            var xmlSettings = new XmlWriterSettings
-            {
-                OmitXmlDeclaration = true,
-                Encoding = new UTF8Encoding(false),
-                ConformanceLevel = ConformanceLevel.Auto
-            };
+            var xmlSettings = xslt.OutputSettings!.Clone();
+            xmlSettings.OmitXmlDeclaration = true;
+            xmlSettings.Encoding = new UTF8Encoding(false);
+            xmlSettings.ConformanceLevel = ConformanceLevel.Auto;
 
             string rendered;
             using (var reader = new StringReader(xmlForXslt))

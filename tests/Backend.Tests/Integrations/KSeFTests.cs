@@ -148,6 +148,20 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
+        public void Faktura_OSS_ze_stawkami_zagranicznymi_sumowana_tylko_w_P_13_5()
+        {
+            var dok = new Dokument { NumerDokumentu = "FV 2/12/2026", DataWystawienia = DateTime.Today, SposobRozliczenia = new SposobRozliczenia { Name = "OSS" },
+                Kotrahent = new Kotrahent { Name = "Hans Müller", Adress = "Hauptstr. 1", Code = "10115", City = "Berlin" }, NazwaNabywcy = "Hans Müller", WartoscBrutto = 242m };
+            foreach (var (nazwa, vat) in new[] { ("19%", 19m), ("23%", 23m) })
+                dok.PozycjeDokumentu.Add(new PozycjaDokumentu { NazwaPozycji = "Lampa", Ilosc = 1, CenaNetto = 100m, WartoscNetto = 100m, KwotaVAT = vat, WartoscBrutto = 100m + vat, JM = "szt", StawkaVATNazwa = nazwa, StawkaVATWartosc = (double)vat });
+
+            var fa = XDocument.Parse(KSeFXmlGenerator.GenerateXml(dok, new Podatnik { Name = "Nasza Firma", NIP = NaszNip })).Root.Elements().Single(e => e.Name.LocalName == "Fa");
+
+            Assert.Equal(("200.00", "42.00"), ((string)fa.Element(fa.Name.Namespace + "P_13_5"), (string)fa.Element(fa.Name.Namespace + "P_14_5")));
+            Assert.Null(fa.Element(fa.Name.Namespace + "P_13_1"));
+        }
+
+        [Fact]
         public void Odrzucona_faktura_dostaje_status_bledu_z_opisem_klienta()
         {
             int fv = DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 2/12/2026", "7740001454");

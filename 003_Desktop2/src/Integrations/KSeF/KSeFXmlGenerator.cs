@@ -262,6 +262,8 @@ namespace Desktop2.Integrations.KSeF
             // A null document or position list gives an empty list, which callers read as all
             // rates allowed.
             if (dok?.PozycjeDokumentu == null) return niedozwolone;
+            // OSS/WSTO_EE rows carry numeric foreign rates in P_12_XII, so no FA(3) code is needed.
+            if (IsOSS(dok)) return niedozwolone;
 
             foreach (var p in dok.PozycjeDokumentu)
             {
@@ -288,7 +290,7 @@ namespace Desktop2.Integrations.KSeF
         private static string FormatVatRateForOSS(string vatName)
         {
             if (string.IsNullOrWhiteSpace(vatName)) return "0.00";
-            string s = vatName.Trim().Replace("%", "").Trim();
+            string s = vatName.Trim().Replace("%", "").Replace(',', '.').Trim();
             // "19%" gives "19.00". A value that parses in neither culture gives "0.00".
             if (decimal.TryParse(s, NumberStyles.Any, INV, out decimal result))
                 return result.ToString("0.00", INV);
@@ -863,6 +865,7 @@ namespace Desktop2.Integrations.KSeF
             if (pozycje == null) return;
             bool isWdt = IsWDT(dok);
             bool isExport = IsExport(dok);
+            string nipKup = dok.NIPNabywcyZFaktury();
 
             foreach (var p in pozycje)
             {
@@ -876,7 +879,7 @@ namespace Desktop2.Integrations.KSeF
 
                 if (isOss) { s.e135 += Math.Round(netto, 2); s.e145 += Math.Round(vat, 2); }
 
-                if (s12 == "23" || s12 == "22") { s.e131 += Math.Round(netto, 2); s.e141 += Math.Round(vat, 2); }
+                else if (s12 == "23" || s12 == "22") { s.e131 += Math.Round(netto, 2); s.e141 += Math.Round(vat, 2); }
                 else if (s12 == "8" || s12 == "7") { s.e132 += Math.Round(netto, 2); s.e142 += Math.Round(vat, 2); }
                 else if (s12 == "5") { s.e133 += Math.Round(netto, 2); s.e143 += Math.Round(vat, 2); }
                 else if (s12 == "4" || s12 == "oo" || s12 == "odb*" || s12 == "o.o" || s12 == "o.o.") { s.e134 += Math.Round(netto, 2); if (s12 == "4") s.e144 += Math.Round(vat, 2); }
@@ -885,12 +888,13 @@ namespace Desktop2.Integrations.KSeF
                 else if (s12 == "0kr") { s.e1361 += Math.Round(netto, 2); }
                 else if (s12 == "0")
                 {
-                    if (isExport) s.e1363 += Math.Round(netto, 2);
-                    else if (isWdt) s.e1362 += Math.Round(netto, 2);
+                    string kod0 = MapVatRateToKSeF(s12, nipKup, isWdt, isExport);
+                    if (kod0 == "0 EX") s.e1363 += Math.Round(netto, 2);
+                    else if (kod0 == "0 WDT") s.e1362 += Math.Round(netto, 2);
                     else s.e1361 += Math.Round(netto, 2);
                 }
                 else if (s12 == "zw") { s.e137 += Math.Round(netto, 2); }
-                else if (s12 == "np ii") { s.e139 += Math.Round(netto, 2); }
+                else if (s12 == "np ii" || (s12 == "np" && MapVatRateToKSeF(s12, nipKup, isWdt, isExport) == "np II")) { s.e139 += Math.Round(netto, 2); }
                 else if (s12 == "np" || s12 == "np i") { s.e138 += Math.Round(netto, 2); }
 
                 // Gross is added for every line whatever its rate name, so P_15 can include lines

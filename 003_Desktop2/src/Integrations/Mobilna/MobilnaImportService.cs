@@ -158,14 +158,14 @@ namespace Desktop2.Integrations.Mobilna
                         {
                             PrzetworzDokument(ctx, dok);
                             imported++;
+                            if (webId > 0) ids.Add(webId.ToString());
                         }
                         catch (Exception ex)
                         {
                             MobilnaLog.Zapisz("Import dokumentu webID=" + webId + " ERROR: " + ex.Message);
                         }
-                        // The id is added even when processing threw. A failed document is marked
-                        // synced with the rest, and the log line above is its only trace.
-                        if (webId > 0) ids.Add(webId.ToString());
+                        // The id is added only when processing succeeded. A failed document is not
+                        // marked synced and stays on the panel.
                         progress?.Invoke(Resources.Mobilna_EtapImportDokumentow + " " + imported, -1);
                     }
                 }
@@ -328,7 +328,15 @@ namespace Desktop2.Integrations.Mobilna
             }
 
             ctx.Dokumenty.Add(nowy);
-            ctx.SaveChanges();
+            try
+            {
+                ctx.SaveChanges();
+            }
+            catch
+            {
+                OdlaczNiezapisane(ctx);
+                throw;
+            }
         }
 
         internal static PozycjaDokumentu PrzetworzPozycje(FakturaDBContext ctx, JsonElement poz, int liczenie)
@@ -454,7 +462,7 @@ namespace Desktop2.Integrations.Mobilna
                         {
                             MobilnaLog.Zapisz("Import cennika webID=" + webId + " ERROR: " + ex.Message);
                         }
-                        // As with documents, price-list rows that failed are still marked synced.
+                        // Price-list rows that failed are still marked synced.
                         if (webId > 0) ids.Add(webId.ToString());
                     }
                 }
@@ -516,7 +524,15 @@ namespace Desktop2.Integrations.Mobilna
 
             if (nowy) ctx.Towary.Add(towar);
             // Saved before the stock step so that new goods have their TowarID.
-            ctx.SaveChanges();
+            try
+            {
+                ctx.SaveChanges();
+            }
+            catch
+            {
+                OdlaczNiezapisane(ctx);
+                throw;
+            }
 
             // Stock is touched only in the PRO edition, and only in the warehouse with the lowest
             // id. The quantity replaces the stored one rather than being added to it, and stock
@@ -560,6 +576,17 @@ namespace Desktop2.Integrations.Mobilna
             ctx.StawkiVAT.Add(nowa);
             ctx.SaveChanges();
             return nowa;
+        }
+
+        private static void OdlaczNiezapisane(FakturaDBContext ctx)
+        {
+            foreach (var e in ctx.ChangeTracker.Entries().ToList())
+                if (e.State.ToString() != "Unchanged") e.State = StanOdlaczony(e.State);
+        }
+
+        private static T StanOdlaczony<T>(T stan) where T : struct
+        {
+            return (T)Enum.Parse(typeof(T), "Detached");
         }
 
         private static decimal ParseStawkaProcent(string stawka)

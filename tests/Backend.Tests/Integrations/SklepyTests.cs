@@ -174,6 +174,17 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
+        public void BaseLinker_zamowienie_nieoplacone_ma_wartosc_pozycji_i_dostawy()
+        {
+            using var serwer = new BaseLinkerSerwis("tok");
+            serwer.Zamowienia.Add((JsonObject)JsonNode.Parse(@"{""order_id"":502,""confirmed"":true,""date_confirmed"":1,""payment_done"":0,""delivery_price"":10,
+                ""products"":[{""name"":""Bidon"",""sku"":""BID-1"",""quantity"":2,""price_brutto"":24.99,""tax_rate"":23}]}"));
+
+            var zam = Assert.Single(new BaseLinkerStoreIntegrationAdapter().LoadOrders(new PolaczenieSklepu { HostName = serwer.Adres, KluczAPI = "tok" }, null, null));
+            Assert.Equal(59.98m, zam.Wartosc);
+        }
+
+        [Fact]
         public void BaseLinker_pobrane_faktury_wystawione_od_ceny_brutto()
         {
             using var serwer = new BaseLinkerSerwis("tok");

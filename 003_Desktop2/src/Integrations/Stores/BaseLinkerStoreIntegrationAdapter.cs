@@ -67,7 +67,7 @@ namespace Desktop2.Integrations.Stores
                     NumerZam = GetString(orderElement, "shop_order_id") ?? GetString(orderElement, "order_id"),
                     SposobPlatnosci = GetString(orderElement, "payment_method"),
                     Status = GetString(orderElement, "order_status_name") ?? GetString(orderElement, "order_status_id"),
-                    Wartosc = GetDecimal(orderElement, "payment_done"),
+                    Wartosc = GetOrderTotal(orderElement),
                     DataZamowienia = GetUnixDateTime(orderElement, "date_add") ?? DateTime.Now,
                     DataDostarczenia = GetUnixDateTime(orderElement, "delivery_date"),
                     KlientName = GetBuyerName(orderElement),
@@ -493,6 +493,22 @@ namespace Desktop2.Integrations.Stores
                 product_quantity = Convert.ToInt32(item.Quantity <= 0 ? 1 : item.Quantity),
                 product_price = item.UnitNetPrice
             };
+
+        private static decimal GetOrderTotal(JsonElement orderElement)
+        {
+            decimal total = GetDecimal(orderElement, "delivery_price");
+            if (orderElement.TryGetProperty("products", out var productsElement))
+            {
+                var items = productsElement.ValueKind == JsonValueKind.Array
+                    ? productsElement.EnumerateArray().ToList()
+                    : productsElement.ValueKind == JsonValueKind.Object
+                        ? productsElement.EnumerateObject().Select(p => p.Value).ToList()
+                        : new List<JsonElement>();
+                total += items.Sum(i => GetDecimal(i, "price_brutto") * GetDecimal(i, "quantity"));
+            }
+
+            return total;
+        }
 
         private static string GetBuyerName(JsonElement orderElement)
         {

@@ -46,6 +46,8 @@ internal sealed class PrestaShopStoreIntegrationAdapter : IStoreIntegrationAdapt
         var lista = new ObservableCollection<Zamowienie>();
 
         DXSplashScreen.Show<ProgressSplash>(WindowStartupLocation.CenterScreen, null, SplashScreenClosingMode.Default);
+        try
+        {
         DXSplashScreen.SetState(Resources.Splash_TrwaImportowanieZamowien);
 
         for (var i = 0; i < prestaOrders.Count; i++)
@@ -92,8 +94,11 @@ internal sealed class PrestaShopStoreIntegrationAdapter : IStoreIntegrationAdapt
 
             lista.Add(zam);
         }
-
-        DXSplashScreen.Close();
+        }
+        finally
+        {
+            DXSplashScreen.Close();
+        }
 
         if (dateFrom.HasValue || dateTo.HasValue)
         {

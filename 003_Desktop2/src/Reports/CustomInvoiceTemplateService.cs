@@ -254,7 +254,7 @@ namespace Desktop2.Reports
                     nextTop = control.BottomF + 2f;
                 }
 
-                if (kontrahentPanel.Parent is XRPanel panelContainer)
+                if (kontrahentPanel.Parent is XRPanel panelContainer && innerControls.Count > 0)
                     panelContainer.HeightF = Math.Max(panelContainer.HeightF, innerControls.Max(c => c.BottomF) + 2f);
             }
 

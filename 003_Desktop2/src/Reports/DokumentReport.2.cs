@@ -83,8 +83,9 @@ namespace Desktop2.Reports
                 
                 // Load image without holding the file lock
                 using (var stream = new System.IO.FileStream(qrPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                using (var loaded = System.Drawing.Image.FromStream(stream))
                 {
-                    picBox.Image = System.Drawing.Image.FromStream(stream);
+                    picBox.Image = new System.Drawing.Bitmap(loaded);
                 }
                 
                 // Single-line label with official prompt - use full text width

@@ -195,7 +195,7 @@ namespace Desktop2.Reports
             // The farmer layout replaces the NIP, phone and e-mail lines with ID lines and never
             // draws a barcode, so NIPRegon, Telefon and AdresEmail are ignored here. ktr must be
             // non-null on this path.
-            if (isOsobaFizyczna == true)
+            if (isOsobaFizyczna == true && ktr != null)
             {
                 var labelPesel = Helpers.Printing.CreateLabel(this, panel.Controls, ktr.PeselOrNIP, LabelPosition.Left, KotrahentdataFont, "Pesel" + titleText, false, labelAdres.BottomF + sectionGap, style.KotrahentXOffset);
                 var labelSeriaINr = Helpers.Printing.CreateLabel(this, panel.Controls, GetLocalizedString("Numer dowodu osobistego") + "; " + ktr.SeriaINrDowodu, LabelPosition.Left, KotrahentdataFont, "SeriaINr" + titleText, false, labelPesel.BottomF + sectionGap, style.KotrahentXOffset);
@@ -209,12 +209,11 @@ namespace Desktop2.Reports
                 var labelMail = Helpers.Printing.CreateLabel(this, panel.Controls, AdresEmail, LabelPosition.Left, KotrahentdataFont, "spMail" + titleText, false, labelTel.BottomF + sectionGap, style.KotrahentXOffset);
                 lastLabelHeight = labelMail.BottomF;
 
-                // The barcode reads dok.Kotrahent.Symbol, not the symbol argument. Convert.ToInt32
-                // returns 0 for a null string and throws on non-numeric text or text beyond the
-                // Int32 range.
-                if (geerateCode == true && Settings.Default.isKodOdbiorcy)
+                // The barcode reads dok.Kotrahent.Symbol, not the symbol argument. A null symbol
+                // counts as 0, while a missing Kotrahent, non-numeric text or text beyond the
+                // Int32 range leaves the barcode out.
+                if (geerateCode == true && Settings.Default.isKodOdbiorcy && dok.Kotrahent != null && int.TryParse(dok.Kotrahent.Symbol ?? "0", out int ID))
                 {
-                    int ID = Convert.ToInt32(dok.Kotrahent.Symbol);
                     var barcode = CreateEAN13BarCode(ID);
                     barcode.TopF = lastLabelHeight;
                     barcode.WidthF = 250;

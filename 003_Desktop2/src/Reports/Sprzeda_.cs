@@ -507,7 +507,7 @@ namespace Desktop2.Reports
             panelFirma.Controls.Add(spAdres);
             // This branch dereferences ktr, so callers passing isOsobaFizyczna must also pass the
             // counterparty. It prints ID-card details in place of NIP, phone and e-mail.
-            if (isOsobaFizyczna)
+            if (isOsobaFizyczna && ktr != null)
             {
 
                 DevExpress.XtraReports.UI.XRLabel spISeriaINr = this.CreateLabel(ktr.PeselOrNIP, LabelPosition.Left,

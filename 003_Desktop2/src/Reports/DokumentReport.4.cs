@@ -111,11 +111,10 @@ namespace Desktop2.Reports
                     units = 10;
                 }
 
-                // Rounds the width up to whole inches or millimetres, because MeasureString takes
-                // an integer width here. For example, 250 hundredths of an inch become 3 inches,
-                // so the wrap can come out slightly looser than the label.
-                int targetWidth = Math.Max(1, (int)Math.Ceiling(printableWidth / units));
-                SizeF measured = graphics.MeasureString(measuredText, font, targetWidth);
+                // Converts the width to inches or millimetres, keeping the fraction. For example,
+                // 250 hundredths of an inch become 2.5 inches, so the wrap matches the label.
+                float targetWidth = printableWidth / units;
+                SizeF measured = graphics.MeasureString(measuredText, font, new SizeF(targetWidth, 999999f));
                 // The floor of font size plus 3 mixes points with report units. It only keeps very
                 // short or blank text from collapsing to a sliver.
                 return Math.Max((float)Math.Ceiling(measured.Height * units), font.Size + 3f);
@@ -177,7 +176,7 @@ namespace Desktop2.Reports
                             dataTag += dataZak.ToShortDateString();
                         var ctrl = Helpers.Printing.CreateLabel(this, panel.Controls, dataTag, Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 9), "DataZakonczenia", false, top: top);
                         ctrl.Padding = new PaddingInfo(left: 0, right: 0, top: 0, bottom: 0, dpi: 96);
-                        top = ctrl.BottomF;
+                        top = topOffset = ctrl.BottomF;
                     }
 
                     if (dok.FormaPlatnosci != null)

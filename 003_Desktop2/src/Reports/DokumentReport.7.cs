@@ -40,7 +40,14 @@ namespace Desktop2.Reports
                 // Rebuilds the line's gross value before its percentage discount as WartoscBrutto
                 // * 100 / (100 - Rabat). For example, 90.00 at Rabat 10 gives 9000 / 90 = 100.00,
                 // and Rabat 0 leaves the value unchanged.
-                wartoscBruttoDoTabeli += (100 * pos.WartoscBrutto) / (100 - pos.Rabat);
+                if (pos.Rabat != 100)
+                {
+                    wartoscBruttoDoTabeli += (100 * pos.WartoscBrutto) / (100 - pos.Rabat);
+                }
+                else
+                {
+                    wartoscBruttoDoTabeli += pos.Ilosc * pos.CenaBrutto;
+                }
             }
 
             string lText = GetLocalizedString("Razem do zapłaty:") + " " + wartoscBrutto.ToString("C", CultInfo);

@@ -87,5 +87,21 @@ namespace Backend.Tests.Documents
             Assert.Contains("KOPIA", File.ReadAllText(plik));
             Assert.Equal("Wersja niezarejesterowana", kopia.Watermark.Text);
         }
+
+        [Fact]
+        public void Faktura_z_pozycja_gratis_drukuje_laczny_rabat()
+        {
+            using var ctx = baza.Kontekst();
+            var dok = new Dokument
+            {
+                NumerDokumentu = "FV 4/2026", DrukujKwoteRabatu = true, DataWystawienia = DateTime.Today,
+                TypDokumentu = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz),
+                Podatnik = new Podatnik { Name = "Sprzedawca Sp. z o.o." }, Kotrahent = new Kotrahent { Name = "Odbiorca SA" },
+            };
+            dok.PozycjeDokumentu.Add(new PozycjaDokumentu { NazwaPozycji = "Gratis", Ilosc = 2, CenaNetto = 100m, CenaBrutto = 123m, Rabat = 100, StawkaVATNazwa = "23%", StawkaVATWartosc = 23, JM = "szt." });
+            var raport = DokumentReportFactory.Create(dok, 1);
+            raport.ExportToText(plik);
+            Assert.Contains("Łącznie udzielono rabatu 246,00", File.ReadAllText(plik));
+        }
     }
 }

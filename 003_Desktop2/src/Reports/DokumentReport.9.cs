@@ -312,7 +312,7 @@ namespace Desktop2.Reports
             // An image that cannot be decoded means no stamp rather than a failed print.
             try
             {
-                using var stream = new System.IO.MemoryStream(pieczatka);
+                var stream = new System.IO.MemoryStream(pieczatka);
                 var imageStamp = System.Drawing.Image.FromStream(stream);
 
                 var pictureBox = new DevExpress.XtraReports.UI.XRPictureBox

@@ -385,7 +385,7 @@ namespace Desktop2.Reports
             string nabNazwaAdres = dok.NazwaNabywcyZFaktury() + ", " + dok.AdresNabywcyZFaktury();
             p2.HeightF = AddBloczekRows(p2, ustawienieRightX, red, fB, fR,
                 "Polecenie przelewu / wpłata gotówkowa",
-                nabNazwaAdres,
+                dok.Podatnik?.Name ?? "",
                 dok.KontoTekstZFaktury(),
                 dok.WartoscBrutto.ToString("N2", CultInfo),
                 "Faktura nr " + dok.NumerDokumentu) + 3f;

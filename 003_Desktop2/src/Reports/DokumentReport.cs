@@ -523,7 +523,7 @@ namespace Desktop2.Reports
             // Amount in minor units, zero-padded to at least six digits: 123.455 becomes 12346
             // after rounding away from zero, then "012346". Larger amounts get more digits and are
             // never cut.
-            var kwotaMinor = ((int)Math.Round(kwota * 100m, MidpointRounding.AwayFromZero)).ToString("000000");
+            var kwotaMinor = ((long)Math.Round(kwota * 100m, MidpointRounding.AwayFromZero)).ToString("000000");
 
             // Fields are positional and joined with "|": currency, "001", "PL" plus the NRB,
             // amount in minor units, recipient (up to 20 chars), title (up to 140 chars), then two

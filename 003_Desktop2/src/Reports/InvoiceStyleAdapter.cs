@@ -236,9 +236,9 @@ internal sealed class InvoiceStyleAdapter : StylWydruku
             // ShouldRenderLogo has already confirmed that the bytes are non-null and non-empty.
             using var ms = new System.IO.MemoryStream(dok.Podatnik.LogoPhoto!);
             using var logoOriginal = System.Drawing.Image.FromStream(ms);
-            // The picture box keeps the clone, because the stream and the decoded original are
-            // disposed when this method returns.
-            var logo = (System.Drawing.Image)logoOriginal.Clone();
+            // The picture box keeps an independent bitmap copy, because the stream and the decoded
+            // original are disposed when this method returns.
+            var logo = (System.Drawing.Image)new Bitmap(logoOriginal);
 
             var scale = ResolveLogoScaleFactor(dok.Podatnik?.LogoRozdzielczosc);
             var offsetX = ConvertLogoOffsetToReportUnits(dok.Podatnik?.LogoOffsetX);

@@ -196,6 +196,7 @@ namespace Desktop2.Reports
             }
 
             DevExpress.XtraReports.UI.XRPanel panelSprzedawca = CreatePanelWithKotrahentData(sprzedawcaTytulText, sprzedawca, sprzedawcaKod, sprzedawcaAdres, sprzedawcaDaneText, "Telefon: " + sprzedawcaTel, sprzedawcaEmailText, Desktop2.Helpers.Printing.LabelPosition.Left, lblPouczenie2.BottomF + 10);
+            panelSprzedawca.Name = panelSprzedawca.Name + panelName;
             AddControlToCollection(panelSprzedawca, oryginalnyPanel.Controls);
             // CreatePanelWithKotrahentData does not position the panel vertically, so its top is
             // set here. It is placed 10 units below the second notice.
@@ -237,6 +238,7 @@ namespace Desktop2.Reports
                 nabywcaEmail = "Adres e-mail: " + kontrahtent.Email + ",WWW: " + kontrahtent.WWW;
             }
             DevExpress.XtraReports.UI.XRPanel panelNabywca = CreatePanelWithKotrahentData(nabywcaTytulText, kontrahtent.Name, kontrahtent.Symbol, kontrahtent.Adress + ", " + kontrahtent.Code + " " + kontrahtent.City, nabywcaDaneText, "Telefon: " + kontrahtent.Phone, nabywcaEmail, Desktop2.Helpers.Printing.LabelPosition.Right, lblPouczenie2.BottomF + 10, true, false, kontrahtent);
+            panelNabywca.Name = panelNabywca.Name + panelName;
             AddControlToCollection(panelNabywca, oryginalnyPanel.Controls);
             panelNabywca.TopF = lblPouczenie2.BottomF + 10;
             //increase height of panels to bigger one
@@ -272,7 +274,7 @@ namespace Desktop2.Reports
             DevExpress.XtraReports.UI.XRLabel trescPoSprostowania = Desktop2.Helpers.Printing.CreateLabel(this, oryginalnyPanel.Controls, dok.TrescPoKorekcie, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 8, System.Drawing.FontStyle.Bold), "lblTrescPOsprostowania", false, lblTrescNew.BottomF);
 
             // podpis i pieczec
-            DevExpress.XtraReports.UI.XRPanel PanelPodpis = Desktop2.Helpers.Printing.CreatePanel("podpis", false, 10, this);
+            DevExpress.XtraReports.UI.XRPanel PanelPodpis = Desktop2.Helpers.Printing.CreatePanel("podpis" + panelName, false, 10, this);
             PanelPodpis.CanGrow = true;
             // The 30-unit gap leaves room for the signature and stamp above the line.
             PanelPodpis.TopF = trescPoSprostowania.BottomF + 30;
@@ -301,6 +303,8 @@ namespace Desktop2.Reports
         /// </summary>
         private void CreateDokument()
         {
+            GroupHeader2.Controls.Clear();
+            GroupHeader1.Controls.Clear();
             DevExpress.XtraReports.UI.XRPanel pnl = CreateNota(isOryginal: true, 0);
             GroupHeader2.Controls.Add(pnl);
 

@@ -100,5 +100,22 @@ namespace Backend.Tests.Documents
             Assert.Contains("Nabywca Sp. z o.o., ul. Polna 1", tekst);
             Assert.Contains("Dostawca SA", tekst);
         }
+
+        [Fact]
+        public void Kopia_noty_ma_dane_stron_i_podpis()
+        {
+            var nota = new NotaKorygujaca
+            {
+                NumerNoty = "3/26", Datawystawienia = new DateTime(2026, 3, 2), TrescPrzedKorekta = "ul. Polna 10", TrescPoKorekcie = "ul. Polna 1",
+                Dokument = new Dokument { NumerDokumentu = "FZ 16/2026", MiejsceWystawienia = "Kraków", Podatnik = new Podatnik { Name = "Nabywca Sp. z o.o." }, Kotrahent = new Kotrahent { Name = "Dostawca SA" } },
+            };
+            var wydruk = new NotaKorygujacaMain();
+            ((ObjectDataSource)wydruk.DataSource).DataSource = nota;
+            wydruk.ExportToText(plik);
+            string tekst = File.ReadAllText(plik);
+            Assert.Equal(2, tekst.Split("Dostawca SA").Length - 1);
+            Assert.Equal(2, tekst.Split("Nabywca Sp. z o.o.").Length - 1);
+            Assert.Equal(2, tekst.Split("Podpis i pieczęć").Length - 1);
+        }
     }
 }

@@ -564,7 +564,7 @@ namespace Desktop2.Reports
             DevExpress.XtraReports.UI.XRTableCell pustyCell = new DevExpress.XtraReports.UI.XRTableCell();
             pustyCell.Text = "";
             rowPustyW.Cells.Add(pustyCell);
-            tableRazem.Rows.Add(rowRazem);
+            tableRazem.Rows.Add(rowPustyW);
 
             // The per-rate breakdown exists only for document types that have net and VAT columns,
             // matching the columns built in CreateMainTable.
@@ -836,11 +836,6 @@ namespace Desktop2.Reports
             }
 
             float pageWidth = MasterReport.PageWidth - MasterReport.Margins.Left - MasterReport.Margins.Right;
-            switch (ReportUnit)
-            {
-                case ReportUnit.HundredthsOfAnInch: pageWidth = GraphicsUnitConverter.Convert(pageWidth, GraphicsUnit.Document, GraphicsUnit.Inch) * 100; break;
-                case ReportUnit.TenthsOfAMillimeter: pageWidth = GraphicsUnitConverter.Convert(pageWidth, GraphicsUnit.Document, GraphicsUnit.Millimeter) * 10; break;
-            }
 
             IEnumerable<XRTableCell> parentCells = this.AllControls<XRTableCell>();
             float sizeCells = 0;

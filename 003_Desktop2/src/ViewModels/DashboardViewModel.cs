@@ -18,6 +18,11 @@ public class DashboardViewModel
     /// </summary>
     private System.Windows.Threading.DispatcherTimer? _odswiezTimer;
 
+    /// <summary>
+    /// Incremented by each refresh; only the latest load applies its results.
+    /// </summary>
+    private int _odswiezWersja;
+
     public virtual string? CurrentMonthLabel { get; set; }
     public virtual string? CurrentMonthSales { get; set; }
     public virtual string? PreviousMonthLabel { get; set; }
@@ -159,6 +164,7 @@ public class DashboardViewModel
     {
         // The collections are cleared on the calling thread before the background load. If the
         // load fails, they stay empty.
+        var wersja = ++_odswiezWersja;
         MonthlySalesData!.Clear();
         SalesByPaymentMethod!.Clear();
         TopCustomers!.Clear();
@@ -174,7 +180,10 @@ public class DashboardViewModel
                 // to the view.
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
-                    ApplyDashboardData(result);
+                    if (wersja == _odswiezWersja)
+                    {
+                        ApplyDashboardData(result);
+                    }
                 });
             }
             catch (Exception)

@@ -30,7 +30,10 @@ namespace Desktop2.ViewModels
         }
         public static Dok4KPiRCollectionViewModel Create(int rok, int miesiac, IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
         {
-            return ViewModelSource.Create(() => new Dok4KPiRCollectionViewModel(unitOfWorkFactory));
+            var viewModel = ViewModelSource.Create(() => new Dok4KPiRCollectionViewModel(unitOfWorkFactory));
+            viewModel.Rok = rok;
+            viewModel.Miesiac = miesiac;
+            return viewModel;
         }
         protected Dok4KPiRCollectionViewModel(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null) : base(unitOfWorkFactory ??
                 UnitOfWorkSource.GetUnitOfWorkFactory(), (x) => x.Dokumenty)

@@ -193,6 +193,10 @@ namespace Desktop2.ViewModels
                 {
                     FilterExpression = Filters.Where(x => x.DisplayName == Desktop2.Properties.Resources.DokumentCollection_Zamowienia).FirstOrDefault().Expression;
                 }
+                else
+                {
+                    FilterExpression = new FilterExpressionInfo<Dokument>("Tree", x => true).Expression;
+                }
 
             }
 

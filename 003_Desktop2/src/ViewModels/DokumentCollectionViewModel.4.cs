@@ -179,6 +179,7 @@ namespace Desktop2.ViewModels {
 
         void WystawWZPZ()
         {
+            if (SelectedEntity == null) return;
             var uow = CreateUnitOfWork();
             DokumentMag dokument = uow.DokumentyMag.Create(true);
             dokument.DataWystawienia = DateTime.Now;
@@ -238,6 +239,7 @@ namespace Desktop2.ViewModels {
 
         public void WystawKPKW()
         {
+            if (SelectedEntity == null) return;
             var uow = CreateUnitOfWork();
             DokumentKasowy kasowy = uow.DokumentyKasowe.Create(true);
             kasowy.DataWystawienia = DateTime.Now;

@@ -538,7 +538,7 @@ namespace Desktop2.ViewModels
         /// </summary>
         public void ZaznaczWszystko()
         {
-            SelectedEntities = Entities;
+            SelectedEntities = new System.Collections.ObjectModel.ObservableCollection<Dokument>(Entities);
             this.RaisePropertiesChanged();
         }
         /// <summary>

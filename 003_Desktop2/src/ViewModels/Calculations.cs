@@ -290,7 +290,9 @@ namespace Desktop2.ViewModels
 				Numeracja numeracja = context.Numeracje.Include("TypNumeracji").FirstOrDefault(x => x.TypDokumentuID == TypDokumentuID);
 				long msNumeracja = swStep.ElapsedMilliseconds; swStep.Restart();
 
+				if (numeracja == null) return ret;
 				bool resetMies = numeracja.ResetujMiesiecznie;
+				int rokZapisany = numeracja.TypNumeracji.isShortYear ? rok % 100 : rok;
 				int? maxNumberOrNull;
 
                 switch (typ)
@@ -302,16 +304,16 @@ namespace Desktop2.ViewModels
 					case TypyDokumentowEnum.MM:
 						// Numbers are counted per document type and year, and also per month when
 						// ResetujMiesiecznie is set. Max over no rows gives null.
-						maxNumberOrNull = context.DokumentyMag.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
+						maxNumberOrNull = context.DokumentyMag.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rokZapisany).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
 						break;
 					case TypyDokumentowEnum.KP:
 					case TypyDokumentowEnum.KW:
 					case TypyDokumentowEnum.BP:
 					case TypyDokumentowEnum.BW:
-						maxNumberOrNull = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
+						maxNumberOrNull = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rokZapisany).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
 						break;
 					default:
-						maxNumberOrNull = context.Dokumenty.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rok).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
+						maxNumberOrNull = context.Dokumenty.Where(d => d.TypDokumentu.TypyDokumentowEnum == typ && d.NumerRoku == rokZapisany).Where(d => (resetMies == false || d.NumerMiesiaca == miesiac)).Max(d => (int?)d.NumerAsInt);
 						break;
 				}
 				long msMax = swStep.ElapsedMilliseconds; swStep.Restart();
@@ -346,8 +348,8 @@ namespace Desktop2.ViewModels
 				String format = numeracja.TypNumeracji.Format;
 				if (numeracja.TypNumeracji.isShortYear)
 				{
-					// The database lookup used the four-digit year. From here on, rok and the year
-					// output are two digits for short-year numbering.
+					// From here on, rok and the year output are two digits for short-year
+					// numbering, as the lookup above used.
 					rok = datawystawienia.Year % 100;
 				}
 

@@ -141,14 +141,16 @@ namespace Desktop2.ViewModels
                 int mies = Entity.DataWystawienia.Month;
                 int rok = Entity.DataWystawienia.Year;
                 var numer = context.Numeracje.Include(x => x.TypNumeracji).FirstOrDefault(x => x.TypDokumentuID == Entity.TypDokumentuID);
+                if (numer == null) return null;
                 TypyDokumentowEnum typ = Entity.TypDokumentu.TypyDokumentowEnum;
                 int maxCurrentNumber = 1;
                 bool resetMies = numer.ResetujMiesiecznie;
+                int rokZapisany = numer.TypNumeracji.isShortYear ? Convert.ToInt16(Entity.DataWystawienia.ToString("yy")) : rok;
 
                 // Filters by the type enum, not the ID, so types sharing an enum value share one
                 // sequence. The month condition applies only when resetMies is set.
                 int? newMax = context.DokumentyKasowe.Where(d => d.TypDokumentu.TypyDokumentowEnum ==typ
-                                                                && d.NumerRoku == rok)
+                                                                && d.NumerRoku == rokZapisany)
                                                             .Where(d=> !resetMies || d.NumerMiesiaca == mies)
                                                             .Max(d=>(int?)d.NumerAsInt);
 
@@ -188,7 +190,9 @@ namespace Desktop2.ViewModels
             if (Entity.TypDokumentu != null && IsNew())
             {
                 int mies=0, rok=0;
-                Entity.NumerDokumentu = CalculateDokumentNumber(Entity.TypDokumentuID, ref rok, ref mies);
+                string nr = CalculateDokumentNumber(Entity.TypDokumentuID, ref rok, ref mies);
+                if (nr == null) return;
+                Entity.NumerDokumentu = nr;
                 Entity.NumerAsInt = CurrentNumber;
                 Entity.NumerMiesiaca = mies;
                 Entity.NumerRoku = rok;

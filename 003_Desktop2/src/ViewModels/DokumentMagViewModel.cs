@@ -320,6 +320,7 @@ namespace Desktop2.ViewModels
                 int MiesiacDok = DateTime.Now.Month;
                 int RokDok = DateTime.Now.Year;
                 Numeracja numeracja = localbase.Numeracje.Include(x => x.TypNumeracji).Where(x => x.TypDokumentuID == Entity.TypDokumentuID).FirstOrDefault();
+                if (numeracja == null) return null;
                 if (Entity != null)
                 {
                     // Year and month come from the issue date, so that date must be set before
@@ -330,8 +331,9 @@ namespace Desktop2.ViewModels
                 TypyDokumentowEnum dokumentMag = Entity.TypDokumentu.TypyDokumentowEnum;
                 int LastValue = 1;
                 bool resetMies = numeracja.ResetujMiesiecznie;
+                int RokZapisany = numeracja.TypNumeracji.isShortYear ? RokDok % 100 : RokDok;
 
-                int? LastValueNull = localbase.DokumentyMag.Where(x => x.TypDokumentu.TypyDokumentowEnum == dokumentMag && x.NumerRoku == RokDok).Where(d => !resetMies || d.NumerMiesiaca == MiesiacDok).Max(d => (int?)d.NumerAsInt);
+                int? LastValueNull = localbase.DokumentyMag.Where(x => x.TypDokumentu.TypyDokumentowEnum == dokumentMag && x.NumerRoku == RokZapisany).Where(d => !resetMies || d.NumerMiesiaca == MiesiacDok).Max(d => (int?)d.NumerAsInt);
                 if (LastValueNull != null)
                 {
                     LastValue = (int)LastValueNull + 1;
@@ -375,7 +377,9 @@ namespace Desktop2.ViewModels
             {
                 int miesiac = 0;
                 int rok = 0;
-                Entity.NumerDokumentu = CalculateDokumentNumber(Entity.TypDokumentuID, ref rok, ref miesiac);
+                string nr = CalculateDokumentNumber(Entity.TypDokumentuID, ref rok, ref miesiac);
+                if (nr == null) return;
+                Entity.NumerDokumentu = nr;
                 Entity.NumerAsInt = CurrentNumber;
                 Entity.NumerMiesiaca = miesiac;
                 Entity.NumerRoku = rok;

@@ -104,5 +104,23 @@ namespace Backend.Tests.Goods
             Assert.Equal(1200m.ToString("c2"), lista.SaldoPoprzednie);
             Assert.Equal(1300m.ToString("c2"), lista.Saldo);
         }
+
+        [Fact]
+        public void Numeracja_z_krotkim_rokiem_daje_kolejny_numer()
+        {
+            using (var ctx = program.Kontekst())
+            {
+                foreach (var t in ctx.TypyNumeracji) t.isShortYear = true;
+                ctx.SaveChanges();
+            }
+            var glowny = program.Przygotuj(FakturaDBContextViewModel.Create());
+            Wystaw(glowny.NewKP, 10m);
+            glowny.NewKP();
+            var edytor = program.Dokumenty.Ostatni<DokumentKasowyViewModel>();
+            string oczekiwany = "KP/2/" + DateTime.Now.ToString("yy");
+            Assert.Equal(oczekiwany, edytor.Entity.NumerDokumentu);
+            edytor.CalculateDokumentNumberCommand.Execute(null);
+            Assert.Equal(oczekiwany, edytor.Entity.NumerDokumentu);
+        }
     }
 }

@@ -109,7 +109,8 @@ public partial class DokumentViewModel : SingleObjectViewModel<Dokument, int, IF
             if (stawka is null) { pominieto++; continue; }
 
             // Szukaj istniejącego towaru po nazwie, inaczej utwórz nowy i dodaj go do słownika
-            var towar = UnitOfWork.Towary.FirstOrDefault(x => x.Name == nazwa);
+            var towar = UnitOfWork.Towary.FirstOrDefault(x => x.Name == nazwa)
+                        ?? Entity.PozycjeDokumentu.Select(p => p.Towar).FirstOrDefault(t => t is not null && t.Name == nazwa);
             // A new product takes the row's unit, rate and net price, and is reused by name
             // afterwards.
             if (towar is null)

@@ -208,7 +208,10 @@ namespace Desktop2.ViewModels
 
             // This must run after the language default above, because for commercial invoice types
             // it overwrites WersjaJezykowaID.
-            ApplyCommercialInvoiceLanguage(typDok.TypyDokumentowEnum, d);
+            if (typDok != null)
+            {
+                ApplyCommercialInvoiceLanguage(typDok.TypyDokumentowEnum, d);
+            }
 
             // The seller is always Podatnik 1. The place of issue comes from the first Podatnik
             // row, or stays unset if there is none.

@@ -115,6 +115,7 @@ namespace Desktop2.ViewModels
                     copy.JednostkaMiary = UnitOfWork.JednostkiMiary.FirstOrDefault(j => j.JednostkaMiaryID == src.JednostkaMiaryID);
                     copy.StawkaVATID = src.StawkaVATID;
                     copy.StawkaVAT = UnitOfWork.StawkiVAT.FirstOrDefault(s => s.StawkaVATID == src.StawkaVATID);
+                    copy.NazwaNaFakturze = src.NazwaNaFakturze;
                     copy.Ilosc = src.Ilosc;
                     copy.Rabat = src.Rabat;
                     copy.CenaNetto = src.CenaNetto;

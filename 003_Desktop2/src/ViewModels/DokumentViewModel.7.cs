@@ -47,6 +47,12 @@ namespace Desktop2.ViewModels
             Properties.Settings.Default.Save();
         }
 
+        // A blank tag and the "<brak>" placeholder shown in the dialog both mean no tag.
+        private static string NormalizujTag(string tag)
+        {
+            return string.IsNullOrWhiteSpace(tag) || tag == "<brak>" ? null : tag;
+        }
+
         private static object BuildDialogButtonCaption(string caption, int mnemonicIndex, string iconPackUri = null, bool pogrubiony = false)
         {
             // mnemonicIndex is passed to ZbudujCaption together with the caption: 0 for add and
@@ -117,8 +123,8 @@ namespace Desktop2.ViewModels
                 NowaPozycjaViewModel.CenaTekst = Properties.Resources.DokumentExt_CenaNetto;
             else
                 NowaPozycjaViewModel.CenaTekst = Properties.Resources.DokumentExt_CenaBrutto;
-            // The edit prefill needs SelectedPozycja.Towar to be non-null, because its fields are
-            // read directly.
+            // The edit prefill reads SelectedPozycja.Towar's fields only when the position still
+            // has a product.
             if (prefillCurrentSelection && isEdit && SelectedPozycja != null)
             {
                 NowaPozycjaViewModel.CenaNetto = SelectedPozycja.CenaNetto;
@@ -128,23 +134,30 @@ namespace Desktop2.ViewModels
                 NowaPozycjaViewModel.JednostkaMiaryID = SelectedPozycja.JednostkaMiaryID;
                 NowaPozycjaViewModel.KwotaVAT = SelectedPozycja.KwotaVAT;
                 NowaPozycjaViewModel.NazwaTowaru = SelectedPozycja.NazwaPozycji;
-                NowaPozycjaViewModel.PKWiUTowaru = SelectedPozycja.Towar.PKWiU;
-                NowaPozycjaViewModel.GrupaTowarowID = SelectedPozycja.Towar.GrupaTowarowID;
-                // A product with a blank tag shows "<brak>" in the dialog, and that text is what
-                // later gets compared to and written back into WszystkieTag.
-                NowaPozycjaViewModel.GrupaGtu = string.IsNullOrWhiteSpace(SelectedPozycja.Towar.WszystkieTag) ? "<brak>" : SelectedPozycja.Towar.WszystkieTag;
+                if (SelectedPozycja.Towar != null)
+                {
+                    NowaPozycjaViewModel.PKWiUTowaru = SelectedPozycja.Towar.PKWiU;
+                    NowaPozycjaViewModel.GrupaTowarowID = SelectedPozycja.Towar.GrupaTowarowID;
+                    // A product with a blank tag shows "<brak>" in the dialog; NormalizujTag maps
+                    // that text back to no tag when it is compared to or written into WszystkieTag.
+                    NowaPozycjaViewModel.GrupaGtu = string.IsNullOrWhiteSpace(SelectedPozycja.Towar.WszystkieTag) ? "<brak>" : SelectedPozycja.Towar.WszystkieTag;
+                }
                 // Auto-sugestia procedury na podstawie nazwy pozycji.
                 NowaPozycjaViewModel.ProceduraPozycji = NowaPozycjaViewModel.ResolveProcedura(SelectedPozycja.NazwaPozycji);
-                NowaPozycjaViewModel.CechyTowaru = SelectedPozycja.Towar.CechyTowaru;
-                NowaPozycjaViewModel.CN = SelectedPozycja.Towar.CN;
-                NowaPozycjaViewModel.CenaZakupu = SelectedPozycja.Towar.CenaZakupu;
-                NowaPozycjaViewModel.OdliczVATProcent = SelectedPozycja.Towar.OdliczVATProcent;
-                NowaPozycjaViewModel.SprawdzajPisownie = SelectedPozycja.Towar.SprawdzajPisownie;
-                NowaPozycjaViewModel.KsiegowacJakoSrodekTrwaly = SelectedPozycja.Towar.KsiegowacJakoSrodekTrwaly;
-                NowaPozycjaViewModel.TypTowaruEnum = SelectedPozycja.Towar.TypTowaruEnum;
+                if (SelectedPozycja.Towar != null)
+                {
+                    NowaPozycjaViewModel.CechyTowaru = SelectedPozycja.Towar.CechyTowaru;
+                    NowaPozycjaViewModel.CN = SelectedPozycja.Towar.CN;
+                    NowaPozycjaViewModel.CenaZakupu = SelectedPozycja.Towar.CenaZakupu;
+                    NowaPozycjaViewModel.OdliczVATProcent = SelectedPozycja.Towar.OdliczVATProcent;
+                    NowaPozycjaViewModel.SprawdzajPisownie = SelectedPozycja.Towar.SprawdzajPisownie;
+                    NowaPozycjaViewModel.KsiegowacJakoSrodekTrwaly = SelectedPozycja.Towar.KsiegowacJakoSrodekTrwaly;
+                    NowaPozycjaViewModel.TypTowaruEnum = SelectedPozycja.Towar.TypTowaruEnum;
+                }
                 NowaPozycjaViewModel.Rabat = SelectedPozycja.Rabat;
                 NowaPozycjaViewModel.StawkaVATID = SelectedPozycja.StawkaVATID;
-                NowaPozycjaViewModel.SymbolTowaru = SelectedPozycja.Towar.Symbol;
+                if (SelectedPozycja.Towar != null)
+                    NowaPozycjaViewModel.SymbolTowaru = SelectedPozycja.Towar.Symbol;
                 NowaPozycjaViewModel.WartoscNetto = SelectedPozycja.WartoscNetto;
                 NowaPozycjaViewModel.WartoscBrutto = SelectedPozycja.WartoscBrutto;
                 NowaPozycjaViewModel.WybranyTowar = SelectedPozycja.Towar;
@@ -251,7 +264,7 @@ namespace Desktop2.ViewModels
                         || NowaPozycjaViewModel.WybranyTowar.Name != NowaPozycjaViewModel.NazwaBezZnacznikow(NowaPozycjaViewModel.NazwaTowaru)
                         || NowaPozycjaViewModel.WybranyTowar.Symbol != (NowaPozycjaViewModel.SymbolTowaru)
                         || NowaPozycjaViewModel.WybranyTowar.PKWiU != (NowaPozycjaViewModel.PKWiUTowaru)
-                        || NowaPozycjaViewModel.WybranyTowar.WszystkieTag != (NowaPozycjaViewModel.GrupaGtu)
+                        || NormalizujTag(NowaPozycjaViewModel.WybranyTowar.WszystkieTag) != NormalizujTag(NowaPozycjaViewModel.GrupaGtu)
                         || NowaPozycjaViewModel.WybranyTowar.CN != (NowaPozycjaViewModel.CN)
                         || NowaPozycjaViewModel.WybranyTowar.CenaZakupu != (NowaPozycjaViewModel.CenaZakupu)
                         || NowaPozycjaViewModel.WybranyTowar.OdliczVATProcent != (NowaPozycjaViewModel.OdliczVATProcent)
@@ -268,7 +281,7 @@ namespace Desktop2.ViewModels
                         nowyTowar.Symbol = NowaPozycjaViewModel.SymbolTowaru;
                         nowyTowar.PKWiU = NowaPozycjaViewModel.PKWiUTowaru;
                         nowyTowar.GrupaTowarowID = NowaPozycjaViewModel.GrupaTowarowID;
-                        nowyTowar.WszystkieTag = NowaPozycjaViewModel.GrupaGtu;
+                        nowyTowar.WszystkieTag = NormalizujTag(NowaPozycjaViewModel.GrupaGtu);
                         nowyTowar.StawkaVATID = NowaPozycjaViewModel.StawkaVATID;
                         nowyTowar.JednostkaMiaryID = NowaPozycjaViewModel.JednostkaMiaryID;
                         nowyTowar.CechyTowaru = NowaPozycjaViewModel.CechyTowaru;
@@ -297,7 +310,7 @@ namespace Desktop2.ViewModels
                         SelectedPozycja.Towar.Symbol = NowaPozycjaViewModel.SymbolTowaru;
                         SelectedPozycja.Towar.PKWiU = NowaPozycjaViewModel.PKWiUTowaru;
                         SelectedPozycja.Towar.GrupaTowarowID = NowaPozycjaViewModel.GrupaTowarowID;
-                        SelectedPozycja.Towar.WszystkieTag = NowaPozycjaViewModel.GrupaGtu;
+                        SelectedPozycja.Towar.WszystkieTag = NormalizujTag(NowaPozycjaViewModel.GrupaGtu);
                         SelectedPozycja.Towar.CechyTowaru = NowaPozycjaViewModel.CechyTowaru;
                         SelectedPozycja.Towar.CN = NowaPozycjaViewModel.CN;
                         SelectedPozycja.Towar.CenaZakupu = NowaPozycjaViewModel.CenaZakupu;
@@ -346,7 +359,7 @@ namespace Desktop2.ViewModels
                         && NowaPozycjaViewModel.WybranyTowar.Name == nazwaTowaru
                         && NowaPozycjaViewModel.WybranyTowar.Symbol == symbolTowaru
                         && NowaPozycjaViewModel.WybranyTowar.PKWiU == pkwiuTowaru
-                        && NowaPozycjaViewModel.WybranyTowar.WszystkieTag == NowaPozycjaViewModel.GrupaGtu
+                        && NormalizujTag(NowaPozycjaViewModel.WybranyTowar.WszystkieTag) == NormalizujTag(NowaPozycjaViewModel.GrupaGtu)
                         && NowaPozycjaViewModel.WybranyTowar.CN == NowaPozycjaViewModel.CN
                         && NowaPozycjaViewModel.WybranyTowar.CenaZakupu == NowaPozycjaViewModel.CenaZakupu
                         && NowaPozycjaViewModel.WybranyTowar.OdliczVATProcent == NowaPozycjaViewModel.OdliczVATProcent
@@ -366,7 +379,7 @@ namespace Desktop2.ViewModels
                         nowyTowar.Symbol = symbolTowaru;
                         nowyTowar.PKWiU = pkwiuTowaru;
                         nowyTowar.GrupaTowarowID = NowaPozycjaViewModel.GrupaTowarowID;
-                        nowyTowar.WszystkieTag = NowaPozycjaViewModel.GrupaGtu;
+                        nowyTowar.WszystkieTag = NormalizujTag(NowaPozycjaViewModel.GrupaGtu);
                         nowyTowar.StawkaVATID = stawkaVatID;
                         nowyTowar.JednostkaMiaryID = jednostkaMiaryID;
                         nowyTowar.CechyTowaru = NowaPozycjaViewModel.CechyTowaru;

@@ -58,9 +58,9 @@ namespace Desktop2.ViewModels
             // cleared to an empty string, not kept.
             if (KursyWalutViewModel.CzyDodacInformacje == true)
             {
-                // {0:C} uses the current culture's currency format, and the target currency code
-                // follows it.
-                string txt = Desktop2.Properties.Resources.DokumentExt_DoZaplaty + string.Format("{0:C}", KursyWalutViewModel.Wartosc) + " " + KursyWalutViewModel.WynikW;
+                // {0:N2} prints a plain number in the current culture's format, and the target
+                // currency code follows it.
+                string txt = Desktop2.Properties.Resources.DokumentExt_DoZaplaty + string.Format("{0:N2}", KursyWalutViewModel.Wartosc) + " " + KursyWalutViewModel.WynikW;
                 txt = txt + Environment.NewLine;
                 txt = txt + KursyWalutViewModel.TytulTabeli;
                 txt = txt + Environment.NewLine;

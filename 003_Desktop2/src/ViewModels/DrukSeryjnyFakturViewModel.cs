@@ -305,9 +305,8 @@ namespace Desktop2.ViewModels
         public void WprowadzDoEwidencji() { Wystaw(drukuj: false); }
 
         /// <summary>
-        /// async void, so the caller cannot await it. Rows are issued one after another through one
-        /// shared unit of work, and each document's SaveChanges also writes whatever that unit of
-        /// work still has pending.
+        /// async void, so the caller cannot await it. Rows are issued one after another, each through
+        /// its own unit of work, so a skipped or failed row leaves nothing pending for the next one.
         /// </summary>
         private async void Wystaw(bool drukuj)
         {
@@ -364,7 +363,7 @@ namespace Desktop2.ViewModels
                 {
                     // Each row has its own try, so one failing row is reported and the series goes
                     // on.
-                    Dokument dok = WystawDokument(unitOfWork, typDokumentu, konto, poz, indeks, bledy);
+                    Dokument dok = WystawDokument(unitOfWorkFactory.CreateUnitOfWork(), typDokumentu, konto, poz, indeks, bledy);
                     if (dok != null)
                     {
                         // This number is what the mail step uses to find the script row for a

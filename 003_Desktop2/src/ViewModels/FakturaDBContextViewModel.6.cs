@@ -153,10 +153,14 @@ namespace Desktop2.ViewModels {
                     // quarter 2 gives months 4 to 6, and quarter 4 gives months 10 to 12.
                     int startMonth = (okres - 1) * 3 + 1;
                     int endMonth = startMonth + 2;
-                    // The quarterly filter looks only at DataWystawienia. DataDokumentu is ignored
-                    // here, unlike in the monthly branch.
+                    // As in the monthly branch, a set DataDokumentu decides the period, and
+                    // DataWystawienia is used only when it is null.
                     dokumenty = unitOfWork.Dokumenty
-                        .Where(d => d.DataWystawienia.Year == rok
+                        .Where(d => d.DataDokumentu.HasValue
+                            ? d.DataDokumentu.Value.Year == rok
+                                 && d.DataDokumentu.Value.Month >= startMonth
+                                 && d.DataDokumentu.Value.Month <= endMonth
+                            : d.DataWystawienia.Year == rok
                                  && d.DataWystawienia.Month >= startMonth
                                  && d.DataWystawienia.Month <= endMonth)
                         .ToList();

@@ -16,6 +16,8 @@ namespace Desktop2.ViewModels
         {
             var fileName = values[0] as string;
             var r = values[1] as DevExpress.Xpf.RichEdit.RichEditControl;
+            if (r == null)
+                return null;
             r.LoadDocument(fileName);
             return null;
         }

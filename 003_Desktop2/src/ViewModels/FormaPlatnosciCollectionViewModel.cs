@@ -79,20 +79,32 @@ namespace Desktop2.ViewModels
         }
 
         /// <summary>
-        /// Deletes every payment method and adds the SlownikiDomyslne names in one SaveChanges.
-        /// Only the name "Przelew" becomes Domyslna. Returns 0.
+        /// Deletes every unused payment method (used ones are kept and counted as skipped) and adds
+        /// the missing SlownikiDomyslne names in one SaveChanges. Only the name "Przelew" becomes
+        /// Domyslna. Returns the skipped count.
         /// </summary>
         public int WykonajResetDoDomyslnych()
         {
             var uow = CreateUnitOfWork();
+            var zachowane = new List<string>();
             foreach (var istniejaca in uow.FormyPlatnosci.ToList())
-                uow.FormyPlatnosci.Remove(istniejaca);
+            {
+                int id = istniejaca.FormaPlatnosciID;
+                if (uow.Dokumenty.Any(x => x.FormaPlatnosciID == id) || uow.Kotrahenci.Any(x => x.FormaPlatnosciID == id) || uow.FakturyCykliczne.Any(x => x.FormaPlatnosciID == id))
+                {
+                    istniejaca.Domyslna = (istniejaca.Name == "Przelew");
+                    zachowane.Add(istniejaca.Name);
+                }
+                else
+                    uow.FormyPlatnosci.Remove(istniejaca);
+            }
 
             foreach (var nazwa in SlownikiDomyslne.FormyPlatnosci)
-                uow.FormyPlatnosci.Add(new FormaPlatnosci { Name = nazwa, Domyslna = (nazwa == "Przelew") });
+                if (!zachowane.Contains(nazwa))
+                    uow.FormyPlatnosci.Add(new FormaPlatnosci { Name = nazwa, Domyslna = (nazwa == "Przelew") });
             uow.SaveChanges();
 
-            return 0;
+            return zachowane.Count;
         }
 
         #endregion

@@ -86,21 +86,38 @@ namespace Desktop2.ViewModels
         }
 
         /// <summary>
-        /// Removes every existing unit, then adds the standard list with "szt." as the only
-        /// default. All of it is saved in one SaveChanges call.
+        /// Removes every unused unit (used ones are kept and counted as skipped), then adds the
+        /// standard list with "szt." as the only default. All of it is saved in one SaveChanges call.
         /// </summary>
         public int WykonajResetDoDomyslnych()
         {
             var uow = CreateUnitOfWork();
             var istniejace = uow.JednostkiMiary.ToList();
+            var zachowane = new List<JednostkaMiary>();
             foreach (var j in istniejace)
+            {
+                if ((j.PozycjeDokumentow?.Count ?? 0) > 0 || (j.Towary?.Count ?? 0) > 0)
+                {
+                    j.Domyslna = false;
+                    zachowane.Add(j);
+                    continue;
+                }
                 uow.JednostkiMiary.Remove(j);
+            }
 
             foreach (var nazwa in SlownikiDomyslne.JednostkiMiary)
+            {
+                var zachowana = zachowane.FirstOrDefault(z => z.Name == nazwa);
+                if (zachowana != null)
+                {
+                    zachowana.Domyslna = (nazwa == "szt.");
+                    continue;
+                }
                 uow.JednostkiMiary.Add(new JednostkaMiary { Name = nazwa, Domyslna = (nazwa == "szt.") });
+            }
 
             uow.SaveChanges();
-            return 0;
+            return zachowane.Count;
         }
 
         public static JednostkaMiaryCollectionViewModel Create(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)

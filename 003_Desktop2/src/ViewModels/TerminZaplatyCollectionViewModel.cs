@@ -19,24 +19,32 @@ public class TerminZaplatyCollectionViewModel : CollectionViewModel<TerminZaplat
     }
 
     /// <summary>
-    /// Replaces every payment term with the standard set from SlownikiDomyslne; removals and
-    /// additions are saved together by one SaveChanges call.
+    /// Replaces every unused payment term with the standard set from SlownikiDomyslne (used ones
+    /// are kept and counted as skipped); removals and additions are saved together by one
+    /// SaveChanges call.
     /// </summary>
     public int WykonajResetDoDomyslnych()
     {
         // Works on a separate unit of work created here.
         var unitOfWork = CreateUnitOfWork();
 
-        // Wyczyść wszystkie terminy płatności
+        // Wyczyść nieużywane terminy płatności
         var existingTerminy = unitOfWork.TerminyZaplaty.ToList();
+        var zachowane = new System.Collections.Generic.List<string>();
         foreach (var termin in existingTerminy)
         {
-            unitOfWork.TerminyZaplaty.Remove(termin);
+            int id = termin.TerminZaplatyID;
+            if (unitOfWork.Dokumenty.Any(x => x.TerminZaplatyID == id) || unitOfWork.Kotrahenci.Any(x => x.TerminZaplatyID == id))
+                zachowane.Add(termin.Name);
+            else
+                unitOfWork.TerminyZaplaty.Remove(termin);
         }
 
         // Dodaj domyślne terminy płatności
         foreach (var (nazwa, iloscDni) in SlownikiDomyslne.TerminyZaplaty)
         {
+            if (zachowane.Contains(nazwa))
+                continue;
             var termin = new TerminZaplaty
             {
                 Name = nazwa,
@@ -47,8 +55,7 @@ public class TerminZaplatyCollectionViewModel : CollectionViewModel<TerminZaplat
 
         unitOfWork.SaveChanges();
 
-        // Always returns 0; the return value carries no result.
-        return 0;
+        return zachowane.Count;
     }
 
         public static TerminZaplatyCollectionViewModel Create(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)

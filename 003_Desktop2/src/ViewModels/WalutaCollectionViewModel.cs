@@ -20,28 +20,36 @@ public class WalutaCollectionViewModel : CollectionViewModel<Waluta, int, IFaktu
 
 
     /// <summary>
-    /// Replaces every currency with the SlownikiDomyslne.Waluty entries. Removals and additions go
-    /// through one unit of work and are saved by a single SaveChanges.
+    /// Replaces every unused currency with the SlownikiDomyslne.Waluty entries (used ones are kept
+    /// and counted as skipped). Removals and additions go through one unit of work and are saved
+    /// by a single SaveChanges.
     /// </summary>
     public int WykonajResetDoDomyslnych()
     {
         IFakturaDBContextUnitOfWork unitOfWork = CreateUnitOfWork();
+        var zachowane = new System.Collections.Generic.List<string>();
         // ToList takes a snapshot first, so the loop does not enumerate the set it is removing
         // from.
         foreach (Waluta item in unitOfWork.Waluty.ToList())
         {
-            unitOfWork.Waluty.Remove(item);
+            int id = item.WalutaID;
+            if (unitOfWork.Dokumenty.Any(x => x.WalutaID == id))
+                zachowane.Add(item.Name);
+            else
+                unitOfWork.Waluty.Remove(item);
         }
 
         foreach ((string Name, string Culture) item in SlownikiDomyslne.Waluty)
         {
             string name = item.Name;
             string culture = item.Culture;
+            if (zachowane.Contains(name))
+                continue;
             unitOfWork.Waluty.Add(new Waluta() { Name = name, CultureInfo = culture });
         }
 
         unitOfWork.SaveChanges();
-        return 0;
+        return zachowane.Count;
     }
 
     public static WalutaCollectionViewModel Create(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)

@@ -96,6 +96,22 @@ namespace Backend.Tests.Common
             Assert.Contains("Proszę podać nazwę.", komunikaty.Pokazane);
         }
 
+        [Fact]
+        public void Przywrocenie_domyslnych_jednostek_zostawia_jednostke_uzywana_przez_towar()
+        {
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Towary.Add(new Towar { Name = "Śruba", JednostkaMiaryID = ctx.JednostkiMiary.Single(x => x.Name == "szt.").JednostkaMiaryID });
+                ctx.SaveChanges();
+            }
+            var jednostki = JednostkaMiaryCollectionViewModel.Create(new Fabryka(baza));
+            Messenger.Default.Unregister(jednostki);
+
+            Assert.Equal(1, jednostki.WykonajResetDoDomyslnych());
+            using (var ctx = baza.Kontekst())
+                Assert.Equal("szt.", ctx.Towary.Select(x => x.JednostkaMiary.Name).Single());
+        }
+
         /// <summary>
         /// Jednostki pracy programu nad kontekstami tej bazy (z leniwie ładowanymi nawigacjami, których
         /// repozytoria i modele widoku używają).

@@ -30,7 +30,7 @@ namespace Desktop2.ViewModels
             : base(unitOfWorkFactory ?? UnitOfWorkSource.GetUnitOfWorkFactory(), x => x.Kotrahenci, x => x.Name) {
             SearchCompanyCommand = new DelegateCommand(OnShowDialogCommandExecute);
             SprawdzWykazVatCommand = new DelegateCommand(SprawdzWykazVat);
-            ObservableCollection<TypDokumentu> typy = new ObservableCollection<TypDokumentu>(UnitOfWork.TypyDokumentow
+            TypyDokumentow = new ObservableCollection<TypDokumentu>(UnitOfWork.TypyDokumentow
                     .Where(x => x.KategoriaDokumentow.KategorieDokumentowEnum == GlobalVar.KategoriaDok).ToList());
         }
 

@@ -61,13 +61,19 @@ namespace Desktop2.ViewModels
         }
 
         /// <summary>
-        /// Handles at most two groups of three digits. The thousands part goes through GrupaSlownie
+        /// Handles billions, millions and one group of thousands. The thousands part goes through GrupaSlownie
         /// too, which indexes setki only for values up to 999.
         /// </summary>
         private static string LiczbaSlownie(int n)
         {
             if (n == 0)
                 return "";
+
+            if (n >= 1000000000)
+                return GrupaSlownie(n / 1000000000) + " " + FormaSlowa(n / 1000000000, "miliard", "miliardy", "miliardow") + " " + LiczbaSlownie(n % 1000000000);
+
+            if (n >= 1000000)
+                return GrupaSlownie(n / 1000000) + " " + FormaSlowa(n / 1000000, "milion", "miliony", "milionow") + " " + LiczbaSlownie(n % 1000000);
 
             if (n >= 1000)
             {
@@ -130,6 +136,17 @@ namespace Desktop2.ViewModels
             wynik += " " + jednosci[jednostkiN];
 
             return wynik.Trim();
+        }
+
+        private static string FormaSlowa(int n, string jeden, string dwaCztery, string piecWiecej)
+        {
+            if (n == 1)
+                return jeden;
+            int ostatnia = n % 10;
+            int ostatnieDwie = n % 100;
+            if (ostatnia >= 2 && ostatnia <= 4 && (ostatnieDwie < 10 || ostatnieDwie > 20))
+                return dwaCztery;
+            return piecWiecej;
         }
     }
 }

@@ -183,8 +183,7 @@ namespace Desktop2.ViewModels
             try
             {
                 // If the amount cannot be spelled out, the text is left empty rather than stale.
-                // This happens when GrupaSlownie gets a value over 999 or the cast to int
-                // overflows.
+                // This happens when the cast to int overflows.
                 KwotaSlownie = KwotaSlownieHelper.KwotaSlownie(Kwota);
             }
             catch

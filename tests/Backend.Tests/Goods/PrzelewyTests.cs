@@ -160,5 +160,11 @@ namespace Backend.Tests.Goods
             Assert.Contains("Urząd Skarbowy Warszawa-Śródmieście", tekst);
             Assert.Contains("VAT7", tekst);
         }
+
+        [Fact]
+        public void Kwota_slownie_od_miliona()
+        {
+            Assert.Equal("jeden milion dwiescie tysiecy piec zl 10/100", KwotaSlownieHelper.KwotaSlownie(1200005.10m));
+        }
     }
 }

@@ -83,8 +83,8 @@ namespace Desktop2.ViewModels
                         return;
                     }
                 }
-                // If payment was on or before the due date, DniZwloki and Odsetki are left
-                // untouched.
+                // If payment was on or before the due date, DniZwloki and Odsetki are set
+                // to 0.
                 if (Entity.DataZaplaty > Entity.TerminPlatnosci)  {
                     var d = Entity.DataZaplaty.Subtract(Entity.TerminPlatnosci);
                     // The cast drops fractional days, so 10.75 days becomes 10.
@@ -99,6 +99,10 @@ namespace Desktop2.ViewModels
                     // Simple interest on a 365-day year. For example, 1000 × 12/100 × 30 / 365 =
                     // 9.86.
                     Entity.Odsetki = Entity.Suma * (wartTyp / 100) * Convert.ToDecimal(Entity.DniZwloki) / 365;
+                }
+                else {
+                    Entity.DniZwloki = 0;
+                    Entity.Odsetki = 0;
                 }
                 this.RaisePropertyChanged(x => x.Entity);
             }

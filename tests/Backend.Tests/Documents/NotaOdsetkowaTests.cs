@@ -108,5 +108,50 @@ namespace Backend.Tests.Documents
             Assert.True(druga.IsNew());
             Assert.Contains(Desktop2.Properties.Resources.NotaOdsetkowa_NumerZajety, komunikaty.Pokazane);
         }
+
+        [Fact]
+        public void Zmiana_faktury_na_zaplacona_w_terminie_zeruje_odsetki()
+        {
+            int pozna, wTerminie, kotrahentId;
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Podatnicy.Add(new Podatnik { Name = "Wierzyciel Sp. z o.o.", Adress = "Polna 1", Code = "00-001", City = "Warszawa", NIP = "5250001009" });
+                ctx.TypyZobowiazania.Add(new TypZobowiazania { Name = "Transakcje handlowe", Wartosc = 12m });
+                var k = new Kotrahent { Name = "Dłużnik SA", Adress = "Leśna 2", Code = "30-001", City = "Kraków", NIP = "7740001454", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
+                int typ = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz).TypDokumentuID;
+                var termin = new TerminZaplaty { Name = "14 dni", IloscDni = 14 };
+                Dokument Faktura(string numer, DateTime zaplata) => new Dokument { NumerDokumentu = numer, TypDokumentuID = typ, Kotrahent = k, DataWystawienia = new DateTime(2026, 1, 2), TerminZaplaty = termin, DataZaplaty = zaplata, WartoscBrutto = 1000m };
+                var a = Faktura("FV 1/2026", new DateTime(2026, 2, 15));
+                var b = Faktura("FV 2/2026", new DateTime(2026, 1, 10));
+                ctx.Dokumenty.AddRange(a, b);
+                ctx.SaveChanges();
+                (pozna, wTerminie, kotrahentId) = (a.DokumentID, b.DokumentID, k.KotrahentID);
+            }
+            var dokumenty = new DokumentyTestowe(new Dictionary<string, Func<object>>
+            {
+                ["NotaOdsetkowaView"] = () => NotaOdsetkowaViewModel.Create(baza),
+                ["NotaOdsetkowaPozycjaView"] = () => NotaOdsetkowaPozycjaViewModel.Create(baza),
+            });
+            var komunikaty = new KomunikatyVat();
+            var lista = NotaOdsetkowaCollectionViewModel.Create(baza);
+            ((ISupportServices)lista).ServiceContainer.RegisterService(dokumenty);
+            ((ISupportServices)lista).ServiceContainer.RegisterService(komunikaty);
+            lista.New();
+            var nota = dokumenty.Ostatni<NotaOdsetkowaViewModel>();
+            ((ISupportServices)nota).ServiceContainer.RegisterService(komunikaty);
+            nota.Entity.NumerNotyOdsetkowej = "NO 1/2026";
+            nota.Entity.KotrahentID = kotrahentId;
+            nota.Save();
+
+            nota.NotaOdsetkowaPozycjeDetails.New();
+            var pozycja = dokumenty.Ostatni<NotaOdsetkowaPozycjaViewModel>();
+            ((ISupportServices)pozycja).ServiceContainer.RegisterService(komunikaty);
+            pozycja.Entity.DokumentID = pozna;
+            pozycja.ChangeDokumentTypeCommand.Execute(null);
+            Assert.Equal(30, pozycja.Entity.DniZwloki);
+            pozycja.Entity.DokumentID = wTerminie;
+            pozycja.ChangeDokumentTypeCommand.Execute(null);
+            Assert.Equal((0, 0m), (pozycja.Entity.DniZwloki, pozycja.Entity.Odsetki));
+        }
     }
 }

@@ -674,10 +674,15 @@ namespace Desktop2.ViewModels
 
             SzukajIndex = searchValue;
             this.RaisePropertyChanged(x => x.SzukajIndex);
+            Towar poprzedniTowar = WybranyTowar;
+            WybranyTowar = null;
             Wyszukaj();
 
             if (WybranyTowar == null)
+            {
+                WybranyTowar = poprzedniTowar;
                 return false;
+            }
 
             Ilosc = 1;
             PrzeliczWartosci();

@@ -47,6 +47,7 @@ namespace Desktop2.ViewModels
             // not duplicate them.
             if(Entity.Skladki == null || Entity.Skladki.Count == 0)
             {
+                Entity.Skladki ??= new HashSet<SkladkaZUS>();
                 string[] miesiace = new[] { "Styczeń", "Luty", "Marzec", "Kwiecień", "Maj", "Czerwiec", "Lipiec", "Sierpień", "Wrzesień", "Październik", "Listopad", "Grudzień" };
 
                 for(int i = 0; i < 12; i++)

@@ -29,9 +29,8 @@ namespace Desktop2.ViewModels
         {
             try
             {
-                // The dialog service is used through ICurrentWindowService. Any failure here,
-                // including a failed cast, is ignored.
-                var win = (DevExpress.Mvvm.ICurrentWindowService)((DevExpress.Mvvm.ISupportServices)this).ServiceContainer
+                // The dialog service is used directly. Any failure here is ignored.
+                var win = ((DevExpress.Mvvm.ISupportServices)this).ServiceContainer
                     .GetService<DevExpress.Mvvm.ICurrentDialogService>();
                 win?.Close();
             }

@@ -97,17 +97,16 @@ namespace Desktop2.ViewModels
         static KotrahentViewModel()
         {
             poprzedniMiesiac = DateTime.Now.AddMonths(-1);
-            // DayOfWeek counts from Sunday as 0, and DateTime.Now keeps the time of day. On a
-            // Wednesday at 14:00 this gives the previous Sunday at 14:00, and endOfWeek the next
-            // Sunday at 14:00.
-            startOfWeek = DateTime.Now.AddDays(-(int)DateTime.Today.DayOfWeek);
+            // DayOfWeek counts from Sunday as 0: the week runs from the previous Sunday at midnight
+            // to the next Sunday at midnight (excluded).
+            startOfWeek = DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek);
             endOfWeek = startOfWeek.AddDays(7);
         }
 
         private static readonly IEnumerable<FilterExpressionInfo<Dokument>> filtersTime = new[] {
             new FilterExpressionInfo<Dokument>("Wszystkie", x => true),
             new FilterExpressionInfo<Dokument>("Dzisiaj", x => x.DataWystawienia.Day == DateTime.Now.Day && x.DataWystawienia.Month == DateTime.Now.Month && x.DataWystawienia.Year == DateTime.Now.Year ),
-            new FilterExpressionInfo<Dokument>("Bieżący tydzień", x => x.DataWystawienia >= startOfWeek && x.DataWystawienia <= endOfWeek),
+            new FilterExpressionInfo<Dokument>("Bieżący tydzień", x => x.DataWystawienia >= startOfWeek && x.DataWystawienia < endOfWeek),
             new FilterExpressionInfo<Dokument>("Bieżący miesiąc", x => x.DataWystawienia.Month == DateTime.Now.Month && x.DataWystawienia.Year == DateTime.Now.Year),
             new FilterExpressionInfo<Dokument>("Bieżący rok", x => x.DataWystawienia.Year == DateTime.Now.Year),
             new FilterExpressionInfo<Dokument>("Poprzedni miesiąc", x => x.DataWystawienia.Month == poprzedniMiesiac.Month && x.DataWystawienia.Year == poprzedniMiesiac.Year)

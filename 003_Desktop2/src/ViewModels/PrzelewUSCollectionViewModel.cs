@@ -167,11 +167,11 @@ namespace Desktop2.ViewModels
         private static DateTime poprzedniMiesiac = DateTime.Now.AddMonths(-1);
         /// <summary>
         /// DayOfWeek counts from Sunday = 0, so on a Wednesday (3) this steps back 3 days to
-        /// Sunday. It keeps the current time of day because it starts from Now, not Today.
+        /// Sunday. It starts at midnight because it starts from Today, not Now.
         /// </summary>
-        private static DateTime startOfWeek = DateTime.Now.AddDays(-1 * (double)DateTime.Today.DayOfWeek);
+        private static DateTime startOfWeek = DateTime.Today.AddDays(-1 * (double)DateTime.Today.DayOfWeek);
         /// <summary>
-        /// Seven days after startOfWeek: the following Sunday, at the same time of day.
+        /// Seven days after startOfWeek: the following Sunday, at midnight (excluded).
         /// </summary>
         private static DateTime endOfWeek = startOfWeek.AddDays(7);
 
@@ -179,7 +179,7 @@ namespace Desktop2.ViewModels
         {
             new FilterExpressionInfo<PrzelewUS>("Wszystkie", x => true),
             new FilterExpressionInfo<PrzelewUS>("Dzisiaj", x => (x.DataPrzelewu.Day) == (DateTime.Now.Day) && (x.DataPrzelewu.Month) == (DateTime.Now.Month) &&  (x.DataPrzelewu.Year) == (DateTime.Now.Year)),
-            new FilterExpressionInfo<PrzelewUS>("Biezacy tydzien", x => x.DataPrzelewu >= startOfWeek && x.DataPrzelewu <= endOfWeek),
+            new FilterExpressionInfo<PrzelewUS>("Biezacy tydzien", x => x.DataPrzelewu >= startOfWeek && x.DataPrzelewu < endOfWeek),
             new FilterExpressionInfo<PrzelewUS>("Biezacy miesiac", x => (x.DataPrzelewu.Month) == (DateTime.Now.Month) && (x.DataPrzelewu.Year) == (DateTime.Now.Year)),
             new FilterExpressionInfo<PrzelewUS>("Biezacy rok", x => (x.DataPrzelewu.Year) == (DateTime.Now.Year)),
             new FilterExpressionInfo<PrzelewUS>("Poprzedni miesiac", x => (x.DataPrzelewu.Month) == poprzedniMiesiac.Month && (x.DataPrzelewu.Year) == poprzedniMiesiac.Year)

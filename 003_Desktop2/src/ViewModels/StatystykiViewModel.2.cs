@@ -266,8 +266,8 @@ namespace Desktop2.ViewModels
             {
                 case 1: // Bieżący tydzień
                 case 2: // Poprzedni tydzień
-                    startDate = DateTime.Now.AddDays(-1 * (int)DateTime.Today.DayOfWeek);
-                    endDate   = startDate.AddDays(7);
+                    startDate = DateTime.Today.AddDays(-1 * (int)DateTime.Today.DayOfWeek);
+                    endDate   = startDate.AddDays(6);
                     if (rd.RodzajRaportuID == 2) { startDate = startDate.AddDays(-7); endDate = endDate.AddDays(-7); }
                     break;
                 case 3: // Bieżący miesiąc

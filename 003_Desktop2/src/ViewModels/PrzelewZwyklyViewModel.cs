@@ -38,8 +38,8 @@ namespace Desktop2.ViewModels
         private ICommand _ZapiszCommand;
         private ICommand _ZapiszIZamknijCommand;
         /// <summary>
-        /// Null until the first successful save. After that, each save updates this record instead
-        /// of adding a new one.
+        /// Null until the first successful save or until an existing transfer is loaded. After that,
+        /// each save updates this record instead of adding a new one.
         /// </summary>
         private int? zapisanyPrzelewID;
         private ICommand _CzyscOdbiorcaCommand;
@@ -175,6 +175,7 @@ namespace Desktop2.ViewModels
             Tytulem = p.Tytulem;
             DrukNaFormularzu = p.DrukNaformularzu;
             Zaplacono = p.Zaplacono;
+            zapisanyPrzelewID = p.PrzelewUSID;
         }
 
         // Wywoływane automatycznie przez DevExpress MVVM POCO przy zmianie Kwota

@@ -61,7 +61,7 @@ namespace Desktop2.ViewModels
 
         /// <summary>Numer umowy widoczny na etykiecie; 0 = nie drukuj.</summary>
         public int UmowaNr { get; set; }
-        public DateTime Dzien { get; set; }
+        public DateTime Dzien { get; set; } = DateTime.Today;
         public string? Podpis { get; set; }
 
         /// <summary>

@@ -140,13 +140,19 @@ namespace Desktop2.ViewModels {
         public int WykonajResetDoDomyslnych() {
             var uow = CreateUnitOfWork();
 
-            // 1. Usun wszystkie StawkiVAT.
+            // 1. Usun StawkiVAT nieuzywane w pozycjach dokumentow i towarach.
+            var zachowane = new List<string>();
             foreach (var s in uow.StawkiVAT.ToList())
-                uow.StawkiVAT.Remove(s);
+                if ((s.PozycjeDokumentow?.Count ?? 0) == 0 && (s.Towary?.Count ?? 0) == 0)
+                    uow.StawkiVAT.Remove(s);
+                else
+                    zachowane.Add(s.Name);
 
             // 2. Wstaw domyslne stawki VAT + odpowiednie rodzaje.
             var rodzajeIstniejace = uow.RodzajeStawekVAT.ToList();
             foreach (var (nazwa, stawka, rodzaj) in SlownikiDomyslne.StawkiVAT) {
+                // Stawka zachowana (uzywana) nie jest wstawiana drugi raz.
+                if (zachowane.Contains(nazwa)) continue;
                 // Kinds are matched by exact Name. A kind created here is added to
                 // rodzajeIstniejace, so later entries with the same kind share that record instead
                 // of inserting it twice. Existing kinds are never removed.

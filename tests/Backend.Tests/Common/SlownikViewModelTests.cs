@@ -112,6 +112,19 @@ namespace Backend.Tests.Common
                 Assert.Equal("szt.", ctx.Towary.Select(x => x.JednostkaMiary.Name).Single());
         }
 
+        [Fact]
+        public void Reset_stawek_VAT_zostawia_pozycje_dokumentow_i_nie_dubluje_uzywanej_stawki()
+        {
+            using var dane = new Backend.Tests.Vat.DaneVat();
+            dane.Dokument(TypyDokumentowEnum.FVSprzedaz, "FV 1/2026", new DateTime(2026, 3, 2), "Odbiorca", "5260000001", ("23%", 100m));
+
+            StawkaVATCollectionViewModel.Create(new Backend.Tests.Vat.FabrykaVat(dane.Baza)).WykonajResetDoDomyslnych();
+
+            using var ctx = dane.Kontekst();
+            Assert.Equal("23%", ctx.PozycjeDokumentu.Include(p => p.StawkaVAT).Single().StawkaVAT.Name);
+            Assert.Single(ctx.StawkiVAT.Where(s => s.Name == "23%"));
+        }
+
         /// <summary>
         /// Jednostki pracy programu nad kontekstami tej bazy (z leniwie ładowanymi nawigacjami, których
         /// repozytoria i modele widoku używają).

@@ -240,8 +240,8 @@ namespace Desktop2.ViewModels
             if (opis.StartsWith("zw") || opis.StartsWith("np") || opis == "nie używana")
                 return null;
 
-            // The percent sign is dropped first, e.g. "23%" gives 23.
-            var raw = (row.Stawka ?? "").Replace("%", "").Trim();
+            // The percent sign is dropped first, e.g. "23%" gives 23, and a comma becomes a dot.
+            var raw = (row.Stawka ?? "").Replace("%", "").Replace(',', '.').Trim();
             if (string.IsNullOrEmpty(raw))
                 return null;
 

@@ -297,7 +297,10 @@ namespace Desktop2.ViewModels
             if (Komunikaty.Pytanie(zapytanieZapis, Properties.Resources.SzybkaSprzedaz_ZapisDokumentu, null, true))
             {
                 // Lines live only in the grid until this point. They are attached to the document
-                // just before it is added and saved.
+                // just before it is added and saved. Lines removed from the grid are detached.
+                foreach (var usunieta in dok.PozycjeDokumentu.Where(p => !Pozycje.Contains(p)).ToList())
+                    dok.PozycjeDokumentu.Remove(usunieta);
+
                 foreach (var pozycja in Pozycje)
                 {
                     // The Contains check stops lines already attached by the system-printer path
@@ -306,6 +309,7 @@ namespace Desktop2.ViewModels
                         dok.PozycjeDokumentu.Add(pozycja);
                 }
 
+                dok.WartoscBrutto = Pozycje.Sum(x => x.WartoscBrutto);
                 _unifOfWork.Dokumenty.Add(dok);
                 _unifOfWork.SaveChanges();
 
@@ -352,7 +356,7 @@ namespace Desktop2.ViewModels
                 {
                     Name = towarItem != null ? towarItem.Name : Properties.Resources.SzybkaSprzedaz_Pozycja,
                     Quantity = poz.Ilosc,
-                    UnitPrice = poz.CenaBrutto,
+                    UnitPrice = poz.Rabat > 0 && poz.Ilosc != 0 ? poz.WartoscBrutto / poz.Ilosc : poz.CenaBrutto,
                     VatRate = vatRate,
                     VatLetter = vatLetter,
                     Unit = jm != null ? jm.Name : "szt"

@@ -106,6 +106,27 @@ namespace Backend.Tests.Documents
         }
 
         [Fact]
+        public void Paragon_z_upustem_ma_pozycje_po_upuscie_zgodne_z_suma()
+        {
+            DodajDane();
+            var emulator = new EmulatorPosnet();
+            FiscalPrinterManager.Instance.SetPrinter(new PosnetFiscalPrinterService(emulator));
+            Assert.True(FiscalPrinterManager.Instance.Current.Connect("COM3", 9600));
+            var kasa = new SzybkaSprzedazViewModel(baza.CreateUnitOfWork());
+            kasa.KodKreskowy = "CH1";
+            kasa.KodChange();
+            kasa.F4Press();
+            // Upust 10% jak z okna upustu: 9.00 netto + 23% VAT = 11.07 brutto.
+            (kasa.Pozycje[0].Rabat, kasa.Pozycje[0].WartoscBrutto) = (10, 11.07m);
+
+            Desktop2.GlobalVar.CzySzybkarozliczenie = true;
+            kasa.EnterPressCommand.Execute(null);
+
+            Assert.Contains("pr11.07\twa11.07", emulator.Komendy.Single(k => k.StartsWith("trline")));
+            Assert.StartsWith("trend\tto11.07", emulator.Komendy.Last());
+        }
+
+        [Fact]
         public void Bez_drukarki_szuflada_ostrzega_a_paragon_proponuje_wydruk_systemowy()
         {
             DodajDane();

@@ -76,7 +76,7 @@ namespace Desktop2.Integrations.FiscalPrinter
                 {
                     Name = NazwaNaParagon(poz.NazwaPozycji),
                     Quantity = poz.Ilosc,
-                    UnitPrice = poz.CenaBrutto,
+                    UnitPrice = poz.Rabat > 0 && poz.Ilosc != 0 ? poz.WartoscBrutto / poz.Ilosc : poz.CenaBrutto,
                     VatRate = stawka,
                     VatLetter = LiteraPTU(stawka, zwolniona),
                     Unit = string.IsNullOrWhiteSpace(poz.JM) ? "szt" : poz.JM

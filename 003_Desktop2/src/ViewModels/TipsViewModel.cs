@@ -35,11 +35,12 @@ namespace Desktop2.ViewModels
         /// </summary>
         public void Nastepna()
         {
-            if (this.CurrentTip > this.teksty.Count - 1)
+            List<string> lista = this.teksty;
+            if (this.CurrentTip > lista.Count - 1)
             {
                 this.CurrentTip = 0;
             }
-            this.NastepnaTekst = this.teksty[this.CurrentTip];
+            this.NastepnaTekst = lista.Count > 0 ? lista[this.CurrentTip] : string.Empty;
             this.CurrentTip++;
             this.RaisePropertyChanged();
         }
@@ -50,11 +51,12 @@ namespace Desktop2.ViewModels
         /// </summary>
         public TipsViewModel()
         {
-            if (CurrentTip > this.teksty.Count - 1)
+            List<string> lista = this.teksty;
+            if (CurrentTip > lista.Count - 1)
             {
                 CurrentTip = 0;
             }
-            NastepnaTekst = this.teksty[CurrentTip];
+            NastepnaTekst = lista.Count > 0 ? lista[CurrentTip] : string.Empty;
             CurrentTip++;
             RaisePropertyChanged();
         }

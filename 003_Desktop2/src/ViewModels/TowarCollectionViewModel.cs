@@ -1407,6 +1407,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
                 }
                 catch { }
                 // Nowy kontekst po bledzie
+                try { unitOfWork.SaveChanges(); } catch { }
                 try { unitOfWork = CreateUnitOfWork(); localTowary.Clear(); } catch { }
             }
         }

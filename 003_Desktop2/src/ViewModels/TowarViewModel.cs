@@ -145,7 +145,7 @@ namespace Desktop2.ViewModels
                 {
                     int towarID = towar.TowarID;
                     // Towary excludes Produkt items, so a linked item of that type is not put into
-                    // SelectedTowary. A save with a non-empty selection therefore drops that link.
+                    // SelectedTowary. A save that replaces the links therefore drops that link.
                     var towarItem = this.Towary.Where(x => x.TowarID == towarID).FirstOrDefault();
                     if (towarItem != null)
                     {
@@ -164,9 +164,9 @@ namespace Desktop2.ViewModels
 
         protected override bool SaveCore()
         {
-            // An empty feature selection leaves the stored feature relation untouched. A non-empty
-            // one replaces it completely.
-            if (this.Entity != null && this.SelectedItems != null && this.SelectedItems.Count > 0)
+            // The feature selection replaces the stored feature relation completely, so an empty
+            // one removes all features.
+            if (this.Entity != null && this.SelectedItems != null && (this.SelectedItems.Count > 0 || this.Entity.CechyTowarowRelacja?.Count > 0))
             {
                 Entity.CechyTowarowRelacja.Clear();
                 foreach (var cecha in this.SelectedItems)
@@ -183,7 +183,7 @@ namespace Desktop2.ViewModels
                 }
             }
 
-            if (Settings.Default.Autonumer)
+            if (Settings.Default.Autonumer && this.AutoNumerLiczba > Settings.Default.AutoNumerLiczba)
             {
                 // The counter is stored only on save, so a cancelled edit uses no number. Two
                 // forms opened before a save both propose the same number.
@@ -201,9 +201,9 @@ namespace Desktop2.ViewModels
                 Entity.TypTowaruEnum = (Entity.isTowar) ? TypTowaruEnum.Towar : TypTowaruEnum.Usluga;
             }
             
-            // Same rule as features: an empty SelectedTowary keeps the existing links, and a
-            // non-empty one replaces them.
-            if(this.SelectedTowary != null && this.SelectedTowary.Count > 0)
+            // Same rule as features: SelectedTowary replaces the existing links, so an empty one
+            // removes them all.
+            if(this.SelectedTowary != null && (this.SelectedTowary.Count > 0 || Entity.Towary?.Count > 0))
             {
                 Entity.Towary.Clear();
                 foreach(var item in this.SelectedTowary)
@@ -298,8 +298,8 @@ namespace Desktop2.ViewModels
 
         public virtual void PrzeliczWalute()
         {
-            // Only the tier A foreign price is checked for zero. Tiers B and C are still converted
-            // when zero and then overwrite the stored prices with 0.
+            // Conversion requires a tier A foreign price. Tiers B and C are converted only when
+            // their foreign price is non-zero, otherwise the stored prices are kept.
             if (SelectedWaluta != null && CenaNettoAKurs != 0)
             {
                 DataItem selectedWaluta = SelectedWaluta;
@@ -314,8 +314,10 @@ namespace Desktop2.ViewModels
                     (Convert.ToInt32(selectedWaluta.Przelicznik) * Convert.ToDecimal(podstawaWaluta.KursSredni));
 
                 this.Entity.CenaNettoA = przelicznik * CenaNettoAKurs;
-                this.Entity.CenaNettoB = przelicznik * CenaNettoBKurs;
-                this.Entity.CenaNettoC = przelicznik * CenaNettoCKurs;
+                if (CenaNettoBKurs != 0)
+                    this.Entity.CenaNettoB = przelicznik * CenaNettoBKurs;
+                if (CenaNettoCKurs != 0)
+                    this.Entity.CenaNettoC = przelicznik * CenaNettoCKurs;
 
                 this.RaisePropertyChanged(x => x.Entity);
                 // TabIndex is a POCO property, so this assignment runs OnTabIndexChanged, which
@@ -573,7 +575,7 @@ namespace Desktop2.ViewModels
         {
             // Matched by TowarID rather than by reference, so any row object for the same item
             // removes it. The link itself changes only on save. Removing the last item empties the
-            // selection, which SaveCore treats as keeping the stored links.
+            // selection, which SaveCore treats as removing all stored links.
             if (wiersz is not Towar selectedTowar || this.SelectedTowary == null)
                 return;
 

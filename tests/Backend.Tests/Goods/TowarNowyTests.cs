@@ -96,5 +96,22 @@ namespace Backend.Tests.Goods
             Assert.Equal((20.12f, 12.91f), (edytor.Marza, edytor.Upust));
             Assert.Equal((4.00m, 2.90m), (edytor.Entity.CenaNettoB, edytor.Entity.CenaNettoC));
         }
+
+        [Fact]
+        public void Przeliczenie_waluty_z_sama_cena_A_zostawia_ceny_B_i_C()
+        {
+            var lista = program.Przygotuj(TowarCollectionViewModel.Create());
+            lista.New();
+            var edytor = program.Dokumenty.Ostatni<TowarViewModel>();
+            edytor.Entity.CenaNettoB = 50m;
+            edytor.Entity.CenaNettoC = 40m;
+            edytor.Waluty.Add(new DataItem { Symbol = "PLN", KursSredni = "1", Przelicznik = "1" });
+            edytor.SelectedWaluta = new DataItem { Symbol = "EUR", KursSredni = "4", Przelicznik = "1" };
+            edytor.CenaNettoAKurs = 10m;
+
+            edytor.PrzeliczWalute();
+
+            Assert.Equal((40m, 50m, 40m), (edytor.Entity.CenaNettoA, edytor.Entity.CenaNettoB, edytor.Entity.CenaNettoC));
+        }
     }
 }

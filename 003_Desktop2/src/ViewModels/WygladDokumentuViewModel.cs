@@ -247,7 +247,7 @@ namespace Desktop2.ViewModels
         {
             // Save the native footer switch under both historical setting
             // names so every footer consumer sees the same current value.
-            SynchronizeFooterSettings();
+            Properties.Settings.Default.czyWlasnaStopka = Properties.Settings.Default.isWlasnaStopka;
             Properties.Settings.Default.Save();
         }
 

@@ -55,7 +55,7 @@ namespace Desktop2.Views.Common
 
         /// <summary>
         /// Every setter saves at once. The row is reloaded by PodatnikID in a fresh context and
-        /// overwritten with the bound Podatnik's values. Errors are swallowed. The Changed message
+        /// overwritten with the bound Podatnik's values. Errors are shown to the user. The Changed message
         /// goes out unless an exception occurs, even when no row is found.
         /// </summary>
         private void Zapisz()
@@ -74,7 +74,10 @@ namespace Desktop2.Views.Common
                 }
                 Messenger.Default.Send(new EntityMessage<Podatnik, int>(Podatnik.PodatnikID, EntityMessageType.Changed));
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Komunikaty.Blad("Błąd zapisu: " + ex.Message, "Błąd");
+            }
         }
 
         // ── właściwości delegujące do Podatnika ───────────────────────────

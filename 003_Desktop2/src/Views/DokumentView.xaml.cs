@@ -575,6 +575,7 @@ namespace Desktop2.Views
                 {
                     TowarID = src.TowarID,
                     Towar = src.Towar,
+                    NazwaPozycji = src.NazwaPozycji,
                     JednostkaMiaryID = src.JednostkaMiaryID,
                     JednostkaMiary = src.JednostkaMiary,
                     StawkaVATID = src.StawkaVATID,
@@ -582,6 +583,7 @@ namespace Desktop2.Views
                     Ilosc = src.Ilosc,
                     Rabat = src.Rabat,
                     CenaNetto = src.CenaNetto,
+                    CenaBrutto = src.CenaBrutto,
                     WartoscNetto = src.WartoscNetto,
                     KwotaVAT = src.KwotaVAT,
                     WartoscBrutto = src.WartoscBrutto

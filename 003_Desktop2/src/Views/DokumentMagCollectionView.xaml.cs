@@ -229,7 +229,7 @@ namespace Desktop2.Views
         {
             // The layout is saved on every unload, so the most recent arrangement replaces any
             // earlier one.
-            gridControlMagazynowe.SaveLayoutToXml(LayoutPath);
+            try { gridControlMagazynowe.SaveLayoutToXml(LayoutPath); } catch (UnauthorizedAccessException) { } catch (IOException) { }
         }
     }
 }

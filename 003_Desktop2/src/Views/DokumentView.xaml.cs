@@ -662,7 +662,18 @@ namespace Desktop2.Views
         // Zapis układu kolumn (geometria, widoczność, grupowanie) do jednego pliku XML, wspólnego dla wszystkich dokumentów.
         private void pozycjeDokumentygrid_Unloaded(object sender, RoutedEventArgs e)
         {
-            pozycjeDokumentygrid.SaveLayoutToXml(LayoutPath);
+            try
+            {
+                pozycjeDokumentygrid.SaveLayoutToXml(LayoutPath);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // Layout is not saved when the application folder is read-only.
+            }
+            catch (System.IO.IOException)
+            {
+                // Layout is not saved when the file cannot be written.
+            }
         }
 
         private void LayoutControl_Loaded(object sender, RoutedEventArgs e)

@@ -135,11 +135,22 @@ namespace Desktop2.Views
         }
 
         /// <summary>
-        /// Overwrites the layout file on every unload; the next Loaded restores it.
+        /// Overwrites the layout file on every unload when the folder is writable; the next Loaded restores it.
         /// </summary>
         private void gridControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            ((GridControl)sender).SaveLayoutToXml(LayoutFile);
+            try
+            {
+                ((GridControl)sender).SaveLayoutToXml(LayoutFile);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // Layout is not saved when the application folder is read-only.
+            }
+            catch (IOException)
+            {
+                // Layout is not saved when the file cannot be written.
+            }
         }
 
         #endregion

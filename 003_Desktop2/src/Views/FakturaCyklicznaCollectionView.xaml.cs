@@ -148,6 +148,6 @@ public partial class FakturaCyklicznaCollectionView : UserControl
     private void gridControlCykliczna_Unloaded(object sender, RoutedEventArgs e)
     {
         // Every unload overwrites the saved layout.
-        gridControlCykliczna.SaveLayoutToXml(LayoutPath);
+        try { gridControlCykliczna.SaveLayoutToXml(LayoutPath); } catch (UnauthorizedAccessException) { } catch (System.IO.IOException) { }
     }
 }

@@ -57,7 +57,7 @@ namespace Desktop2.Views
         private void gridControl_Unloaded(object sender, RoutedEventArgs e)
         {
             // Saving on every unload means the next load restores the current column setup.
-            gridControl.SaveLayoutToXml(LayoutFile);
+            try { gridControl.SaveLayoutToXml(LayoutFile); } catch (UnauthorizedAccessException) { } catch (IOException) { }
         }
         private void gridControl_CustomUnboundColumnData(object sender, GridColumnDataEventArgs e)
         {

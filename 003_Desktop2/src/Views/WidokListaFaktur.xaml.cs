@@ -304,7 +304,7 @@ namespace Desktop2.Views
         {
             // The layout is saved to one file in the application directory, so every instance of
             // this view shares it and the last one unloaded wins.
-            gridControlDokumenty.SaveLayoutToXml(LayoutPath);
+            try { gridControlDokumenty.SaveLayoutToXml(LayoutPath); } catch (UnauthorizedAccessException) { } catch (IOException) { }
         }
 
         private void gridControlDokumenty_CustomGroupDisplayText(object sender, CustomGroupDisplayTextEventArgs e)

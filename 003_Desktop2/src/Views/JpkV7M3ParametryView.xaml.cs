@@ -41,7 +41,7 @@ namespace Desktop2.Views
             rbKwartalna.IsChecked = isKwartalny;
             rbMiesieczna.IsChecked = !isKwartalny;
 
-            spinRok.EditValue = DateTime.Now.Year;
+            spinRok.EditValue = DateTime.Now.Month > 1 ? DateTime.Now.Year : DateTime.Now.Year - 1;
             // Defaults to the previous month; in January this wraps to 12.
             spinMiesiac.EditValue = DateTime.Now.Month > 1 ? DateTime.Now.Month - 1 : 12;
 
@@ -105,13 +105,15 @@ namespace Desktop2.Views
             List<Dokument> source;
             try
             {
-                // A loader that throws or returns null yields an empty grid and zero counts, not
-                // an error.
+                // A loader that returns null yields an empty grid and zero counts. A loader that
+                // throws also yields an empty grid, after a warning is shown.
                 source = _loader(Rok, Miesiac, IsKwartalny, WgDatyWystawienia) ?? new List<Dokument>();
             }
-            catch
+            catch (Exception ex)
             {
                 source = new List<Dokument>();
+                Komunikaty.Ostrzezenie("Nie udało się wczytać dokumentów: " + ex.Message,
+                    IsKwartalny ? "JPK V7K (3)" : "JPK V7M (3)");
             }
 
             var built = JpkV7M3RowBuilder.Build(source, WgDatyWystawienia);

@@ -32,6 +32,8 @@ namespace Desktop2.Views
                     // one. For example, May gives 1. In January to March it gives 0, which maps to
                     // quarter 4.
                     spinMiesiac.EditValue = kw < 1 ? 4 : kw;
+                    if (kw < 1)
+                        spinRok.EditValue = DateTime.Now.Year - 1;
 
                     lblMiesiac.Text = "Kwartał:";
                 }
@@ -43,7 +45,7 @@ namespace Desktop2.Views
             InitializeComponent();
 
             // Ustaw domyślne wartości
-            spinRok.EditValue = DateTime.Now.Year;
+            spinRok.EditValue = DateTime.Now.Month > 1 ? DateTime.Now.Year : DateTime.Now.Year - 1;
             // Defaults to the previous month; in January this wraps to 12. Setting IsKwartalny to
             // true afterwards overrides it with a quarter.
             spinMiesiac.EditValue = DateTime.Now.Month > 1 ? DateTime.Now.Month - 1 : 12;

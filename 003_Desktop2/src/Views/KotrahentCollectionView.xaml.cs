@@ -49,8 +49,8 @@ public partial class KotrahentCollectionView : UserControl
 
     private void gridControlKotrahent_Unloaded(object sender, RoutedEventArgs e)
     {
-        // The layout is saved on every unload and restored on the next Loaded.
-        gridControlKotrahent.SaveLayoutToXml(LayoutPath);
+        // The layout is saved on every unload and restored on the next Loaded; a failed save is ignored.
+        try { gridControlKotrahent.SaveLayoutToXml(LayoutPath); } catch { }
 
         // Zapisz układ paneli dokowania
         try { dockManager.SaveLayoutToXml(DockLayoutPath); } catch { }

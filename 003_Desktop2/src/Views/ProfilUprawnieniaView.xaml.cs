@@ -215,6 +215,8 @@ namespace Desktop2.Views
             catch
             {
                 // błąd zapisu grupy
+                Helpers.Komunikaty.Informacja("Nie udało się zapisać uprawnień grupy dokumentów.", "Profile uprawnień");
+                LstProfile_SelectionChanged(lstProfile, null);
             }
         }
 
@@ -247,6 +249,8 @@ namespace Desktop2.Views
             catch
             {
                 // błąd zapisu modułu
+                Helpers.Komunikaty.Informacja("Nie udało się zapisać uprawnień modułu.", "Profile uprawnień");
+                LstProfile_SelectionChanged(lstProfile, null);
             }
         }
 

@@ -203,6 +203,8 @@ namespace Desktop2.Views
             {
                 using (var ctx = new FakturaDBContext())
                 {
+                    try
+                    {
                     foreach (var wiersz in doWyslania)
                     {
                         // The counter is the number of rows handled so far plus one, failures
@@ -252,11 +254,19 @@ namespace Desktop2.Views
                             if (bledy.Count >= 3) break; // przerywamy po 3 błędach
                         }
                     }
-                    // Reminder dates are saved once, after the loop. An exception before this
-                    // point leaves them unsaved for every row, even though Zapisz has already
-                    // recorded the attempts.
+                    }
+                    catch (Exception ex)
+                    {
+                        bledy.Add(ex.Message);
+                    }
+                    // Reminder dates are saved once, after the loop. An exception in the loop
+                    // stops the remaining rows, but dates already set are still saved here.
                     ctx.SaveChanges();
                 }
+            }
+            catch (Exception ex)
+            {
+                bledy.Add(ex.Message);
             }
             finally
             {

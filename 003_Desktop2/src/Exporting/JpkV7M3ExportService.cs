@@ -224,44 +224,44 @@ namespace Desktop2.Exporting
             for (int i = 40; i <= 47; i++) sumy["P_" + i] = SumaK(zakup, "K_" + i);
 
             // Each term is rounded before adding, so P_37 can differ from rounding the total once.
-            decimal s1 = bkp(sumy["P_10"]) + bkp(sumy["P_11"]) + bkp(sumy["P_13"]) + bkp(sumy["P_15"]) +
-                         bkp(sumy["P_17"]) + bkp(sumy["P_19"]) + bkp(sumy["P_21"]) + bkp(sumy["P_22"]) +
-                         bkp(sumy["P_23"]) + bkp(sumy["P_25"]) + bkp(sumy["P_27"]) + bkp(sumy["P_29"]) +
-                         bkp(sumy["P_31"]);
+            decimal p37 = bkp(sumy["P_10"]) + bkp(sumy["P_11"]) + bkp(sumy["P_13"]) + bkp(sumy["P_15"]) +
+                          bkp(sumy["P_17"]) + bkp(sumy["P_19"]) + bkp(sumy["P_21"]) + bkp(sumy["P_22"]) +
+                          bkp(sumy["P_23"]) + bkp(sumy["P_25"]) + bkp(sumy["P_27"]) + bkp(sumy["P_29"]) +
+                          bkp(sumy["P_31"]);
 
-            decimal s2 = bkp(sumy["P_16"]) + bkp(sumy["P_18"]) + bkp(sumy["P_20"]) + bkp(sumy["P_24"]) +
-                         bkp(sumy["P_26"]) + bkp(sumy["P_28"]) + bkp(sumy["P_30"]) + bkp(sumy["P_32"]) +
-                         bkp(sumy["P_33"]) + bkp(sumy["P_34"]) - bkp(sumy["P_35"]) - bkp(sumy["P_36"]) -
-                         bkp(sumy["P_360"]);
+            decimal p38 = bkp(sumy["P_16"]) + bkp(sumy["P_18"]) + bkp(sumy["P_20"]) + bkp(sumy["P_24"]) +
+                          bkp(sumy["P_26"]) + bkp(sumy["P_28"]) + bkp(sumy["P_30"]) + bkp(sumy["P_32"]) +
+                          bkp(sumy["P_33"]) + bkp(sumy["P_34"]) - bkp(sumy["P_35"]) - bkp(sumy["P_36"]) -
+                          bkp(sumy["P_360"]);
 
             // P_39, P_49, P_50, P_52 and P_54 are always zero here; only overrides give them
             // another value.
-            decimal s3 = 0m;
+            decimal p39 = 0m;
 
-            decimal s4 = 0m; decimal s5 = 0m; decimal s6 = 0m; decimal s7 = 0m;
+            decimal p49 = 0m; decimal p50 = 0m; decimal p52 = 0m; decimal p54 = 0m;
 
             // Only the tax fields enter P_48; bases P_40 and P_42 do not.
-            decimal s9 = bkp(s3) + bkp(sumy["P_41"]) + bkp(sumy["P_43"]) + bkp(sumy["P_44"]) +
-                         bkp(sumy["P_45"]) + bkp(sumy["P_46"]) + bkp(sumy["P_47"]);
+            decimal p48 = bkp(p39) + bkp(sumy["P_41"]) + bkp(sumy["P_43"]) + bkp(sumy["P_44"]) +
+                          bkp(sumy["P_45"]) + bkp(sumy["P_46"]) + bkp(sumy["P_47"]);
 
-            decimal suma2 = sumy["P_16"] + sumy["P_18"] + sumy["P_20"] + sumy["P_24"] +
-                            sumy["P_26"] + sumy["P_28"] + sumy["P_30"] + sumy["P_32"] +
-                            sumy["P_33"] + sumy["P_34"] - sumy["P_35"] - sumy["P_36"] -
-                            sumy["P_360"];
-            decimal sumaSuma9 = sumy["P_41"] + sumy["P_43"] + sumy["P_44"] +
+            decimal p38Surowa = sumy["P_16"] + sumy["P_18"] + sumy["P_20"] + sumy["P_24"] +
+                                sumy["P_26"] + sumy["P_28"] + sumy["P_30"] + sumy["P_32"] +
+                                sumy["P_33"] + sumy["P_34"] - sumy["P_35"] - sumy["P_36"] -
+                                sumy["P_360"];
+            decimal p48Surowa = sumy["P_41"] + sumy["P_43"] + sumy["P_44"] +
                                 sumy["P_45"] + sumy["P_46"] + sumy["P_47"];
             // P_51 rounds the two raw totals once each, while P_38 and P_48 round term by term.
             // P_51 can therefore differ from P_38 minus P_48 by rounding.
-            decimal s10 = bkp(suma2) - bkp(sumaSuma9);
+            decimal p51 = bkp(p38Surowa) - bkp(p48Surowa);
 
-            if (s10 < 0) s10 = 0m;
+            if (p51 < 0) p51 = 0m;
 
             // P_53 is filled only when P_51 is zero, as max(0, P_48 + P_49 + P_52 - P_38).
             // Ignoring rounding, P_38 = 1000 and P_48 = 1500 give P_51 = 0 and P_53 = 500.
-            decimal s11 = s10 > 0m ? 0m :
-                (bkp(s9) + bkp(s4) + bkp(s6) - bkp(s2) < 0m
+            decimal p53 = p51 > 0m ? 0m :
+                (bkp(p48) + bkp(p49) + bkp(p52) - bkp(p38) < 0m
                     ? 0m
-                    : bkp(s9) - bkp(s2) + bkp(s4) + bkp(s6));
+                    : bkp(p48) - bkp(p38) + bkp(p49) + bkp(p52));
 
             // P_68/P_69 = korekta podstawy (ujemne saldo z wierszy korekty).
             decimal p68 = -Math.Abs(sprz.Sum(r => r.Korekta68Netto));
@@ -274,17 +274,17 @@ namespace Desktop2.Exporting
             var pola = new List<KeyValuePair<string, decimal>>();
             for (int i = 10; i <= 36; i++) pola.Add(new KeyValuePair<string, decimal>("P_" + i, sumy["P_" + i]));
             pola.Add(new KeyValuePair<string, decimal>("P_360", sumy["P_360"]));
-            pola.Add(new KeyValuePair<string, decimal>("P_37", s1));
-            pola.Add(new KeyValuePair<string, decimal>("P_38", s2));
-            pola.Add(new KeyValuePair<string, decimal>("P_39", s3));
+            pola.Add(new KeyValuePair<string, decimal>("P_37", p37));
+            pola.Add(new KeyValuePair<string, decimal>("P_38", p38));
+            pola.Add(new KeyValuePair<string, decimal>("P_39", p39));
             for (int i = 40; i <= 47; i++) pola.Add(new KeyValuePair<string, decimal>("P_" + i, sumy["P_" + i]));
-            pola.Add(new KeyValuePair<string, decimal>("P_48", s9));
-            pola.Add(new KeyValuePair<string, decimal>("P_49", s4));
-            pola.Add(new KeyValuePair<string, decimal>("P_50", s5));
-            pola.Add(new KeyValuePair<string, decimal>("P_51", s10));
-            pola.Add(new KeyValuePair<string, decimal>("P_52", s6));
-            pola.Add(new KeyValuePair<string, decimal>("P_53", s11));
-            pola.Add(new KeyValuePair<string, decimal>("P_54", s7));
+            pola.Add(new KeyValuePair<string, decimal>("P_48", p48));
+            pola.Add(new KeyValuePair<string, decimal>("P_49", p49));
+            pola.Add(new KeyValuePair<string, decimal>("P_50", p50));
+            pola.Add(new KeyValuePair<string, decimal>("P_51", p51));
+            pola.Add(new KeyValuePair<string, decimal>("P_52", p52));
+            pola.Add(new KeyValuePair<string, decimal>("P_53", p53));
+            pola.Add(new KeyValuePair<string, decimal>("P_54", p54));
             pola.Add(new KeyValuePair<string, decimal>("P_68", p68));
             pola.Add(new KeyValuePair<string, decimal>("P_69", p69));
 

@@ -224,15 +224,15 @@ namespace Desktop2.Exporting
             for (int i = 40; i <= 47; i++) sumy["P_" + i] = SumaK(zakup, "K_" + i);
 
             // Each term is rounded before adding, so P_37 can differ from rounding the total once.
-            decimal p37 = bkp(sumy["P_10"]) + bkp(sumy["P_11"]) + bkp(sumy["P_13"]) + bkp(sumy["P_15"]) +
-                          bkp(sumy["P_17"]) + bkp(sumy["P_19"]) + bkp(sumy["P_21"]) + bkp(sumy["P_22"]) +
-                          bkp(sumy["P_23"]) + bkp(sumy["P_25"]) + bkp(sumy["P_27"]) + bkp(sumy["P_29"]) +
-                          bkp(sumy["P_31"]);
+            decimal p37 = Zaokr(sumy["P_10"]) + Zaokr(sumy["P_11"]) + Zaokr(sumy["P_13"]) + Zaokr(sumy["P_15"]) +
+                          Zaokr(sumy["P_17"]) + Zaokr(sumy["P_19"]) + Zaokr(sumy["P_21"]) + Zaokr(sumy["P_22"]) +
+                          Zaokr(sumy["P_23"]) + Zaokr(sumy["P_25"]) + Zaokr(sumy["P_27"]) + Zaokr(sumy["P_29"]) +
+                          Zaokr(sumy["P_31"]);
 
-            decimal p38 = bkp(sumy["P_16"]) + bkp(sumy["P_18"]) + bkp(sumy["P_20"]) + bkp(sumy["P_24"]) +
-                          bkp(sumy["P_26"]) + bkp(sumy["P_28"]) + bkp(sumy["P_30"]) + bkp(sumy["P_32"]) +
-                          bkp(sumy["P_33"]) + bkp(sumy["P_34"]) - bkp(sumy["P_35"]) - bkp(sumy["P_36"]) -
-                          bkp(sumy["P_360"]);
+            decimal p38 = Zaokr(sumy["P_16"]) + Zaokr(sumy["P_18"]) + Zaokr(sumy["P_20"]) + Zaokr(sumy["P_24"]) +
+                          Zaokr(sumy["P_26"]) + Zaokr(sumy["P_28"]) + Zaokr(sumy["P_30"]) + Zaokr(sumy["P_32"]) +
+                          Zaokr(sumy["P_33"]) + Zaokr(sumy["P_34"]) - Zaokr(sumy["P_35"]) - Zaokr(sumy["P_36"]) -
+                          Zaokr(sumy["P_360"]);
 
             // P_39, P_49, P_50, P_52 and P_54 are always zero here; only overrides give them
             // another value.
@@ -241,8 +241,8 @@ namespace Desktop2.Exporting
             decimal p49 = 0m; decimal p50 = 0m; decimal p52 = 0m; decimal p54 = 0m;
 
             // Only the tax fields enter P_48; bases P_40 and P_42 do not.
-            decimal p48 = bkp(p39) + bkp(sumy["P_41"]) + bkp(sumy["P_43"]) + bkp(sumy["P_44"]) +
-                          bkp(sumy["P_45"]) + bkp(sumy["P_46"]) + bkp(sumy["P_47"]);
+            decimal p48 = Zaokr(p39) + Zaokr(sumy["P_41"]) + Zaokr(sumy["P_43"]) + Zaokr(sumy["P_44"]) +
+                          Zaokr(sumy["P_45"]) + Zaokr(sumy["P_46"]) + Zaokr(sumy["P_47"]);
 
             decimal p38Surowa = sumy["P_16"] + sumy["P_18"] + sumy["P_20"] + sumy["P_24"] +
                                 sumy["P_26"] + sumy["P_28"] + sumy["P_30"] + sumy["P_32"] +
@@ -252,16 +252,16 @@ namespace Desktop2.Exporting
                                 sumy["P_45"] + sumy["P_46"] + sumy["P_47"];
             // P_51 rounds the two raw totals once each, while P_38 and P_48 round term by term.
             // P_51 can therefore differ from P_38 minus P_48 by rounding.
-            decimal p51 = bkp(p38Surowa) - bkp(p48Surowa);
+            decimal p51 = Zaokr(p38Surowa) - Zaokr(p48Surowa);
 
             if (p51 < 0) p51 = 0m;
 
             // P_53 is filled only when P_51 is zero, as max(0, P_48 + P_49 + P_52 - P_38).
             // Ignoring rounding, P_38 = 1000 and P_48 = 1500 give P_51 = 0 and P_53 = 500.
             decimal p53 = p51 > 0m ? 0m :
-                (bkp(p48) + bkp(p49) + bkp(p52) - bkp(p38) < 0m
+                (Zaokr(p48) + Zaokr(p49) + Zaokr(p52) - Zaokr(p38) < 0m
                     ? 0m
-                    : bkp(p48) - bkp(p38) + bkp(p49) + bkp(p52));
+                    : Zaokr(p48) - Zaokr(p38) + Zaokr(p49) + Zaokr(p52));
 
             // P_68/P_69 = korekta podstawy (ujemne saldo z wierszy korekty).
             decimal p68 = -Math.Abs(sprz.Sum(r => r.Korekta68Netto));
@@ -302,7 +302,7 @@ namespace Desktop2.Exporting
 
             // The result holds rounded values, including zero P_54/P_68/P_69 that the XML omits.
             wynik = new JpkV7DeklaracjaWynik(pola.Select(kv =>
-                new KeyValuePair<string, decimal>(kv.Key, bkp(kv.Value))).ToList());
+                new KeyValuePair<string, decimal>(kv.Key, Zaokr(kv.Value))).ToList());
 
             var naglowekDekl = new XElement(tns + "Naglowek",
                 new XElement(tns + "KodFormularzaDekl",
@@ -319,15 +319,15 @@ namespace Desktop2.Exporting
             foreach (var (nazwa, wart) in pola)
             {
                 // Values are rounded again and written without decimals.
-                decimal v = bkp(wart);
+                decimal v = Zaokr(wart);
                 // Opcjonalne elementy schemy pomijane gdy puste (P_54, P_68, P_69)
                 if (nazwa == "P_54" && v <= 0m) continue;
                 // P_68 and P_69 are written as a pair. Both are dropped only when both round to
                 // zero; otherwise both appear, one possibly as 0. The `First` lookups always match
                 // because both keys were added above.
                 if ((nazwa == "P_68" || nazwa == "P_69") &&
-                    bkp(pola.First(x => x.Key == "P_68").Value) == 0 &&
-                    bkp(pola.First(x => x.Key == "P_69").Value) == 0)
+                    Zaokr(pola.First(x => x.Key == "P_68").Value) == 0 &&
+                    Zaokr(pola.First(x => x.Key == "P_69").Value) == 0)
                     continue;
 
                 poz.Add(new XElement(tns + nazwa,
@@ -574,6 +574,6 @@ namespace Desktop2.Exporting
         /// <summary>
         /// All rounding of the declaration goes through Zaokr.
         /// </summary>
-        internal static decimal bkp(decimal v) => JpkV7MExportService.Zaokr(v);
+        internal static decimal Zaokr(decimal v) => JpkV7MExportService.Zaokr(v);
     }
 }

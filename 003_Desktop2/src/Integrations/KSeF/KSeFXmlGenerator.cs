@@ -875,27 +875,27 @@ namespace Desktop2.Integrations.KSeF
                 decimal netto = p.WartoscNetto * sign;
                 decimal vat = p.KwotaVAT * sign;
 
-                string s12 = p.StawkaNazwaZFaktury().Trim().ToLowerInvariant().Replace("%", "").TrimEnd('.');
+                string stawka = p.StawkaNazwaZFaktury().Trim().ToLowerInvariant().Replace("%", "").TrimEnd('.');
 
                 if (isOss) { s.e135 += Math.Round(netto, 2); s.e145 += Math.Round(vat, 2); }
 
-                else if (s12 == "23" || s12 == "22") { s.e131 += Math.Round(netto, 2); s.e141 += Math.Round(vat, 2); }
-                else if (s12 == "8" || s12 == "7") { s.e132 += Math.Round(netto, 2); s.e142 += Math.Round(vat, 2); }
-                else if (s12 == "5") { s.e133 += Math.Round(netto, 2); s.e143 += Math.Round(vat, 2); }
-                else if (s12 == "4" || s12 == "oo" || s12 == "odb*" || s12 == "o.o" || s12 == "o.o.") { s.e134 += Math.Round(netto, 2); if (s12 == "4") s.e144 += Math.Round(vat, 2); }
-                else if (s12 == "0wdt") { s.e1362 += Math.Round(netto, 2); }
-                else if (s12 == "0ex") { s.e1363 += Math.Round(netto, 2); }
-                else if (s12 == "0kr") { s.e1361 += Math.Round(netto, 2); }
-                else if (s12 == "0")
+                else if (stawka == "23" || stawka == "22") { s.e131 += Math.Round(netto, 2); s.e141 += Math.Round(vat, 2); }
+                else if (stawka == "8" || stawka == "7") { s.e132 += Math.Round(netto, 2); s.e142 += Math.Round(vat, 2); }
+                else if (stawka == "5") { s.e133 += Math.Round(netto, 2); s.e143 += Math.Round(vat, 2); }
+                else if (stawka == "4" || stawka == "oo" || stawka == "odb*" || stawka == "o.o" || stawka == "o.o.") { s.e134 += Math.Round(netto, 2); if (stawka == "4") s.e144 += Math.Round(vat, 2); }
+                else if (stawka == "0wdt") { s.e1362 += Math.Round(netto, 2); }
+                else if (stawka == "0ex") { s.e1363 += Math.Round(netto, 2); }
+                else if (stawka == "0kr") { s.e1361 += Math.Round(netto, 2); }
+                else if (stawka == "0")
                 {
-                    string kod0 = MapVatRateToKSeF(s12, nipKup, isWdt, isExport);
+                    string kod0 = MapVatRateToKSeF(stawka, nipKup, isWdt, isExport);
                     if (kod0 == "0 EX") s.e1363 += Math.Round(netto, 2);
                     else if (kod0 == "0 WDT") s.e1362 += Math.Round(netto, 2);
                     else s.e1361 += Math.Round(netto, 2);
                 }
-                else if (s12 == "zw") { s.e137 += Math.Round(netto, 2); }
-                else if (s12 == "np ii" || (s12 == "np" && MapVatRateToKSeF(s12, nipKup, isWdt, isExport) == "np II")) { s.e139 += Math.Round(netto, 2); }
-                else if (s12 == "np" || s12 == "np i") { s.e138 += Math.Round(netto, 2); }
+                else if (stawka == "zw") { s.e137 += Math.Round(netto, 2); }
+                else if (stawka == "np ii" || (stawka == "np" && MapVatRateToKSeF(stawka, nipKup, isWdt, isExport) == "np II")) { s.e139 += Math.Round(netto, 2); }
+                else if (stawka == "np" || stawka == "np i") { s.e138 += Math.Round(netto, 2); }
 
                 // Gross is added for every line whatever its rate name, so P_15 can include lines
                 // that fall into no P_13 total.

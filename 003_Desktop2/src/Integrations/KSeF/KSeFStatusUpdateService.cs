@@ -386,7 +386,7 @@ namespace Desktop2.Integrations.KSeF
                 }
                 catch { continue; }
 
-                string numer440 = "";
+                string numerKSeFDuplikatu = "";
                 // The number is the text after "KSeF: " up to the next space, so "x KSeF: N1 y"
                 // gives "N1". With no space it runs to the end.
                 if (statusCode == "440" && !string.IsNullOrEmpty(errObj))
@@ -394,9 +394,9 @@ namespace Desktop2.Integrations.KSeF
                     int start = errObj.IndexOf("KSeF: ", StringComparison.Ordinal);
                     if (start >= 0)
                     {
-                        numer440 = errObj.Substring(start + 6);
-                        int end = numer440.IndexOf(' ');
-                        if (end >= 0) numer440 = numer440.Substring(0, end);
+                        numerKSeFDuplikatu = errObj.Substring(start + 6);
+                        int end = numerKSeFDuplikatu.IndexOf(' ');
+                        if (end >= 0) numerKSeFDuplikatu = numerKSeFDuplikatu.Substring(0, end);
                     }
                 }
 
@@ -426,7 +426,7 @@ namespace Desktop2.Integrations.KSeF
                     // Order of precedence: a 440 with a parsed number, then details, then the
                     // description, then the generic status. A 200-character detail is stored as
                     // "błąd: " plus its first 80 characters.
-                    if (statusCode == "440" && !string.IsNullOrEmpty(numer440))
+                    if (statusCode == "440" && !string.IsNullOrEmpty(numerKSeFDuplikatu))
                         newStatus = KSeFStatusy.Wyslana;
                     else if (!string.IsNullOrEmpty(errObj))
                         newStatus = KSeFStatusy.BladPrefix + ": " + (errObj.Length > 80 ? errObj.Substring(0, 80) : errObj);
@@ -435,13 +435,13 @@ namespace Desktop2.Integrations.KSeF
                     else
                         newStatus = KSeFStatusy.BladWysylania;
 
-                    if (statusCode == "440" && !string.IsNullOrEmpty(numer440))
-                        doc.NumerKSeF = numer440;
+                    if (statusCode == "440" && !string.IsNullOrEmpty(numerKSeFDuplikatu))
+                        doc.NumerKSeF = numerKSeFDuplikatu;
 
                     doc.StatusKSeF = newStatus;
                     updated++;
                     updatedIds?.Add(doc.DokumentID);
-                    KSeFLog.Sync($"KSeF status: .error {Path.GetFileName(f)} ERROR_CODE={statusCode} -> dokument {doc.NumerDokumentu ?? "?"} status={newStatus}" + (string.IsNullOrEmpty(numer440) ? "" : $" | NrKSeF przejety z 440={numer440}"));
+                    KSeFLog.Sync($"KSeF status: .error {Path.GetFileName(f)} ERROR_CODE={statusCode} -> dokument {doc.NumerDokumentu ?? "?"} status={newStatus}" + (string.IsNullOrEmpty(numerKSeFDuplikatu) ? "" : $" | NrKSeF przejety z 440={numerKSeFDuplikatu}"));
                     try { info?.Invoke($"BLAD wysylki: {doc.NumerDokumentu ?? "?"} - {newStatus}"); } catch { }
                     FktSyncService.ZapiszFktJesliTrybFkt(doc);
                 }

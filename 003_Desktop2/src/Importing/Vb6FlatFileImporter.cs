@@ -597,9 +597,9 @@ namespace Desktop2.Importing
                 return 0;
             }
 
-            var typ7f = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
+            var typFvSprzedaz = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
             // Bez typu faktury nie da się nic zaimportować.
-            if (typ7f == null)
+            if (typFvSprzedaz == null)
             {
                 return 0;
             }
@@ -622,7 +622,7 @@ namespace Desktop2.Importing
                 // The date is the first date-like text in the first 120 lines, else the file's
                 // last write date. Year and month of that date form the duplicate key.
                 var dataWyst = TryFindDate(lines) ?? File.GetLastWriteTime(file).Date;
-                var typ = ResolveTypeFromContent(lines, unitOfWork) ?? typ7f;
+                var typ = ResolveTypeFromContent(lines, unitOfWork) ?? typFvSprzedaz;
 
                 var exists = unitOfWork.Dokumenty.Any(x =>
                     x.NumerDokumentu == numer &&
@@ -1121,8 +1121,8 @@ namespace Desktop2.Importing
 
             // Without a VAT invoice type nothing is read, because every file needs a type to fall
             // back on.
-            var typ7f = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
-            if (typ7f == null)
+            var typFvSprzedaz = unitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz);
+            if (typFvSprzedaz == null)
             {
                 return 0;
             }
@@ -1195,7 +1195,7 @@ namespace Desktop2.Importing
                     // invoice.
                     var typ = ResolveTypeFromRodzaj(ReadField(lines, IdxRodzajDokumentu), unitOfWork)
                               ?? ResolveTypeFromContent(lines, unitOfWork)
-                              ?? typ7f;
+                              ?? typFvSprzedaz;
                     // The key has the same shape as the set built from the database, for example
                     // "15/2019|2019|3". The number, the year from the Rok line and the month from
                     // the issue date must all match. Comparison ignores case.

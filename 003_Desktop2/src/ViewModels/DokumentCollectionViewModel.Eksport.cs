@@ -485,7 +485,7 @@ namespace Desktop2.ViewModels
         private void JpkV7MCore(bool tylkoZaznaczone)
         {
             // JPK_V7M shares its core with the JPK_V7 path, with isKwartalny set to false.
-            JpkV73Core(tylkoZaznaczone: tylkoZaznaczone, isKwartalny: false);
+            JpkV7Core(tylkoZaznaczone: tylkoZaznaczone, isKwartalny: false);
         }
     }
 }

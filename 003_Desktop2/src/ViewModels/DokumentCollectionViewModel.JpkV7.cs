@@ -21,7 +21,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
     /// Wspólna logika budowania JPK V7M / V7K: otwiera okno parametrów,
     /// filtruje dokumenty i generuje plik XML (opcjonalnie z podglądem deklaracji).
     /// </summary>
-    private void JpkV73Core(bool tylkoZaznaczone, bool isKwartalny)
+    private void JpkV7Core(bool tylkoZaznaczone, bool isKwartalny)
     {
         // This unit of work is captured by the row-loading lambda, so it stays in use for as long
         // as the parameters dialog can call it.
@@ -194,7 +194,7 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
 
     private void JpkV7KCore(bool tylkoZaznaczone)
     {
-        JpkV73Core(tylkoZaznaczone, true);
+        JpkV7Core(tylkoZaznaczone, true);
     }
 
     /// <summary>

@@ -97,7 +97,7 @@ namespace Desktop2.ViewModels
             {
                 styles.Add(new StylWydrukuMenuItem
                 {
-                    StyleId = 9,
+                    StyleId = KSeFPreviewStyleId,
                     DisplayName = "KSeF (wizualizacja)"
                 });
             }
@@ -109,10 +109,10 @@ namespace Desktop2.ViewModels
         {
             // Style 9 is accepted only while it is listed, which means only while the document is
             // KSeF eligible. Every other id goes through NormalizeStyleId.
-            if (PreviewStyleId == 9 && PreviewStyles != null &&
-                PreviewStyles.Any(x => x.StyleId == 9))
+            if (PreviewStyleId == KSeFPreviewStyleId && PreviewStyles != null &&
+                PreviewStyles.Any(x => x.StyleId == KSeFPreviewStyleId))
             {
-                return 9;
+                return KSeFPreviewStyleId;
             }
 
             var normalized = StylWydrukuFactory.NormalizeStyleId(PreviewStyleId);

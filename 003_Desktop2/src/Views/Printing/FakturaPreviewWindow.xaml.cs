@@ -31,8 +31,8 @@ namespace Desktop2.Views.Printing
 
             // Style 9 (KSeF) is kept only when the KSeF item is visible for this document. Any
             // other request goes through NormalizeStyleId.
-            int selected = initialStyle == 9 && ksefStyleItem.Visibility == Visibility.Visible
-                ? 9
+            int selected = initialStyle == FakturaPreviewControl.StylKSeF && ksefStyleItem.Visibility == Visibility.Visible
+                ? FakturaPreviewControl.StylKSeF
                 : StylWydrukuFactory.NormalizeStyleId(initialStyle);
 
             SetSelectedStyle(selected);
@@ -53,7 +53,7 @@ namespace Desktop2.Views.Printing
         {
             string tag = Convert.ToString((styleMenu.SelectedItem as ListBoxItem)?.Tag);
             if (tag == KsefStyleTag)
-                return 9;
+                return FakturaPreviewControl.StylKSeF;
 
             // With no selection, or with a tag that is not a number, style 1 is used.
             return int.TryParse(tag, out int id) ? id : 1;
@@ -73,7 +73,7 @@ namespace Desktop2.Views.Printing
         private void SetSelectedStyle(int styleId)
         {
             _updatingSelection = true;
-            string szukanyTag = styleId == 9 ? KsefStyleTag : styleId.ToString();
+            string szukanyTag = styleId == FakturaPreviewControl.StylKSeF ? KsefStyleTag : styleId.ToString();
             styleMenu.SelectedItem = styleMenu.Items.OfType<ListBoxItem>().FirstOrDefault(x => Convert.ToString(x.Tag) == szukanyTag);
 
             // If no item carries the requested tag, the first item is selected.

@@ -22,7 +22,7 @@ namespace Desktop2.Integrations.Mobilna
             List<FirmaMarkSyncedDto> ids;
             do
             {
-                var r = api.Get("firmy", "limit=" + 500);
+                var r = api.Get("firmy", "limit=" + MobilnaConfig.ImportLimitFirmy);
                 if (!r.Success) throw new MobilnaSyncException("firmy (GET)", r);
 
                 ids = new List<FirmaMarkSyncedDto>();
@@ -141,7 +141,7 @@ namespace Desktop2.Integrations.Mobilna
             List<string> ids;
             do
             {
-                var r = api.Get("dokumenty", "limit=" + 500);
+                var r = api.Get("dokumenty", "limit=" + MobilnaConfig.ImportLimitDokumenty);
                 if (!r.Success) throw new MobilnaSyncException("dokumenty (GET)", r);
 
                 ids = new List<string>();
@@ -440,7 +440,7 @@ namespace Desktop2.Integrations.Mobilna
             do
             {
                 // The price list is fetched 1000 rows at a time.
-                var r = api.Get("cennik", "limit=" + 1000);
+                var r = api.Get("cennik", "limit=" + MobilnaConfig.ImportLimitCennik);
                 if (!r.Success) throw new MobilnaSyncException("cennik (GET)", r);
 
                 ids = new List<string>();

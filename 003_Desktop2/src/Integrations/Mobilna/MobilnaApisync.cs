@@ -128,7 +128,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         public const string DefaultApiUrl = "https://mobilna-faktura.pl/panel/api/sync/";
         /// <summary>
-        /// Same value as the DesktopId defaults in the request DTOs.
+        /// Sent as desktop_id; the request DTOs default their DesktopId to it.
         /// </summary>
         public const int DesktopId = 1;
         public const int BatchSize = 50;
@@ -166,7 +166,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
     }
 
     // ---------------- DTO export firm ----------------
@@ -205,7 +205,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
         [JsonPropertyName("append")]     public bool Append { get; set; }
         [JsonPropertyName("firmy")]      public List<FirmaExportDto> Firmy { get; set; } = new List<FirmaExportDto>();
     }
@@ -221,7 +221,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
         [JsonPropertyName("firmy")]      public List<FirmaMarkSyncedDto> Firmy { get; set; } = new List<FirmaMarkSyncedDto>();
     }
 

@@ -85,7 +85,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
         [JsonPropertyName("append")]     public bool Append { get; set; }
         [JsonPropertyName("dokumenty")]  public List<DokumentExportDto> Dokumenty { get; set; } = new List<DokumentExportDto>();
     }
@@ -95,7 +95,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
         [JsonPropertyName("doc_ids")]    public string DocIds { get; set; } = "";
     }
 
@@ -119,7 +119,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
         [JsonPropertyName("append")]     public bool Append { get; set; }
         [JsonPropertyName("pozycje")]    public List<CennikPozycjaExportDto> Pozycje { get; set; } = new List<CennikPozycjaExportDto>();
     }
@@ -129,7 +129,7 @@ namespace Desktop2.Integrations.Mobilna
     {
         [JsonPropertyName("login")]      public string Login { get; set; } = "";
         [JsonPropertyName("password")]   public string Password { get; set; } = "";
-        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = 1;
+        [JsonPropertyName("desktop_id")] public int DesktopId { get; set; } = MobilnaConfig.DesktopId;
         [JsonPropertyName("ids")]        public string Ids { get; set; } = "";
     }
 }

@@ -165,7 +165,7 @@ namespace Desktop2.ViewModels
                 if (index < 0)
                     index = GetIntData(wiersz, "id");
                 dok.Kotrahent = GetKotrahent(index, uow, 1, kontrahenci);
-                foreach (PozycjaDokumentu p in CreatePozycje(index, uow, towary, GetsposobLiczenia(GetIntData(wiersz, "sposob_liczenia"))))
+                foreach (PozycjaDokumentu p in CreatePozycje(index, uow, towary, GetSposobLiczenia(GetIntData(wiersz, "sposob_liczenia"))))
                 {
                     PozycjaDokumentuMag pm = uow.PozycjeDokumentuMag.Create(true);
                     pm.Towar = p.Towar;
@@ -245,7 +245,7 @@ namespace Desktop2.ViewModels
             dok.TerminZaplaty = GetTerminZaplaty(GetStringData(rows, "termin_zapl"), unitOfWork);
             dok.Waluta = GetWaluta(string.IsNullOrWhiteSpace(GetStringData(rows, "waluta")) ? "PLN" : GetStringData(rows, "waluta"), unitOfWork);
             dok.FakturaUproszczona = GetBoolFromInt(rows, "uproszczona");
-            dok.SposobSprzedazy = GetsposobLiczenia(GetIntData(rows, "sposob_liczenia"));
+            dok.SposobSprzedazy = GetSposobLiczenia(GetIntData(rows, "sposob_liczenia"));
 
             Podatnik podatnik = unitOfWork.Podatnicy.FirstOrDefault();
             if (podatnik != null)

@@ -409,7 +409,7 @@ namespace Desktop2.ViewModels
                 return null;
             }
 
-            public SposobSprzedazy GetsposobLiczenia(int wartosc)
+            public SposobSprzedazy GetSposobLiczenia(int wartosc)
             {
                 // Only a stored value of 2 selects Default; every other value, including -1 for a
                 // missing column, selects Produkt.

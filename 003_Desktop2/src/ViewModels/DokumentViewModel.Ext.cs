@@ -578,9 +578,9 @@ namespace Desktop2.ViewModels
                     SetIntrastatVisible("Collapsed");
 
                 if (typ.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta)
-                    SetDokumentKorygowanyvisible("Visible");
+                    SetDokumentKorygowanyVisible("Visible");
                 else
-                    SetDokumentKorygowanyvisible("Collapsed");
+                    SetDokumentKorygowanyVisible("Collapsed");
 
                 // Order types swap the whole-month and completion-date fields for order-date and
                 // delivery-deadline fields. Every other type gets the reverse.

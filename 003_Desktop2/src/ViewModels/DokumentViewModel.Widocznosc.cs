@@ -135,7 +135,7 @@ namespace Desktop2.ViewModels
         /// <summary>
         /// zmiana widoczności dokumentu korygowanego
         /// </summary>
-        private void SetDokumentKorygowanyvisible(string value)
+        private void SetDokumentKorygowanyVisible(string value)
         {
             this.DokumentKorygowanyVisible = value;
             RaisePropertyChanged(p => p.DokumentKorygowanyVisible);

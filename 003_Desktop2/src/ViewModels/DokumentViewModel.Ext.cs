@@ -590,14 +590,14 @@ namespace Desktop2.ViewModels
                     SetCalyMiesiacVisible("Collapsed");
                     SetDataZakonczeniaVisible("Collapsed");
                     SetDataZamowieniaVisible("Visible");
-                    SetTerminRealizacjivisible("Visible");
+                    SetTerminRealizacjiVisible("Visible");
                 }
                 else
                 {
                     SetCalyMiesiacVisible("Visible");
                     SetDataZakonczeniaVisible("Visible");
                     SetDataZamowieniaVisible("Collapsed");
-                    SetTerminRealizacjivisible("Collapsed");
+                    SetTerminRealizacjiVisible("Collapsed");
                 }
 
                 var czyMagazynowy = typ.TypyDokumentowEnum == TypyDokumentowEnum.ZamowienieDlaDostawcy ||

@@ -194,15 +194,15 @@ namespace Desktop2.ViewModels
 
         #region TerminRealizacji (lookup)
 
-        public string TerminRealizacjivisible { get; set; }
+        public string TerminRealizacjiVisible { get; set; }
 
         /// <summary>
         /// zmiana widoczności terminu realizacji
         /// </summary>
-        private void SetTerminRealizacjivisible(string value)
+        private void SetTerminRealizacjiVisible(string value)
         {
-            this.TerminRealizacjivisible = value;
-            RaisePropertyChanged(p => p.TerminRealizacjivisible);
+            this.TerminRealizacjiVisible = value;
+            RaisePropertyChanged(p => p.TerminRealizacjiVisible);
         }
         #endregion
 

@@ -182,14 +182,14 @@ namespace Desktop2.ViewModels
             }
         }
 
-        public class NewObiorcaCollectionViewModel : OdbiorcaDokumentuCollectionViewModel
+        public class NewOdbiorcaCollectionViewModel : OdbiorcaDokumentuCollectionViewModel
         {
             IDocumentManagerService Serice { get; set; }
-            public static NewObiorcaCollectionViewModel Create(IDocumentManagerService service, IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
+            public static NewOdbiorcaCollectionViewModel Create(IDocumentManagerService service, IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null)
             {
-                return ViewModelSource.Create(() => new NewObiorcaCollectionViewModel(service, unitOfWorkFactory));
+                return ViewModelSource.Create(() => new NewOdbiorcaCollectionViewModel(service, unitOfWorkFactory));
             }
-            protected NewObiorcaCollectionViewModel(IDocumentManagerService service, IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null) : base(unitOfWorkFactory) { Serice = service; }
+            protected NewOdbiorcaCollectionViewModel(IDocumentManagerService service, IUnitOfWorkFactory<IFakturaDBContextUnitOfWork> unitOfWorkFactory = null) : base(unitOfWorkFactory) { Serice = service; }
             protected override IDocumentManagerService GetDocumentManagerService()
             {
                 return Serice;

@@ -33,12 +33,12 @@ namespace Desktop2.ViewModels {
         void DrukujUpowaznienie() {
             // The form is filled from the first taxpayer record; with none, the user is asked to
             // complete the company data.
-            var udzial = CreateUnitOfWork().Podatnicy.FirstOrDefault();
-            if (udzial == null) {
+            var podatnik = CreateUnitOfWork().Podatnicy.FirstOrDefault();
+            if (podatnik == null) {
                 MessageBoxService.ShowMessage(Desktop2.Properties.Resources.Msg_UzupelnijDaneFirmy, Desktop2.Properties.Resources.FakturaDBContext_DrukUpowaznienia, MessageButton.OK, MessageIcon.Information);
                 return;
             }
-            var r = new UpowaznienieReport(udzial);
+            var r = new UpowaznienieReport(podatnik);
             PrintHelper.ShowPrintPreview(Application.Current.MainWindow, r);
         }
 

@@ -452,11 +452,11 @@ namespace Desktop2.ViewModels
 
             // The tag is converted with the invariant culture, so a string tag such as "3" parses
             // the same under any regional setting.
-            int czytag = Convert.ToInt32(parameter, System.Globalization.CultureInfo.InvariantCulture);
+            int tag = Convert.ToInt32(parameter, System.Globalization.CultureInfo.InvariantCulture);
 
             // "Wyczysc" (tag 6) jest w UI jednym z elementow [1;6], ale w bazie = "0 - czysty".
             // Inne wartosci (1..5) zostaja 1:1 jak wybral operator.
-            int czytag2 = (czytag == 6) ? 0 : czytag;
+            int oznaczenie = (tag == 6) ? 0 : tag;
 
 
             IFakturaDBContextUnitOfWork dataSet = CreateUnitOfWork();
@@ -471,8 +471,8 @@ namespace Desktop2.ViewModels
                     // The stored document and the row in the list are both updated, so the grid
                     // shows the new mark even before Refresh reloads it. Documents that no longer
                     // exist are skipped.
-                    dok.Oznaczenie = czytag2.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                    sel.Oznaczenie = czytag2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    dok.Oznaczenie = oznaczenie.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    sel.Oznaczenie = oznaczenie.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             // All marked documents are saved together in one call.

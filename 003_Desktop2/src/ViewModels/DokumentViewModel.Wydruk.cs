@@ -251,22 +251,22 @@ namespace Desktop2.ViewModels
             dokumentMag.KotrahentID = Entity.KotrahentID ?? 1;
             dokumentMag.PodatnikID = Entity.PodatnikID ?? 0;
 
-            TypyDokumentowEnum targetType1 = TypyDokumentowEnum.WZ;
+            TypyDokumentowEnum typDocelowy = TypyDokumentowEnum.WZ;
             // Purchase-category documents produce a PZ and all others a WZ.
             if (Entity.TypDokumentu != null && Entity.TypDokumentu.KategoriaDokumentow != null && Entity.TypDokumentu.KategoriaDokumentow.KategorieDokumentowEnum == KategorieDokumentowEnum.DokumentyZakupowe)
             {
-                targetType1 = TypyDokumentowEnum.PZ;
+                typDocelowy = TypyDokumentowEnum.PZ;
             }
 
             // If no type has the target enum, the document is saved without a type or number.
-            var targetType = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == targetType1).FirstOrDefault();
+            var targetType = uow.TypyDokumentow.Where(x => x.TypyDokumentowEnum == typDocelowy).FirstOrDefault();
             if (targetType != null)
             {
                 int miesiac = 0, rok = 0, numerint = 0;
                 dokumentMag.TypDokumentuID = targetType.TypDokumentuID;
                 // The number is computed from the source document's issue date, while the new
                 // document's DataWystawienia is DateTime.Now.
-                dokumentMag.NumerDokumentu = Calculations.CalculateDokumentNumber(Entity.DataWystawienia, dokumentMag.TypDokumentuID, targetType1,
+                dokumentMag.NumerDokumentu = Calculations.CalculateDokumentNumber(Entity.DataWystawienia, dokumentMag.TypDokumentuID, typDocelowy,
                     ref rok, ref miesiac, ref numerint);
                 dokumentMag.NumerAsInt = numerint;
                 dokumentMag.NumerMiesiaca = miesiac;

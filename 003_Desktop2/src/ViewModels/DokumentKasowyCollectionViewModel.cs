@@ -606,22 +606,22 @@ namespace Desktop2.ViewModels
         }
         public virtual void DodajRozliczoneGotowka()
         {
-            DateTime od, doo;
+            DateTime od, dataDo;
             if (UseDateRange && DataOd != null && DataDo != null)
             {
                 od = DataOd.Value.Date;
-                doo = DataDo.Value.Date;
+                dataDo = DataDo.Value.Date;
             }
             else
             {
                 // Without a range, the current month is used. AddMonths(1).AddDays(-1) gives its
                 // last day, for example the 30th in a 30-day month.
                 od = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-                doo = od.AddMonths(1).AddDays(-1);
+                dataDo = od.AddMonths(1).AddDays(-1);
             }
 
             if (!Komunikaty.Pytanie(
-                    string.Format(Resources.DokumentKasowyCollection_PytanieWpisyKP, od, doo),
+                    string.Format(Resources.DokumentKasowyCollection_PytanieWpisyKP, od, dataDo),
                     Resources.DokumentKasowy_DodajRozliczoneGotowka))
                 return;
 
@@ -638,7 +638,7 @@ namespace Desktop2.ViewModels
             // memory after loading every document.
             var faktury = unitOfWork.Dokumenty
                 .ToList()
-                .Where(d => d.DataWystawienia.Date >= od && d.DataWystawienia.Date <= doo)
+                .Where(d => d.DataWystawienia.Date >= od && d.DataWystawienia.Date <= dataDo)
                 .Where(d => d.Zaplacono > 0)
                 .Where(d => d.FormaPlatnosci != null && d.FormaPlatnosci.Name != null
                     && d.FormaPlatnosci.Name.IndexOf("Gotówka", StringComparison.OrdinalIgnoreCase) >= 0)

@@ -415,10 +415,10 @@ namespace Desktop2.ViewModels
                     // out of step.
                     Entity.PozycjeDokumentu.Add(nowaPozycja);
                     Pozycje.Add(nowaPozycja);
-                    var temp2 = UnitOfWork.JednostkiMiary.Create(true);
-                    temp2.Name = "";
-                    UnitOfWork.JednostkiMiary.Add(temp2);
-                    UnitOfWork.JednostkiMiary.Remove(temp2);
+                    var jednostkaZastepcza = UnitOfWork.JednostkiMiary.Create(true);
+                    jednostkaZastepcza.Name = "";
+                    UnitOfWork.JednostkiMiary.Add(jednostkaZastepcza);
+                    UnitOfWork.JednostkiMiary.Remove(jednostkaZastepcza);
                     this.RaisePropertyChanged(x => x.Entity);
                     this.RaisePropertiesChanged();
                     EnsureNavigationProperties();

@@ -171,7 +171,7 @@ namespace Desktop2.ViewModels
             {
                 if (Settings.Default.TypDokumentuSprzedaz != 0)
                 {
-                    d.TypDokumentuID = (int)Settings.Default.TypDokumentuSprzedaz;
+                    d.TypDokumentuID = Settings.Default.TypDokumentuSprzedaz;
                 }
                 else
                 {
@@ -184,7 +184,7 @@ namespace Desktop2.ViewModels
             {
                 if (Settings.Default.TypDokumentuZakup != 0)
                 {
-                    d.TypDokumentuID = (int)Settings.Default.TypDokumentuZakup;
+                    d.TypDokumentuID = Settings.Default.TypDokumentuZakup;
                 }
                 else
                 {
@@ -195,7 +195,7 @@ namespace Desktop2.ViewModels
             {
                 if (Settings.Default.TypDokumentuZamowienie != 0)
                 {
-                    d.TypDokumentuID = (int)Settings.Default.TypDokumentuZamowienie;
+                    d.TypDokumentuID = Settings.Default.TypDokumentuZamowienie;
                 }
                 else
                 {
@@ -531,15 +531,15 @@ namespace Desktop2.ViewModels
                     Settings.Default.MagazynDokument = Entity.MagazynID.GetValueOrDefault();
                     if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentySprzedazowe)
                     {
-                        Settings.Default.TypDokumentuSprzedaz = (int)Entity.TypDokumentuID;
+                        Settings.Default.TypDokumentuSprzedaz = Entity.TypDokumentuID;
                     }
                     if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZakupowe)
                     {
-                        Settings.Default.TypDokumentuZakup = (int)Entity.TypDokumentuID;
+                        Settings.Default.TypDokumentuZakup = Entity.TypDokumentuID;
                     }
                     if (GlobalVar.KategoriaDok == KategorieDokumentowEnum.DokumentyZamowienia)
                     {
-                        Settings.Default.TypDokumentuZamowienie = (int)Entity.TypDokumentuID;
+                        Settings.Default.TypDokumentuZamowienie = Entity.TypDokumentuID;
                     }
                     Settings.Default.WalutaDokument = Entity.WalutaID.GetValueOrDefault();
                     Settings.Default.WersjaJezykowaDokument = Entity.WersjaJezykowaID.GetValueOrDefault();

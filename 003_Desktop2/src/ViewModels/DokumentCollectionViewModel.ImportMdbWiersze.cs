@@ -120,7 +120,7 @@ namespace Desktop2.ViewModels
                     DataOd = Convert.ToDateTime(Desktop2.Properties.Settings.Default.DataOdListaDok);
 
                 if (Desktop2.Properties.Settings.Default.SelectedTyp != "" && Desktop2.Properties.Settings.Default.SelectedTyp != "0")
-                    SelectedTyp = (Int16)Convert.ToInt16(Desktop2.Properties.Settings.Default.SelectedTyp);
+                    SelectedTyp = Convert.ToInt16(Desktop2.Properties.Settings.Default.SelectedTyp);
 
 
 

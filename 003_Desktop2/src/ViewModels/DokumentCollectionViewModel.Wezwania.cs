@@ -313,7 +313,7 @@ namespace Desktop2.ViewModels
                 SelectedEntity.Pozostalo,
                 SelectedEntity.Podatnik,
                 SelectedEntity.Kotrahent,
-                (object)SelectedEntity.TerminZaplaty != null ? SelectedEntity.TerminZaplaty.IloscDni : 0,
+                SelectedEntity.TerminZaplaty != null ? SelectedEntity.TerminZaplaty.IloscDni : 0,
                 (SelectedEntity.KontoNazwaBanku + " " + SelectedEntity.KontoNumer).Trim());
 
             // Subject and body fall back independently when the template, or that field of it, is

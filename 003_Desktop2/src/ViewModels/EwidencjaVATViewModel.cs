@@ -511,10 +511,8 @@ namespace Desktop2.ViewModels
             // setter rebuilds the filter from the current flags.
             WczytajStanTypow();
             // The last document-type entry and the first currency entry are the match-all filters.
-            var d1 = Filters.Last().Expression;
-            var d2 = FiltersWaluta.First().Expression;
-            FilterTypDokumentu = d1;
-            FilterWaluta = d2;
+            FilterTypDokumentu = Filters.Last().Expression;
+            FilterWaluta = FiltersWaluta.First().Expression;
         }
 
         private void ApplySearchExpression(Expression<Func<Dokument, bool>> searchExpression)

@@ -137,8 +137,7 @@ namespace Desktop2.ViewModels
                             int aktualnyRok = 0;
                             int aktualnyMiesiac = 0;
                             int numer = 0;
-                            var nd = Calculations.CalculateDokumentNumber(dokument.DataWystawienia, selectedTyp.TypDokumentuID, selectedTyp.TypyDokumentowEnum, ref aktualnyRok, ref aktualnyMiesiac, ref numer, dokument);
-                            dokument.NumerDokumentu = nd;
+                            dokument.NumerDokumentu = Calculations.CalculateDokumentNumber(dokument.DataWystawienia, selectedTyp.TypDokumentuID, selectedTyp.TypyDokumentowEnum, ref aktualnyRok, ref aktualnyMiesiac, ref numer, dokument);
                             dokument.NumerAsInt = numer;
                             dokument.NumerMiesiaca = aktualnyMiesiac;
                             dokument.NumerRoku = aktualnyRok;

@@ -170,7 +170,7 @@ namespace Desktop2.ViewModels
 				// Deadlines at 0, 3, 7 and 8 days give 3. Any failure gives 0, so the bell shows
 				// no number.
 				return Desktop2.Helpers.TerminyPodatkowe.Nadchodzace(DateTime.Today, 30)
-					.Count(t => t.DniDoTerminu >= 0 && t.DniDoTerminu <= 7);
+					.Count(t => t.DniDoTerminu >= 0 && t.DniDoTerminu <= TerminyProgDni);
 			}
 			catch (Exception) { return 0; }
 		}
@@ -193,9 +193,9 @@ namespace Desktop2.ViewModels
 			get
 			{
 				int n = LiczbaPilnychTerminow();
-				// The 7 passed as {1} must match the upper bound used in LiczbaPilnychTerminow.
+				// {1} is the same upper bound, TerminyProgDni, that LiczbaPilnychTerminow uses.
 				return n == 0 ? Desktop2.Properties.Resources.Terminy_BrakPilnych
-					: string.Format(Desktop2.Properties.Resources.Terminy_PilneToolTip, n, 7);
+					: string.Format(Desktop2.Properties.Resources.Terminy_PilneToolTip, n, TerminyProgDni);
 			}
 		}
 

@@ -396,13 +396,13 @@ namespace Desktop2.ViewModels
                     // czy import ma je nadpisac starymi z VB6.
                     if (Importing.KSeFSettingsImporter.CelMaRealnaKonfiguracje())
                     {
-                        var result2 = MessageBoxService.ShowMessage(
+                        var odpowiedzNadpisz = MessageBoxService.ShowMessage(
                             Desktop2.Properties.Resources.ImportWizard_UstawieniaKSeF_Nadpisac,
                             Desktop2.Properties.Resources.ImportWizard_UstawieniaKSeF,
                             MessageButton.YesNo,
                             MessageIcon.Question);
                         // Any answer other than Yes keeps the existing configuration.
-                        if (result2 != MessageResult.Yes)
+                        if (odpowiedzNadpisz != MessageResult.Yes)
                         {
                             result.Skipped.Add("Ustawienia KSeF (uzytkownik zachowal istniejaca konfiguracje)");
                             return;

@@ -97,9 +97,9 @@ namespace Desktop2.Reports
     }
 
     /// <summary>Przychód wewnętrzny (PW): z datami pobrania i zwrotu, jak RW.</summary>
-    public class MM_MasterReport : DokumentMagReport
+    public class PWMasterReport : DokumentMagReport
     {
-        public MM_MasterReport()
+        public PWMasterReport()
             : base("Magazyn: [MagazynDocelowy.Name]",
                    "Data pobrania: [DataPobrania!dd.MM.yyyy]   Data zwrotu: [DataZwrotu!dd.MM.yyyy]")
         {

@@ -74,7 +74,7 @@ namespace Desktop2.Views
             // XtraReport4.
             if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
             {
-                report = new MM_MasterReport();
+                report = new PWMasterReport();
             }
             else if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.RW)
             {

@@ -107,9 +107,9 @@ namespace Desktop2.Reports
     }
 
     /// <summary>Pozostałe dokumenty magazynowe, w tym przesunięcie międzymagazynowe (MM).</summary>
-    public class XtraReport4 : DokumentMagReport
+    public class MMMasterReport : DokumentMagReport
     {
-        public XtraReport4()
+        public MMMasterReport()
             : base("Magazyn źródłowy: [MagazynZrodlowy.Name]   Magazyn docelowy: [MagazynDocelowy.Name]")
         {
         }

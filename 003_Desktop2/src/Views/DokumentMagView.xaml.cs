@@ -71,7 +71,7 @@ namespace Desktop2.Views
             XtraReport report;
 
             // Each document type maps to its own report; any type not listed here falls back to
-            // XtraReport4.
+            // MMMasterReport.
             if (selectedObject.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.PW)
             {
                 report = new PWMasterReport();
@@ -86,7 +86,7 @@ namespace Desktop2.Views
             }
             else
             {
-                report = new XtraReport4();
+                report = new MMMasterReport();
             }
             (report.DataSource as ObjectDataSource).DataSource = selectedObject;
             report.CreateDocument();

@@ -296,7 +296,7 @@ namespace Desktop2.Reports
             return colWidths;
         }
 
-        private bool isRabatSingle()
+        private bool MaPozycjeZRabatem()
         {
             foreach (PozycjaDokumentu poz in dok.PozycjeDokumentu)
             {

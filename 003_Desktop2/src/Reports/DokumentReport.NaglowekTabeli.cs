@@ -292,7 +292,7 @@ namespace Desktop2.Reports
 
             // Stored in a field for use outside this method. Each block below replaces the whole
             // column set, so a later matching block wins.
-            isRabatColumn = isRabatSingle();
+            isRabatColumn = MaPozycjeZRabatem();
             if (isRabatColumn)
             {
                 keyValues = new Dictionary<string, string>

@@ -382,7 +382,6 @@ namespace Desktop2.Reports
 
             // prawy bloczek
             var p2 = CreateBloczekPanel("BloczekPrawy", hw + gap, ustawienieRightX, red);
-            string nabNazwaAdres = dok.NazwaNabywcyZFaktury() + ", " + dok.AdresNabywcyZFaktury();
             p2.HeightF = AddBloczekRows(p2, ustawienieRightX, red, fB, fR,
                 "Polecenie przelewu / wpłata gotówkowa",
                 dok.Podatnik?.Name ?? "",

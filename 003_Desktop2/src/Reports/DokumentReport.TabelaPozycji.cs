@@ -427,8 +427,6 @@ namespace Desktop2.Reports
             // DaneBottom is taken after the move and resize but before the per-row width changes.
             DaneBottom = tableMain.BottomF;
 
-            float tableWidth = tableMain.WidthF;
-
             foreach (XRTableRow row in tableMain)
             {
                 EnforceJmWidthInRow(row);

@@ -20,10 +20,10 @@ namespace Desktop2.Reports
         private XRPanel CreatePodsumowanieSlownie()
         {
             float bottom = 0;
-            XRPanel xp1 = Desktop2.Helpers.Printing.CreatePanel("Podsumowanie", false, RazemTop, this);
+            XRPanel panelPodsumowania = Desktop2.Helpers.Printing.CreatePanel("Podsumowanie", false, RazemTop, this);
             // Aligns the summary panel's left edge with the item table's bounds for the current
             // style.
-            xp1.LeftF = (float)GetTableBoundsByStyle().left;
+            panelPodsumowania.LeftF = (float)GetTableBoundsByStyle().left;
 
             decimal wartoscBrutto = 0, wartoscSrtonyOryg = 0, wartoscBruttoDoTabeli = 0;
 
@@ -67,7 +67,7 @@ namespace Desktop2.Reports
                 }
             }
 
-            XRLabel lRazem = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.DoZaplaty, "RazemDoZaplaty");
+            XRLabel lRazem = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.DoZaplaty, "RazemDoZaplaty");
 
             if (Desktop2.Properties.Settings.Default.DrukSaldoKolor)
             {
@@ -84,17 +84,17 @@ namespace Desktop2.Reports
             }
 
             lText = GetLocalizedString("Słownie złotych:") + " ";
-            XRLabel lSlownieTXT = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "SlownieTXT", false, lRazem.BottomF);
+            XRLabel lSlownieTXT = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "SlownieTXT", false, lRazem.BottomF);
             // Spells out wartoscBrutto itself, with PLN passed as the currency, not the correction
             // difference shown above.
             lText = $"({Calculations.KwotaSlownie(wartoscBrutto, "PLN")})";
-            XRLabel lSlownie = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.Slownie, "KwotaSlownie", false, lSlownieTXT.BottomF);
+            XRLabel lSlownie = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.Slownie, "KwotaSlownie", false, lSlownieTXT.BottomF);
 
             lText = GetLocalizedString("Zapłacono:") + " " + dok.Zaplacono.ToString("C", CultInfo);
-            XRLabel lCelaKwota = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Zaplacono", false, lSlownie.BottomF + 10);
+            XRLabel lCelaKwota = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Zaplacono", false, lSlownie.BottomF + 10);
 
             lText = GetLocalizedString("Pozostaje:") + " " + dok.Pozostalo.ToString("C", CultInfo);
-            XRLabel lSplata = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Pozostaje", false, lCelaKwota.BottomF);
+            XRLabel lSplata = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Pozostaje", false, lCelaKwota.BottomF);
 
             // bottom always holds the lowest edge placed so far. Each optional block starts below
             // it and moves it down, and the panel height at the end is taken from it.
@@ -105,21 +105,21 @@ namespace Desktop2.Reports
                 // The discount granted is the pre-discount gross sum minus the actual gross sum.
                 // In the example above that is 100.00 - 90.00 = 10.00.
                 lText = GetLocalizedString("Łącznie udzielono rabatu") + " " + ((wartoscBruttoDoTabeli) - wartoscBrutto).ToString("C", CultInfo);
-                XRLabel rabat = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "rabat", false, lSplata.BottomF);
+                XRLabel rabat = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "rabat", false, lSplata.BottomF);
                 bottom = rabat.BottomF;
             }
 
             if (dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta && Desktop2.Properties.Settings.Default.DrukPodsumowanieKorekty)
             {
-                XRLabel lKorekta = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Podsumowanie korekty:"), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "podKorekty", false, bottom + 10);
-                XRLabel lKorektaOpis = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("(różnica między korektą a dokumentem korygowanym - do zwrotu)"), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "podKorekty2", false, lKorekta.BottomF);
+                XRLabel lKorekta = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("Podsumowanie korekty:"), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "podKorekty", false, bottom + 10);
+                XRLabel lKorektaOpis = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("(różnica między korektą a dokumentem korygowanym - do zwrotu)"), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "podKorekty2", false, lKorekta.BottomF);
 
 
                 XRTable tPodsumowanieKorekty = CreatePodsumowanieKorektyTable();
                 tPodsumowanieKorekty.TopF = lKorektaOpis.BottomF;
 
                 bottom = tPodsumowanieKorekty.BottomF;
-                AddControlToCollection(tPodsumowanieKorekty, xp1.Controls);
+                AddControlToCollection(tPodsumowanieKorekty, panelPodsumowania.Controls);
             }
             if (Desktop2.Properties.Settings.Default.DrukZaleglosci && dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FVSprzedaz)
             {
@@ -158,10 +158,10 @@ namespace Desktop2.Reports
                     decimal saldoPo = bylaZaplata + dok.Pozostalo;
                     Font fontRozlMono = new Font("Tahoma", 10);
 
-                    XRLabel lRozlTytul = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Aktualny stan rozliczeń:"), Desktop2.Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 10, FontStyle.Bold), "RozlTytul", false, bottom + 10);
-                    XRLabel lRozlPoprzednie = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Saldo poprzednie:") + " " + bylaZaplata.ToString("C", CultInfo), Desktop2.Helpers.Printing.LabelPosition.Left, fontRozlMono, "RozlPoprzednie", false, lRozlTytul.BottomF);
-                    XRLabel lRozlBiezaca = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Bieżąca faktura:") + " " + dok.Pozostalo.ToString("C", CultInfo), Desktop2.Helpers.Printing.LabelPosition.Left, fontRozlMono, "RozlBiezaca", false, lRozlPoprzednie.BottomF);
-                    XRLabel lRozlKoncowe = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Saldo końcowe:") + " " + saldoPo.ToString("C", CultInfo), Desktop2.Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 10, FontStyle.Bold), "RozlKoncowe", false, lRozlBiezaca.BottomF);
+                    XRLabel lRozlTytul = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("Aktualny stan rozliczeń:"), Desktop2.Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 10, FontStyle.Bold), "RozlTytul", false, bottom + 10);
+                    XRLabel lRozlPoprzednie = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("Saldo poprzednie:") + " " + bylaZaplata.ToString("C", CultInfo), Desktop2.Helpers.Printing.LabelPosition.Left, fontRozlMono, "RozlPoprzednie", false, lRozlTytul.BottomF);
+                    XRLabel lRozlBiezaca = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("Bieżąca faktura:") + " " + dok.Pozostalo.ToString("C", CultInfo), Desktop2.Helpers.Printing.LabelPosition.Left, fontRozlMono, "RozlBiezaca", false, lRozlPoprzednie.BottomF);
+                    XRLabel lRozlKoncowe = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("Saldo końcowe:") + " " + saldoPo.ToString("C", CultInfo), Desktop2.Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 10, FontStyle.Bold), "RozlKoncowe", false, lRozlBiezaca.BottomF);
                     if (Desktop2.Properties.Settings.Default.DrukSaldoKolor && saldoPo > 0)
                     {
                         lRozlKoncowe.ForeColor = Color.Red;
@@ -177,7 +177,7 @@ namespace Desktop2.Reports
                     // TerminRealizacji was checked for null just above, so the cast does not
                     // throw.
                     DateTime dataR= (DateTime)dok.TerminRealizacji;
-                    XRLabel lDataRealizacji = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("Termin realizacji:")+" "+ dataR.ToShortDateString(), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "terminrealizacji", false, bottom);
+                    XRLabel lDataRealizacji = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("Termin realizacji:")+" "+ dataR.ToShortDateString(), Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "terminrealizacji", false, bottom);
                     bottom = lDataRealizacji.BottomF;
 
                 }
@@ -192,13 +192,13 @@ namespace Desktop2.Reports
                     decimal oplataProm = ObliczFunduszPromocji(dok);
 
                     string text = "Potrącono na fundusz promocji łącznie: " + oplataProm.ToString("C", CultInfo);
-                    XRLabel lOplaPromocyjna = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, text, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Fundusz", false, bottom + 5);
+                    XRLabel lOplaPromocyjna = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, text, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 11), "Fundusz", false, bottom + 5);
                     bottom = lOplaPromocyjna.BottomF;
 
                     float labelWidthF = NormalizeX(5800);
                     Font bodyFontF = new Font("Tahoma", 8);
 
-                    XRLabel lFunduszTytul = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, GetLocalizedString("OŚWIADCZENIE NABYWCY"), Desktop2.Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 9, FontStyle.Bold), "OswTytul", false, bottom + 8);
+                    XRLabel lFunduszTytul = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, GetLocalizedString("OŚWIADCZENIE NABYWCY"), Desktop2.Helpers.Printing.LabelPosition.Left, new Font("Tahoma", 9, FontStyle.Bold), "OswTytul", false, bottom + 8);
                     bottom = lFunduszTytul.BottomF;
                     string nabywcaBlockF = (dok.Podatnik.Name + " " + dok.Podatnik.Adress + " " + dok.Podatnik.Code + " " + dok.Podatnik.City).Trim();
                     string kotrah = dok.Kotrahent != null ? (dok.Kotrahent.Name + " zam. " + dok.Kotrahent.City) : "";
@@ -207,7 +207,7 @@ namespace Desktop2.Reports
                     string kotrahNip = dok.Kotrahent != null && !string.IsNullOrEmpty(dok.Kotrahent.NIP) ? dok.Kotrahent.NIP : "";
                     string oswText = nabywcaBlockF + " tj. nabywca oświadcza, że zgodnie z Ustawą o Promocji Produktów Rolno-spożywczych z dnia 22 maja 2009 r. (Dz. U. Nr 97 Poz. 799 z 2009 r.) dokonał naliczenia i pobrania od sprzedawcy tj. " + kotrah + (kotrahNip.Length > 0 ? ", NIP: " + kotrahNip : "") + ":";
 
-                    XRLabel lOswTekstF = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, oswText, Desktop2.Helpers.Printing.LabelPosition.Left, bodyFontF, "OswTekst", false, bottom + 2);
+                    XRLabel lOswTekstF = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, oswText, Desktop2.Helpers.Printing.LabelPosition.Left, bodyFontF, "OswTekst", false, bottom + 2);
                     lOswTekstF.Multiline = true;
                     lOswTekstF.WordWrap = true;
                     lOswTekstF.WidthF = labelWidthF;
@@ -229,7 +229,7 @@ namespace Desktop2.Reports
 
                             string pozText = " - kwoty " + kwotaPlatnosciF.ToString("N2") + " zł tytułem wpłaty na " + pozF.FunduszPromocji.Name + " należnej od kwoty " + pozF.WartoscNetto.ToString("N2") + " zł stanowiącej wartość netto " + pozF.NazwaPozycji;
                             // The running index keeps each declaration label's name distinct.
-                            XRLabel lOswPozF = Desktop2.Helpers.Printing.CreateLabel(this, xp1.Controls, pozText, Desktop2.Helpers.Printing.LabelPosition.Left, bodyFontF, "OswPozycja" + pozIdxF.ToString(), false, bottom + 2);
+                            XRLabel lOswPozF = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, pozText, Desktop2.Helpers.Printing.LabelPosition.Left, bodyFontF, "OswPozycja" + pozIdxF.ToString(), false, bottom + 2);
                             lOswPozF.Multiline = true;
                             lOswPozF.WordWrap = true;
                             lOswPozF.WidthF = labelWidthF;
@@ -242,9 +242,9 @@ namespace Desktop2.Reports
             }
             // Height runs from the top of the total label to the last placed control, plus a
             // 30-unit margin.
-            xp1.HeightF = bottom - lRazem.TopF + 30;
-            xp1.BeforePrint += Slownie_BeforePrint;
-            return xp1;
+            panelPodsumowania.HeightF = bottom - lRazem.TopF + 30;
+            panelPodsumowania.BeforePrint += Slownie_BeforePrint;
+            return panelPodsumowania;
         }
 
         private void Slownie_BeforePrint(object? sender, System.ComponentModel.CancelEventArgs e)

@@ -131,14 +131,14 @@ namespace Desktop2.Reports
                     // still prints.
                     try
                     {
-                        using (FakturaDBContext fctx = new FakturaDBContext())
+                        using (FakturaDBContext db = new FakturaDBContext())
                         {
                             // The previous balance sums Pozostalo over this counterparty's other
                             // documents in the same currency with a positive remainder, issued on
                             // or before this document's date. Only sales invoices and corrections
                             // count. The nullable cast makes an empty match give 0 instead of
                             // throwing.
-                            bylaZaplata = fctx.Dokumenty.Where(d => d.KotrahentID == dok.KotrahentID &&
+                            bylaZaplata = db.Dokumenty.Where(d => d.KotrahentID == dok.KotrahentID &&
                                                                      d.DokumentID != dok.DokumentID &&
                                                                      d.Pozostalo > 0 &&
                                                                      d.WalutaID == dok.WalutaID &&

@@ -23,7 +23,7 @@ namespace Desktop2.Reports
             XRPanel panelPodsumowania = Desktop2.Helpers.Printing.CreatePanel("Podsumowanie", false, RazemTop, this);
             // Aligns the summary panel's left edge with the item table's bounds for the current
             // style.
-            panelPodsumowania.LeftF = (float)GetTableBoundsByStyle().left;
+            panelPodsumowania.LeftF = GetTableBoundsByStyle().left;
 
             decimal wartoscBrutto = 0, wartoscSrtonyOryg = 0, wartoscBruttoDoTabeli = 0;
 

@@ -339,7 +339,6 @@ namespace Desktop2.Reports
 
         private void tableKorekta_BeforePrint(object? sender, System.ComponentModel.CancelEventArgs e)
         {
-            XRTable t = (XRTable)sender;
         }
     }
 }

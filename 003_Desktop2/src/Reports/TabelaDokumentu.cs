@@ -431,7 +431,7 @@ namespace Desktop2.Reports
 
         private void tableDane_BeforePrint(object sender, CancelEventArgs e)
         {
-            XRTable table = (XRTable)sender as XRTable;
+            XRTable table = (XRTable)sender;
             table.LocationF = new DevExpress.Utils.PointFloat(0, 0);
             // The data table spans the same printable width as the header table.
             table.WidthF = MasterReport.PageWidth - MasterReport.Margins.Left - MasterReport.Margins.Right;
@@ -663,7 +663,7 @@ namespace Desktop2.Reports
 
         private void tableRazem_BeforePrint(object sender, CancelEventArgs e)
         {
-            XRTable table = (XRTable)sender as XRTable;
+            XRTable table = (XRTable)sender;
             // The totals table starts at the price column's left edge and ends at the gross
             // column's right edge, so its tagged cells line up under those columns. Both fields
             // hold the cells of the last item row.

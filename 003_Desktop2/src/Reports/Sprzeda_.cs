@@ -36,13 +36,14 @@ namespace Desktop2.Reports
         private DevExpress.XtraReports.UI.BottomMarginBand BottomMargin;
         private DevExpress.DataAccess.ObjectBinding.ObjectDataSource objectDataSource1;
         /// <summary>
-        /// calculatedField1 is the net line value, Ilosc × CenaNetto. calculatedField2 is the VAT
-        /// on it, with the rate stored as a percent. calculatedField3 is the gross value. For 3 ×
-        /// 10.00 at rate 23 they give 30.00, 6.90 and 36.90; fields 2 and 3 depend on field 1.
+        /// wartoscNettoPozycji is the net line value, Ilosc × CenaNetto. kwotaVatPozycji is the
+        /// VAT on it, with the rate stored as a percent. wartoscBruttoPozycji is the gross value.
+        /// For 3 × 10.00 at rate 23 they give 30.00, 6.90 and 36.90; the VAT and gross fields
+        /// depend on the net one.
         /// </summary>
-        private DevExpress.XtraReports.UI.CalculatedField calculatedField1;
-        private DevExpress.XtraReports.UI.CalculatedField calculatedField2;
-        private DevExpress.XtraReports.UI.CalculatedField calculatedField3;
+        private DevExpress.XtraReports.UI.CalculatedField wartoscNettoPozycji;
+        private DevExpress.XtraReports.UI.CalculatedField kwotaVatPozycji;
+        private DevExpress.XtraReports.UI.CalculatedField wartoscBruttoPozycji;
         private DevExpress.XtraReports.UI.GroupFooterBand GroupFooter1;
         private DevExpress.XtraReports.UI.XRSubreport xrSubreport1;
         private DevExpress.XtraReports.UI.GroupFooterBand GroupFooter2;
@@ -796,9 +797,9 @@ namespace Desktop2.Reports
             this.Detail = new DevExpress.XtraReports.UI.DetailBand();
             this.TopMargin = new DevExpress.XtraReports.UI.TopMarginBand();
             this.BottomMargin = new DevExpress.XtraReports.UI.BottomMarginBand();
-            this.calculatedField1 = new DevExpress.XtraReports.UI.CalculatedField();
-            this.calculatedField2 = new DevExpress.XtraReports.UI.CalculatedField();
-            this.calculatedField3 = new DevExpress.XtraReports.UI.CalculatedField();
+            this.wartoscNettoPozycji = new DevExpress.XtraReports.UI.CalculatedField();
+            this.kwotaVatPozycji = new DevExpress.XtraReports.UI.CalculatedField();
+            this.wartoscBruttoPozycji = new DevExpress.XtraReports.UI.CalculatedField();
             this.GroupFooter1 = new DevExpress.XtraReports.UI.GroupFooterBand();
             this.xrSubreport1 = new DevExpress.XtraReports.UI.XRSubreport();
             this.GroupFooter2 = new DevExpress.XtraReports.UI.GroupFooterBand();
@@ -842,23 +843,23 @@ namespace Desktop2.Reports
             this.BottomMargin.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 0, 0, 0, 100F);
             this.BottomMargin.TextAlignment = DevExpress.XtraPrinting.TextAlignment.TopLeft;
             // 
-            // calculatedField1
+            // wartoscNettoPozycji
             // 
-            this.calculatedField1.DataMember = "PozycjeDokumentu";
-            this.calculatedField1.Expression = "[Ilosc] * [CenaNetto]";
-            this.calculatedField1.Name = "calculatedField1";
+            this.wartoscNettoPozycji.DataMember = "PozycjeDokumentu";
+            this.wartoscNettoPozycji.Expression = "[Ilosc] * [CenaNetto]";
+            this.wartoscNettoPozycji.Name = "wartoscNettoPozycji";
             // 
-            // calculatedField2
+            // kwotaVatPozycji
             // 
-            this.calculatedField2.DataMember = "PozycjeDokumentu";
-            this.calculatedField2.Expression = "[calculatedField1] * [StawkaVAT.Wartosc]/100";
-            this.calculatedField2.Name = "calculatedField2";
+            this.kwotaVatPozycji.DataMember = "PozycjeDokumentu";
+            this.kwotaVatPozycji.Expression = "[wartoscNettoPozycji] * [StawkaVAT.Wartosc]/100";
+            this.kwotaVatPozycji.Name = "kwotaVatPozycji";
             // 
-            // calculatedField3
+            // wartoscBruttoPozycji
             // 
-            this.calculatedField3.DataMember = "PozycjeDokumentu";
-            this.calculatedField3.Expression = "[calculatedField1] + [calculatedField2]";
-            this.calculatedField3.Name = "calculatedField3";
+            this.wartoscBruttoPozycji.DataMember = "PozycjeDokumentu";
+            this.wartoscBruttoPozycji.Expression = "[wartoscNettoPozycji] + [kwotaVatPozycji]";
+            this.wartoscBruttoPozycji.Name = "wartoscBruttoPozycji";
             // 
             // GroupFooter1
             // 
@@ -989,9 +990,9 @@ namespace Desktop2.Reports
             this.GroupFooter2,
             this.PageFooter});
             this.CalculatedFields.AddRange(new DevExpress.XtraReports.UI.CalculatedField[] {
-            this.calculatedField1,
-            this.calculatedField2,
-            this.calculatedField3});
+            this.wartoscNettoPozycji,
+            this.kwotaVatPozycji,
+            this.wartoscBruttoPozycji});
             this.ComponentStorage.AddRange(new System.ComponentModel.IComponent[] {
             this.objectDataSource1});
             this.DataSource = this.objectDataSource1;

@@ -51,10 +51,10 @@ namespace Desktop2.ViewModels
 			}
 			item.DataWystawienia = DateTime.Now;
             item.TerminPlatnosci = DateTime.Now;
-			var entity1 = UnitOfWork.Podatnicy.FirstOrDefault();
-			if (entity1 != null) {
-				item.PodatnikID = entity1.PodatnikID;
-				item.MiejsceWystawienia = entity1.MiejscowoscWystawiania;
+			var podatnik = UnitOfWork.Podatnicy.FirstOrDefault();
+			if (podatnik != null) {
+				item.PodatnikID = podatnik.PodatnikID;
+				item.MiejsceWystawienia = podatnik.MiejscowoscWystawiania;
 			}
 			return item;
 		}

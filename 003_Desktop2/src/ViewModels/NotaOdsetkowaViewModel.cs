@@ -46,27 +46,27 @@ namespace Desktop2.ViewModels
         /// </summary>
         protected override NotaOdsetkowa CreateEntity()
         {
-            NotaOdsetkowa nn = base.CreateEntity();
+            NotaOdsetkowa nota = base.CreateEntity();
 
             var kontoBankowe = UnitOfWork.KontaBankowe.FirstOrDefault();
             if (kontoBankowe != null)
             {
-                nn.KontoBankoweId = kontoBankowe.KontoBankoweId;
+                nota.KontoBankoweId = kontoBankowe.KontoBankoweId;
             }
             // The issue date is set from local time when the note is created, not when it is
             // saved.
-            nn.DataWystawienia = DateTime.Now;
+            nota.DataWystawienia = DateTime.Now;
             var typZob = UnitOfWork.TypyZobowiazania.FirstOrDefault();
             if (typZob != null)
             {
-                nn.TypZobowiazaniaId = typZob.TypZobowiazaniaId;
+                nota.TypZobowiazaniaId = typZob.TypZobowiazaniaId;
             }
             var podatnicy = UnitOfWork.Podatnicy.FirstOrDefault();
             if (podatnicy != null)
             {
-                nn.PodatnikID = podatnicy.PodatnikID;
+                nota.PodatnikID = podatnicy.PodatnikID;
             }
-            return nn;
+            return nota;
         }
 
         /// <summary>

@@ -430,17 +430,17 @@ namespace Desktop2.ViewModels
 			};
 			try
 			{
-				var list2 = (from s in (from p in CreateUnitOfWork().PozycjeDokumentu
+				var sprzedawcy = (from s in (from p in CreateUnitOfWork().PozycjeDokumentu
 							where p.Dokument != null && p.Dokument.PodatnikID != null && p.Dokument.Podatnik != null
 							select new { p.Dokument.PodatnikID, p.Dokument.Podatnik.Name }).Distinct()
 					orderby s.Name
 					select s).ToList();
-				foreach (var sprzedawca in list2)
+				foreach (var sprzedawca in sprzedawcy)
 				{
 					int? id = sprzedawca.PodatnikID;
 					list.Add(new FilterExpressionInfo<PozycjaDokumentu>(sprzedawca.Name ?? "?", (Expression<Func<PozycjaDokumentu, bool>>)((PozycjaDokumentu x) => x.Dokument.PodatnikID == id)));
 				}
-				_wieluSprzedawcow = list2.Count > 1;
+				_wieluSprzedawcow = sprzedawcy.Count > 1;
 			}
 			catch
 			{

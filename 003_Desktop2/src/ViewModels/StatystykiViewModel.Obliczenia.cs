@@ -78,7 +78,7 @@ namespace Desktop2.ViewModels {
             // Both bounds are inclusive in every query below.
             ResolveDateRange(typ, out startDate, out endDate);
 
-            using (var db2 = new FakturaDBContext()) {
+            using (var db = new FakturaDBContext()) {
 
                 // Dane is replaced with a new empty collection before any query runs.
                 Dane = new ObservableCollection<DataRaport>();
@@ -114,7 +114,7 @@ namespace Desktop2.ViewModels {
                     // Position-level query. Grouping by ID and name keeps products that share a
                     // name as separate rows. The product group filter is applied per position, not
                     // per document.
-                    var query = db2.PozycjeDokumentu.Where(t =>
+                    var query = db.PozycjeDokumentu.Where(t =>
                         t.Dokument.DataWystawienia >= startDate &&
                         t.Dokument.DataWystawienia <= endDate &&
                         typIds.Contains(t.Dokument.TypDokumentuID) &&
@@ -146,7 +146,7 @@ namespace Desktop2.ViewModels {
 
                     // The product rankings pass the open context and true; every other report
                     // passes null and false.
-                    WypelnijRanking(query, db2, true);
+                    WypelnijRanking(query, db, true);
                 }
                 else if (cdzial == "Ranking klientów") {
                     // Document-level query. The product group filter keeps documents with at least
@@ -154,7 +154,7 @@ namespace Desktop2.ViewModels {
                     // Without a group filter, net is summed from positions but gross comes from
                     // the document's own WartoscBrutto. Clients with the same name merge into one
                     // row.
-                    var query = db2.Dokumenty
+                    var query = db.Dokumenty
                         .Where(t =>
             t.DataWystawienia >= startDate &&
             t.DataWystawienia <= endDate &&
@@ -193,7 +193,7 @@ namespace Desktop2.ViewModels {
                 else if (cdzial == "Ranking towarów (ilość)") {
                     // Quantity ranking sums Ilosc as stored, ignoring the net or gross choice and
                     // any currency rate.
-                    var query = db2.PozycjeDokumentu.Where(t =>
+                    var query = db.PozycjeDokumentu.Where(t =>
                         t.Dokument.DataWystawienia >= startDate &&
                         t.Dokument.DataWystawienia <= endDate &&
                         typIds.Contains(t.Dokument.TypDokumentuID) &&
@@ -211,12 +211,12 @@ namespace Desktop2.ViewModels {
                 Wartosc = t.Sum(a => a.Ilosc)
             });
 
-                    WypelnijRanking(query, db2, true);
+                    WypelnijRanking(query, db, true);
                 }
                 else if (cdzial == "Sprzedaż wg grup towarów") {
                     // Products without a group are gathered under "Bez grupy". Different groups
                     // with the same name merge into one row.
-                    var query = db2.PozycjeDokumentu.Where(t =>
+                    var query = db.PozycjeDokumentu.Where(t =>
                         t.Dokument.DataWystawienia >= startDate &&
                         t.Dokument.DataWystawienia <= endDate &&
                         typIds.Contains(t.Dokument.TypDokumentuID) &&
@@ -244,7 +244,7 @@ namespace Desktop2.ViewModels {
                 else if (cdzial == "Sprzedaż wg miast") {
                     // Null and empty cities share the "Brak miasta" row. Any other text, including
                     // whitespace, gets its own row by exact value.
-                    var query = db2.Dokumenty
+                    var query = db.Dokumenty
         .Where(t =>
             t.DataWystawienia >= startDate &&
             t.DataWystawienia <= endDate &&
@@ -282,7 +282,7 @@ namespace Desktop2.ViewModels {
                 else if (cdzial == "Sprzedaż wg państw") {
                     // Null and empty countries share the "Nie podano" row. Other values are
                     // grouped by exact text.
-                    var query = db2.Dokumenty
+                    var query = db.Dokumenty
         .Where(t =>
             t.DataWystawienia >= startDate &&
             t.DataWystawienia <= endDate &&
@@ -318,7 +318,7 @@ namespace Desktop2.ViewModels {
                 else if (cdzial == "Sprzedaż wg użytkowników") {
                     // Documents without a user fall under "Nie podano". The user filter above
                     // still applies, so with one user chosen only that user's row appears.
-                    var query = db2.Dokumenty
+                    var query = db.Dokumenty
         .Where(t =>
             t.DataWystawienia >= startDate &&
             t.DataWystawienia <= endDate &&
@@ -353,7 +353,7 @@ namespace Desktop2.ViewModels {
                 else if (cdzial == "Sprzedaż wg wystawców") {
                     // The issuer is free text on the document, so spelling variants form separate
                     // rows. Null and empty values share "Nie podano".
-                    var query = db2.Dokumenty
+                    var query = db.Dokumenty
         .Where(t =>
             t.DataWystawienia >= startDate &&
             t.DataWystawienia <= endDate &&
@@ -388,7 +388,7 @@ namespace Desktop2.ViewModels {
                 }
                 else if (cdzial == "Sprzedaż wg województw") {
                     // Clients without a region are grouped under "Nie podano".
-                    var query = db2.Dokumenty
+                    var query = db.Dokumenty
         .Where(t =>
             t.DataWystawienia >= startDate &&
             t.DataWystawienia <= endDate &&

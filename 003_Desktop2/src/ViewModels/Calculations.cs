@@ -16,11 +16,11 @@ namespace Desktop2.ViewModels
 
 		public static string KwotaSlownie(decimal kwota, string kodWaluty)
 		{
-			int k100 = (int)kwota;
+			int jednostki = (int)kwota;
 			// Both parts are truncated, not rounded, e.g. 123.456 gives 123 and 45.
-			int sz100 = (int)(kwota*100) % 100;
+			int drobne = (int)(kwota*100) % 100;
 
-			return string.Format("{0} {1}, {2} {3}", Formatowanie.LiczbaSlownie(k100), Formatowanie.WalutaSlownie(k100, kodWaluty), Formatowanie.LiczbaSlownie(sz100), Formatowanie.WalutaSlownie(sz100, "."+ kodWaluty));
+			return string.Format("{0} {1}, {2} {3}", Formatowanie.LiczbaSlownie(jednostki), Formatowanie.WalutaSlownie(jednostki, kodWaluty), Formatowanie.LiczbaSlownie(drobne), Formatowanie.WalutaSlownie(drobne, "."+ kodWaluty));
 		}
 
 		public static decimal WyliczBrutto(decimal netto, double stawka)

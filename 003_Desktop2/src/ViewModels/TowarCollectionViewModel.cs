@@ -883,10 +883,10 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
             // A line containing ';' sets the current rate name. The next line without ';' is read
             // as that rate's value. A value line therefore applies to the last name seen. Before
             // any name line it uses "".
-            string[] part1 = line.Split(';', StringSplitOptions.None);
-            if (part1.Count() > 1)
+            string[] pola = line.Split(';', StringSplitOptions.None);
+            if (pola.Count() > 1)
             {
-                name = part1[0];
+                name = pola[0];
             }
             else
             {

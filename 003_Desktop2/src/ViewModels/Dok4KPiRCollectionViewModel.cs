@@ -205,13 +205,13 @@ namespace Desktop2.ViewModels
             {
                 // The lambda captures this, so the month is read when the query runs, not when the
                 // filter is built.
-                var expr1 = new FilterExpressionInfo<Dokument>(nameof(Dokument.Nazwa), x => x.DataWystawienia.Month == this.Miesiac);
-                baseExpressionList.Add(expr1.Expression);
+                var filtrMiesiaca = new FilterExpressionInfo<Dokument>(nameof(Dokument.Nazwa), x => x.DataWystawienia.Month == this.Miesiac);
+                baseExpressionList.Add(filtrMiesiaca.Expression);
             }
             if (this.Rok != 0)
             {
-                var expr2 = new FilterExpressionInfo<Dokument>(nameof(Dokument.Nazwa), x => x.DataWystawienia.Year == this.Rok);
-                baseExpressionList.Add(expr2.Expression);
+                var filtrRoku = new FilterExpressionInfo<Dokument>(nameof(Dokument.Nazwa), x => x.DataWystawienia.Year == this.Rok);
+                baseExpressionList.Add(filtrRoku.Expression);
             }
 
             // Przypisanie wynikowego wyrażenia

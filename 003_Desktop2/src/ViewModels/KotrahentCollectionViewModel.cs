@@ -218,17 +218,17 @@ namespace Desktop2.ViewModels {
             List<Expression<System.Func<Kotrahent, bool>>> filtry = new List<Expression<Func<Kotrahent, bool>>>();
 
             if (this.CurrentLitera != null) {
-                FilterExpressionInfo<Kotrahent> filtr0 = new FilterExpressionInfo<Kotrahent>("Nazwa5",
+                FilterExpressionInfo<Kotrahent> filtrLitery = new FilterExpressionInfo<Kotrahent>("Nazwa5",
                     x => x.Name.StartsWith(this.CurrentLitera));
                 if (this.CurrentLitera == "ALL") {
-                    filtr0 = new FilterExpressionInfo<Kotrahent>("Nazwa5",
+                    filtrLitery = new FilterExpressionInfo<Kotrahent>("Nazwa5",
                         x => true);
                 }
                 if (this.CurrentLitera == "123") {
-                    filtr0 = new FilterExpressionInfo<Kotrahent>("Nazwa5",
+                    filtrLitery = new FilterExpressionInfo<Kotrahent>("Nazwa5",
                         x => true);
                 }
-                filtry.Add(filtr0.Expression);
+                filtry.Add(filtrLitery.Expression);
             }
 
             // A group name that is not in the list, such as a saved name for a group that no
@@ -238,16 +238,16 @@ namespace Desktop2.ViewModels {
                 // chosen now. The letter filter above instead reads the CurrentLitera property
                 // each time the expression is evaluated.
                 var nazwaGrupy = this.SelectedGrupa;
-                FilterExpressionInfo<Kotrahent> filtr1;
+                FilterExpressionInfo<Kotrahent> filtrGrupy;
                 if (SelectedGrupa == Properties.Resources.KotrahentCollection_Wszystkie) {
-                    filtr1 = new FilterExpressionInfo<Kotrahent>("Nazwa5",
+                    filtrGrupy = new FilterExpressionInfo<Kotrahent>("Nazwa5",
                         x => true);
                 }
                 else {
-                    filtr1 = new FilterExpressionInfo<Kotrahent>("Nazwa5",
+                    filtrGrupy = new FilterExpressionInfo<Kotrahent>("Nazwa5",
                         x => x.KotrahentGrupa.Name == nazwaGrupy);
                 }
-                filtry.Add(filtr1.Expression);
+                filtry.Add(filtrGrupy.Expression);
             }
 
             // Whitespace-only input adds no condition. The trimmed text matches anywhere in the

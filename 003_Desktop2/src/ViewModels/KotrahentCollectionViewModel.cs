@@ -626,7 +626,6 @@ namespace Desktop2.ViewModels {
         }
 
         public void FilerChange(object obj) {
-            string a = ((System.Windows.Controls.ContentControl)(System.Windows.Controls.Primitives.ToggleButton)obj).Content.ToString();
         }
 
         #endregion

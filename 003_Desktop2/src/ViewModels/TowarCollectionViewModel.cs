@@ -1278,7 +1278,7 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
                     }
                 }
 
-                if (zrodlo.Columns.Contains("towar") && row["towar"] != (object?)DBNull.Value)
+                if (zrodlo.Columns.Contains("towar") && row["towar"] != DBNull.Value)
                 {
                     bool towarVal = false;
                     object? towarRaw = row["towar"];
@@ -1356,27 +1356,27 @@ public class TowarCollectionViewModel : CollectionViewModel<Towar, int, IFaktura
                 }
 
                 // dodatkowe kolumny: cechy, nr faktury, dostawca, daty, link
-                if (zrodlo.Columns.Contains("cechy_towaru") && row["cechy_towaru"] != (object?)DBNull.Value)
+                if (zrodlo.Columns.Contains("cechy_towaru") && row["cechy_towaru"] != DBNull.Value)
                 {
                     towar.CechyTowaru = row["cechy_towaru"].ToString();
                 }
-                if (zrodlo.Columns.Contains("nr_fakt_dostawcy") && row["nr_fakt_dostawcy"] != (object?)DBNull.Value)
+                if (zrodlo.Columns.Contains("nr_fakt_dostawcy") && row["nr_fakt_dostawcy"] != DBNull.Value)
                 {
                     towar.NrFakturyZakupu = row["nr_fakt_dostawcy"].ToString();
                 }
-                if (zrodlo.Columns.Contains("dostawca") && row["dostawca"] != (object?)DBNull.Value)
+                if (zrodlo.Columns.Contains("dostawca") && row["dostawca"] != DBNull.Value)
                 {
                     towar.Dostawca = row["dostawca"].ToString();
                 }
-                if (zrodlo.Columns.Contains("data_przyjscia") && row["data_przyjscia"] != (object?)DBNull.Value && DateTime.TryParse(row["data_przyjscia"].ToString(), out DateTime dp))
+                if (zrodlo.Columns.Contains("data_przyjscia") && row["data_przyjscia"] != DBNull.Value && DateTime.TryParse(row["data_przyjscia"].ToString(), out DateTime dp))
                 {
                     towar.DataPrzyjscia = dp;
                 }
-                if (zrodlo.Columns.Contains("data_wyjscia") && row["data_wyjscia"] != (object?)DBNull.Value && DateTime.TryParse(row["data_wyjscia"].ToString(), out DateTime dw))
+                if (zrodlo.Columns.Contains("data_wyjscia") && row["data_wyjscia"] != DBNull.Value && DateTime.TryParse(row["data_wyjscia"].ToString(), out DateTime dw))
                 {
                     towar.DataWyjscia = dw;
                 }
-                if (zrodlo.Columns.Contains("link") && row["link"] != (object?)DBNull.Value)
+                if (zrodlo.Columns.Contains("link") && row["link"] != DBNull.Value)
                 {
                     towar.LinkZdjecia = row["link"].ToString();
                 }

@@ -12,7 +12,7 @@ namespace Desktop2.Views
     /// localized display name, not by a key, so editing a resource text or translation changes
     /// which panel opens.
     /// </summary>
-    public class NumderDataTemplateSelector : DataTemplateSelector
+    public class PanelKonfiguracjiTemplateSelector : DataTemplateSelector
     {
         public DataTemplate Uzytkownicy { get; set; }
         public DataTemplate Numeracja { get; set; }

@@ -23,7 +23,7 @@ namespace Desktop2.Views
         public DataTemplate BazaDanych { get; set; }
         public DataTemplate Wyglad { get; set; }
         public DataTemplate DrukarkaFiskalna { get; set; }
-        // NOWE: szablony dla zakładek dzieci DFKonfig
+        // Szablony dla zakładek dzieci DFKonfig
         public DataTemplate DFStawkiVAT { get; set; }
         public DataTemplate DFBiblioteka { get; set; }
         public DataTemplate DFRaporty { get; set; }

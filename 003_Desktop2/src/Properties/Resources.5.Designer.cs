@@ -437,9 +437,9 @@ namespace Desktop2.Properties {
             }
         }
         
-        public static string FakturaDBContext_EksportJpkFAZostaniePodlaczonyWDalszejCzesciEtapu6 {
+        public static string FakturaDBContext_EksportJpkFANiedostepny {
             get {
-                return ResourceManager.GetString("FakturaDBContext_EksportJpkFAZostaniePodlaczonyWDalszejCzesciEtapu6", resourceCulture);
+                return ResourceManager.GetString("FakturaDBContext_EksportJpkFANiedostepny", resourceCulture);
             }
         }
         

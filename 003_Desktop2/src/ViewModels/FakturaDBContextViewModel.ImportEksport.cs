@@ -558,7 +558,7 @@ namespace Desktop2.ViewModels {
         }
 
         public virtual void EksportJpkFa() {
-            MessageBoxService.ShowMessage(Properties.Resources.FakturaDBContext_EksportJpkFAZostaniePodlaczonyWDalszejCzesciEtapu6, Properties.Resources.FakturaDBContext_EksportJpkFA, MessageButton.OK, MessageIcon.Information);
+            MessageBoxService.ShowMessage(Properties.Resources.FakturaDBContext_EksportJpkFANiedostepny, Properties.Resources.FakturaDBContext_EksportJpkFA, MessageButton.OK, MessageIcon.Information);
         }
 
         public virtual void EksportSynchronizacjaMobilna() {

@@ -350,10 +350,9 @@ namespace Desktop2.Properties {
             }
         }
         
-        public static string FakturaDBContext_ImportDanychFA4ZostaniePodlaczonyWDalszejCzesciEtapu6NaTerazUzyjImportuDokumentowAlboKreatoraMigracjiFVAT2011_2026 {
+        public static string FakturaDBContext_ImportDanychFA4Niedostepny {
             get {
-                return ResourceManager.GetString("FakturaDBContext_ImportDanychFA4ZostaniePodlaczonyWDalszejCzesciEtapu6NaTerazUzyjImport" +
-                        "uDokumentowAlboKreatoraMigracjiFVAT2011_2026", resourceCulture);
+                return ResourceManager.GetString("FakturaDBContext_ImportDanychFA4Niedostepny", resourceCulture);
             }
         }
         

@@ -362,10 +362,9 @@ namespace Desktop2.Properties {
             }
         }
         
-        public static string FakturaDBContext_ImportJpkVAT7MZostaniePodlaczonyWDalszejCzesciEtapu6NaTerazUzyjEwidencjiVATIKreatoraMigracjiFVAT2011_2026 {
+        public static string FakturaDBContext_ImportJpkVAT7MNiedostepny {
             get {
-                return ResourceManager.GetString("FakturaDBContext_ImportJpkVAT7MZostaniePodlaczonyWDalszejCzesciEtapu6NaTerazUzyjEwiden" +
-                        "cjiVATIKreatoraMigracjiFVAT2011_2026", resourceCulture);
+                return ResourceManager.GetString("FakturaDBContext_ImportJpkVAT7MNiedostepny", resourceCulture);
             }
         }
         

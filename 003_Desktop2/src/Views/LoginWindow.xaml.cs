@@ -42,11 +42,8 @@ public partial class LoginWindow : DevExpress.Xpf.Core.ThemedWindow
       }
     catch(System.Exception ex)
       {
-      // Baza nie odpowiada — zaloguj awaryjnie.
+      // Baza nie odpowiada — nie wpuszczaj, licz jako nieudaną próbę.
       try { App.LogStartup("LoginWindow: blad weryfikacji: " + ex.Message); } catch { }
-      SesjaUzytkownika.TrybBezLogowania();
-      DialogResult = true;
-      return;
       }
 
     _proby++;

@@ -147,6 +147,8 @@ namespace Desktop2.ViewModels
                 {
                     if (Zaplacono < Kwota)
                         doZaplaty = Kwota - Zaplacono;
+                    else
+                        doZaplaty = 0;
                 }
                 DoZaplaty = doZaplaty;
                 RaisePropertyChanged(nameof(DoZaplaty));

@@ -61,6 +61,26 @@ namespace Backend.Tests.Documents
         }
 
         [Fact]
+        public void Zaplata_calej_kwoty_nie_zostawia_nic_do_zaplaty_ani_odsetek()
+        {
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.TypyZobowiazania.Add(new TypZobowiazania { Name = "Transakcje handlowe", Wartosc = 11.25m });
+                ctx.SaveChanges();
+            }
+            var vm = ViewModelSource.Create(() => new KalkulatorOdsetkowyViewModel());
+            vm.Kwota = 1000m;
+            vm.Zaplacono = 1000m;
+            vm.TerminPlatnosci = new DateTime(2026, 1, 1);
+            vm.DataUregulowania = new DateTime(2026, 1, 31);
+            vm.CalculateCommand.Execute(null);
+
+            Assert.Equal(0m, vm.DoZaplaty);
+            Assert.Equal(0m, vm.Odsetki);
+            Assert.Equal(0m, vm.Razem);
+        }
+
+        [Fact]
         public void Obliczenie_powiadamia_widok_o_wynikach()
         {
             using (var ctx = baza.Kontekst())

@@ -56,8 +56,9 @@ namespace Desktop2.Views
             catch (Exception ex)
             {
                 // On failure the window still opens with empty or partly filled lists; the error
-                // is only logged.
+                // is logged and Zapisz is disabled, so the stored choice is not overwritten.
                 App.LogStartup("AutoRozliczanieOkno.ZaladujListy: WYJATEK - " + ex.Message);
+                btnZapisz.IsEnabled = false;
             }
         }
 

@@ -1933,8 +1933,7 @@ namespace Desktop2.Importing
                 {
                     if (!string.IsNullOrWhiteSpace(nazwaTowaru) && ostatniaPozycja.Towar != null)
                     {
-                        ostatniaPozycja.Towar.Name = (ostatniaPozycja.Towar.Name + " " + nazwaTowaru).Trim();
-                        ostatniaPozycja.NazwaPozycji = ostatniaPozycja.Towar.Name;
+                        ostatniaPozycja.NazwaPozycji = (ostatniaPozycja.NazwaPozycji + " " + nazwaTowaru).Trim();
                     }
                     i += stride;
                     continue;

@@ -171,6 +171,30 @@ namespace Backend.Tests.ImportExport
         }
 
         [Fact]
+        public void Dalszy_ciag_nazwy_pozycji_nie_zmienia_nazwy_towaru_z_cennika()
+        {
+            // Towar "Książka" jest już w cenniku po pierwszym imporcie.
+            Vb6FlatFileImporter.ImportFakturyFromLegacyConfig(dane, baza.JednostkaPracy());
+            // Blok z pustym pierwszym polem: dalszy ciąg nazwy pozycji.
+            Zapisz(Path.Combine(katalog, "Faktury", "FV_16_2019.fkt"), Fkt(
+                rodzaj: "Faktura VAT", nr: "16", rok: "2019", numer: "FV 16/2019", data: "06-03-2019", zaplacono: "0,00",
+                pozycje: new[]
+                {
+                    new[] { "1", "Książka", "", "szt.", "1", "0", "25,00", "25,00", "5%", "1,25", "26,25" },
+                    new[] { "", "tom 2", "", "", "", "", "", "", "", "", "" },
+                }));
+
+            Assert.Equal(1, Vb6FlatFileImporter.ImportFakturyFromLegacyConfig(dane, baza.JednostkaPracy()));
+
+            using var ctx = new FakturaDBContext();
+            var fv = ctx.Dokumenty.Include(d => d.PozycjeDokumentu).ThenInclude(p => p.Towar).Single(d => d.NumerDokumentu == "FV 16/2019");
+            var pozycja = Assert.Single(fv.PozycjeDokumentu);
+            Assert.Equal("Książka tom 2", pozycja.NazwaPozycji);
+            Assert.Equal("Książka", pozycja.Towar.Name);
+            Assert.Equal(new[] { "Książka" }, ctx.Towary.Where(t => t.Name.StartsWith("Książka")).Select(t => t.Name).ToArray());
+        }
+
+        [Fact]
         public void Wykrywacz_starej_instalacji_bez_rejestru_Windows_nie_zglasza_instalacji()
         {
             // Poza Windows rejestr jest niedostępny: wykrywacz zwraca "brak", tak jak przy błędzie odczytu.

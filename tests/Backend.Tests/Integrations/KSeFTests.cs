@@ -260,6 +260,17 @@ namespace Backend.Tests.Integrations
         }
 
         [Fact]
+        public void Link_QR_nie_jest_brany_z_pliku_info_faktury_o_dluzszym_numerze()
+        {
+            // "FV 13/12/2026" kończy się na "3/12/2026"; faktura "3/12/2026" nie ma jeszcze pliku .info.
+            DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 13/12/2026", "7740001454");
+            Synchronizuj();
+
+            Assert.StartsWith("https://qr-test.ksef.mf.gov.pl/invoice/", KSeFQrHelper.PobierzQRUrlZInfo("FV 13/12/2026"));
+            Assert.Equal("", KSeFQrHelper.PobierzQRUrlZInfo("3/12/2026"));
+        }
+
+        [Fact]
         public void Link_QR_wyslanej_faktury_TEST_z_odpowiedzi_klienta_i_w_podgladzie_ze_skrotu_wyslanego_XML()
         {
             int fv = DodajDokument(TypyDokumentowEnum.FVSprzedaz, "FV 3/12/2026", "7740001454");

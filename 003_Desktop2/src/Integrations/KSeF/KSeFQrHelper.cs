@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Desktop2.Integrations.KSeF
 {
@@ -36,8 +38,8 @@ namespace Desktop2.Integrations.KSeF
 
             // Plik .info ma nazwe: *{numer_faktury z / zastapionym przez _}.info
             string safeNumber = numerFaktury.Trim().Replace("/", "_");
-            // The leading wildcard allows any prefix, so "A/7" searches "*A_7.info". Only "/" is
-            // replaced here, unlike the QR file name.
+            // The leading wildcard stands for the type prefix ("faktura_" etc.), so "A/7" searches
+            // "*A_7.info". Only "/" is replaced here, unlike the QR file name.
             string searchPattern = "*" + safeNumber + ".info";
             var service = new KSeFClientService();
 
@@ -89,8 +91,10 @@ namespace Desktop2.Integrations.KSeF
             {
                 if (!Directory.Exists(folder))
                     return null;
-                string[] files = Directory.GetFiles(folder, pattern);
-                return files.Length > 0 ? files[0] : null;
+                // The wildcard may stand only for the document type prefix (letters and one "_", e.g.
+                // "faktura_"), so "*3_2026.info" does not find "faktura_FV 13_2026.info".
+                var nazwa = new Regex("^[a-z]+_" + Regex.Escape(pattern.Substring(1)) + "$", RegexOptions.IgnoreCase);
+                return Directory.GetFiles(folder, pattern).FirstOrDefault(f => nazwa.IsMatch(Path.GetFileName(f)));
             }
             catch
             {

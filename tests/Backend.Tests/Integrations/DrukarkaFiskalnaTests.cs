@@ -118,6 +118,50 @@ namespace Backend.Tests.Integrations
             Assert.Contains("ERR", blad);
         }
 
+        /// <summary>
+        /// Posnet odpowiadający na komendę później niż po 100 ms: odpowiedź dochodzi dopiero po
+        /// Dostarcz(); status DLE przychodzi od razu.
+        /// </summary>
+        private sealed class PosnetZPoznaOdpowiedzia : EmulatorPosnet
+        {
+            private byte[] wDrodze = new byte[0];
+
+            protected override void ObsluzRamke(byte[] ramka)
+            {
+                int wczesniej = BytesToRead;
+                base.ObsluzRamke(ramka);
+                if (ramka[0] != 0x02) return;
+                var wszystko = new byte[BytesToRead];
+                Read(wszystko, 0, wszystko.Length);
+                Odpowiedz(wszystko.Take(wczesniej).ToArray());
+                wDrodze = wszystko.Skip(wczesniej).ToArray();
+            }
+
+            public void Dostarcz()
+            {
+                Odpowiedz(wDrodze);
+                wDrodze = new byte[0];
+            }
+        }
+
+        [Fact]
+        public void Spozniony_blad_poprzedniej_komendy_Posneta_nie_jest_odpowiedzia_na_nastepna()
+        {
+            var emulator = new PosnetZPoznaOdpowiedzia { WymusBladDlaKomendy = "cashin" };
+            var drukarka = new PosnetFiscalPrinterService(emulator);
+            drukarka.Connect("COM3", 9600);
+
+            // Błąd wpłaty dochodzi już po czasie oczekiwania komendy, przed następną komendą.
+            drukarka.Wplata(150.75m);
+            emulator.Dostarcz();
+            Assert.True(drukarka.Wyplata(20m));
+
+            drukarka.Wplata(150.75m);
+            emulator.Dostarcz();
+            Assert.Equal("Posnet: ONL=1 PE/AKK=0 ERR=0", drukarka.GetStatus());
+            Assert.Empty(komunikaty);
+        }
+
         [Fact]
         public void Ustawienia_wybieraja_drukarke_aktywna()
         {

@@ -951,6 +951,9 @@ namespace Desktop2.Integrations.FiscalPrinter
                 // Posnet używa kodowania CP1250
                 byte[] data = Encoding.GetEncoding(1250).GetBytes(framedCommand);
 
+                // A reply that came after an earlier command's wait is dropped so it is not taken
+                // as this command's answer.
+                _serialPort.DiscardInBuffer();
                 // Wyślij komendę do drukarki
                 _serialPort.Write(data, 0, data.Length);
 
@@ -1007,6 +1010,9 @@ namespace Desktop2.Integrations.FiscalPrinter
             {
                 // Wyślij DLE (0x10)
                 byte[] dle = { 0x10 };
+                // A late reply to an earlier command is dropped so its first byte is not read as
+                // the status byte.
+                _serialPort.DiscardInBuffer();
                 // The single 0x10 byte goes out without STX, CRC or ETX framing.
                 _serialPort.Write(dle, 0, 1);
 

@@ -291,14 +291,17 @@ namespace Desktop2.ViewModels
             }
             else
             {
-                // Without a reset, the paid and remaining amounts come from the source.
-                // kwotaZaliczki then replaces only Zaplacono, not Pozostalo. For example, a source
-                // with Zaplacono 0 and Pozostalo 500 plus an advance of 200 gives Zaplacono 200
-                // and Pozostalo 500.
+                // Without a reset, the paid and remaining amounts come from the source. An advance
+                // amount replaces Zaplacono, and Pozostalo is what it leaves of WartoscBrutto. For
+                // example, WartoscBrutto 500 plus an advance of 200 gives Zaplacono 200 and
+                // Pozostalo 300.
                 nowyDokument.Zaplacono = SelectedEntity.Zaplacono;
                 nowyDokument.Pozostalo = SelectedEntity.Pozostalo;
                 if (stawkaStalaVATZaliczki != null)
+                {
                     nowyDokument.Zaplacono = (decimal)stawkaStalaVATZaliczki;
+                    nowyDokument.Pozostalo = nowyDokument.WartoscBrutto - nowyDokument.Zaplacono;
+                }
             }
             nowyDokument.Uwagi = SelectedEntity.Uwagi;
             // The addition goes on a new line after the copied notes. If the copied notes are null

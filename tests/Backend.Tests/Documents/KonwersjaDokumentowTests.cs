@@ -104,6 +104,21 @@ namespace Backend.Tests.Documents
         }
 
         [Fact]
+        public void Faktura_zaliczkowa_z_zamowienia_ma_zaplacono_zaliczke_a_pozostalo_reszte()
+        {
+            dane.Dodaj(TypyDokumentowEnum.ZamowienieOdKlienta, "ZO 1", "Gamma", (100m, 23, 4m));
+            var lista = dane.Lista(KategorieDokumentowEnum.DokumentyZamowienia, "ZO 1");
+            ((DevExpress.Mvvm.ISupportServices)lista).ServiceContainer.RegisterService("KwotaZaliczkiDialogService",
+                new Backend.Tests.Vat.DialogVat(vm => ((KwotaZaliczkiDialogViewModel)vm).Kwota = 200m));
+
+            lista.ZamowienieFakturaZaliczkowa();
+
+            using var ctx = dane.Baza.Kontekst();
+            var zaliczkowa = ctx.Dokumenty.Single(d => d.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa);
+            Assert.Equal((492m, 200m, 292m), (zaliczkowa.WartoscBrutto, zaliczkowa.Zaplacono, zaliczkowa.Pozostalo));
+        }
+
+        [Fact]
         public void Bez_prawa_wystawiania_faktur_nie_powstaje_ani_faktura_ani_korekta()
         {
             dane.Dodaj(TypyDokumentowEnum.ZamowienieOdKlienta, "ZO 1", "Gamma", (10m, 5, 3m));

@@ -85,9 +85,9 @@ namespace Desktop2.Reports
 
             lText = GetLocalizedString("Słownie złotych:") + " ";
             XRLabel lSlownieTXT = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, new System.Drawing.Font("Tahoma", 10), "SlownieTXT", false, lRazem.BottomF);
-            // Spells out wartoscBrutto itself, with PLN passed as the currency, not the correction
-            // difference shown above.
-            lText = $"({Calculations.KwotaSlownie(wartoscBrutto, "PLN")})";
+            // Spells out the amount printed above, with PLN passed as the currency: wartoscBrutto,
+            // or for a correction the difference to pay or refund.
+            lText = $"({Calculations.KwotaSlownie(dok.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta ? Math.Abs(wartoscBrutto - wartoscSrtonyOryg) : wartoscBrutto, "PLN")})";
             XRLabel lSlownie = Desktop2.Helpers.Printing.CreateLabel(this, panelPodsumowania.Controls, lText, Desktop2.Helpers.Printing.LabelPosition.Left, FontyWydruku.Slownie, "KwotaSlownie", false, lSlownieTXT.BottomF);
 
             lText = GetLocalizedString("Zapłacono:") + " " + dok.Zaplacono.ToString("C", CultInfo);

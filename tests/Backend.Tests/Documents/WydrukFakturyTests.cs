@@ -103,5 +103,24 @@ namespace Backend.Tests.Documents
             raport.ExportToText(plik);
             Assert.Contains("Łącznie udzielono rabatu 246,00", File.ReadAllText(plik));
         }
+
+        [Fact]
+        public void Korekta_slownie_podaje_kwote_do_zwrotu_a_nie_nowa_wartosc_brutto()
+        {
+            using var ctx = baza.Kontekst();
+            var dok = new Dokument
+            {
+                NumerDokumentu = "FK 1/2026", DataWystawienia = DateTime.Today, OryginalnyDokument = new Dokument { NumerDokumentu = "FV 5/2026", DataWystawienia = DateTime.Today },
+                TypDokumentu = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.FKorekta),
+                Podatnik = new Podatnik { Name = "Sprzedawca Sp. z o.o." }, Kotrahent = new Kotrahent { Name = "Odbiorca SA" },
+            };
+            var oryginal = new PozycjaDokumentu { NazwaPozycji = "Usługa", Ilosc = 3, CenaNetto = 100m, CenaBrutto = 123m, WartoscNetto = 300m, WartoscBrutto = 369m, StawkaVATNazwa = "23%", StawkaVATWartosc = 23, JM = "szt." };
+            dok.PozycjeDokumentu.Add(new PozycjaDokumentu { NazwaPozycji = "Usługa", Ilosc = 1, CenaNetto = 100m, CenaBrutto = 123m, WartoscNetto = 100m, WartoscBrutto = 123m, StawkaVATNazwa = "23%", StawkaVATWartosc = 23, JM = "szt.", OryginalnaPozycja = oryginal });
+            var raport = DokumentReportFactory.Create(dok, 1);
+            raport.ExportToText(plik);
+            string tekst = File.ReadAllText(plik);
+            Assert.Contains("Razem do zwrotu: 246,00", tekst);
+            Assert.Contains("(" + Desktop2.ViewModels.Calculations.KwotaSlownie(246m, "PLN") + ")", tekst);
+        }
     }
 }

@@ -283,10 +283,10 @@ namespace Desktop2.ViewModels
                 }
             }
 
-            // The opening-balance date prefers the date range over the selected report. The
-            // subtitle above uses the opposite precedence.
+            // The opening-balance date prefers the selected report over the date range, like the
+            // subtitle above and the printed documents.
             DateTime? reportDate = null;
-            if (UseDateRange && DataOd != null && DataDo != null)
+            if (SelectedRaportKasowy == null && UseDateRange && DataOd != null && DataDo != null)
             {
                 reportDate = DataOd.Value;
             }

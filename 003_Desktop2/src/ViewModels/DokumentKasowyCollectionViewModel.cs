@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -655,9 +656,10 @@ namespace Desktop2.ViewModels
             foreach (var faktura in faktury)
             {
                 string tytulem = "Zapłata za fakturę " + faktura.NumerDokumentu;
-                // An invoice is skipped when its number occurs anywhere inside an existing KP
-                // title. Adding each new title to the list stops a repeat within the same run.
-                if (istniejaceTytuly.Any(t => t.IndexOf(faktura.NumerDokumentu ?? "\0", StringComparison.OrdinalIgnoreCase) >= 0))
+                // An invoice is skipped when its number occurs as a whole inside an existing KP
+                // title (not as part of a longer number: "1/2026" is not in "11/2026"). Adding
+                // each new title to the list stops a repeat within the same run.
+                if (istniejaceTytuly.Any(t => Regex.IsMatch(t, @"(?<![\p{L}\p{N}/])" + Regex.Escape(faktura.NumerDokumentu ?? "\0") + @"(?![\p{L}\p{N}/])", RegexOptions.IgnoreCase)))
                     continue;
 
                 int numerRoku = 0, numerMiesiaca = 0, numerAsInt = 0;

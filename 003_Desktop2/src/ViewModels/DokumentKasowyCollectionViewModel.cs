@@ -676,7 +676,7 @@ namespace Desktop2.ViewModels
                     NumerAsInt = numerAsInt,
                     NumerRoku = numerRoku,
                     NumerMiesiaca = numerMiesiaca,
-                    KotrahentID = faktura.KotrahentID ?? 0,
+                    KotrahentID = faktura.KotrahentID,
                     PodatnikID = faktura.PodatnikID ?? 1,
                     Kasa = faktura.Zaplacono,
                     Przychod = faktura.Zaplacono,

@@ -99,6 +99,23 @@ namespace Backend.Tests.Documents
         }
 
         [Fact]
+        public void Z_listy_wzorcow_wystawca_z_wzorca()
+        {
+            DodajWzorzec(new OdbiorcaDokumentu { Name = "Jan", Nazwisko = "Kowalski" });
+
+            var lista = FakturaCyklicznaCollectionViewModel.Create(baza);
+            lista.SelectedEntity = lista.Entities.Single();
+            lista.WystawCommand.Execute(null);
+
+            using (var ctx = baza.Kontekst())
+            {
+                var faktury = ctx.Dokumenty.ToList();
+                Assert.Equal(4, faktury.Count);
+                Assert.All(faktury, d => Assert.Equal("Jan", d.WystawcaDokumentu));
+            }
+        }
+
+        [Fact]
         public void Wzorzec_codzienny_wystawiony_ponownie_nie_powtarza_ostatniego_dnia()
         {
             DodajWzorzec();

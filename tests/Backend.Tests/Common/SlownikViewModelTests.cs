@@ -113,6 +113,22 @@ namespace Backend.Tests.Common
         }
 
         [Fact]
+        public void Przywrocenie_domyslnych_form_platnosci_zostawia_forme_uzywana_przez_kontrahenta()
+        {
+            using (var ctx = baza.Kontekst())
+            {
+                ctx.Kotrahenci.Add(new Kotrahent { Name = "Alfa", FormaPlatnosci = new FormaPlatnosci { Name = "Barter" } });
+                ctx.SaveChanges();
+            }
+            var formy = FormaPlatnosciCollectionViewModel.Create(new Fabryka(baza));
+            Messenger.Default.Unregister(formy);
+
+            Assert.Equal(1, formy.WykonajResetDoDomyslnych());
+            using (var ctx = baza.Kontekst())
+                Assert.Equal("Barter", ctx.Kotrahenci.Select(x => x.FormaPlatnosci.Name).Single());
+        }
+
+        [Fact]
         public void Reset_stawek_VAT_zostawia_pozycje_dokumentow_i_nie_dubluje_uzywanej_stawki()
         {
             using var dane = new Backend.Tests.Vat.DaneVat();

@@ -887,9 +887,14 @@ namespace Desktop2.ViewModels {
                 var frm = rows["forma_platnosci"].ToString();
                 if (frm != "") {
                     // A newly created payment form is linked through the navigation property
-                    // because it has no ID until it is saved. An existing form is linked by its
-                    // ID.
-                    if (unitOfWork.FormyPlatnosci.Count(o => o.Name == frm) == 0) {
+                    // because it has no ID until it is saved; a later row with the same name finds
+                    // it among the forms this unit of work tracks, unsaved ones included. An
+                    // existing form is linked by its ID.
+                    var dodana = (unitOfWork as Desktop2.Common.DataModel.EntityFramework.DbUnitOfWork<FakturaDBContext>)?.Context.FormyPlatnosci.Local.FirstOrDefault(o => o.Name == frm);
+                    if (dodana != null) {
+                        kontrahent.FormaPlatnosci = dodana;
+                    }
+                    else if (unitOfWork.FormyPlatnosci.Count(o => o.Name == frm) == 0) {
 
                         var Forma = unitOfWork.FormyPlatnosci.Create(isNew: true);
                         Forma.Name = rows["forma_platnosci"].ToString();

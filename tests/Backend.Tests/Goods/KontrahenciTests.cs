@@ -146,6 +146,39 @@ namespace Backend.Tests.Goods
             }
         }
 
+        /// <summary>Tabela ListaFirm jak z Firmy.mdb starego programu: wiersze (nazwa firmy, forma płatności).</summary>
+        private static System.Data.DataTable ListaFirm(params (string nazwa, string forma)[] firmy)
+        {
+            var tabela = new System.Data.DataTable("ListaFirm");
+            foreach (var kolumna in new[] { "nazwa_firmy", "symbol", "grupa", "adres_firmy", "kod_firmy", "miejscowosc_firmy", "panstwo", "osoba_kontaktowa", "nip", "regon", "tel", "faks", "bank", "nr_rach", "email_firmy", "www_firmy", "kor_nazwisko", "kor_ulica", "kor_kod", "kor_miasto", "pesel", "dowod_seria", "dowod_data_wyd", "dowod_wyd_przez", "forma_platnosci" })
+                tabela.Columns.Add(kolumna);
+            tabela.Columns.Add("zgoda_efaktura", typeof(bool));
+            foreach (var (nazwa, forma) in firmy)
+            {
+                var wiersz = tabela.NewRow();
+                wiersz["nazwa_firmy"] = nazwa;
+                wiersz["forma_platnosci"] = forma;
+                wiersz["zgoda_efaktura"] = false;
+                tabela.Rows.Add(wiersz);
+            }
+            return tabela;
+        }
+
+        [Fact]
+        public void Import_mdb_dwie_firmy_z_nowa_forma_platnosci_tworza_jedna_forme()
+        {
+            using (var uow = program.Fabryka.CreateUnitOfWork())
+            {
+                foreach (System.Data.DataRow wiersz in ListaFirm(("Alfa", "Barter"), ("Beta", "Barter")).Rows)
+                    KotrahentCollectionViewModel.CreateKotrahent(uow, wiersz);
+                uow.SaveChanges();
+            }
+
+            using var ctx = program.Kontekst();
+            Assert.Single(ctx.FormyPlatnosci.Where(x => x.Name == "Barter"));
+            Assert.All(ctx.Kotrahenci.ToList(), k => Assert.Equal("Barter", k.FormaPlatnosci.Name));
+        }
+
         [Fact]
         public void NIP_z_reszta_10_odrzucony_REGON_z_reszta_10_i_cyfra_0_przyjety()
         {

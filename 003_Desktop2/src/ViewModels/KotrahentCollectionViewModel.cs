@@ -803,8 +803,12 @@ namespace Desktop2.ViewModels {
             if (rows["nazwa_firmy"] != null)
                 kontrahent.Name = rows["nazwa_firmy"].ToString()?.Trim();
 
-            if (IsInvalidCompanyName(kontrahent.Name))
+            // The partner already added to the unit of work is detached, so a blank name does
+            // not fail the validation of the next save.
+            if (IsInvalidCompanyName(kontrahent.Name)) {
+                unitOfWork.Kotrahenci.Detach(kontrahent);
                 return null;
+            }
 
             var symbol = rows["symbol"];
             if (rows["symbol"] != null)

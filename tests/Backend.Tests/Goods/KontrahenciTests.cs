@@ -180,6 +180,21 @@ namespace Backend.Tests.Goods
         }
 
         [Fact]
+        public void Import_mdb_wiersz_bez_nazwy_nie_blokuje_zapisu_kolejnej_firmy()
+        {
+            var tabela = ListaFirm(("", ""), ("Alfa", ""));
+            using (var uow = program.Fabryka.CreateUnitOfWork())
+            {
+                Assert.Null(KotrahentCollectionViewModel.CreateKotrahent(uow, tabela.Rows[0]));
+                Assert.Equal("Alfa", KotrahentCollectionViewModel.CreateKotrahent(uow, tabela.Rows[1]).Name);
+                uow.SaveChanges();
+            }
+
+            using var ctx = program.Kontekst();
+            Assert.Equal(new[] { "Alfa" }, ctx.Kotrahenci.Select(x => x.Name));
+        }
+
+        [Fact]
         public void NIP_z_reszta_10_odrzucony_REGON_z_reszta_10_i_cyfra_0_przyjety()
         {
             var ustawienia = Desktop2.Properties.Settings.Default;

@@ -1296,11 +1296,21 @@ namespace Desktop2.ViewModels {
                         unitOfWork.SaveChanges();
                         unitOfWork = CreateUnitOfWork();
                     }
-                } catch (Exception exx) { exx.ToString(); }
+                } catch (Exception exx) {
+                    // A failed batch save leaves the batch's 100 rows unsaved: they count as
+                    // problem rows, not imported ones, and the import goes on in a fresh unit of
+                    // work. The error is logged.
+                    if (ilosc % 100 == 0) {
+                        ilosc -= 100;
+                        problemRows += 100;
+                        unitOfWork = CreateUnitOfWork();
+                    }
+                    try { Desktop2.App.LogStartup("ImportFirm: blad zapisu: " + exx.Message); } catch { }
+                }
             }
             unitOfWork.SaveChanges();
 
-            // The log entry is written only when at least one row failed to convert.
+            // The log entry is written only when at least one row failed to convert or save.
             if (problemRows > 0) {
                 try { Desktop2.App.LogStartup("ImportFirm: zaimportowano " + ilosc.ToString() + ", bledow wierszy: " + problemRows.ToString()); } catch { }
             }

@@ -49,7 +49,7 @@ namespace Desktop2.ViewModels
             get => _WybranyRok;
             // Every assignment rebuilds the table, even when the year is the same. Null leaves the
             // old rows in place.
-            set { _WybranyRok = value; PrzeliczTabele(); }
+            set { _WybranyRok = value; PrzeliczTabele(); RaisePropertyChanged(nameof(WybranyRok)); }
         }
 
         private Samochod _FilterSamochod;
@@ -140,12 +140,6 @@ namespace Desktop2.ViewModels
                 () => new KiloCollectionViewModel(unitOfWorkFactory)
             );
         }
-        /// <summary>
-        /// Starts with an empty delegate so RaisePropertyChanged can invoke it without a null
-        /// check.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = delegate { };
-
         protected KiloCollectionViewModel(IUnitOfWorkFactory<IFakturaDBContextUnitOfWork>? unitOfWorkFactory = null)
             : base(unitOfWorkFactory
                   ?? UnitOfWorkSource.GetUnitOfWorkFactory(),
@@ -242,7 +236,7 @@ namespace Desktop2.ViewModels
 
         void RaisePropertyChanged(string propName)
         {
-            PropertyChanged(this, new PropertyChangedEventArgs(propName));
+            ((IPOCOViewModel)this).RaisePropertyChanged(propName);
 
         }
 

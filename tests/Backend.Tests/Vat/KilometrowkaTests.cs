@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Desktop2.ViewModels;
 using DevExpress.Mvvm;
@@ -79,6 +81,37 @@ namespace Backend.Tests.Vat
             // Niewykorzystany w styczniu limit (89 - 50) przechodzi na luty: razem zaksięgowane 133,50 = min(133,50; 250).
             Assert.Equal((150, 133.50m, 250m, 83.50m), (luty.NKM, luty.NKoszty, luty.NWydatki, luty.Ksiegowanie));
             Assert.Equal(12, lista.KilometryC.Count);
+        }
+
+        [Fact]
+        public void Po_odswiezeniu_listy_widok_dostaje_nowe_lata_pojazdy_i_wybrany_rok()
+        {
+            using var dane = new DaneVat();
+            using (var ctx = dane.Kontekst())
+            {
+                var samochod = new Samochod { Name = "Skoda Octavia", NumerRejestracyjny = "WA 12345" };
+                samochod.Przejazdy.Add(new Przejazd { Data = new DateTime(2020, 5, 4), Dystans = 10, Cel = "Poczta" });
+                ctx.Samochody.Add(samochod);
+                ctx.SaveChanges();
+            }
+            var lista = KiloCollectionViewModel.Create(new FabrykaVat(dane.Baza));
+            lista.WybranyRok = lista.Lata.Single(r => r.Liczba == 2020);
+            var zmiany = new List<string>();
+            ((INotifyPropertyChanged)lista).PropertyChanged += (s, e) => zmiany.Add(e.PropertyName);
+
+            // Bez przejazdu z 2020 roku nie ma na liście lat; wybrany zostaje rok bieżący.
+            using (var ctx = dane.Kontekst())
+            {
+                ctx.Przejazdy.RemoveRange(ctx.Przejazdy);
+                ctx.SaveChanges();
+            }
+            lista.Refresh();
+            Assert.Equal(DateTime.Now.Year, lista.WybranyRok.Liczba);
+            Assert.Contains(nameof(KiloCollectionViewModel.Lata), zmiany);
+            Assert.Contains(nameof(KiloCollectionViewModel.WybranyRok), zmiany);
+            Assert.Contains(nameof(KiloCollectionViewModel.SamochodyDoWyboru), zmiany);
+            Assert.Contains(nameof(KiloCollectionViewModel.WybranySamochodFilter), zmiany);
+            Assert.Contains(nameof(KiloCollectionViewModel.KilometryC), zmiany);
         }
     }
 }

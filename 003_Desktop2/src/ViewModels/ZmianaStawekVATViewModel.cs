@@ -172,7 +172,7 @@ namespace Desktop2.ViewModels
         }
         this.TowaryZmiana.Add(towarZmiana);
     }
-    this.RaisePropertyChanged();
+    this.RaisePropertyChanged(nameof(TowaryZmiana));
 }
     }
 }

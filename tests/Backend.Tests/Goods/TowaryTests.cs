@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -54,6 +55,16 @@ namespace Backend.Tests.Goods
             chleb = Assert.Single(zmiana.TowaryZmiana);
             Assert.Equal(123m, chleb.BieBrutto);
             Assert.Equal(113.89m, Math.Round(chleb.BieNetto, 2));
+        }
+
+        [Fact]
+        public void Podglad_zmiany_stawek_odswieza_liste_towarow_w_oknie()
+        {
+            var zmiana = new ZmianaStawekVATViewModel { BiezacaID = stawka23, DocelowaID = stawka8 };
+            var zmiany = new List<string>();
+            zmiana.PropertyChanged += (s, e) => zmiany.Add(e.PropertyName);
+            zmiana.StawkaChangeCommand.Execute(null);
+            Assert.Contains(nameof(ZmianaStawekVATViewModel.TowaryZmiana), zmiany);
         }
 
         [Fact]

@@ -195,7 +195,10 @@ namespace Desktop2.ViewModels {
             // This runs for existing items too. The fund column is shown only on advance invoices,
             // and with no document the visibility is left unchanged.
             if(Entity != null && Entity.Dokument != null) {
-                if(Entity.Dokument.TypDokumentu.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa) {
+                var typ = Entity.Dokument.TypDokumentu;
+                if(typ == null && Entity.Dokument.TypDokumentuID > 0)
+                    typ = UnitOfWork.TypyDokumentow.FirstOrDefault(x => x.TypDokumentuID == Entity.Dokument.TypDokumentuID);
+                if(typ != null && typ.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa) {
                     SetFunduszVisible("Visible");
                 } else {
                     SetFunduszVisible("Collapsed");

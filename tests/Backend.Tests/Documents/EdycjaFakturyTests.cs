@@ -253,5 +253,26 @@ namespace Backend.Tests.Documents
             Assert.Empty(dane.Komunikaty.Pokazane);
             Assert.IsType<DaneDokumentow.Edytor>(edytory.Documents.Single().Content);
         }
+
+        [Fact]
+        public void Dane_z_towaru_na_pozycji_nowej_faktury_zaliczkowej_pokazuja_kolumne_funduszu()
+        {
+            int typ, towar, nabywca;
+            using (var ctx = dane.Baza.Kontekst())
+            {
+                typ = ctx.TypyDokumentow.Single(t => t.TypyDokumentowEnum == TypyDokumentowEnum.Fzaliczkowa).TypDokumentuID;
+                var t = new Towar { Name = "Zaliczka", CenaNettoA = 100m, CenaBruttoA = 123m, StawkaVATID = ctx.StawkiVAT.Single(s => s.Name == "23%").StawkaVATID, JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID };
+                var k = new Kotrahent { Name = "Klient", NIP = "7740001454", PoziomCenowyID = ctx.PoziomyCenowe.First().PoziomCenowyID };
+                ctx.AddRange(t, k);
+                ctx.SaveChanges();
+                (towar, nabywca) = (t.TowarID, k.KotrahentID);
+            }
+            // Pozycja nowego dokumentu: typ dokumentu i nabywca znani tylko z identyfikatorów.
+            var pozycja = Uslugi(PozycjaDokumentuViewModel.Create(dane.Baza));
+            ((ISupportParameter)pozycja).Parameter = new Action<PozycjaDokumentu>(p => { p.Dokument = new Dokument { TypDokumentuID = typ, KotrahentID = nabywca }; p.TowarID = towar; });
+            pozycja.FillTowarMembersCommand.Execute(null);
+            Assert.Equal((100m, 123m), (pozycja.Entity.CenaNetto, pozycja.Entity.WartoscBrutto));
+            Assert.Equal("Visible", pozycja.FunduszVisible);
+        }
     }
 }

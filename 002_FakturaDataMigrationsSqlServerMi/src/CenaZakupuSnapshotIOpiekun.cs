@@ -6,8 +6,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace FakturaData.Migrations.SqlServer.Migrations
 {
-    [DbContext(typeof(FakturaDBContext))]
-    [Migration("20260813002130_CenaZakupuSnapshotIOpiekun")]
     public partial class CenaZakupuSnapshotIOpiekun : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)

@@ -113,9 +113,9 @@ public partial class DokumentCollectionViewModel : CollectionViewModel<Dokument,
 
     // Each group becomes one document and each record in it one line item. Records that share
     // number, type and issue date are merged, so a multi-line document must repeat these three
-    // fields on every line.
+    // fields on every line. A headerless file supplies them as "col1".."col3", as read below.
     var groups = importRecords
-        .GroupBy(x => $"{GetDokumentRecordValue(x, "numer", "nrdokumentu", "docno", "number")}|{GetDokumentRecordValue(x, "rodzaj", "typ", "doctype", "type")}|{GetDokumentRecordValue(x, "datawyst", "datawystawienia", "issuedate")}");
+        .GroupBy(x => $"{GetDokumentRecordValue(x, "numer", "nrdokumentu", "docno", "number", "col1")}|{GetDokumentRecordValue(x, "rodzaj", "typ", "doctype", "type", "col2")}|{GetDokumentRecordValue(x, "datawyst", "datawystawienia", "issuedate", "col3")}");
 
     foreach (var group in groups)
     {

@@ -111,6 +111,20 @@ namespace Backend.Tests.ImportExport
         }
 
         [Fact]
+        public void Plik_bez_naglowka_z_dwoma_numerami_daje_dwa_dokumenty()
+        {
+            string csv = Plik("bez_naglowka.csv",
+                "FV 11/2026;Faktura VAT;2026-03-01\r\n" +
+                "FV 12/2026;Faktura VAT;2026-03-01\r\n");
+
+            var raport = ImportujRekordy(Lista(), ManualImportParsers.ParseDelimitedFile(csv, NaglowkiDomyslne()), csv);
+
+            Assert.Equal(2, raport.ImportedCount);
+            using var ctx = new FakturaDBContext();
+            Assert.Single(Dokument(ctx, "FV 12/2026").PozycjeDokumentu);
+        }
+
+        [Fact]
         public void Stawka_i_waluta_zapisane_w_pliku_inaczej_niz_w_bazie_nie_dubluja_slownikow()
         {
             string csv = Plik("towary.csv",

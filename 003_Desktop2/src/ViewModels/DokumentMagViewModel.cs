@@ -270,6 +270,8 @@ namespace Desktop2.ViewModels
 
         protected override bool SaveCore()
         {
+            if (Entity.TypDokumentu == null)
+                return WeryfikacjaBlad("Brak wypełnionego pola: Typ dokumentu", nameof(DokumentMag.TypDokumentuID));
             // Only RozchodKupna keeps its own source warehouse. Every other type uses the target
             // warehouse as the source.
             if (Entity.TypDokumentu.TypyDokumentowEnum!=TypyDokumentowEnum.MM)

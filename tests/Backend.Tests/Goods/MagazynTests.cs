@@ -210,6 +210,17 @@ namespace Backend.Tests.Goods
         }
 
         [Fact]
+        public void Nowy_z_listy_bez_typu_dokumentu_nie_zapisuje_sie_i_mowi_dlaczego()
+        {
+            lista.New();
+            var dok = program.Dokumenty.Ostatni<DokumentMagViewModel>();
+            (dok.Entity.NumerDokumentu, dok.Entity.KotrahentID) = ("BEZ TYPU", kontrahent);
+            dok.Save();
+            Assert.True(dok.IsNew());
+            Assert.Equal("Brak wypełnionego pola: Typ dokumentu", program.Komunikaty.Pokazane.Last());
+        }
+
+        [Fact]
         public void Faktura_sprzedazy_z_listy_dokumentow_na_WZ()
         {
             int faktura;

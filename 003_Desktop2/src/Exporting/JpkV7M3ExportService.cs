@@ -264,11 +264,10 @@ namespace Desktop2.Exporting
                     : Zaokr(p48) - Zaokr(p38) + Zaokr(p49) + Zaokr(p52));
 
             // P_68/P_69 = korekta podstawy (ujemne saldo z wierszy korekty).
-            decimal p68 = -Math.Abs(sprz.Sum(r => r.Korekta68Netto));
-            // Both corrections are forced to be zero or negative whatever the sign of the sum. A
-            // sum of 120 or -120 gives -120 either way. An override can still set a positive
-            // value.
-            decimal p69 = -Math.Abs(sprz.Sum(r => r.Korekta69Vat));
+            decimal p68 = Math.Min(sprz.Sum(r => r.Korekta68Netto), 0m);
+            // Only a negative sum is reported: -120 gives -120, while an increase of 120 gives 0.
+            // An override can still set a positive value.
+            decimal p69 = Math.Min(sprz.Sum(r => r.Korekta69Vat), 0m);
 
             // Kolejnosc pol = kolejnosc elementow w sekwencji schemy.
             var pola = new List<KeyValuePair<string, decimal>>();

@@ -280,8 +280,9 @@ internal static class JpkV7MExportService
         }
 
         // --- P_68 (Korekta netto) i P_69 (Korekta VAT) ---
-        var poz68 = -Math.Abs(se.Korekta68Netto);
-        var poz69 = -Math.Abs(se.Korekta69Vat);
+        // Only a reduction is reported (the fields take no positive value); an increase gives 0.
+        var poz68 = Math.Min(se.Korekta68Netto, 0m);
+        var poz69 = Math.Min(se.Korekta69Vat, 0m);
 
         // The order of this list is the order of the elements written into PozycjeSzczegolowe.
         var pozycje = new List<KeyValuePair<string, decimal>>

@@ -96,6 +96,26 @@ namespace Backend.Tests.Vat
         }
 
         [Fact]
+        public void Korekta_faktury_w_gore_nie_daje_ujemnych_P_68_i_P_69()
+        {
+            using var dane = new DaneVat();
+            int idFaktury = dane.Dokument(TypyDokumentowEnum.FVSprzedaz, "FV 6/03/2026", new DateTime(2026, 3, 2), "Odbiorca", "5260000001", ("23%", 1000m));
+            int idPozycji;
+            using (var ctx = dane.Kontekst())
+                idPozycji = ctx.PozycjeDokumentu.Single(p => p.DokumentID == idFaktury).PozycjaDokumentuID;
+            dane.Dokument(TypyDokumentowEnum.FKorekta, "KOR 2/03/2026", new DateTime(2026, 3, 20), "Odbiorca", "5260000001",
+                d => d.PozycjeDokumentu.Single().OryginalnaPozycjaID = idPozycji, ("23%", 1200m));
+
+            JpkV7M3ExportService.ComputeDeklaracja(JpkV7M3RowBuilder.Build(dane.Dokumenty(), false), false, 3, null, out var wynik);
+            JpkV7MExportService.ComputeDeklaracja(dane.Dokumenty(), 2026, 3, 1, null, out var wynikMenu);
+            foreach (var d in new[] { wynik, wynikMenu })
+            {
+                var pola = d.Pozycje.ToDictionary(p => p.Key, p => p.Value);
+                Assert.Equal((0m, 0m), (pola["P_68"], pola["P_69"]));
+            }
+        }
+
+        [Fact]
         public void Nadwyzka_podatku_naliczonego_idzie_do_P_53_a_P_51_zostaje_zerem()
         {
             using var dane = new DaneVat();

@@ -11,11 +11,12 @@ namespace Desktop2.Exporting;
 /// <summary>
 /// Eksport JPK_V7M(2) vs Schema_V7M(2) — Centrum Informatyki Podatkowej (CIP).
 /// Format: sekwencje zagniezdzone, pozycje sekwencji typu xsd:integer (P_10..P_58).
-/// targetNamespace wzor/2021/12/27/11148/.
+/// targetNamespace wzor/2021/12/27/11148/; kwartalnie JPK_V7K(2), wzor/2021/12/27/11149/.
 /// </summary>
 internal static class JpkV7MExportService
 {
     private static readonly XNamespace Tns = "http://crd.gov.pl/wzor/2021/12/27/11148/";
+    private static readonly XNamespace TnsK = "http://crd.gov.pl/wzor/2021/12/27/11149/";
     private static readonly XNamespace Etd = "http://crd.gov.pl/xml/schematy/dziedzinowe/mf/2021/06/08/eD/DefinicjeTypy/";
     private static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema";
 
@@ -71,12 +72,16 @@ internal static class JpkV7MExportService
         // The children follow the schema sequence. CreateDeklaracja sets the out value during this
         // construction.
         var root = new XElement(Tns + "JPK",
-            new XAttribute(XNamespace.Xmlns + "tns", Tns.NamespaceName),
+            new XAttribute(XNamespace.Xmlns + "tns", (isKwartalny ? TnsK : Tns).NamespaceName),
             new XAttribute(XNamespace.Xmlns + "etd", Etd.NamespaceName),
             CreateNaglowek(rok, miesiac, celZlozenia, kodUrzedu, isKwartalny),
             CreatePodmiot(podatnik),
-            CreateDeklaracja(sprzedaz, zakup, rok, miesiac, celZlozenia, uzasadnienieKorekty, overrides, out deklaracja),
+            CreateDeklaracja(sprzedaz, zakup, rok, miesiac, celZlozenia, uzasadnienieKorekty, overrides, out deklaracja, isKwartalny),
             CreateEwidencja(sprzedaz, zakup));
+        // The parts are built in the V7M namespace; a quarterly file moves them all to the V7K one.
+        if (isKwartalny)
+            foreach (var el in root.DescendantsAndSelf().Where(e => e.Name.Namespace == Tns).ToList())
+                el.Name = TnsK + el.Name.LocalName;
 
         var doc = new XDocument(new XDeclaration("1.0", "UTF-8", null), root);
         // I/O failures from Save are not caught here, so they reach the caller after the dialog
@@ -146,10 +151,9 @@ internal static class JpkV7MExportService
     private static XElement CreateNaglowek(int rok, int miesiac, int celZlozenia, string kodUrzedu, bool isKwartalny = false)
     {
         var kodSys = isKwartalny ? "JPK_V7K (2)" : "JPK_V7M (2)";
-        // The same miesiac parameter becomes Kwartal or Miesiac depending on the mode.
-        var okresElement = isKwartalny
-            ? new XElement(Tns + "Kwartal", miesiac.ToString())
-            : new XElement(Tns + "Miesiac", miesiac.ToString());
+        // In quarterly mode miesiac is the quarter: the header takes the month closing it (Q2 gives
+        // 6) and the quarter itself goes into the declaration header.
+        var okresElement = new XElement(Tns + "Miesiac", (isKwartalny ? miesiac * 3 : miesiac).ToString());
 
         return new XElement(Tns + "Naglowek",
             new XElement(Tns + "KodFormularza",
@@ -216,7 +220,7 @@ internal static class JpkV7MExportService
     // ---------------------------------------------------------------
 
     private static XElement CreateDeklaracja(List<Dokument> sprzedaz, List<Dokument> zakup,
-        int rok, int miesiac, int celZlozenia, string? uzasadnienieKorekty, IReadOnlyDictionary<string, decimal>? overrides, out JpkV7DeklaracjaWynik wynik)
+        int rok, int miesiac, int celZlozenia, string? uzasadnienieKorekty, IReadOnlyDictionary<string, decimal>? overrides, out JpkV7DeklaracjaWynik wynik, bool isKwartalny = false)
     {
         var se = AggregateSprzedaz(sprzedaz);
         var za = AggregateZakup(zakup);
@@ -333,12 +337,13 @@ internal static class JpkV7MExportService
         return new XElement(Tns + "Deklaracja",
             new XElement(Tns + "Naglowek",
                 new XElement(Tns + "KodFormularzaDekl",
-                    new XAttribute("kodSystemowy", "VAT-7 (22)"),
+                    new XAttribute("kodSystemowy", isKwartalny ? "VAT-7K (16)" : "VAT-7 (22)"),
                     new XAttribute("kodPodatku", "VAT"),
                     new XAttribute("rodzajZobowiazania", "Z"),
                     new XAttribute("wersjaSchemy", "1-0E"),
-                    "VAT-7"),
-                new XElement(Tns + "WariantFormularzaDekl", "22")),
+                    isKwartalny ? "VAT-7K" : "VAT-7"),
+                new XElement(Tns + "WariantFormularzaDekl", isKwartalny ? "16" : "22"),
+                isKwartalny ? new XElement(Tns + "Kwartal", miesiac.ToString()) : null),
             new XElement(Tns + "PozycjeSzczegolowe", [
                 .. zaokroglone.Select(kv => Poz(kv.Key, kv.Value)),
                 string.IsNullOrWhiteSpace(uzasadnienieKorekty) ? null : new XElement(Tns + "P_ORDZU", uzasadnienieKorekty.Trim())

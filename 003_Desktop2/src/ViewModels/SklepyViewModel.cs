@@ -432,6 +432,7 @@ namespace Desktop2.ViewModels
 
             int skippedDuplicates = 0;
             int createdCount = 0;
+            string failedOrders = "";
             int itemIndex = 0;
             int totalItems = SelectedZamowienia.Count;
             string providerName = SelectedProviderName ?? "Sklep";
@@ -497,7 +498,8 @@ namespace Desktop2.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        ex.ToString();
+                        // A failed save is named in the summary by its order tag and the error.
+                        failedOrders += "\n" + orderIdTag + " " + ex.GetBaseException().Message;
                     }
 
                     itemIndex++;
@@ -509,6 +511,7 @@ namespace Desktop2.ViewModels
 
             string msg = string.Format(Desktop2.Properties.Resources.Sklepy_ZakonczonoImportZamowien, createdCount);
             if (skippedDuplicates > 0) msg += string.Format(Desktop2.Properties.Resources.Sklepy_PominietoDuplikaty, skippedDuplicates);
+            msg += failedOrders;
             MessageBoxService.ShowMessage(msg, Desktop2.Properties.Resources.Sklepy, MessageButton.OK, MessageIcon.Information);
         }
 
@@ -562,6 +565,7 @@ namespace Desktop2.ViewModels
             int index = 0;
             int successCount = 0;
             int skippedCount = 0;
+            string failedOrders = "";
             int totalItems = SelectedZamowienia.Count;
             string providerName = SelectedProviderName ?? "Sklep";
 
@@ -674,8 +678,9 @@ namespace Desktop2.ViewModels
                 catch (Exception ex)
                 {
                     // A save failure is counted with the duplicates, so the summary's skipped
-                    // figure covers both. An order whose customer is null is not counted at all.
-                    string _ = ex.Message;
+                    // figure covers both, and is named below it by its order tag and the error. An
+                    // order whose customer is null is not counted at all.
+                    failedOrders += "\n" + orderTag + " " + ex.GetBaseException().Message;
                     skippedCount++;
                 }
 
@@ -686,6 +691,7 @@ namespace Desktop2.ViewModels
 
             string resultMsg = string.Format(Desktop2.Properties.Resources.Sklepy_ZakonczonoWystawianie, label, successCount);
             if (skippedCount > 0) resultMsg += string.Format(Desktop2.Properties.Resources.Sklepy_PominietoDuplikatyBledy, skippedCount);
+            resultMsg += failedOrders;
             MessageBoxService.ShowMessage(resultMsg, Desktop2.Properties.Resources.Sklepy, MessageButton.OK, MessageIcon.Information);
 
             RaisePropertyChanged();

@@ -409,7 +409,7 @@ namespace Desktop2.ViewModels
                 itemDocument.TowarID = towar.TowarID;
                 itemDocument.StawkaVATID = towar.StawkaVATID ?? 1;
                 itemDocument.CenaNetto = item.product_price;
-                itemDocument.CenaBrutto = Calculations.WyliczBrutto(towar.CenaNettoA, vatRate);
+                itemDocument.CenaBrutto = Calculations.WyliczBrutto(itemDocument.CenaNetto, vatRate);
                 itemDocument.Ilosc = (decimal)item.product_quantity;
                 itemDocument.WartoscNetto = Calculations.RoundCurrency(itemDocument.CenaNetto * itemDocument.Ilosc);
                 itemDocument.KwotaVAT = Calculations.RoundVatPozycji(itemDocument.WartoscNetto * Convert.ToDecimal(vatRate / 100));

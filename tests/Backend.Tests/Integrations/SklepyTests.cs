@@ -389,5 +389,29 @@ namespace Backend.Tests.Integrations
 
             Assert.All(new[] { okno.Tresci[1], okno.Tresci[2] }, t => Assert.Contains("Zamówienie: XKBKNABWU]", t));
         }
+
+        [Fact]
+        public void PrestaShop_zamowienie_cena_brutto_pozycji_z_ceny_zamowienia()
+        {
+            using var serwer = new PrestaShopSerwis("KLUCZ");
+            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
+            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
+            var vm = ModelSklepu(new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } });
+            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
+            vm.WstawTowary();
+            using (var ctx = new FakturaDBContext())
+            {
+                ctx.Towary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 30m, StawkaVATID = IdStawki("23%"), JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID });
+                ctx.SaveChanges();
+            }
+            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
+                OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
+
+            vm.GenerujZamowienia();
+
+            using var c = new FakturaDBContext();
+            var poz = c.PozycjeDokumentu.Single();
+            Assert.Equal((20m, 24.60m, 40m, 49.20m), (poz.CenaNetto, poz.CenaBrutto, poz.WartoscNetto, poz.WartoscBrutto));
+        }
     }
 }

@@ -400,6 +400,13 @@ namespace Desktop2.ViewModels
                 using (FakturaDBContext context = new FakturaDBContext())
                 {
                     towar = CreateTowarFromShop(item.product_id.GetValueOrDefault());
+                    // A product not yet in the program is saved at once, as for the other shops'
+                    // orders (EnsureTowarForImportedItem), so the line can refer to it.
+                    if (towar.TowarID == 0)
+                    {
+                        context.Towary.Add(towar);
+                        context.SaveChanges();
+                    }
                     jednostka = context.JednostkiMiary.FirstOrDefault(x => x.Domyslna) ?? context.JednostkiMiary.FirstOrDefault();
                     stawka = context.StawkiVAT.Where(x => x.StawkaVATID == towar.StawkaVATID).FirstOrDefault();
                     vatRate = stawka.Wartosc;

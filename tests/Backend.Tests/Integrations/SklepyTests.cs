@@ -380,7 +380,8 @@ namespace Backend.Tests.Integrations
             ((ISupportServices)vm).ServiceContainer.RegisterService(okno);
             vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
             vm.WstawTowary();
-            // Towar ze sklepu, którego nie ma w programie: pozycja dostaje TowarID 0 i zapis dokumentu się nie udaje.
+            using (var ctx = new FakturaDBContext())
+                ctx.Database.ExecuteSqlRaw("CREATE TRIGGER BladZapisu BEFORE INSERT ON Dokuments BEGIN SELECT RAISE(ABORT, 'blad zapisu'); END");
             vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
                 OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
 
@@ -388,6 +389,24 @@ namespace Backend.Tests.Integrations
             vm.WystawFakture();
 
             Assert.All(new[] { okno.Tresci[1], okno.Tresci[2] }, t => Assert.Contains("Zamówienie: XKBKNABWU]", t));
+        }
+
+        [Fact]
+        public void PrestaShop_zamowienie_z_towarem_spoza_programu_zapisuje_dokument_i_towar()
+        {
+            using var serwer = new PrestaShopSerwis("KLUCZ");
+            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
+            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
+            var vm = ModelSklepu(new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } });
+            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
+            vm.WstawTowary();
+            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
+                OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
+
+            vm.GenerujZamowienia();
+
+            using var c = new FakturaDBContext();
+            Assert.Equal(c.Towary.Single(t => t.Symbol == "KUB-1").TowarID, c.PozycjeDokumentu.Single().TowarID);
         }
 
         [Fact]

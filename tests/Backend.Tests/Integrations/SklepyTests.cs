@@ -52,6 +52,22 @@ namespace Backend.Tests.Integrations
             return ctx.StawkiVAT.Single(s => s.Name == nazwa).StawkaVATID;
         }
 
+        /// <summary>Ekran PrestaShop z kubkiem (KUB-1, 20 netto, 23%) wysłanym do sklepu.</summary>
+        private static SklepyViewModel PrestaShopZKubkiem(PrestaShopSerwis serwer)
+        {
+            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
+            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
+            var vm = ModelSklepu(new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } });
+            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
+            vm.WstawTowary();
+            return vm;
+        }
+
+        /// <summary>Zamówienie XKBKNABWU na dwa kubki po 20 netto.</summary>
+        private static void ZamowienieKubka(SklepyViewModel vm)
+            => vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
+                OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
+
         private static Towar TowarDoSklepu(string nazwa, string symbol, decimal netto)
             => new Towar { Name = nazwa, Symbol = symbol, CenaNettoA = netto, StawkaVAT = new StawkaVAT { Name = "8%", Wartosc = 8 } };
 
@@ -373,35 +389,25 @@ namespace Backend.Tests.Integrations
         public void PrestaShop_niezapisane_zamowienie_nazwane_w_podsumowaniu_importu_i_wystawiania()
         {
             using var serwer = new PrestaShopSerwis("KLUCZ");
-            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
-            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
-            var vm = ModelSklepu(new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } });
+            var vm = PrestaShopZKubkiem(serwer);
             var okno = new KomunikatyTestowe();
             ((ISupportServices)vm).ServiceContainer.RegisterService(okno);
-            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
-            vm.WstawTowary();
             using (var ctx = new FakturaDBContext())
                 ctx.Database.ExecuteSqlRaw("CREATE TRIGGER BladZapisu BEFORE INSERT ON Dokuments BEGIN SELECT RAISE(ABORT, 'blad zapisu'); END");
-            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
-                OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
+            ZamowienieKubka(vm);
 
             vm.GenerujZamowienia();
             vm.WystawFakture();
 
-            Assert.All(new[] { okno.Tresci[1], okno.Tresci[2] }, t => Assert.Contains("Zamówienie: XKBKNABWU]", t));
+            Assert.All(new[] { okno.Tresci[0], okno.Tresci[1] }, t => Assert.Contains("Zamówienie: XKBKNABWU]", t));
         }
 
         [Fact]
         public void PrestaShop_zamowienie_z_towarem_spoza_programu_zapisuje_dokument_i_towar()
         {
             using var serwer = new PrestaShopSerwis("KLUCZ");
-            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
-            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
-            var vm = ModelSklepu(new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } });
-            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
-            vm.WstawTowary();
-            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
-                OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
+            var vm = PrestaShopZKubkiem(serwer);
+            ZamowienieKubka(vm);
 
             vm.GenerujZamowienia();
 
@@ -413,18 +419,13 @@ namespace Backend.Tests.Integrations
         public void PrestaShop_zamowienie_cena_brutto_pozycji_z_ceny_zamowienia()
         {
             using var serwer = new PrestaShopSerwis("KLUCZ");
-            serwer.Dodaj("taxes", new XElement("tax", new XElement("rate", "23")));
-            serwer.Dodaj("tax_rules", new XElement("tax_rule", new XElement("id_tax_rules_group", 1), new XElement("id_country", 14), new XElement("id_tax", 1)));
-            var vm = ModelSklepu(new PolaczenieSklepu { Name = "Presta", HostName = serwer.AdresApi, KluczAPI = "KLUCZ", ZrodloDanych = new ZrodloDanych { Name = "PrestaShop", ZrodloDanychEnum = ZrodloDanychEnum.PrestaShop } });
-            vm.SelectedTowary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 20m, StawkaVAT = new StawkaVAT { Name = "23%", Wartosc = 23 } });
-            vm.WstawTowary();
+            var vm = PrestaShopZKubkiem(serwer);
             using (var ctx = new FakturaDBContext())
             {
                 ctx.Towary.Add(new Towar { Name = "Kubek biały", Symbol = "KUB-1", CenaNettoA = 30m, StawkaVATID = IdStawki("23%"), JednostkaMiaryID = ctx.JednostkiMiary.First().JednostkaMiaryID });
                 ctx.SaveChanges();
             }
-            vm.SelectedZamowienia.Add(new Zamowienie { NumerZam = "XKBKNABWU", KlientName = "Jan Nowak", KlientAdress = "Prosta 1",
-                OrderRows = new() { new Bukimedia.PrestaSharp.Entities.order_row { product_id = 1, product_quantity = 2, product_price = 20m } } });
+            ZamowienieKubka(vm);
 
             vm.GenerujZamowienia();
 
